@@ -1,0 +1,10 @@
+using UnityEngine;
+using SelroVan.GameData;
+
+/// <summary>
+/// Reuses UpgradeScreenUI unchanged under its own type.
+/// </summary>
+public class GeneUpgradeScreenUI : UpgradeScreenUI
+{
+
+}

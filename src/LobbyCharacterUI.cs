@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LobbyCharacterUI : MonoBehaviour
+{
+    public LobbyCharacter type;
+}

@@ -1,0 +1,7 @@
+namespace SelroVan.GameEvents
+{
+    public interface IGameEventsListener
+    {
+        void OnGameEvent(GameEvent e);
+    }
+}

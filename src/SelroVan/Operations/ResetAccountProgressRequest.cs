@@ -1,0 +1,12 @@
+using SelroVan.GameData;
+using SelroVan.Utils;
+
+namespace SelroVan.Operations
+{
+  public class ResetAccountProgressRequest : AbstractOperation
+  {
+    public ResetAccountProgressRequest() : base(OperationCodes.ResetAccountProgress)
+    {
+    }
+  }
+}

@@ -1,0 +1,8 @@
+namespace SelroVan.Rating
+{
+    public enum Sorting
+    {
+        ASC,
+        DESC,
+    }
+}

@@ -1,0 +1,52 @@
+using System;
+using UnityEngine;
+using SelroVan.GameData;
+
+public static class UnlockArmorUtil
+{
+    /// <summary>
+    /// The body is empty, so no confirmation is shown and nothing is unlocked through this entry.
+    /// </summary>
+    public static void Open(Action<AccountData.ArmorType> unlockCallback, AccountData.ArmorType armorType, GameObject armorLock)
+    {}
+
+    private static void OnUnlockConfirm(Action<AccountData.ArmorType> unlockCallback, AccountData.ArmorType armorType, GameObject armorLock)
+    {
+        // The unlock runs only from the callback given to the cash check, with the price set by
+        // the armour type.
+        CreditsUtil.CheckEnoughCash(OperationsCalculator.GetArmorUnlockPrice(armorType), () =>
+        {
+            PerformUnlock(unlockCallback, armorType, armorLock);
+        });
+    }
+
+    public static void PerformUnlock(Action<AccountData.ArmorType> unlockCallback, AccountData.ArmorType armorType, GameObject armorLock)
+    {
+        // The local account is changed and saved before the server request is sent.
+        AccountUtils.UnlockArmor(ServerRequest.account, armorType);
+        Utils.SaveAccount();
+
+        if (armorLock != null)
+        {
+            // Assumes the lock object carries an ArmorLockUI; the callback is deferred until its
+            // animation ends.
+            ArmorLockUI alock = armorLock.GetComponent<ArmorLockUI>();
+            if (unlockCallback != null)
+            {
+                alock.animEndCallback = () => unlockCallback(armorType);
+            }
+            alock.LaunchAnimation();
+        }
+        else if (unlockCallback != null)
+        {
+            unlockCallback(armorType);
+        }
+        
+
+        // Sent whichever branch runs above, so with a lock object it goes out before the animation
+        // callback.
+        ServerRequest.UnlockArmor(armorType);
+
+        SingletonCrossScene<AnalyticsHelper>.Instance().OnUnlockArmor(armorType);
+    }
+}
