@@ -1,0 +1,113 @@
+// Stand-in for Unity's engine (coroutines and yield instructions): not Unity itself.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class YieldInstruction { }
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float m_Seconds;
+        public WaitForSeconds(float seconds) { m_Seconds = seconds; }
+    }
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current { get { return null; } }
+        public bool MoveNext() { return keepWaiting; }
+        public virtual void Reset() { }
+    }
+    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        readonly float m_Until;
+        public WaitForSecondsRealtime(float time) { m_Until = Time.realtimeSinceStartup + time; }
+        public override bool keepWaiting { get { return Time.realtimeSinceStartup < m_Until; } }
+    }
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        readonly Func<bool> m_Predicate;
+        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
+        public override bool keepWaiting { get { return !m_Predicate(); } }
+    }
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        readonly Func<bool> m_Predicate;
+        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
+        public override bool keepWaiting { get { return m_Predicate(); } }
+    }
+    /// <summary>A scene load or other background work; isDone is set by the engine stand-in.</summary>
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get; internal set; }
+        public float progress { get { return isDone ? 1f : 0.9f; } }
+        public bool allowSceneActivation { get; set; } = true;
+        public int priority { get; set; }
+        public event Action<AsyncOperation> completed;
+        internal void Complete() { isDone = true; completed?.Invoke(this); }
+    }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal enum Wait { NextFrame, Seconds, EndOfFrame, Nested, Until }
+        internal readonly MonoBehaviour m_Owner;
+        internal readonly IEnumerator m_Root;
+        internal string m_MethodName;
+        readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
+        internal Wait m_Wait;
+        float m_Until;
+        Func<bool> m_Ready;
+        internal int m_LastStepFrame;
+        internal bool m_Done;
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        {
+            m_Owner = owner; m_Root = routine; m_MethodName = methodName;
+            m_Stack.Push(routine);
+        }
+
+        internal void Stop() { m_Done = true; m_Stack.Clear(); m_Owner.m_Coroutines.Remove(this); }
+
+        internal bool IsReady(bool endOfFrame)
+        {
+            if (m_Done || m_LastStepFrame == Time.frameCount && m_Wait != Wait.EndOfFrame) return false;
+            switch (m_Wait)
+            {
+                case Wait.EndOfFrame: return endOfFrame;
+                case Wait.Seconds: return !endOfFrame && Time.time >= m_Until;
+                case Wait.Until: return !endOfFrame && m_Ready();
+                default: return !endOfFrame;
+            }
+        }
+
+        /// <summary>Runs the routine up to its next yield and notes what it waits for.</summary>
+        internal void Step()
+        {
+            m_LastStepFrame = Time.frameCount;
+            while (!m_Done)
+            {
+                IEnumerator top = m_Stack.Peek();
+                if (!top.MoveNext())
+                {
+                    m_Stack.Pop();
+                    if (m_Stack.Count == 0) { Stop(); return; }
+                    continue;
+                }
+                object y = top.Current;
+                switch (y)
+                {
+                    case null: m_Wait = Wait.NextFrame; return;
+                    case WaitForSeconds w: m_Wait = Wait.Seconds; m_Until = Time.time + w.m_Seconds; return;
+                    case WaitForEndOfFrame _: m_Wait = Wait.EndOfFrame; return;
+                    case Coroutine c: m_Wait = Wait.Until; m_Ready = () => c.m_Done; return;
+                    case AsyncOperation op: m_Wait = Wait.Until; m_Ready = () => op.isDone; return;
+                    case CustomYieldInstruction cy: m_Wait = Wait.Until; m_Ready = () => !cy.keepWaiting; return;
+                    case IEnumerator nested: m_Stack.Push(nested); continue;
+                    default: m_Wait = Wait.NextFrame; return;
+                }
+            }
+        }
+    }
+}
