@@ -9,7 +9,8 @@ using SelroVan.Operations;
 using SelroVan.Events;
 using SelroVan.QuestEvents;
 using OnePF;
-using TutorialManager;
+using Packs.Infa.Scripts;
+using static TutorialManager;
 using System.Text;
 using SelroVan.Cmd;
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Assets._Scripts.Camera;
 
 public class LobbyCharacterUI : MonoBehaviour
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using SelroVan.GameData;
+using Assets._Scripts.Camera;
 
 /// <summary>
 /// Lobby hub screen: finds the hero model, applies armor upgrades and plays the current mission's

@@ -1,4 +1,5 @@
 using ExitGames.Client.Photon;
+using Photon;
 
 using System;
 using System.Collections;

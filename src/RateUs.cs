@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Packs.Infa.Scripts;
 
 /// <summary>
 /// Shows a rate dialog once enough time and launches have passed and the user has neither rated nor

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using ExitGames.Client.Photon;
+using Photon;
 using SelroVan;
 using SelroVan.Events;
 using SelroVan.GameData;

@@ -1,5 +1,6 @@
 using SelroVan.Events;
 using SelroVan.GameData;
+using Photon;
 
 namespace SelroVan
 {
