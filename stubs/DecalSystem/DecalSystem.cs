@@ -40,10 +40,9 @@ namespace Edelweiss.DecalSystem
     /// <summary>The projectors of one decals object.</summary>
     public class SkinnedDecalsMesh
     {
-        public readonly DS_SkinnedDecals Decals;
         public readonly List<SkinnedDecalProjector> Projectors = new List<SkinnedDecalProjector>();
 
-        public SkinnedDecalsMesh(DS_SkinnedDecals decals) { Decals = decals; }
+        public SkinnedDecalsMesh(DS_SkinnedDecals decals) { }
 
         public void AddProjector(SkinnedDecalProjector projector) { Projectors.Add(projector); }
         public void RemoveProjector(SkinnedDecalProjector projector) { Projectors.Remove(projector); }
