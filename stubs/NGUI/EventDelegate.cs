@@ -1,0 +1,74 @@
+// Stand-in for NGUI (Tasharen Entertainment): EventDelegate. Not NGUI itself; written from the game's calls.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>A call kept in a widget's event list: a callback, or a target behaviour and the name of its method.</summary>
+[Serializable]
+public class EventDelegate
+{
+    public delegate void Callback();
+
+    [SerializeField] MonoBehaviour mTarget;
+    [SerializeField] string mMethodName;
+    Callback mCallback;
+    /// <summary>Removed from its list after it has run once.</summary>
+    public bool oneShot;
+
+    public EventDelegate() { }
+    public EventDelegate(Callback call) { mCallback = call; }
+    public EventDelegate(MonoBehaviour target, string methodName) { mTarget = target; mMethodName = methodName; }
+
+    public MonoBehaviour target { get { return mTarget; } }
+    public string methodName { get { return mMethodName; } }
+    public bool isValid { get { return mCallback != null || mTarget != null && !string.IsNullOrEmpty(mMethodName); } }
+
+    /// <summary>Runs the call; false when there is nothing to call.</summary>
+    public bool Execute()
+    {
+        if (mCallback != null) { mCallback(); return true; }
+        if (mTarget == null || string.IsNullOrEmpty(mMethodName)) return false;
+        MethodInfo m = null;
+        for (Type t = mTarget.GetType(); t != null && m == null; t = t.BaseType)
+            m = t.GetMethod(mMethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+        if (m == null) { Debug.LogError("EventDelegate: " + mTarget.GetType() + " has no method " + mMethodName + "()"); return false; }
+        try { m.Invoke(mTarget, null); }
+        catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+        return true;
+    }
+
+    public static void Execute(List<EventDelegate> list)
+    {
+        if (list == null) return;
+        foreach (EventDelegate del in list.ToArray())
+        {
+            if (del == null) continue;
+            del.Execute();
+            if (del.oneShot) list.Remove(del);
+        }
+    }
+
+    public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }
+    public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
+    {
+        foreach (EventDelegate d in list) if (d != null && d.mCallback == callback) return d;
+        var del = new EventDelegate(callback) { oneShot = oneShot };
+        list.Add(del);
+        return del;
+    }
+    public static void Add(List<EventDelegate> list, EventDelegate ev) { Add(list, ev, ev.oneShot); }
+    public static void Add(List<EventDelegate> list, EventDelegate ev, bool oneShot)
+    {
+        foreach (EventDelegate d in list) if (d != null && d.Same(ev)) return;
+        ev.oneShot = oneShot;
+        list.Add(ev);
+    }
+    public static EventDelegate Set(List<EventDelegate> list, Callback callback) { list.Clear(); return Add(list, callback); }
+    public static void Set(List<EventDelegate> list, EventDelegate del) { list.Clear(); list.Add(del); }
+
+    bool Same(EventDelegate o)
+    {
+        return mCallback != null ? mCallback == o.mCallback : o.mCallback == null && mTarget == o.mTarget && mMethodName == o.mMethodName;
+    }
+}
