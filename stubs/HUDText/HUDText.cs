@@ -45,7 +45,7 @@ public class HUDText : MonoBehaviour
                 continue;
             }
             e.label.alpha = 1f - t;
-            e.label.transform.localPosition += new Vector3(0f, rise * Time.unscaledDeltaTime / fadeTime, 0f);
+            e.label.transform.localPosition += new Vector3(0f, rise * RealTime.deltaTime / fadeTime, 0f);
         }
     }
 }

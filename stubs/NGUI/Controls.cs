@@ -90,7 +90,8 @@ public class UIEventListener : MonoBehaviour
     }
 }
 
-/// <summary>A check box or, with a group number, one of a set of radio buttons.</summary>
+/// <summary>A check box or, with a group number, one of a set of radio buttons. Start shows startsActive without
+/// running onChange; later changes (a click, or setting value) run it.</summary>
 public class UIToggle : UIWidgetContainer
 {
     static readonly List<UIToggle> s_List = new List<UIToggle>();

@@ -65,8 +65,9 @@ public class UICamera : MonoBehaviour
         if (fixedInputHandler != null && !go.transform.IsChildOf(fixedInputHandler.transform)) return;
         lastObjectThatReceivedMessage = go;
         go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
-        if (genericEventHandler != null && genericEventHandler != go)
-            genericEventHandler.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
+        if (genericEventHandler == null || genericEventHandler == go) return;
+        lastObjectThatReceivedMessage = go;
+        genericEventHandler.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
     }
 
     /// <summary>Moves the pointer onto (or off) an object: OnHover(false) to the old one, OnHover(true) to the new.</summary>
@@ -98,7 +99,7 @@ public class UICamera : MonoBehaviour
         }
     }
 
-    /// <summary>A tap on an object as a player makes it: hover, press, release, then OnClick if released on the pressed object.</summary>
+    /// <summary>A tap on an object as a player makes it: hover, press (which selects it), release, then OnClick.</summary>
     public static void Click(GameObject go)
     {
         if (!Accepting() || !NGUITools.GetActive(go)) return;
