@@ -71,15 +71,12 @@ public class UIEventListener : MonoBehaviour
     public delegate void VoidDelegate(GameObject go);
     public delegate void BoolDelegate(GameObject go, bool state);
 
-    public object parameter;
     public VoidDelegate onClick;
-    public VoidDelegate onSubmit;
     public BoolDelegate onPress;
     public BoolDelegate onHover;
     public BoolDelegate onSelect;
 
     void OnClick() { onClick?.Invoke(gameObject); }
-    void OnSubmit() { onSubmit?.Invoke(gameObject); }
     void OnPress(bool isPressed) { onPress?.Invoke(gameObject, isPressed); }
     void OnHover(bool isOver) { onHover?.Invoke(gameObject, isOver); }
     void OnSelect(bool selected) { onSelect?.Invoke(gameObject, selected); }
@@ -192,21 +189,18 @@ public class UIProgressBar : UIWidgetContainer
 {
     public static UIProgressBar current;
     public UIWidget foregroundWidget;
-    public int numberOfSteps;
     public List<EventDelegate> onChange = new List<EventDelegate>();
     [SerializeField] protected float mValue = 1f;
 
     public float value
     {
-        get { return numberOfSteps > 1 ? Mathf.Round(mValue * (numberOfSteps - 1)) / (numberOfSteps - 1) : mValue; }
+        get { return mValue; }
         set
         {
             float v = Mathf.Clamp01(value);
             if (mValue == v) return;
-            float before = this.value;
             mValue = v;
-            if (foregroundWidget is UISprite s) s.fillAmount = this.value;
-            if (before == this.value) return;
+            if (foregroundWidget is UISprite s) s.fillAmount = v;
             UIProgressBar was = current;
             current = this;
             try { EventDelegate.Execute(onChange); } finally { current = was; }

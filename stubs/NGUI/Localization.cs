@@ -42,8 +42,6 @@ public static class Localization
         }
     }
 
-    public static string[] knownLanguages { get { return new List<string>(s_Languages.Keys).ToArray(); } }
-
     public static bool Exists(string key) { return key != null && s_Languages.TryGetValue(s_Language, out var d) && d.ContainsKey(key); }
 
     public static string Get(string key)

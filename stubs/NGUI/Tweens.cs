@@ -21,15 +21,12 @@ public abstract class UITweener : MonoBehaviour
     /// <summary>Run at the end of a forward (or reverse) play only, after onFinished.</summary>
     public List<EventDelegate> onFinishedForward = new List<EventDelegate>();
     public List<EventDelegate> onFinishedReverse = new List<EventDelegate>();
-    public GameObject eventReceiver;
-    public string callWhenFinished = "";
 
     bool mStarted;
     float mStartTime;
     float mFactor;
     bool mReverse;
 
-    public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
     float amountPerDelta { get { return (duration > 0f ? 1f / duration : 1000f) * (mReverse ? -1f : 1f); } }
 
     protected virtual void Update()
@@ -62,8 +59,6 @@ public abstract class UITweener : MonoBehaviour
         {
             EventDelegate.Execute(onFinished);
             EventDelegate.Execute(mReverse ? onFinishedReverse : onFinishedForward);
-            if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
-                eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
         }
         finally { current = was; }
     }
@@ -230,15 +225,5 @@ public class SpringPosition : MonoBehaviour
         if (!done) return;
         enabled = false;
         onFinished?.Invoke();
-    }
-
-    public static SpringPosition Begin(GameObject go, Vector3 pos, float strength)
-    {
-        SpringPosition sp = go.GetComponent<SpringPosition>() ?? go.AddComponent<SpringPosition>();
-        sp.target = pos;
-        sp.strength = strength;
-        sp.onFinished = null;
-        sp.enabled = true;
-        return sp;
     }
 }

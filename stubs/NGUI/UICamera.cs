@@ -8,10 +8,8 @@ public class UICamera : MonoBehaviour
 {
     public class MouseOrTouch
     {
-        public Vector2 pos;
         public GameObject current;
         public GameObject pressed;
-        public int clickCount;
     }
 
     public delegate void OnScreenResize();
@@ -106,7 +104,6 @@ public class UICamera : MonoBehaviour
         Hover(go);
         Press(go, true);
         Press(go, false);
-        s_Mouse.clickCount++;
         Touch(go);
         Notify(go, "OnClick", null);
     }

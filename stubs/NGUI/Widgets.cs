@@ -75,7 +75,6 @@ public class UIPanel : MonoBehaviour
     public enum Clipping { None, TextureMask, SoftClip, ConstrainButDontClip }
 
     public Clipping clipping = Clipping.None;
-    public int depth;
     [SerializeField] float mAlpha = 1f;
     [SerializeField] Vector4 mClipRange = new Vector4(0f, 0f, 300f, 200f);
     [SerializeField] Vector2 mClipOffset;
