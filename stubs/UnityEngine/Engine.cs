@@ -43,6 +43,11 @@ namespace UnityEngine
         }
 
         internal static void Register(GameObject go) { go.m_Scene = s_ActiveScene; s_Objects.Add(go); }
+        /// <summary>Takes an object tree out of the scene as an asset (a prefab that Instantiate copies).</summary>
+        internal static void MakeAsset(GameObject go)
+        {
+            foreach (Transform t in go.transform.SelfAndDescendants()) { t.gameObject.m_Asset = true; s_Objects.Remove(t.gameObject); }
+        }
         internal static IEnumerable<GameObject> AllObjects() { return s_Objects.Where(g => !g.m_Destroyed).ToList(); }
         internal static IEnumerable<GameObject> Roots() { return s_Objects.Where(g => !g.m_Destroyed && g.transform.parent == null).ToList(); }
         /// <summary>The live root objects, in creation order.</summary>
@@ -69,7 +74,7 @@ namespace UnityEngine
 
         internal static void OnComponentAdded(Component c)
         {
-            if (s_Suspend > 0 || !c.gameObject.activeInHierarchy) return;
+            if (s_Suspend > 0 || c.gameObject.m_Asset || !c.gameObject.activeInHierarchy) return;
             Awaken(c);
         }
 

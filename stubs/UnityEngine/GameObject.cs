@@ -20,6 +20,8 @@ namespace UnityEngine
         /// <summary>Blank placeholder content of a scene or prefab (see Placeholders).</summary>
         internal bool m_Placeholder;
         internal int m_PlaceholderDepth;
+        /// <summary>An asset (a loaded prefab): outside the scene, never woken or updated.</summary>
+        internal bool m_Asset;
         Transform m_Transform;
 
         public GameObject() : this("New Game Object") { }

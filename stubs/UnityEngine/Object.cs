@@ -16,7 +16,7 @@ namespace UnityEngine
 
         public virtual string name { get { return m_Name; } set { m_Name = value ?? ""; } }
         /// <summary>A field-by-field copy with a new instance id (assets such as materials).</summary>
-        internal Object ShallowCopy() { var o = (Object)MemberwiseClone(); o.m_InstanceId = s_NextId++; return o; }
+        internal virtual Object ShallowCopy() { var o = (Object)MemberwiseClone(); o.m_InstanceId = s_NextId++; return o; }
         public HideFlags hideFlags { get; set; }
         public int GetInstanceID() { return m_InstanceId; }
         public override int GetHashCode() { return m_InstanceId; }

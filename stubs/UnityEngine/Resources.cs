@@ -37,7 +37,7 @@ namespace UnityEngine
         }
 
         /// <summary>Loaders for asset types other than text (placeholders for art); set by the engine stand-in.</summary>
-        internal static Func<string, Type, Object> s_OtherAssets;
+        internal static Func<string, Type, Object> s_OtherAssets = Placeholders.Asset;
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }

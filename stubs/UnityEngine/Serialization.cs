@@ -171,9 +171,36 @@ namespace UnityEngine
                 Type ft = f.FieldType;
                 if (ft != typeof(GameObject) && !(typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)) continue;
                 var child = new GameObject(f.Name) { m_Placeholder = true, m_PlaceholderDepth = owner.m_PlaceholderDepth + 1 };
+                if (owner.m_Asset) Engine.MakeAsset(child);
                 child.transform.SetParent(c.transform, false);
                 f.SetValue(c, ft == typeof(GameObject) ? (object)child : child.GetComponent(ft));
             }
+        }
+
+        static readonly Dictionary<(string, Type), Object> s_Assets = new Dictionary<(string, Type), Object>();
+        static Placeholders() { Engine.ResetHooks += s_Assets.Clear; }
+
+        /// <summary>
+        /// Resources.Load of what is not a text asset: a blank asset of the asked type, the same one for the same path.
+        /// A GameObject or component type gives a placeholder prefab (holding that component) that stays out of the scene.
+        /// </summary>
+        internal static Object Asset(string path, Type type)
+        {
+            if (s_Assets.TryGetValue((path, type), out Object found) && found != null) return found;
+            string name = path.Substring(path.LastIndexOf('/') + 1);
+            Object asset = null;
+            if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                var go = new GameObject(name);
+                Engine.MakeAsset(go);
+                Mark(go);
+                asset = type == typeof(Object) || type == typeof(GameObject) ? go : (Object)go.GetComponent(type);
+            }
+            else if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract) asset = ScriptableObject.CreateInstance(type);
+            else if (!type.IsAbstract && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                asset = (Object)Activator.CreateInstance(type, true);
+            if (asset != null) { asset.name = name; s_Assets[(path, type)] = asset; }
+            return asset;
         }
 
         internal static Component AddMissing(GameObject go, Type type)
