@@ -75,22 +75,23 @@ namespace UnityEngine
         {
             get
             {
+                // from the rotation matrix of Ry * Rx * Rz, in doubles; at the poles (x = +-90) z is taken as 0
                 Quaternion q = Normalize(this);
-                float sinx = 2f * (q.w * q.x - q.y * q.z);
-                float ex, ey, ez;
-                if (Math.Abs(sinx) >= 0.99999f)
+                double x = q.x, y = q.y, z = q.z, w = q.w;
+                double sinx = Math.Max(-1.0, Math.Min(1.0, 2.0 * (w * x - y * z)));
+                double ex = Math.Asin(sinx), ey, ez;
+                if (Math.Abs(sinx) < 0.999999)
                 {
-                    ex = Math.Sign(sinx) * 90f;
-                    ey = (float)Math.Atan2(2f * (q.w * q.y - q.x * q.z), 1f - 2f * (q.y * q.y + q.z * q.z)) * Mathf.Rad2Deg;
-                    ez = 0f;
+                    ey = Math.Atan2(2.0 * (w * y + x * z), 1.0 - 2.0 * (x * x + y * y));
+                    ez = Math.Atan2(2.0 * (w * z + x * y), 1.0 - 2.0 * (x * x + z * z));
                 }
                 else
                 {
-                    ex = (float)Math.Asin(sinx) * Mathf.Rad2Deg;
-                    ey = (float)Math.Atan2(2f * (q.w * q.y + q.x * q.z), 1f - 2f * (q.x * q.x + q.y * q.y)) * Mathf.Rad2Deg;
-                    ez = (float)Math.Atan2(2f * (q.w * q.z + q.x * q.y), 1f - 2f * (q.x * q.x + q.z * q.z)) * Mathf.Rad2Deg;
+                    ey = Math.Atan2(-2.0 * (x * z - w * y), 1.0 - 2.0 * (y * y + z * z));
+                    ez = 0.0;
                 }
-                return new Vector3(Mathf.Repeat(ex, 360f), Mathf.Repeat(ey, 360f), Mathf.Repeat(ez, 360f));
+                const double r = 180.0 / Math.PI;
+                return new Vector3(Mathf.Repeat((float)(ex * r), 360f), Mathf.Repeat((float)(ey * r), 360f), Mathf.Repeat((float)(ez * r), 360f));
             }
             set { this = Euler(value); }
         }
