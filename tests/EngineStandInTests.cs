@@ -116,4 +116,23 @@ public class EngineStandInTests : EngineTest
         Assert.Equal(3.6f, projector.nearClipPlane, 3);
         Assert.Equal(4.6f, projector.farClipPlane, 3);
     }
+
+    [Fact]
+    public void ALoadedPrefabIsABlankPlaceholderOutsideTheSceneThatInstantiatesWithItsState()
+    {
+        var prefab = Resources.Load<LightSerializer>("Lights/Lamp");
+        Assert.Same(prefab, Resources.Load<LightSerializer>("Lights/Lamp"));
+        Assert.Null(GameObject.Find("Lamp"));
+        prefab.GetComponent<Light>().intensity = 3f;
+        prefab.Grab();
+
+        LightSerializer lamp = UnityEngine.Object.Instantiate(prefab);
+        Light light = lamp.GetComponent<Light>();
+        light.intensity = 0.5f;
+        lamp.Restore();
+
+        Assert.NotNull(GameObject.Find("Lamp(Clone)"));
+        Assert.Equal(3f, light.intensity);
+        Assert.Equal("Icon", Resources.Load<Texture>("Art/Icon").name);
+    }
 }

@@ -4,14 +4,12 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        public int samples { get; private set; }
-        public int channels { get; private set; }
-        public int frequency { get; private set; }
-        public float length => frequency == 0 ? 0f : (float)samples / frequency;
+        int m_Samples, m_Frequency;
+        public float length => m_Frequency == 0 ? 0f : (float)m_Samples / m_Frequency;
         /// <summary>A clip of that many samples per channel; the host makes clips this way.</summary>
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            return new AudioClip { name = name, m_Samples = lengthSamples, m_Frequency = frequency };
         }
     }
 

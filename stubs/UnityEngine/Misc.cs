@@ -36,7 +36,6 @@ namespace UnityEngine
             Serialization.FillEmpty(o);
             return o;
         }
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
     }
 
     /// <summary>A loaded bundle; its contents are not read (scenes come from the host's registrations).</summary>

@@ -10,25 +10,23 @@ namespace UnityEngine
 {
     public class Shader : Object
     {
-        static readonly HashSet<string> s_Keywords = new HashSet<string>();
         /// <summary>A shader of that name (shader files are not read; every name is found).</summary>
         public static Shader Find(string name) { return string.IsNullOrEmpty(name) ? null : new Shader { name = name }; }
-        public static void EnableKeyword(string keyword) { s_Keywords.Add(keyword); }
-        public static void DisableKeyword(string keyword) { s_Keywords.Remove(keyword); }
-        public static bool IsKeywordEnabled(string keyword) { return s_Keywords.Contains(keyword); }
+        /// <summary>Keywords only choose shader variants to draw with; nothing is drawn.</summary>
+        public static void EnableKeyword(string keyword) { }
+        public static void DisableKeyword(string keyword) { }
     }
 
     /// <summary>Keeps the properties set on it; a property exists once it has been set.</summary>
     public class Material : Object
     {
         Dictionary<string, object> m_Props = new Dictionary<string, object>();
-        HashSet<string> m_Keywords = new HashSet<string>();
         internal Material() : this((Shader)null) { }
         public Material(Shader shader) { this.shader = shader; name = shader == null ? "" : shader.name; }
         public Material(Material source)
         {
             shader = source.shader; name = source.name; renderQueue = source.renderQueue;
-            m_Props = new Dictionary<string, object>(source.m_Props); m_Keywords = new HashSet<string>(source.m_Keywords);
+            m_Props = new Dictionary<string, object>(source.m_Props);
         }
         internal Material Copy() { return new Material(this) { name = name + " (Instance)" }; }
         internal override Object ShallowCopy() { return new Material(this); }
@@ -52,9 +50,8 @@ namespace UnityEngine
         public void SetMatrix(string propertyName, Matrix4x4 value) { m_Props[propertyName] = value; }
         public void SetTextureOffset(string propertyName, Vector2 value) { m_Props[propertyName + "_ST_offset"] = value; }
         public void SetTextureScale(string propertyName, Vector2 value) { m_Props[propertyName + "_ST_scale"] = value; }
-        public void EnableKeyword(string keyword) { m_Keywords.Add(keyword); }
-        public void DisableKeyword(string keyword) { m_Keywords.Remove(keyword); }
-        public bool IsKeywordEnabled(string keyword) { return m_Keywords.Contains(keyword); }
+        /// <summary>Keywords only choose shader variants to draw with; nothing is drawn.</summary>
+        public void DisableKeyword(string keyword) { }
     }
 
     public class Texture : Object
@@ -85,7 +82,7 @@ namespace UnityEngine
                 for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, Color.black);
         }
         /// <summary>Loads a PNG or JPG into the texture: its size is read from the header, the pixels stay blank.</summary>
-        public bool LoadImage(byte[] data)
+        internal bool LoadImage(byte[] data)
         {
             if (data == null || data.Length < 24 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G') return false;
             width = data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19];

@@ -14,11 +14,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(SceneManager.Loaded data) { m_Data = data; }
         public string name => m_Data?.name;
         public bool isLoaded => m_Data != null && m_Data.loaded;
-        public bool IsValid() => m_Data != null;
-        public static bool operator ==(Scene a, Scene b) => a.m_Data == b.m_Data;
-        public static bool operator !=(Scene a, Scene b) => a.m_Data != b.m_Data;
-        public override bool Equals(object o) => o is Scene s && s == this;
-        public override int GetHashCode() => m_Data == null ? 0 : m_Data.GetHashCode();
     }
 
     public static class SceneManager

@@ -11,7 +11,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> m_Listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { m_Listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { m_Listeners.Remove(call); }
         public void Invoke() { foreach (UnityAction a in m_Listeners.ToArray()) a(); }
     }
 }
@@ -32,18 +31,12 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.EventSystems
 {
-    public class EventSystem : MonoBehaviour
-    {
-        public static EventSystem current { get; set; }
-    }
+    /// <summary>The game only imports this namespace.</summary>
+    public class EventSystem : MonoBehaviour { }
 }
 
 namespace UnityEngine.Assertions
 {
-    public class AssertionException : Exception { public AssertionException(string message) : base(message) { } }
-
-    public static class Assert
-    {
-        public static void IsTrue(bool condition, string message = null) { if (!condition) throw new AssertionException(message ?? "Assertion failed. Value was False"); }
-    }
+    /// <summary>The game only imports this namespace.</summary>
+    public static class Assert { }
 }
