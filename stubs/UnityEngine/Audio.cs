@@ -15,7 +15,7 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        float m_Started = -1f;
+        [System.NonSerialized] float m_Started = -1f;
         AudioClip m_Clip;
         public AudioClip clip { get { return m_Clip; } set { m_Clip = value; m_Started = -1f; } }
         public bool loop { get; set; }

@@ -23,7 +23,7 @@ namespace UnityEngine
             public Vector3 box { get; set; } = Vector3.one;
         }
 
-        float m_Started = -1f;
+        [System.NonSerialized] float m_Started = -1f;
         Particle[] m_Particles = new Particle[0];
         public ShapeModule shape { get; } = new ShapeModule();
         public float duration { get; set; } = 5f;

@@ -148,7 +148,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material[] m_Materials = new Material[0];
-        bool m_Instanced;
+        [NonSerialized] bool m_Instanced;
         public bool enabled { get; set; } = true;
         /// <summary>Where the renderer is; there is no mesh here, so the box has no size.</summary>
         public Bounds bounds => new Bounds(transform.position, Vector3.zero);
