@@ -24,6 +24,9 @@ public class GameParameters : IDatabase
 	[DataAttribute(name = "max_deck_size")]
 	public static int maxDeckSize;
 
+	[DataAttribute(name = "max_hand_size")]
+	public static int maxHandSize;
+
 	[DataAttribute(name = "mate1_prefab")]
 	public static int mate1Prefab;
 	

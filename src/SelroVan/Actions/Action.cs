@@ -171,6 +171,8 @@ namespace SelroVan.Actions
             MaxParam
         }
 
+        protected const int MaxCommonParamsCount = (int)Param.MaxParam;
+
         protected void Calculate()
         {
             // Calculate runs once; later Use calls reuse the same values.

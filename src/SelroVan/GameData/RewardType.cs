@@ -15,6 +15,7 @@ namespace SelroVan.GameData
         Boosters,
         CraftGroup,
         ArmorUnlock,
+        CraftChance,
     }
 
 

@@ -16,8 +16,8 @@ namespace SelroVan.Utils
     /// Values travel as: primitives, strings and enums (as their number) as they are; arrays and
     /// lists of primitives or strings as typed arrays; other arrays and lists as object[]; nested
     /// [SendableClass] objects as Dictionary&lt;byte, object&gt;; dictionaries as
-    /// Dictionary&lt;object, object&gt;. An optional field whose value is the type's default is left
-    /// out, and a missing optional field keeps its current value when read.
+    /// Dictionary&lt;object, object&gt;. An optional field holding null is left out, and a missing
+    /// optional field keeps its current value when read (so older data still reads).
     /// </summary>
     public static class Serializer
     {
@@ -109,7 +109,7 @@ namespace SelroVan.Utils
             foreach (Field field in GetFields(source.GetType()))
             {
                 object value = field.info.GetValue(source);
-                if (field.data.isOptional && IsDefault(value))
+                if (field.data.isOptional && value == null)
                     continue;
                 result[field.data.code] = SerializeValue(value);
             }
@@ -132,14 +132,6 @@ namespace SelroVan.Utils
                 }
                 field.info.SetValue(target, DeserializeValue(field.info.FieldType, value));
             }
-        }
-
-        private static bool IsDefault(object value)
-        {
-            if (value == null)
-                return true;
-            Type type = value.GetType();
-            return type.IsValueType && value.Equals(Activator.CreateInstance(type));
         }
 
         private static bool IsPlain(Type type)
