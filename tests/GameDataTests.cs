@@ -17,6 +17,12 @@ public class GameDataTests : EngineTest
         [Data(code = 2, isOptional = true)] public SuggestionState offer;
     }
 
+    public class BigChest : Chest
+    {
+        [Data(code = 3)] public int size;
+        public BigChest() { name = "big"; }
+    }
+
     [Fact]
     public void ShippedDataLoadsIntoTheTables()
     {
@@ -32,6 +38,7 @@ public class GameDataTests : EngineTest
         Assert.Equal("Tutorial", MissionsDB.Get(100).sceneName);
         Assert.Equal(2, RewardsDB.GetRewards(12).Count(r => r.IsCash()));
         Assert.Contains("cards", GameDataManager.GetDataHashes().Keys);
+        Assert.Equal("Русский", LanguagesDB.GetLanguageData("Russian").localizedName);
 
         // every action type a card can carry has a card
         var types = CardsDB.Iterator().Select(c => c.actionType).ToList();
@@ -77,5 +84,9 @@ public class GameDataTests : EngineTest
         Assert.NotNull(loaded.offer); // left out when null, kept when read
 
         Assert.Throws<InvalidDataException>(() => Serializer.FromData(new Dictionary<byte, object>(), new Chest()));
+
+        // a subclass comes back as itself, told apart by the base fields its constructor sets
+        var big = (BigChest) Serializer.DeserializeValue(typeof(Chest), Serializer.ToData(new BigChest {size = 3}));
+        Assert.Equal(3, big.size);
     }
 }
