@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Texts of every language come from Resources/Localization: a tab-separated header "KEY" followed by
-/// one column per language name, then one key per line.
+/// one column per language name, then one key per line. The language chosen is kept in the player
+/// preferences (TextsKeys.PREF_LANGUAGE); until one is chosen the first column's language is used.
 /// </summary>
 public static partial class GameDataManager
 {
@@ -26,10 +27,12 @@ public static partial class GameDataManager
         }
         foreach (var language in languages)
             Localization.Set(language.Key, language.Value);
+        Localization.language = PlayerPrefs.GetString(TextsKeys.PREF_LANGUAGE, Localization.language);
     }
 
     public static void SetCurrentLanguage(string langName)
     {
         Localization.language = langName;
+        PlayerPrefs.SetString(TextsKeys.PREF_LANGUAGE, Localization.language);
     }
 }
