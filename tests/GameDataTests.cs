@@ -54,6 +54,13 @@ public class GameDataTests : EngineTest
     }
 
     [Fact]
+    public void DrawsSkipZeroWeights()
+    {
+        Assert.Equal(1, ProbabilityUtils.GetRandomObjectAccordingProbability(new Dictionary<int, int> {{0, 0}, {1, 5}}, -1));
+        Assert.Equal(-1, ProbabilityUtils.GetRandomObjectAccordingProbability(new Dictionary<int, int> {{0, 0}}, -1));
+    }
+
+    [Fact]
     public void MissingColumnIsRejected()
     {
         IDatabase missions = new MissionsDB();
