@@ -228,8 +228,17 @@ namespace SelroVan.Utils
                     subtypes = new List<KeyValuePair<Type, Dictionary<byte, object>>>();
                     foreach (Type t in type.GetCustomAttribute<SendableClassAttribute>(true) != null ? type.Assembly.GetTypes() : Type.EmptyTypes)
                     {
-                        if (t != type && type.IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
+                        if (t == type || !type.IsAssignableFrom(t) || t.IsAbstract || t.GetConstructor(Type.EmptyTypes) == null)
+                            continue;
+                        try
+                        {
                             subtypes.Add(new KeyValuePair<Type, Dictionary<byte, object>>(t, ToData(Activator.CreateInstance(t))));
+                        }
+                        catch (Exception e)
+                        {
+                            // A class that can't be made without its context is never picked.
+                            Log.Debug("Serializer skips " + t.Name + ": " + e.Message);
+                        }
                     }
                     _subtypes[type] = subtypes;
                 }
