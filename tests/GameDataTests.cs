@@ -38,6 +38,8 @@ public class GameDataTests : EngineTest
         Assert.Equal("Tutorial", MissionsDB.Get(100).sceneName);
         Assert.Equal(2, RewardsDB.GetRewards(12).Count(r => r.IsCash()));
         Assert.Contains("cards", GameDataManager.GetDataHashes().Keys);
+        Assert.Equal(20, GameParameters.maxDeckSize);
+        Assert.Equal(2, GameParameters.GetArmorFreeDeckId(AccountData.ArmorType.Scout));
         Assert.Equal("Русский", LanguagesDB.GetLanguageData("Russian").localizedName);
 
         // every action type a card can carry has a card
