@@ -1,0 +1,102 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The lobby's screen switcher: one screen shown at a time (its frame, control tabs and screen tabs with it),
+/// back returns to the screen before, the default (main) screen is the bottom of the history. Also the lobby's
+/// popup line and online status.
+/// </summary>
+public partial class LobbyUI : SingletonOneScene<LobbyUI>
+{
+    public SwitchableScreen defaultScreen;
+    public PvpSearchScreenUI screenPvpSearch;
+    public UILabel statusLabel;
+    public PopupMessageUI popup;
+    public GameObject controlTabs;
+    /// <summary>Tab panels by SwitchableScreen.TabsPanelType (Armory, CardsAndDecks, Help).</summary>
+    public GameObject[] screenTabs = new GameObject[0];
+
+    SwitchableScreen _current;
+    readonly Stack<SwitchableScreen> _history = new Stack<SwitchableScreen>();
+    bool _initialized;
+
+    /// <summary>Leaves the screen shown while loading (none allowed) for the default screen.</summary>
+    public void Init(SwitchableScreen loadingScreen)
+    {
+        _current = loadingScreen;
+        _history.Clear();
+        ActivateScreen(defaultScreen);
+        _history.Clear();
+        _initialized = true;
+    }
+
+    public void SetStatusText(string text)
+    {
+        if (statusLabel != null) statusLabel.text = text;
+    }
+
+    public string GetCurrentScreenName() { return _current != null ? _current.name : ""; }
+
+    /// <summary>Shows a screen in place of the current one, which is remembered for back; the current screen
+    /// itself only when force. A screen may refuse in PreActivateScreen.</summary>
+    public void ActivateScreen(SwitchableScreen screen, bool force = false)
+    {
+        if (screen == null || (screen == _current && !force) || !screen.PreActivateScreen()) return;
+        SwitchableScreen previous = _current;
+        _current = screen;
+        if (previous != null && previous != screen)
+        {
+            previous.Deactivate();
+            if (screen == defaultScreen) _history.Clear();
+            else _history.Push(previous);
+        }
+        screen.BeginActivation();
+        screen.Activate();
+    }
+
+    /// <summary>Shows the screen once the lobby is set up (screens that open themselves at start).</summary>
+    public IEnumerator ActivateScreenCoroutine(SwitchableScreen screen)
+    {
+        while (!_initialized) yield return null;
+        ActivateScreen(screen);
+    }
+
+    /// <summary>Back: the screen before the current one, else the default screen.</summary>
+    public void CloseCurrentScreen()
+    {
+        SwitchableScreen back = _history.Count > 0 ? _history.Pop() : defaultScreen;
+        int depth = _history.Count;
+        ActivateScreen(back);
+        while (_history.Count > depth) _history.Pop();
+    }
+
+    public void ShowControlTabs(bool visible) { UIUtils.SetActive(controlTabs, visible); }
+
+    public void ShowSwitchableScreenTabs(SwitchableScreen.TabsPanelType type)
+    {
+        for (int i = 0; i < screenTabs.Length; i++) UIUtils.SetActive(screenTabs[i], i == (int)type);
+    }
+
+    /// <summary>A short message over the lobby (text id).</summary>
+    public static void ShowPopup(string textId)
+    {
+        LobbyUI lobby = Instance();
+        if (lobby != null && lobby.popup != null) lobby.popup.ShowDialog(true, textId);
+    }
+
+    /// <summary>The current screen is told the rewards were seen (its counts may have changed).</summary>
+    public void OnRewardsDialogClose()
+    {
+        if (_current == null) return;
+        _current.SendMessage("OnRewardsDialogClose", SendMessageOptions.DontRequireReceiver);
+        Frame frame = _current.GetFrameInstance();
+        if (frame != null) frame.UpdateCash(true);
+    }
+
+    /// <summary>Back on the main screen: asks whether to leave the game.</summary>
+    public void OnQuitGameClick()
+    {
+        MessageBox.ShowMessage("exit_game_text", null, null, "button_ok", Application.Quit, "button_cancel");
+    }
+}
