@@ -274,7 +274,7 @@ public class ServerRequest : SingletonCrossScene<ServerRequest>, IPhotonListener
 
     public static void StartGame(int missionId, int difficulty, AccountData.PlayerUnits[] selectedMates, AccountData.ArmorType selectedArmor, bool isPvp, System.Action<AbstractResponse> listener)
 	{
-		if (!CanSendRequest() || account == null)
+		if ((!isOfflinePlay && !CanSendRequest()) || account == null)
 		{
 			return;
 		}
