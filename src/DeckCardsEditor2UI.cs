@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using SelroVan.GameData;
-using SelroVan.GameData.AccountData;
+using static SelroVan.GameData.AccountData;
 
 // ReSharper disable CheckNamespace
 

@@ -446,6 +446,7 @@ public class ServerRequest : SingletonCrossScene<ServerRequest>, IPhotonListener
 	{
 		if (ServerRequest.isOfflinePlay)
 		{
+			LocalSetOneTimeResponseListener(listener, operation.requestUID);
 			_delayedRequests.Add(new DelayedRequest(operation, 0.05f));
 			return;
 		}

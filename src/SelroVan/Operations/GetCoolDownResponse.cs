@@ -1,0 +1,9 @@
+namespace SelroVan.Operations
+{
+  public class GetCoolDownResponse : AbstractResponse
+  {
+    public GetCoolDownResponse() : base(OperationCodes.GetCoolDown)
+    {
+    }
+  }
+}
