@@ -7,7 +7,7 @@ using SelroVan.GameData;
 /// <summary>
 /// The lobby rules as they change an account: cards, decks, evolving, mates, armours, upgrades.
 /// The screens apply them to the local account; the server repeats them on its copy.
-/// A rule the account cannot pay for throws (AccountData.ChargeCash).
+/// A rule the account cannot pay for, or that breaks a deck, throws InvalidOperationException.
 /// </summary>
 public static partial class AccountUtils
 {
@@ -16,6 +16,13 @@ public static partial class AccountUtils
 
 	/// <summary>The craft_chances row and craft cost index; level 1 draws with the booster chances.</summary>
 	public enum CraftLevel { Booster, Level2, Level3, Level4 }
+
+	private static void Pay(AccountData account, int[] price)
+	{
+		if (!account.HasEnoughCash(price))
+			throw new InvalidOperationException("Not enough cash");
+		account.ChargeCash(price);
+	}
 
 	public static void AddAccountCard(AccountData account, int cardId, int count)
 	{
@@ -118,14 +125,14 @@ public static partial class AccountUtils
 
 	public static void UnlockArmor(AccountData account, AccountData.ArmorType armorType)
 	{
-		account.ChargeCash(OperationsCalculator.GetArmorUnlockPrice(armorType));
+		Pay(account, OperationsCalculator.GetArmorUnlockPrice(armorType));
 		account.unlockedArmors[(int) armorType] = true;
 	}
 
 	/// <summary>Pays for the level and raises it; a nonzero upgradeId (the level's upgrade) is unlocked and selected.</summary>
 	public static void LevelUpMate(AccountData account, AccountData.Mate mate, int upgradeId)
 	{
-		account.ChargeCash(OperationsCalculator.GetMateLevelUpPrice(account, mate));
+		Pay(account, OperationsCalculator.GetMateLevelUpPrice(account, mate));
 		account.GetMateData(mate).level++;
 		if (upgradeId != 0)
 		{
@@ -150,7 +157,7 @@ public static partial class AccountUtils
 		UpgradeSlotData slot = UpgradeSlotsDB.Get(UpgradesDB.Get(upgradeId));
 		if (account.IsUpgradeSlotUnlocked(upgradeId) || !account.IsSuitable(slot, targetType))
 			throw new InvalidOperationException("Can't unlock slot " + slotIndex + " of " + targetType);
-		account.ChargeCash(OperationsCalculator.GetUpgradeSlotCost(slot));
+		Pay(account, OperationsCalculator.GetUpgradeSlotCost(slot));
 		account.unlockedUpgrades.Add(upgradeId);
 		ApplyUpgrades(account, new[] {upgradeId});
 	}

@@ -151,11 +151,9 @@ namespace SelroVan.GameData
 				cash[i] += value[i];
 		}
 
-		/// <summary>Takes the price off (a negative entry adds). Throws when the account cannot pay.</summary>
+		/// <summary>Takes the price off (a negative entry adds); callers check HasEnoughCash first.</summary>
 		public void ChargeCash(int[] price, AccountUtils.CashOperationType operationType = AccountUtils.CashOperationType.None, int operationId = 0)
 		{
-			if (!HasEnoughCash(price))
-				throw new InvalidOperationException("Not enough cash for " + operationType);
 			for (int i = 0; i < price.Length; i++)
 				cash[i] -= price[i];
 		}
