@@ -12,7 +12,7 @@ namespace SelroVan.GameData
 	/// stream constructor reads back.
 	/// Cash is five counters: 0 credits, 1 parts, 2 revive runes, 3 craft runes, 4 boosters.
 	/// </summary>
-	public class AccountData
+	public partial class AccountData
 	{
 		public enum ArmorType { PowerArmor, Terminator, Scout }
 
