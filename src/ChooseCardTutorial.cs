@@ -1,5 +1,5 @@
 using UnityEngine;
-using SelroVan.ServerUnit;
+using static SelroVan.ServerUnit;
 using SelroVan.GameData;
 using System.Collections.Generic;
 

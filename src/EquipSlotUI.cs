@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using SelroVan.GameData;
-using SelroVan.ServerUnit;
+using static SelroVan.ServerUnit;
 
 /// <summary>
 /// Slot icon for one equipment index of a unit, switching between a normal and a two-handed visual.

@@ -8,7 +8,7 @@ using SelroVan;
 using SelroVan.GameData;
 using SelroVan.GameEvents;
 using SelroVan.QuestEvents;
-using SelroVan.ServerUnit;
+using static SelroVan.ServerUnit;
 
 public class GameUI : MonoBehaviour, QuestEventManager.IQuestListener
 {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using SelroVan.AI.Brain;
+using static SelroVan.AI.Brain;
 
 /// <summary>
 /// This script responsible to keep params which can be exposed to editor

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 using SelroVan;
 using System;
-using SelroVan.ServerUnit;
+using static SelroVan.ServerUnit;
 using System.Linq;
 using UI.Windows.MatchMaking;
 using SelroVan.GameData;

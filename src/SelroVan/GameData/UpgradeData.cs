@@ -7,7 +7,7 @@ namespace SelroVan.GameData
     /// value is the card id (AddCards, with value2 cards) or the buff id (AddBuff,
     /// AddHeroBuffOnMates); visualBonus is a UnitAccessories.Type, or -1 for none.
     /// </summary>
-    public class UpgradeData : AbstractData
+    public partial class UpgradeData : AbstractData
     {
         /// <summary>The hero armours come first, in the order of the armour types.</summary>
         public enum TargetType { HeroPowerArmor, HeroTerminator, HeroScout, HeroGenetic }

@@ -1,0 +1,137 @@
+using System.Collections.Generic;
+using System.IO;
+using SelroVan.GameEvents;
+using SelroVan.QuestEvents;
+
+namespace SelroVan.GameData
+{
+    /// <summary>
+    /// The battle board: cells, units and quests. On the server it belongs to a ServerGameLogic and
+    /// passes every game event to the quests and to the logic.
+    /// </summary>
+    public class LevelData
+    {
+        public enum Difficulty { Easy, Normal, Hard }
+
+        public enum SpecialParameters { Random, Difficulty, EnemiesCount, RandomNumber }
+
+        /// <summary>An enemy this close (in steps) aggroes a unit.</summary>
+        public const int AGGRO_DISTANCE = 5;
+
+        public CellMapData map = new CellMapData();
+        public List<ServerUnit> units = new List<ServerUnit>();
+        public QuestEventManager questEventManager;
+        public readonly bool isServerSide;
+        private readonly ServerGameLogic _serverLogic;
+        private int _nextUnitId = 1;
+
+        public LevelData(ServerGameLogic serverLogic = null)
+        {
+            _serverLogic = serverLogic;
+            isServerSide = serverLogic != null;
+        }
+
+        public ServerGameLogic GetServerLogic() { return _serverLogic; }
+
+        public Difficulty GetDifficultyLevel()
+        {
+            return _serverLogic != null ? (Difficulty)_serverLogic.difficulty : Difficulty.Easy;
+        }
+
+        public bool IsHuman(int team)
+        {
+            bool human;
+            return _serverLogic != null && _serverLogic.GetTeamsHumanity().TryGetValue(team, out human) && human;
+        }
+
+        public bool IsPvp() { return _serverLogic != null && _serverLogic.isPvp; }
+
+        public ServerUnit FindUnit(int id)
+        {
+            return units.Find(u => u.id == id);
+        }
+
+        /// <summary>The live unit standing on the cell, or null.</summary>
+        public ServerUnit FindUnit(CellData cell)
+        {
+            return cell != null && cell.occupant != null && !cell.occupant.IsDead() ? cell.occupant : null;
+        }
+
+        public int GetEnemiesCount()
+        {
+            return units.FindAll(u => !u.IsDead() && u.IsTargetable() && !IsHuman(u.team)).Count;
+        }
+
+        /// <summary>Once aggroed (hurt, or an enemy came near) a unit stays aggroed.</summary>
+        public bool IsUnitAggred(ServerUnit unit)
+        {
+            if (!unit.isAggred)
+                unit.isAggred = units.Exists(u => u.team != unit.team && !u.IsDead() && u.IsTargetable()
+                    && AI.AIUtils.Distance(u.GetCell(), unit.GetCell()) <= AGGRO_DISTANCE);
+            return unit.isAggred;
+        }
+
+        public ServerUnit SpawnUnit(ServerUnit owner, int unitDataId, int team, CellData cell, ServerUnit.Direction direction, int level)
+        {
+            var unit = new ServerUnit(this, _nextUnitId++, unitDataId, team, owner != null ? ServerUnit.UnitType.Pet : ServerUnit.UnitType.Normal);
+            unit.owner = owner;
+            unit.direction = direction;
+            unit.unitLevel = level;
+            unit.SetCell(cell);
+            units.Add(unit);
+            SendGameEvent(new GameUnitEvent(GameEventType.UnitCreated, unit));
+            return unit;
+        }
+
+        public void CheckAndApplySpawnUnit(ServerUnit user, ServerUnit spawned)
+        {
+            foreach (var buff in user.GetBuffs().ToArray())
+                buff.CheckAndApplySpawnUnits(spawned);
+        }
+
+        /// <summary>The owner's grenades go off: each dies and its death card is played.</summary>
+        public void CheckGrenades(ServerUnit owner)
+        {
+            foreach (var unit in units.FindAll(u => u.owner == owner && u.IsGrenade() && !u.IsDead()))
+                unit.Kill(null);
+            if (_serverLogic != null)
+                _serverLogic.ProcessDeaths(null);
+        }
+
+        public void SendGameEvent(GameEvent e)
+        {
+            if (questEventManager != null)
+                questEventManager.OnGameEvent(e);
+            if (_serverLogic != null)
+                _serverLogic.OnGameEvent(e);
+        }
+
+        public void Save(BinaryWriter writer)
+        {
+            writer.Write(_nextUnitId);
+            var cells = new List<CellData>(map.cells);
+            writer.Write(cells.Count);
+            foreach (var cell in cells) cell.Save(writer);
+            writer.Write(units.Count);
+            foreach (var unit in units) unit.Save(writer);
+        }
+
+        public void Load(BinaryReader reader, byte format)
+        {
+            map = new CellMapData();
+            units.Clear();
+            _nextUnitId = reader.ReadInt32();
+            for (int n = reader.ReadInt32(); n > 0; n--) map.Add(CellData.Load(reader));
+            var owners = new Dictionary<ServerUnit, int>();
+            for (int n = reader.ReadInt32(); n > 0; n--)
+            {
+                int ownerId;
+                var unit = ServerUnit.Load(reader, this, out ownerId);
+                units.Add(unit);
+                owners[unit] = ownerId;
+            }
+            foreach (var pair in owners)
+                pair.Key.owner = FindUnit(pair.Value);
+        }
+    }
+}
