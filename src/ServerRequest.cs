@@ -329,7 +329,7 @@ public class ServerRequest : SingletonCrossScene<ServerRequest>, IPhotonListener
                 }
 		_serverGameLogic = new ServerGameLogic(missionData, false);
         _serverGameLogic.RegisterUser(new LocalUser(), true);
-        _serverGameLogic.RegisterUser(new LocalUser(), false);
+        _serverGameLogic.RegisterUser(new AIUser(_serverGameLogic), false);
 		_serverGameLogic.EndRegistration();
 
 		string path = "/Export/" + ApplicationWrapper.loadedLevelName;

@@ -21,8 +21,9 @@ namespace SelroVan
         /// </summary>
         private int _team = 0;
 
-        public AIUser()
+        public AIUser(ServerGameLogic serverLogic)
         {
+            _serverLogic = serverLogic;
         }
 
         public override AccountData GetAccountData()

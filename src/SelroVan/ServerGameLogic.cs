@@ -13,7 +13,7 @@ namespace SelroVan
 {
     /// <summary>
     /// Runs one battle for its users (one per team, in registration order). Turn order: the live movable
-    /// unit with the least effort goes next (ties: lower team, then lower id) and everyone's effort drops
+    /// unit with the least effort goes next (ties: the one that waited longest, then lower team, then lower id) and everyone's effort drops
     /// by its effort. A turn gives ACTIONS_PER_TURN action points and draws CARDS_PER_TURN cards; each
     /// card played or cards dropped cost one point and add the card's effort. A unit that ends its turn
     /// with points left and a loaded overwatch weapon fires it once at the first enemy that moves into
@@ -497,7 +497,7 @@ namespace SelroVan
                 unit.CheckAndApplyBuffs(Buff.EventType.UnitTurn);
                 ApplyStatuses(unit, Status.Type.UnitStartTurn);
                 ProcessDeaths(null);
-                _unitTurnIndex++;
+                unit.lastTurnIndex = ++_unitTurnIndex;
                 _level.SendGameEvent(new GameUnitEvent(GameEventType.UnitPreparedForTurn, unit));
                 if (unit.IsDead() || _isGameEnded)
                     continue;
@@ -510,6 +510,7 @@ namespace SelroVan
         {
             var queue = _level.units.FindAll(u => !u.IsDead() && u.IsMovable() && _users.ContainsKey(u.team));
             queue.Sort((a, b) => a.GetEffort() != b.GetEffort() ? a.GetEffort().CompareTo(b.GetEffort())
+                : a.lastTurnIndex != b.lastTurnIndex ? a.lastTurnIndex.CompareTo(b.lastTurnIndex)
                 : a.team != b.team ? a.team.CompareTo(b.team) : a.id.CompareTo(b.id));
             return queue;
         }

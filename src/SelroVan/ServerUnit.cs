@@ -52,6 +52,8 @@ namespace SelroVan
         public int deathCardValue;
         public bool isAggred;
         public bool onOverwatch;
+        /// <summary>Index of the unit's last turn: of units with equal effort the one that waited longest goes first.</summary>
+        public int lastTurnIndex;
         /// <summary>The unit that dealt the killing blow, or null.</summary>
         public ServerUnit killer;
 
@@ -328,6 +330,7 @@ namespace SelroVan
             writer.Write(deathCardValue);
             writer.Write(isAggred);
             writer.Write(onOverwatch);
+            writer.Write(lastTurnIndex);
             writer.Write(_cell.i);
             writer.Write(_cell.j);
             writer.Write(_effort);
@@ -368,6 +371,7 @@ namespace SelroVan
             unit.deathCardValue = reader.ReadInt32();
             unit.isAggred = reader.ReadBoolean();
             unit.onOverwatch = reader.ReadBoolean();
+            unit.lastTurnIndex = reader.ReadInt32();
             unit.SetCell(level.map.GetCellData(reader.ReadInt32(), reader.ReadInt32()));
             unit._effort = reader.ReadInt32();
             unit._rage = reader.ReadInt32();

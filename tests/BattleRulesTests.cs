@@ -1,0 +1,221 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using SelroVan;
+using SelroVan.AI;
+using SelroVan.Events;
+using SelroVan.GameData;
+using SelroVan.GameOperations;
+using SelroVan.Operations;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Battles on the shipped levels, played as ServerRequest's offline path plays them: each request
+/// runs on the ServerGameLogic, the events go to the users.</summary>
+public class BattleRulesTests : EngineTest
+{
+    class Player : AbstractUser
+    {
+        public readonly List<AbstractEvent> events = new List<AbstractEvent>();
+        public AccountData account;
+        public override AccountData GetAccountData() { return account; }
+        public override void SendServerEvent(AbstractEvent e) { events.Add(e); }
+        public override bool IsAi() { return account == null; }
+        public T Last<T>() where T : AbstractEvent { return events.OfType<T>().LastOrDefault(); }
+    }
+
+    Player human, enemy;
+    ServerGameLogic logic;
+    LevelData level;
+
+    ServerGameLogic Battle(string scene, int missionId, Stream saved = null)
+    {
+        GameDataManager.CheckDataIsLoaded();
+        logic = new ServerGameLogic(MissionsDB.Get(missionId), false);
+        logic.RegisterUser(human = new Player { account = new AccountData() }, true);
+        logic.RegisterUser(enemy = new Player(), false);
+        logic.EndRegistration();
+        logic.Init(File("Export/" + scene), File("Export/" + scene + "_events"), 0, saved);
+        level = logic.GetLevel();
+        Run(new ClientReadyRequest());
+        logic.Start();
+        return logic;
+    }
+
+    static Stream File(string path) { return new MemoryStream(Resources.Load<TextAsset>(path).bytes); }
+    AbstractResponse Run(AbstractGameOperation op) { return op.Execute(logic); }
+    ServerUnit Unit(int i, int j) { return level.FindUnit(level.map.GetCellData(i, j)); }
+
+    AbstractResponse Use(ServerUnit u, int index, byte action, int i = -1, int j = -1, int dir = -1, int slot = 0)
+    {
+        var card = u.GetCard(index);
+        return Run(new UseCardRequest { unitId = u.id, cardIndex = index, cardId = card != null ? card.id : 0, action = action, targetCellI = i, targetCellJ = j, moveDirection = dir, equipSlot = slot, qtePercent = 0 });
+    }
+
+    [Fact]
+    public void TutorialTurnMoveWithFacingEquipAndRefusals()
+    {
+        Battle("Tutorial", 100);
+        Assert.Equal(0, human.Last<GameReadyEvent>().team);
+        Assert.Equal(1, enemy.Last<GameReadyEvent>().team);
+        Assert.Equal(2, human.events.OfType<SpawnedUnitEvent>().Count());
+        var hero = Unit(0, 0);
+        var cultist = Unit(0, 4);
+        Assert.Equal(hero.id, human.Last<UnitTurnEvent>().unitId);
+        Assert.Equal(new[] { 7, 1 }, hero.GetCardsIdsFromHand());
+
+        Assert.IsNotType<UseCardResponse>(Use(hero, 0, 1, 0, 4));           // onto the cultist's cell
+        Assert.IsType<UseCardResponse>(Use(hero, 0, 1, 0, 2, (int)ServerUnit.Direction.Right));
+        Assert.Same(hero, Unit(0, 2));
+        Assert.Equal(ServerUnit.Direction.Right, hero.direction);
+        Use(hero, 0, 3, slot: 0);                                          // equip the bolt pistol
+        Assert.Equal(6, hero.GetEquipment()[0].ammoCapacity);
+        Assert.Equal(0, hero.GetActionsCount());
+        Assert.IsNotType<UseCardResponse>(Use(hero, 6, 2, 0, 4));          // no action points left
+        Assert.Equal(cultist.maxHealth, cultist.health);
+
+        Run(new EndTurnRequest());
+        Assert.Equal(cultist.id, human.Last<UnitTurnEvent>().unitId);
+        Assert.Same(cultist, logic.GetCurrentUnit());
+    }
+
+    [Fact]
+    public void CardsOfEachActionTypeOverTheirAreasAndDroppingTwoCards()
+    {
+        Battle("Tutorial", 100);
+        var hero = Unit(0, 0);
+        var cultist = Unit(0, 4);
+        hero.AddActionPoints(10);
+        hero.health -= 6;
+        hero.GetHand().Clear();
+        hero.AddCards(new[] { 25, 10, 11, 23, 17, 19 });
+        hero.SetCell(level.map.GetCellData(0, 3));
+
+        Use(hero, 0, 3, slot: 1);                        // storm shield into slot 1, then raised
+        Use(hero, 7, 2, 0, 3);
+        Assert.Equal(2, hero.defencePoints);
+        Use(hero, 0, 2, 0, 3);                           // stimulant heals 4
+        Assert.Equal(hero.maxHealth - 2, hero.health);
+        int effort = hero.GetEffort();
+        Use(hero, 0, 2, 0, 3);                           // combat focus
+        Assert.Equal(effort - 2, hero.GetEffort());
+        Use(hero, 0, 2, 0, 3);                           // battle fury
+        Assert.Equal(20, (int)hero.GetRagePercent());
+        Use(hero, 0, 2, 0, 4);                           // serrated strike: a bleeding status on the cultist
+        Assert.Single(cultist.GetStatuses());
+
+        Assert.IsNotType<UseCardResponse>(Use(hero, 0, 2, 0, 4));   // frag grenade: the cultist is too close
+        Assert.IsType<UseCardResponse>(Use(hero, 0, 2, 2, 4));
+        var grenade = level.units.Single(u => u.IsGrenade());
+        Assert.Same(hero, grenade.owner);
+        Assert.Equal(20, grenade.deathCard.id);
+
+        hero.AddCards(new[] { 14, 3, 7 });
+        Use(hero, 0, 2, 0, 3);                           // auspex scan draws two
+        Assert.Equal(4, hero.GetHand().Count);
+        var deck = hero.GetDeck().Take(2).Select(c => c.id).ToArray();
+        Run(new DropCardsRequest { cardsToDrop = new[] { 0, 1 } });
+        Assert.Equal(deck, human.Last<CardsDroppedEvent>().cardsDrawed);
+        Assert.Equal(4, hero.GetHand().Count);
+    }
+
+    [Fact]
+    public void OverwatchFiresInTheEnemysTurn()
+    {
+        Battle("Tutorial", 100);
+        var hero = Unit(0, 0);
+        var cultist = Unit(0, 4);
+        hero.GetHand()[1] = CardsDB.Get(4);               // a bolter: 4 damage, 30% more on overwatch
+        Use(hero, 1, 3, slot: 0);
+        Run(new EndTurnRequest());                       // one point left: the hero watches
+        Assert.True(hero.onOverwatch);
+
+        cultist.GetHand()[1] = CardsDB.Get(7);
+        Use(cultist, 1, 1, 1, 3, (int)ServerUnit.Direction.Left);
+        var fired = human.Last<CardUsedEvent>().triggeredEvents.OfType<OverwatchUsedEvent>().Single();
+        Assert.Equal(hero.id, fired.cardUsedEvent.unitId);
+        Assert.Equal(3, fired.currentAmmoCapacity);
+        Assert.Equal(cultist.maxHealth - 5, cultist.health);
+        Assert.False(hero.onOverwatch);
+    }
+
+    [Fact]
+    public void TheAiPlaysItsTurnThroughTheBrain()
+    {
+        Battle("Tutorial", 100);
+        var cultist = Unit(0, 4);
+        Run(new EndTurnRequest());
+        var brain = new Brain(level);
+        brain.SetUnit(cultist);
+        for (int n = 0; n < 10 && logic.GetCurrentUnit() == cultist; n++)
+            Run(brain.Think(false));
+        Assert.Contains(human.events.OfType<CardUsedEvent>(), e => e.unitId == cultist.id && e.action == 1);
+        Assert.True(cultist.GetCell().j < 4);            // it came closer to the hero
+        Assert.Same(Unit(0, 0), logic.GetCurrentUnit());
+    }
+
+    [Fact]
+    public void ReachingTheExitCompletesTheChallengeAndKillingAllWinsWithTheReward()
+    {
+        Battle("Chapter1_Mission1", 1);
+        var hero = Unit(0, 0);
+        hero.GetHand().Clear();
+        hero.AddCards(new[] { 8, 7 });
+        Use(hero, 0, 1, 5, 0);
+        Use(hero, 0, 1, 6, 0);
+        var challenge = level.questEventManager.GetEvents()[0];
+        Assert.True(challenge.IsComplete());
+        Assert.False(logic.IsGameEnded());
+
+        foreach (var u in level.units.Where(u => u.team == 1)) u.Kill(hero);
+        logic.ProcessDeaths(hero);
+        var reward = human.Last<MissionCompletedEvent>().reward;
+        Assert.Equal(new[] { 38 }, reward.completedChallenges);
+        Assert.Equal(100, reward.cash.Sum() - 20);
+        Assert.Equal(0, human.Last<GameEndedEvent>().winnerTeamId);
+        Assert.Null(enemy.Last<MissionCompletedEvent>());
+    }
+
+    [Fact]
+    public void HeroDeathLosesTheMissionAndTheHeroRevivesOnce()
+    {
+        Battle("Tutorial", 100);
+        var hero = Unit(0, 0);
+        hero.Damage(100, Unit(0, 4), null);
+        logic.ProcessDeaths(null);
+        Assert.Equal(1, human.Last<GameEndedEvent>().winnerTeamId);
+        Assert.True(level.questEventManager.IsLoseMission());
+
+        Run(new ReviveMainHeroRequest());
+        Assert.False(logic.IsGameEnded());
+        Assert.Equal(hero.maxHealth, hero.health);
+        Assert.Same(hero, Unit(0, 0));
+        hero.Kill(null);
+        logic.ProcessDeaths(null);
+        Assert.False(logic.ReviveHero());
+    }
+
+    [Fact]
+    public void SaveRestoreRestartAndAbort()
+    {
+        Battle("Tutorial", 100);
+        var hero = Unit(0, 0);
+        Use(hero, 0, 1, 2, 0, (int)ServerUnit.Direction.Up);
+        var saved = GameUtils.CreateSaveGame(logic);
+        Run(new AbortGameRequest());
+        Assert.True(logic.IsGameEnded());
+
+        Battle("Tutorial", 100, new MemoryStream(saved));
+        var restored = Unit(2, 0);
+        Assert.Equal(hero.id, restored.id);
+        Assert.Equal(ServerUnit.Direction.Up, restored.direction);
+        Assert.Equal(new[] { 1 }, restored.GetCardsIdsFromHand());
+        Assert.Same(restored, logic.GetCurrentUnit());
+        Assert.Equal(1, restored.GetActionsCount());
+
+        Run(new RestartGameRequest());
+        Assert.True(logic.IsGameEnded());
+        Battle("Tutorial", 100);
+        Assert.Equal(hero.id, Unit(0, 0).id);
+    }
+}
