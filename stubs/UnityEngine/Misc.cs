@@ -11,6 +11,10 @@ namespace UnityEngine
     public static class SystemInfo
     {
         public static string deviceModel => "PC";
+        public static string deviceName => Environment.MachineName;
+        /// <summary>The same on every run on this machine for this user: a hash of their names.</summary>
+        public static string deviceUniqueIdentifier => Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(
+            System.Text.Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName))).ToLowerInvariant();
         public static string operatingSystem => RuntimeInformation.OSDescription;
         public static int processorCount => Environment.ProcessorCount;
         public static string processorType => RuntimeInformation.ProcessArchitecture.ToString();

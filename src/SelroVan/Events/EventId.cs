@@ -32,6 +32,7 @@ namespace SelroVan.Events
         TurnTimeEnded,
         TurnTimerStarted,
         PlayerReservedQteTime,
-        AchievementEvent
+        AchievementEvent,
+        Disconnect
     }
 }
