@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Plays Unity's part for the game: registers the scenes, starts at LaunchGameScene and runs frames at a fixed
+/// step, taking typed commands from standard input between frames.
+/// </summary>
+public static partial class Program
+{
+    const float Step = 1f / 30f;
+
+    static readonly Queue<string> s_Commands = new Queue<string>();
+    static bool s_InputEnded;
+
+    /// <summary>The scenes the game loads (host/Scenes.cs).</summary>
+    static partial void RegisterScenes(bool offline);
+
+    public static void Main(string[] args)
+    {
+        bool offline = args.Contains("--offline");
+        Constants.IS_OFFLINE_BUILD = offline;
+        Screen.SetResolution(1280, 720, false);
+        RegisterScenes(offline);
+        SceneManager.LoadScene("LaunchGameScene");
+
+        new Thread(ReadInput) { IsBackground = true }.Start();
+        float waitUntil = 0f;
+        while (true)
+        {
+            string command = null;
+            lock (s_Commands)
+            {
+                if (Time.time >= waitUntil && s_Commands.Count > 0) command = s_Commands.Dequeue();
+                else if (s_Commands.Count == 0 && s_InputEnded) return;
+            }
+            if (command == null)
+            {
+                Engine.Step(Step);
+                if (Time.time >= waitUntil) Thread.Sleep((int)(Step * 1000));
+                continue;
+            }
+            string[] words = command.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) continue;
+            string rest = words.Length > 1 ? words[1] : "";
+            Console.WriteLine("> " + command.Trim());
+            try
+            {
+                switch (words[0])
+                {
+                    case "quit": return;
+                    case "wait": waitUntil = Time.time + float.Parse(rest); break;
+                    case "show": Show(); break;
+                    case "click": UICamera.Click(Find(rest)); break;
+                    case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); break;
+                    case "tap": Tap(rest.Split(' ')); break;
+                    case "type": Type(rest); break;
+                    default: Console.WriteLine("commands: click NAME-OR-PATH, tap X Y, key KEYCODE, type NAME TEXT, wait SECONDS, show, quit"); break;
+                }
+            }
+            catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
+            {
+                Console.WriteLine("? " + e.Message);
+            }
+        }
+    }
+
+    static void ReadInput()
+    {
+        string line;
+        while ((line = Console.ReadLine()) != null) lock (s_Commands) s_Commands.Enqueue(line);
+        lock (s_Commands) s_InputEnded = true;
+    }
+
+    static GameObject Find(string nameOrPath)
+    {
+        GameObject go = GameObject.Find(nameOrPath);
+        if (go == null) throw new ArgumentException("no active object " + nameOrPath);
+        return go;
+    }
+
+    /// <summary>A tap at a screen point: the pointer moves there and the left button goes down and up.</summary>
+    static void Tap(string[] xy)
+    {
+        Input.mousePosition = new Vector3(float.Parse(xy[0]), float.Parse(xy[1]), 0f);
+        Input.ClickMouseButton(0);
+    }
+
+    /// <summary>Types the text into the named input field and submits it.</summary>
+    static void Type(string rest)
+    {
+        string[] words = rest.Split(' ', 2);
+        UIInput input = Find(words[0]).GetComponent<UIInput>() ?? throw new ArgumentException(words[0] + " is not an input field");
+        input.isSelected = true;
+        input.value = words.Length > 1 ? words[1] : "";
+        input.Submit();
+    }
+
+    /// <summary>The active scene's name, then its active labels, buttons and toggles under the objects holding them.</summary>
+    static void Show()
+    {
+        Console.WriteLine("[" + SceneManager.GetActiveScene().name + "]");
+        foreach (GameObject root in Engine.RootObjects()) Show(root.transform, 1);
+    }
+
+    static bool Show(Transform t, int depth, List<string> pending = null)
+    {
+        if (!t.gameObject.activeInHierarchy) return false;
+        string line = new string(' ', depth * 2) + t.name;
+        UILabel label = t.GetComponent<UILabel>();
+        UIToggle toggle = t.GetComponent<UIToggle>();
+        if (label != null) line += ": \"" + label.text + "\"";
+        if (t.GetComponent<UIButton>() != null) line += " [button]";
+        if (toggle != null) line += toggle.value ? " [x]" : " [ ]";
+        List<string> path = new List<string>(pending ?? new List<string>()) { line };
+        bool shown = label != null || toggle != null || t.GetComponent<UIButton>() != null;
+        if (shown)
+        {
+            path.ForEach(Console.WriteLine);
+            path.Clear();
+        }
+        foreach (Transform child in t)
+            if (Show(child, depth + 1, path)) { shown = true; path.Clear(); }
+        return shown;
+    }
+}
