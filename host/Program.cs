@@ -99,7 +99,7 @@ public static partial class Program
         input.Submit();
     }
 
-    /// <summary>The active scene's name, then its active labels, buttons and toggles under the objects holding them.</summary>
+    /// <summary>The active scene's name, then its active labels, buttons and toggles (and images) under the objects holding them.</summary>
     static void Show()
     {
         Console.WriteLine("[" + SceneManager.GetActiveScene().name + "]");
@@ -110,13 +110,15 @@ public static partial class Program
     {
         if (!t.gameObject.activeInHierarchy) return false;
         string line = new string(' ', depth * 2) + t.name;
-        UILabel label = t.GetComponent<UILabel>();
-        UIToggle toggle = t.GetComponent<UIToggle>();
-        if (label != null) line += ": \"" + label.text + "\"";
-        if (t.GetComponent<UIButton>() != null) line += " [button]";
-        if (toggle != null) line += toggle.value ? " [x]" : " [ ]";
+        // TryGetComponent: a placeholder object's GetComponent would add what it lacks
+        bool isLabel = t.TryGetComponent(out UILabel label), isButton = t.TryGetComponent(out UIButton button), isToggle = t.TryGetComponent(out UIToggle toggle);
+        if (isLabel) line += ": \"" + label.text + "\"";
+        bool isImage = t.TryGetComponent(out UITexture texture) && texture.mainTexture != null;
+        if (isImage) line += " (image " + texture.mainTexture.name + ")";
+        if (isButton) line += " [button]";
+        if (isToggle) line += toggle.value ? " [x]" : " [ ]";
         List<string> path = new List<string>(pending ?? new List<string>()) { line };
-        bool shown = label != null || toggle != null || t.GetComponent<UIButton>() != null;
+        bool shown = isLabel || isButton || isToggle || isImage;
         if (shown)
         {
             path.ForEach(Console.WriteLine);

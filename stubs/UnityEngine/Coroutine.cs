@@ -89,7 +89,9 @@ namespace UnityEngine
             while (!m_Done)
             {
                 IEnumerator top = m_Stack.Peek();
-                if (!top.MoveNext())
+                bool more = top.MoveNext();
+                if (m_Done) return; // the routine stopped itself (e.g. by deactivating its object)
+                if (!more)
                 {
                     m_Stack.Pop();
                     if (m_Stack.Count == 0) { Stop(); return; }
