@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
-using System.IO;
-using System.Linq;
+using SelroVan.GameData;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -79,10 +78,11 @@ public static class Scenes
         foreach (string loading in new[] { "LoadingScreen", "PvpLoadingScreen" })
             SceneManager.Register(loading, () => Placeholders.Mark(Label(loading, null, "Loading...")));
 
-        // The missions' scenes (their battle's objects come with the battle).
-        foreach (string scene in ApplicationWrapper.Scenes.Where(s => s.Contains("/Levels")))
+        // The missions' scenes, as the game data names them (their battle's objects come with the battle).
+        GameDataManager.CheckDataIsLoaded();
+        foreach (MissionData mission in MissionsDB.Iterator())
         {
-            string name = Path.GetFileNameWithoutExtension(scene);
+            string name = mission.sceneName;
             SceneManager.Register(name, () => Placeholders.Mark(New(name, null)));
         }
     }
