@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Text;
 using System.Text.Json;
 
@@ -38,12 +37,12 @@ namespace WarhammerCommon.Protocol
     {
         private static readonly Dictionary<string, Type> _types = new Dictionary<string, Type>();
 
-        /// <summary>Finds every message type of the loaded assemblies.</summary>
+        /// <summary>Finds every message type of the protocol's assembly.</summary>
         public static void Init()
         {
             lock (_types)
             {
-                foreach (Type type in AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()))
+                foreach (Type type in typeof(IMessage).Assembly.GetTypes())
                 {
                     if (typeof(IMessage).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface)
                     {
