@@ -41,7 +41,6 @@ namespace SelroVan
         private bool _isHeroRevived;
         private bool _isGameEnded;
         private int _winnerTeam = -1;
-        private bool _needGenerateGameEndedEvent;
         private bool _registrationEnded;
         private readonly List<int> _collectedRewards = new List<int>();
 
@@ -91,7 +90,6 @@ namespace SelroVan
                 _isHeroRevived = saved.isHeroRevived;
                 _isGameEnded = saved.isGameEnded;
                 _winnerTeam = saved.winnerTeam;
-                _needGenerateGameEndedEvent = saved.needGenerateGameEndedEvent;
                 _unitTurnIndex = reader.ReadInt32();
                 randomNumber = reader.ReadInt32();
                 this.difficulty = reader.ReadInt32();
@@ -117,7 +115,7 @@ namespace SelroVan
             writer.Write(_isHeroRevived);
             writer.Write(_isGameEnded);
             writer.Write(_winnerTeam);
-            writer.Write(_needGenerateGameEndedEvent);
+            writer.Write(_isGameEnded);     // a restored ended battle sends its end again
             writer.Write(_unitTurnIndex);
             writer.Write(randomNumber);
             writer.Write(difficulty);
@@ -163,7 +161,12 @@ namespace SelroVan
         /// <summary>Starts the battle, or resumes a saved one with the unit whose turn it was.</summary>
         public void Start()
         {
-            if (_currentUnit != null && !_currentUnit.IsDead() && !_isGameEnded)
+            if (_isGameEnded)
+            {
+                Send(new GameEndedEvent(_winnerTeam));
+                return;
+            }
+            if (_currentUnit != null && _canUnitTurn && !_currentUnit.IsDead())
             {
                 SendUnitTurn(_currentUnit, new List<CardData>(), 0);
                 return;
