@@ -45,7 +45,7 @@ namespace SelroVan
         public int defencePoints;
         public int movePoints;
         public Direction direction;
-        public AccountData.PlayerUnits playerUnitType;
+        public AccountData.PlayerUnits playerUnitType = AccountData.PlayerUnits.None;
         public Brain.BehaviorType aiBehavior;
         public ServerUnit owner;
         public CardData deathCard;
