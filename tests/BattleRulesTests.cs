@@ -167,8 +167,19 @@ public class BattleRulesTests : EngineTest
         Assert.True(challenge.IsComplete());
         Assert.False(logic.IsGameEnded());
 
-        foreach (var u in level.units.Where(u => u.team == 1)) u.Kill(hero);
+        var enemies = level.units.Where(u => u.team == 1).ToList();
+        enemies[0].Kill(hero);
+        enemies[1].Kill(hero);
+        logic.ProcessDeaths(hero);                       // two kills bring reinforcements from the spawner
+        var reinforcement = Unit(6, 3);
+        Assert.Equal(1, reinforcement.team);
+        enemies[2].Kill(hero);
         logic.ProcessDeaths(hero);
+        Assert.False(logic.IsGameEnded());
+        reinforcement.Kill(hero);
+        logic.ProcessDeaths(hero);
+        var spawn = human.Last<GameEndedEvent>().triggeredEvents.OfType<SpawnEvent>().Single();
+        Assert.Equal(reinforcement.id, spawn.unitId);
         var reward = human.Last<MissionCompletedEvent>().reward;
         Assert.Equal(new[] { 38 }, reward.completedChallenges);
         Assert.Equal(100, reward.cash.Sum() - 20);

@@ -1,12 +1,25 @@
 using System.Collections.Generic;
 using System.IO;
+using SelroVan.AI;
+using SelroVan.Events;
 using SelroVan.GameEvents;
 using SelroVan.QuestEvents;
 
 namespace SelroVan.GameData
 {
     /// <summary>
-    /// The battle board: cells, units and quests. On the server it belongs to a ServerGameLogic and
+    /// A spawner: the cells it puts units on and the units it brings when a quest sets it off; a unit
+    /// is { unit data id, team, level, AI behaviour, deck card ids... }.
+    /// </summary>
+    public class SpawnerData
+    {
+        public string questObjectId = "";
+        public List<int[]> cells = new List<int[]>();
+        public List<int[]> units = new List<int[]>();
+    }
+
+    /// <summary>
+    /// The battle board: cells, units, spawners and quests. On the server it belongs to a ServerGameLogic and
     /// passes every game event to the quests and to the logic.
     /// </summary>
     public class LevelData
@@ -20,6 +33,7 @@ namespace SelroVan.GameData
 
         public CellMapData map = new CellMapData();
         public List<ServerUnit> units = new List<ServerUnit>();
+        public List<SpawnerData> spawners = new List<SpawnerData>();
         public QuestEventManager questEventManager;
         public readonly bool isServerSide;
         private readonly ServerGameLogic _serverLogic;
@@ -83,6 +97,30 @@ namespace SelroVan.GameData
             return unit;
         }
 
+        /// <summary>Brings the spawner's units, each onto the first free spawner cell from its own index on.</summary>
+        public void Spawn(int spawnerId)
+        {
+            var spawner = spawners[spawnerId];
+            for (int unitIndex = 0; unitIndex < spawner.units.Count; unitIndex++)
+            {
+                for (int n = 0; n < spawner.cells.Count; n++)
+                {
+                    int cellIndex = (unitIndex + n) % spawner.cells.Count;
+                    var cell = map.GetCellData(spawner.cells[cellIndex][0], spawner.cells[cellIndex][1]);
+                    if (cell == null || cell.isBusy)
+                        continue;
+                    var data = spawner.units[unitIndex];
+                    var unit = SpawnUnit(null, data[0], data[1], cell, ServerUnit.Direction.Down, data[2]);
+                    unit.aiBehavior = (Brain.BehaviorType)data[3];
+                    for (int c = 4; c < data.Length; c++)
+                        unit.GetDeck().Add(CardsDB.Get(data[c]));
+                    if (_serverLogic != null)
+                        _serverLogic.AddTriggeredEvent(new SpawnEvent(unit.id, 0, unit.unitLevel, spawnerId, cellIndex, unitIndex, cell.i, cell.j));
+                    break;
+                }
+            }
+        }
+
         public void CheckAndApplySpawnUnit(ServerUnit user, ServerUnit spawned)
         {
             foreach (var buff in user.GetBuffs().ToArray())
@@ -114,6 +152,35 @@ namespace SelroVan.GameData
             foreach (var cell in cells) cell.Save(writer);
             writer.Write(units.Count);
             foreach (var unit in units) unit.Save(writer);
+            writer.Write(spawners.Count);
+            foreach (var spawner in spawners)
+            {
+                writer.Write(spawner.questObjectId);
+                WriteArrays(writer, spawner.cells);
+                WriteArrays(writer, spawner.units);
+            }
+        }
+
+        private static void WriteArrays(BinaryWriter writer, List<int[]> arrays)
+        {
+            writer.Write(arrays.Count);
+            foreach (var array in arrays)
+            {
+                writer.Write(array.Length);
+                foreach (var value in array) writer.Write(value);
+            }
+        }
+
+        private static List<int[]> ReadArrays(BinaryReader reader)
+        {
+            var arrays = new List<int[]>();
+            for (int n = reader.ReadInt32(); n > 0; n--)
+            {
+                var array = new int[reader.ReadInt32()];
+                for (int k = 0; k < array.Length; k++) array[k] = reader.ReadInt32();
+                arrays.Add(array);
+            }
+            return arrays;
         }
 
         public void Load(BinaryReader reader, byte format)
@@ -132,6 +199,9 @@ namespace SelroVan.GameData
             }
             foreach (var pair in owners)
                 pair.Key.owner = FindUnit(pair.Value);
+            spawners.Clear();
+            for (int n = reader.ReadInt32(); n > 0; n--)
+                spawners.Add(new SpawnerData { questObjectId = reader.ReadString(), cells = ReadArrays(reader), units = ReadArrays(reader) });
         }
     }
 }

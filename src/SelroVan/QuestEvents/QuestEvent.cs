@@ -179,11 +179,12 @@ namespace SelroVan.QuestEvents
 
     /// <summary>
     /// What a completed quest does: WinMission [team], LoseMission, Reward [rewardId] (a challenge's
-    /// reward, paid with the mission), Message [characterId] with the text id, ActivateEvent [eventIndex].
+    /// reward, paid with the mission), Message [characterId] with the text id, ActivateEvent [eventIndex],
+    /// SpawnUnits [spawnerId].
     /// </summary>
     public class QuestEffect
     {
-        public enum Type { WinMission, LoseMission, Reward, Message, ActivateEvent }
+        public enum Type { WinMission, LoseMission, Reward, Message, ActivateEvent, SpawnUnits }
 
         public Type type;
         public int[] parameters;
@@ -227,6 +228,10 @@ namespace SelroVan.QuestEvents
                 case Type.LoseMission: quests.LostMission(); break;
                 case Type.Message: level.SendGameEvent(new GameMessageEvent(parameters[0], text)); break;
                 case Type.ActivateEvent: quests.SetEventActive(parameters[0], true); break;
+                case Type.SpawnUnits:
+                    level.Spawn(parameters[0]);
+                    level.SendGameEvent(new GameEventWithValue(GameEventType.SpawnUnits, parameters[0]));
+                    break;
             }
         }
 
@@ -239,7 +244,7 @@ namespace SelroVan.QuestEvents
 
         public void ChechForPossibleErrors()
         {
-            if ((type == Type.WinMission || type == Type.Reward || type == Type.ActivateEvent) && parameters.Length < 1)
+            if (type != Type.LoseMission && parameters.Length < 1)
                 Log.Error("Quest effect " + type + " needs a parameter");
         }
     }
