@@ -80,7 +80,7 @@ public class BattleRulesTests : EngineTest
     }
 
     [Fact]
-    public void CardsOfEachActionTypeOverTheirAreasAndDroppingTwoCards()
+    public void CardsOfEachActionTypeEquipReloadAndDroppingTwoCards()
     {
         Battle("Tutorial", 100);
         var hero = Unit(0, 0);
@@ -109,6 +109,15 @@ public class BattleRulesTests : EngineTest
         var grenade = level.units.Single(u => u.IsGrenade());
         Assert.Same(hero, grenade.owner);
         Assert.Equal(20, grenade.deathCard.id);
+
+        hero.AddCards(new[] { 1, 1 });                   // bolt pistols: one equipped and fired, one to reload
+        Use(hero, 0, 3, slot: 0);
+        Use(hero, 6, 2, 0, 4);
+        Assert.Equal(cultist.maxHealth - 3, cultist.health);
+        hero.GetEquipment()[0].ammoCapacity = 0;
+        Assert.IsNotType<UseCardResponse>(Use(hero, 6, 2, 0, 4));   // out of ammo
+        Use(hero, 0, 4, slot: 0);
+        Assert.Equal(6, hero.GetEquipment()[0].ammoCapacity);
 
         hero.AddCards(new[] { 14, 3, 7 });
         Use(hero, 0, 2, 0, 3);                           // auspex scan draws two
