@@ -7,6 +7,7 @@ using SelroVan.Events;
 using SelroVan.GameData;
 using SelroVan.GameOperations;
 using SelroVan.Operations;
+using SelroVan.QuestEvents;
 using UnityEngine;
 using Xunit;
 
@@ -237,5 +238,84 @@ public class BattleRulesTests : EngineTest
         Assert.True(logic.IsGameEnded());
         Battle("Tutorial", 100);
         Assert.Equal(hero.id, Unit(0, 0).id);
+    }
+
+    /// <summary>The shipped levels are what the game's own save code writes for these boards.</summary>
+    [Fact]
+    public void ShippedLevelFilesAreWrittenByTheGamesSaveCode()
+    {
+        GameDataManager.CheckDataIsLoaded();
+        // Tutorial: 5x6, a crate at (2,2); the hero at (0,0) facing up, a cultist at (0,4) facing down.
+        var level = Board(5, 6, 2, 2);
+        Add(level, 1, 0, 0, 0, ServerUnit.Direction.Up, AccountData.PlayerUnits.Hero, Brain.BehaviorType.Agressive, 7, 1, 10, 14, 11, 8, 7, 1, 25, 24);
+        Add(level, 23, 1, 0, 4, ServerUnit.Direction.Down, AccountData.PlayerUnits.None, Brain.BehaviorType.Agressive, 3, 7, 3, 7, 3, 7);
+        var quests = new QuestEventManager(null, level);
+        var win = new QuestEvent(level) { textId = "quest_tutorial_kill", isShowAsObjective = true };
+        win.GetConditions().Add(new QuestCondition(QuestCondition.Type.TeamDead, 1));
+        win.GetEffects().Add(new QuestEffect(QuestEffect.Type.WinMission, 0));
+        quests.AddEvent(win);
+        Write("Tutorial", level, quests);
+
+        // Chapter 1, mission 1: 7x7, crates at (3,3) and (3,4); the hero at (0,0), a chaos marine with a bolter
+        // at (6,6) and two cultists. Challenge 38: reach (6,0); two enemies killed bring a cultist from the
+        // spawner at (6,3)/(5,3); victory: no enemy left.
+        level = Board(7, 7, 3, 3, 3, 4);
+        Add(level, 1, 0, 0, 0, ServerUnit.Direction.Up, AccountData.PlayerUnits.Hero, Brain.BehaviorType.Agressive, 7, 4, 8, 1, 10, 25, 7, 19, 22, 23);
+        Add(level, 3, 1, 6, 6, ServerUnit.Direction.Down, AccountData.PlayerUnits.None, Brain.BehaviorType.Standing, 4, 7, 1, 7, 10, 7);
+        Add(level, 23, 1, 5, 5, ServerUnit.Direction.Left, AccountData.PlayerUnits.None, Brain.BehaviorType.Agressive, 3, 7, 3, 7);
+        Add(level, 23, 1, 0, 6, ServerUnit.Direction.Down, AccountData.PlayerUnits.None, Brain.BehaviorType.Agressive, 3, 7, 3, 7);
+        level.spawners.Add(new SpawnerData { questObjectId = "reinforcements", cells = { new[] { 6, 3 }, new[] { 5, 3 } }, units = { new[] { 23, 1, 1, (int)Brain.BehaviorType.Agressive, 3, 7, 3, 7 } } });
+        quests = new QuestEventManager(null, level);
+        var exit = new QuestEvent(level) { textId = "quest_reach_exit", challengeId = 38, isShowAsObjective = true };
+        exit.GetConditions().Add(new QuestCondition(QuestCondition.Type.UnitInZone, 0, 6, 0, 0));
+        exit.GetEffects().Add(new QuestEffect(QuestEffect.Type.Reward, 12));
+        quests.AddEvent(exit);
+        var reinforce = new QuestEvent(level) { textId = "quest_kill_two" };
+        reinforce.GetConditions().Add(new QuestCondition(QuestCondition.Type.KillUnits, 1, 2));
+        reinforce.GetEffects().Add(new QuestEffect(QuestEffect.Type.SpawnUnits, 0));
+        quests.AddEvent(reinforce);
+        win = new QuestEvent(level) { textId = "quest_kill_all" };
+        win.GetConditions().Add(new QuestCondition(QuestCondition.Type.TeamDead, 1));
+        win.GetEffects().Add(new QuestEffect(QuestEffect.Type.WinMission, 0));
+        quests.AddEvent(win);
+        Write("Chapter1_Mission1", level, quests);
+    }
+
+    static ServerUnit Add(LevelData level, int dataId, int team, int i, int j, ServerUnit.Direction dir, AccountData.PlayerUnits pu, Brain.BehaviorType ai, params int[] deck)
+    {
+        var u = level.SpawnUnit(null, dataId, team, level.map.GetCellData(i, j), dir, 1);
+        u.playerUnitType = pu;
+        u.aiBehavior = ai;
+        var cards = new List<CardData>();
+        foreach (var c in deck) cards.Add(CardsDB.Get(c));
+        u.SetDeck(cards);
+        return u;
+    }
+
+    /// <summary>Compares with the shipped files, or rewrites them when LEVEL_FILES_DIR names their folder.</summary>
+    static void Write(string scene, LevelData level, QuestEventManager quests)
+    {
+        var levelFile = new MemoryStream();
+        var w = new BinaryWriter(levelFile);
+        w.Write(ServerGameLogic.SAVE_FORMAT);
+        level.Save(w);
+        var eventsFile = new MemoryStream();
+        quests.Save(eventsFile);
+        var dir = System.Environment.GetEnvironmentVariable("LEVEL_FILES_DIR");
+        if (!string.IsNullOrEmpty(dir))
+        {
+            System.IO.File.WriteAllBytes(Path.Combine(dir, scene + ".bytes"), levelFile.ToArray());
+            System.IO.File.WriteAllBytes(Path.Combine(dir, scene + "_events.bytes"), eventsFile.ToArray());
+        }
+        Assert.Equal(levelFile.ToArray(), Resources.Load<TextAsset>("Export/" + scene).bytes);
+        Assert.Equal(eventsFile.ToArray(), Resources.Load<TextAsset>("Export/" + scene + "_events").bytes);
+    }
+
+    static LevelData Board(int w, int h, params int[] crates)
+    {
+        var level = new LevelData();
+        for (int i = 0; i < w; i++) for (int j = 0; j < h; j++) level.map.Add(new CellData(i, j));
+        for (int n = 0; n < crates.Length; n += 2) level.map.GetCellData(crates[n], crates[n + 1]).SetBlocker(true, true, false);
+        return level;
     }
 }

@@ -66,7 +66,6 @@ namespace SelroVan
         public ServerUnit GetCurrentUnit() { return _currentUnit; }
         public int GetUnitTurnIndex() { return _unitTurnIndex; }
         public bool IsGameEnded() { return _isGameEnded; }
-        public int GetWinnerTeam() { return _winnerTeam; }
 
         /// <summary>
         /// Builds the level from the level file, or from a saved battle when one is given (its quests

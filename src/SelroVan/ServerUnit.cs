@@ -247,8 +247,6 @@ namespace SelroVan
             CheckAndApplyBuffs(Buff.EventType.RageChanged);
         }
 
-        public void ResetRage() { _rage = 0; }
-
         public void IncreaseDefence(int points, bool checkBuffs)
         {
             defencePoints += points;
