@@ -29,11 +29,11 @@ public class BattleRulesTests : EngineTest
     ServerGameLogic logic;
     LevelData level;
 
-    ServerGameLogic Battle(string scene, int missionId, Stream saved = null)
+    ServerGameLogic Battle(string scene, int missionId, Stream saved = null, AccountData account = null)
     {
         GameDataManager.CheckDataIsLoaded();
         logic = new ServerGameLogic(MissionsDB.Get(missionId), false);
-        logic.RegisterUser(human = new Player { account = new AccountData() }, true);
+        logic.RegisterUser(human = new Player { account = account ?? new AccountData() }, true);
         logic.RegisterUser(enemy = new Player(), false);
         logic.EndRegistration();
         logic.Init(File("Export/" + scene), File("Export/" + scene + "_events"), 0, saved);
@@ -78,6 +78,21 @@ public class BattleRulesTests : EngineTest
         Run(new EndTurnRequest());
         Assert.Equal(cultist.id, human.Last<UnitTurnEvent>().unitId);
         Assert.Same(cultist, logic.GetCurrentUnit());
+    }
+
+    [Fact]
+    public void TheHeroPlaysTheAccountsDeckWithItsUpgrades()
+    {
+        var account = new AccountData();
+        account.GetDeck(AccountData.ArmorType.PowerArmor).cards.Add(new AccountData.DeckCard { cardId = 8, count = 3 });
+        account.upgrades.Add(1);                         // two stimulants more
+        account.upgrades.Add(4);                         // buff 2 (the next slot)
+        account.upgrades.Add(5);                         // a terminator upgrade: not for power armour
+        Battle("Tutorial", 100, account: account);
+        var hero = Unit(0, 0);
+        var cards = hero.GetHand().Concat(hero.GetDeck()).Select(c => c.id).OrderBy(id => id);
+        Assert.Equal(new[] { 8, 8, 8, 10, 10 }, cards);
+        Assert.Single(hero.GetBuffs());
     }
 
     [Fact]

@@ -99,9 +99,30 @@ namespace SelroVan
             }
             var levelReader = new BinaryReader(levelStream);
             _level.Load(levelReader, levelReader.ReadByte());
+            foreach (var unit in _level.units)
+                if (unit.IsMainHero() && _users.ContainsKey(unit.team))
+                    EquipHero(unit, _users[unit.team].GetAccountData());
             if (eventsStream != null)
                 _level.questEventManager.Load(eventsStream);
             _level.questEventManager.PrecalculateAllChallengeRewards();
+        }
+
+        /// <summary>The player's hero plays the account's deck for its armour (shuffled), if it has one, with
+        /// the account's upgrades.</summary>
+        private static void EquipHero(ServerUnit hero, AccountData account)
+        {
+            if (account == null)
+                return;
+            var deck = new List<CardData>();
+            foreach (var card in account.GetDeck(account.selectedArmor).cards)
+                for (int n = 0; n < card.count; n++)
+                    deck.Insert(GameUtils.Random(deck.Count + 1), CardsDB.Get(card.cardId));
+            if (deck.Count > 0)
+            {
+                hero.GetDeck().Clear();
+                hero.GetDeck().AddRange(deck);
+            }
+            GameUtils.ApplyUpgrades(account.selectedArmor, account.upgrades, hero);
         }
 
         public void Save(BinaryWriter writer)
