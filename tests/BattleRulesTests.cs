@@ -142,6 +142,11 @@ public class BattleRulesTests : EngineTest
         Run(new DropCardsRequest { cardsToDrop = new[] { 0, 1 } });
         Assert.Equal(deck, human.Last<CardsDroppedEvent>().cardsDrawed);
         Assert.Equal(4, hero.GetHand().Count);
+
+        Run(new EndTurnRequest());                       // the cultist's turn starts with a bleed
+        Assert.Same(cultist, logic.GetCurrentUnit());
+        Assert.Equal(cultist.maxHealth - 4, cultist.health);
+        Assert.Equal(1, cultist.GetStatuses().Single().duration);
     }
 
     [Fact]
