@@ -41,7 +41,6 @@ namespace SelroVan
         private bool _isHeroRevived;
         private bool _isGameEnded;
         private int _winnerTeam = -1;
-        private bool _needGenerateGameEndedEvent;
         private bool _registrationEnded;
         private readonly List<int> _collectedRewards = new List<int>();
 
@@ -67,7 +66,6 @@ namespace SelroVan
         public ServerUnit GetCurrentUnit() { return _currentUnit; }
         public int GetUnitTurnIndex() { return _unitTurnIndex; }
         public bool IsGameEnded() { return _isGameEnded; }
-        public int GetWinnerTeam() { return _winnerTeam; }
 
         /// <summary>
         /// Builds the level from the level file, or from a saved battle when one is given (its quests
@@ -91,7 +89,6 @@ namespace SelroVan
                 _isHeroRevived = saved.isHeroRevived;
                 _isGameEnded = saved.isGameEnded;
                 _winnerTeam = saved.winnerTeam;
-                _needGenerateGameEndedEvent = saved.needGenerateGameEndedEvent;
                 _unitTurnIndex = reader.ReadInt32();
                 randomNumber = reader.ReadInt32();
                 this.difficulty = reader.ReadInt32();
@@ -102,9 +99,30 @@ namespace SelroVan
             }
             var levelReader = new BinaryReader(levelStream);
             _level.Load(levelReader, levelReader.ReadByte());
+            foreach (var unit in _level.units)
+                if (unit.IsMainHero() && _users.ContainsKey(unit.team))
+                    EquipHero(unit, _users[unit.team].GetAccountData());
             if (eventsStream != null)
                 _level.questEventManager.Load(eventsStream);
             _level.questEventManager.PrecalculateAllChallengeRewards();
+        }
+
+        /// <summary>The player's hero plays the account's deck for its armour (shuffled), if it has one, with
+        /// the account's upgrades.</summary>
+        private static void EquipHero(ServerUnit hero, AccountData account)
+        {
+            if (account == null)
+                return;
+            var deck = new List<CardData>();
+            foreach (var card in account.GetDeck(account.selectedArmor).cards)
+                for (int n = 0; n < card.count; n++)
+                    deck.Insert(GameUtils.Random(deck.Count + 1), CardsDB.Get(card.cardId));
+            if (deck.Count > 0)
+            {
+                hero.GetDeck().Clear();
+                hero.GetDeck().AddRange(deck);
+            }
+            GameUtils.ApplyUpgrades(account.selectedArmor, account.upgrades, hero);
         }
 
         public void Save(BinaryWriter writer)
@@ -117,7 +135,7 @@ namespace SelroVan
             writer.Write(_isHeroRevived);
             writer.Write(_isGameEnded);
             writer.Write(_winnerTeam);
-            writer.Write(_needGenerateGameEndedEvent);
+            writer.Write(_isGameEnded);     // a restored ended battle sends its end again
             writer.Write(_unitTurnIndex);
             writer.Write(randomNumber);
             writer.Write(difficulty);
@@ -163,7 +181,12 @@ namespace SelroVan
         /// <summary>Starts the battle, or resumes a saved one with the unit whose turn it was.</summary>
         public void Start()
         {
-            if (_currentUnit != null && !_currentUnit.IsDead() && !_isGameEnded)
+            if (_isGameEnded)
+            {
+                Send(new GameEndedEvent(_winnerTeam));
+                return;
+            }
+            if (_currentUnit != null && _canUnitTurn && !_currentUnit.IsDead())
             {
                 SendUnitTurn(_currentUnit, new List<CardData>(), 0);
                 return;

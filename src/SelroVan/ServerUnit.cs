@@ -45,7 +45,7 @@ namespace SelroVan
         public int defencePoints;
         public int movePoints;
         public Direction direction;
-        public AccountData.PlayerUnits playerUnitType;
+        public AccountData.PlayerUnits playerUnitType = AccountData.PlayerUnits.None;
         public Brain.BehaviorType aiBehavior;
         public ServerUnit owner;
         public CardData deathCard;
@@ -70,6 +70,7 @@ namespace SelroVan
         private readonly List<Status> _statuses = new List<Status>();
         private readonly List<Buff> _buffs = new List<Buff>();
         private int _changeDepth;
+        private readonly HashSet<int> _upgrades = new HashSet<int>();
 
         public ServerUnit(LevelData level, int id, int unitDataId, int team, UnitType unitType)
         {
@@ -154,6 +155,12 @@ namespace SelroVan
             deathCard = card;
             deathCardValue = value;
             if (card != null && owner != null) _unitType = UnitType.Grenade;
+        }
+
+        /// <summary>False when the upgrade was already applied: an upgrade counts once per unit.</summary>
+        public bool AddUpgrade(int upgradeId)
+        {
+            return _upgrades.Add(upgradeId);
         }
 
         public void AddBuff(Buff buff)
@@ -246,8 +253,6 @@ namespace SelroVan
             _rage = GameUtils.Clamp(_rage + rage, 0, 100);
             CheckAndApplyBuffs(Buff.EventType.RageChanged);
         }
-
-        public void ResetRage() { _rage = 0; }
 
         public void IncreaseDefence(int points, bool checkBuffs)
         {
