@@ -125,6 +125,3 @@ namespace SelroVan.GameEvents
 }
 
 // Namespaces the rules code imports that declare nothing of their own.
-namespace Events {}
-namespace SelroVan.Unity {}
-namespace SelroVan.Users {}
