@@ -123,5 +123,3 @@ namespace SelroVan.GameEvents
         }
     }
 }
-
-// Namespaces the rules code imports that declare nothing of their own.
