@@ -408,6 +408,12 @@ public static class Utils
         return inst;
     }
 
+    /// <summary>The copy keeps the original's own active state.</summary>
+    public static T InstatiateAndParent<T>(T obj, Transform parent) where T : MonoBehaviour
+    {
+        return InstatiateAndParent(obj, parent, obj.gameObject.activeSelf);
+    }
+
     public static GameObject InstatiateAndParentGO(GameObject obj, Transform parent, bool activate)
     {
         GameObject inst = GameObject.Instantiate(obj) as GameObject;
