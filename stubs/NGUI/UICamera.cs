@@ -21,14 +21,16 @@ public class UICamera : MonoBehaviour
     public static GameObject hoveredObject;
     /// <summary>A copy of every delivered event also goes to this object.</summary>
     public static GameObject genericEventHandler;
-    /// <summary>When set, only this object and its children receive input; events for any other object are dropped.</summary>
+    /// <summary>When set, only this object and its children receive input; events for any other object go to it instead.</summary>
     public static GameObject fixedInputHandler;
     public static GameObject lastObjectThatReceivedMessage;
+    /// <summary>The collider of the object last under the pointer (its collider is null when it has none).</summary>
+    public static RaycastHit lastHit;
     static GameObject s_Selected;
     static readonly List<UICamera> s_List = new List<UICamera>();
     static readonly MouseOrTouch s_Mouse = new MouseOrTouch();
 
-    static UICamera() { Engine.ResetHooks += () => { s_List.Clear(); current = null; currentTouch = null; hoveredObject = s_Selected = genericEventHandler = fixedInputHandler = lastObjectThatReceivedMessage = null; onScreenResize = null; }; }
+    static UICamera() { Engine.ResetHooks += () => { s_List.Clear(); current = null; currentTouch = null; hoveredObject = s_Selected = genericEventHandler = fixedInputHandler = lastObjectThatReceivedMessage = null; onScreenResize = null; lastHit = default; }; }
 
     void Awake() { s_List.Add(this); }
     void OnDestroy() { s_List.Remove(this); }
@@ -60,7 +62,7 @@ public class UICamera : MonoBehaviour
     public static void Notify(GameObject go, string funcName, object obj)
     {
         if (!NGUITools.GetActive(go)) return;
-        if (fixedInputHandler != null && !go.transform.IsChildOf(fixedInputHandler.transform)) return;
+        if (fixedInputHandler != null && !go.transform.IsChildOf(fixedInputHandler.transform)) go = fixedInputHandler;
         lastObjectThatReceivedMessage = go;
         go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
         if (genericEventHandler == null || genericEventHandler == go) return;
@@ -111,6 +113,7 @@ public class UICamera : MonoBehaviour
     static void Touch(GameObject go)
     {
         s_Mouse.current = go;
+        lastHit = new RaycastHit { collider = go != null ? go.GetComponent<Collider>() : null };
         currentTouch = s_Mouse;
     }
 }

@@ -1,0 +1,57 @@
+using SelroVan.GameData;
+using UnityEngine;
+using Xunit;
+using TutorialIndex = TutorialManager.TutorialSequence.TutorialIndex;
+
+public class TutorialTests : EngineTest
+{
+    static GameObject New(string name, Transform parent, bool active = true)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        go.SetActive(active);
+        return go;
+    }
+
+    [Fact]
+    public void TheLobbysDeckEditorTutorialLeadsThroughItsClicksAndIsNotRepeated()
+    {
+        ServerRequest.account = new AccountData();
+        var lobby = New("Lobby", null);
+        var screen = New("DeckEditor", lobby.transform, false);
+        var o = new TutorialSetup.LobbyObjects
+        {
+            craftButton = New("Craft", lobby.transform, false),
+            craftScreen = New("CraftScreen", lobby.transform, false).AddComponent<CraftScreen>(),
+            playButton = New("Play", lobby.transform, false),
+            deckButton = New("Deck", lobby.transform),
+            deckEditorScreen = screen,
+            deckGrid = New("DeckGrid", screen.transform),
+            cardsGrid = New("CardsGrid", screen.transform),
+        };
+        GameObject oldCard = New("OldCard", o.deckGrid.transform), newCard = New("NewCard", o.cardsGrid.transform);
+
+        TutorialManager manager = TutorialSetup.ForLobby(lobby.transform, lobby.transform, o);
+        Run(0.1f);
+        HintUI hint = manager.GetHintWindow();
+        Assert.Equal("tutorial_deck_button_0", hint.text.text);
+        UICamera.Click(o.deckButton);
+        screen.SetActive(true); // the deck button's own work
+        Run(0.1f);
+        Assert.Equal("tutorial_deck_0", hint.text.text);
+        UICamera.Click(oldCard);
+        Run(0.1f);
+        Assert.Equal("tutorial_deck_1", hint.text.text);
+        UICamera.Click(newCard);
+        Run(0.1f);
+        Assert.False(hint.IsEnabled());
+        Assert.Null(UICamera.fixedInputHandler);
+        Assert.True(Utils.IsTutorialCompleted((int)TutorialIndex.DeckEditor));
+
+        Object.Destroy(manager.gameObject);
+        manager = TutorialSetup.ForLobby(lobby.transform, lobby.transform, o);
+        Run(0.1f);
+        Assert.DoesNotContain(manager.tutorialSequences, s => s.index == TutorialIndex.DeckEditor);
+        Assert.False(manager.GetHintWindow().IsEnabled());
+    }
+}
