@@ -1,0 +1,31 @@
+using UnityEngine;
+
+/// <summary>
+/// Speeds the game up while an AI unit has the turn, when "haste AI" is on in the settings.
+/// SetDirty makes it re-read the setting on the next frame.
+/// </summary>
+public class AIHasteManager : SingletonOneScene<AIHasteManager>
+{
+    public GameSpeed gameSpeed;
+
+    private bool _dirty = true;
+    private bool _aiTurn;
+
+    public void SetDirty()
+    {
+        _dirty = true;
+    }
+
+    private void Update()
+    {
+        Unit unit = GameLogic.IsExists() ? GameLogic.Instance().GetCurrentUnit() : null;
+        bool aiTurn = unit != null && unit.IsControllerByAi();
+        if (!_dirty && aiTurn == _aiTurn) return;
+
+        _dirty = false;
+        _aiTurn = aiTurn;
+        if (gameSpeed == null) return;
+        if (aiTurn && SettingsUI.IsHasteAI()) gameSpeed.IncreaseSpeed();
+        else gameSpeed.DecreaseSpeed();
+    }
+}
