@@ -329,7 +329,7 @@ public class ServerRequest : SingletonCrossScene<ServerRequest>, IPhotonListener
                 }
 		_serverGameLogic = new ServerGameLogic(missionData, false);
         _serverGameLogic.RegisterUser(new LocalUser(), true);
-        _serverGameLogic.RegisterUser(new LocalUser(), false);
+        _serverGameLogic.RegisterUser(new AIUser(_serverGameLogic), false);
 		_serverGameLogic.EndRegistration();
 
 		string path = "/Export/" + ApplicationWrapper.loadedLevelName;
@@ -446,6 +446,7 @@ public class ServerRequest : SingletonCrossScene<ServerRequest>, IPhotonListener
 	{
 		if (ServerRequest.isOfflinePlay)
 		{
+			LocalSetOneTimeResponseListener(listener, operation.requestUID);
 			_delayedRequests.Add(new DelayedRequest(operation, 0.05f));
 			return;
 		}
