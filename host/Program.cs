@@ -35,7 +35,7 @@ public static partial class Program
             lock (s_Commands)
             {
                 if (Time.time >= waitUntil && s_Commands.Count > 0) command = s_Commands.Dequeue();
-                else if (s_Commands.Count == 0 && s_InputEnded) return;
+                else if (Time.time >= waitUntil && s_Commands.Count == 0 && s_InputEnded) return;
             }
             if (command == null)
             {
