@@ -109,3 +109,24 @@ namespace WarhammerCommon.Protocol.Responses
         }
     }
 }
+
+// Namespaces of the servers' common library that the game's files import; what they use from it is above.
+namespace WarhammerCommon.Constants
+{
+}
+
+namespace WarhammerCommon.Controller
+{
+}
+
+namespace WarhammerCommon.GameServer
+{
+}
+
+namespace WarhammerCommon.Network.Messages
+{
+}
+
+namespace WarhammerCommon.RPS.MiniwarServer
+{
+}
