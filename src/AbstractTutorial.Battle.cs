@@ -45,7 +45,7 @@ public abstract partial class AbstractTutorial
 
 	AbstractLogic GetCurrentLogic()
 	{
-		return SingletonOneScene<GameLogic>.IsExists() ? SingletonOneScene<GameLogic>.Instance().GetCurrentLogic() : null;
+		return SingletonOneScene<GameLogic>.IsExists() ? SingletonOneScene<GameLogic>.Instance().GetLogicProcessor().GetLogic() : null;
 	}
 
 	/// <summary>

@@ -111,12 +111,20 @@ public abstract partial class AbstractTutorial : MonoBehaviour
 		}
 		Message message = messages[index];
 		HintUI hint = _owner.GetHintWindow();
+		// Enabled first: the hint's first wake hides all its arrows.
+		hint.SetEnabled(true);
 		hint.SetHeaderAndText(message.headerKey, message.textKey);
-		hint.SetPositionAndSize(message.target);
+		if (message.target != null)
+		{
+			hint.SetPositionAndSize(message.target);
+		}
+		else
+		{
+			hint.window.transform.localPosition = Vector3.zero;
+		}
 		hint.AddOffset(message.offset);
 		hint.SetArrowVisible(message.arrow, true);
 		// A newly shown message closes only by its step until EnableMessageCollider is called.
-		hint.SetEnabled(true);
 		hint.closeCollider.gameObject.SetActive(false);
 		hint.StartAnimateAlpha();
 		_shownMessage = index;

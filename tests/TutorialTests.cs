@@ -34,14 +34,14 @@ public class TutorialTests : EngineTest
         TutorialManager manager = TutorialSetup.ForLobby(lobby.transform, lobby.transform, o);
         Run(0.1f);
         HintUI hint = manager.GetHintWindow();
-        Assert.Equal("tutorial_deck_button_0", hint.text.text);
+        Assert.Equal(Localization.Get("tutorial_deck_button_0"), hint.text.text);
         UICamera.Click(o.deckButton);
         screen.SetActive(true); // the deck button's own work
         Run(0.1f);
-        Assert.Equal("tutorial_deck_0", hint.text.text);
+        Assert.Equal(Localization.Get("tutorial_deck_0"), hint.text.text);
         UICamera.Click(oldCard);
         Run(0.1f);
-        Assert.Equal("tutorial_deck_1", hint.text.text);
+        Assert.Equal(Localization.Get("tutorial_deck_1"), hint.text.text);
         UICamera.Click(newCard);
         Run(0.1f);
         Assert.False(hint.IsEnabled());
