@@ -1,5 +1,6 @@
 using SelroVan.GameData;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 using TutorialIndex = TutorialManager.TutorialSequence.TutorialIndex;
 
@@ -11,6 +12,32 @@ public class TutorialTests : EngineTest
         go.transform.SetParent(parent, false);
         go.SetActive(active);
         return go;
+    }
+
+    [Fact]
+    public void TheFirstStartsTutorialMissionLeadsToTheMoveByItsMessages()
+    {
+        Constants.IS_OFFLINE_BUILD = true;
+        Scenes.Register(true);
+        SceneManager.LoadScene("LaunchGameScene");
+        Run(6);
+        UICamera.Click(GameObject.Find("SkipButton"));
+        Run(3);
+        HintUI hint = Object.FindObjectOfType<TutorialManager>().GetHintWindow();
+        foreach (string key in new[] { "welcome_0", "welcome_1", "choose_move_0", "action_move_0" })
+        {
+            Assert.Equal(Localization.Get("tutorial_" + key), hint.text.text);
+            // a welcome message closes by a tap on it; a step holding the input is done by a tap there
+            UICamera.Click(key.StartsWith("welcome") ? hint.closeCollider.gameObject : UICamera.fixedInputHandler);
+            Run(0.5f);
+        }
+        Assert.Equal(Localization.Get("tutorial_move_0"), hint.text.text);
+    }
+
+    public override void Dispose()
+    {
+        Constants.IS_OFFLINE_BUILD = false;
+        base.Dispose();
     }
 
     [Fact]
