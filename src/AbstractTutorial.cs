@@ -14,7 +14,7 @@ public abstract partial class AbstractTutorial : MonoBehaviour
 	{
 		public string headerKey;
 		public string textKey;
-		/// <summary>The hint window takes this widget's place and size; null leaves it where it is.</summary>
+		/// <summary>The hint window takes this widget's place and size; null puts it back at its root's centre.</summary>
 		public UIWidget target;
 		public Vector2 offset;
 		public HintUI.Arrow arrow = HintUI.Arrow.None;
@@ -22,13 +22,13 @@ public abstract partial class AbstractTutorial : MonoBehaviour
 
 	public List<Message> messages = new List<Message>();
 	/// <summary>
-	/// The mission this step belongs to (-1: none). A sequence whose first step names a mission is
-	/// dropped in a battle of another mission.
+	/// The mission this step belongs to (-1: none). In a battle, an unfinished sequence whose first
+	/// step names a mission counts as done once the account's last mission is another.
 	/// </summary>
 	public int lastMissionId = -1;
 
 	protected TutorialManager _owner;
-	/// <summary>When set, a battle step starts only while no card logic is running.</summary>
+	/// <summary>When set, a battle step starts only while no card logic or blocking game action runs.</summary>
 	protected bool checkNoGameActions = true;
 
 	bool _isComplete;
