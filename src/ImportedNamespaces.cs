@@ -1,10 +1,10 @@
 // Namespaces that files import but whose types none of them uses any more.
 namespace Events {}
-namespace SelroVan.AI.Brain {}
 namespace SelroVan.Cmd {}
 namespace SelroVan.Leagues {}
 namespace SelroVan.Model {}
 namespace SelroVan.Unity {}
 namespace SelroVan.UseLogicClasses {}
+namespace SelroVan.UseResultClasses {}
 namespace SelroVan.Users {}
 namespace UI.Windows.MatchMaking {}
