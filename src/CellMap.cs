@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using SelroVan.GameData;
 
 /// <summary>
 /// The level's grid of scene cells: binds them to the level's cell data, finds cells by index or

@@ -11,6 +11,8 @@ public class Unit : MonoBehaviour, UnitAnimation.IListener
 {
     /// <summary>Quest object id given to the unit by its spawner or the level.</summary>
     public int questObjectId = -1;
+    /// <summary>Unit data id of the units this prefab shows.</summary>
+    public int dataId;
     /// <summary>Weapon models by weapon card id, shown when such a card goes into slot 0.</summary>
     public List<Weapon> weaponPrefabs = new List<Weapon>();
 

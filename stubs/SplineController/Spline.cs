@@ -4,8 +4,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum eWrapMode { ONCE, LOOP }
-
 public class Spline : MonoBehaviour
 {
     /// <summary>Seconds to run the whole spline.</summary>
@@ -28,7 +26,7 @@ public class SplineInterpolator : MonoBehaviour
     Transform mTarget;
     Action mOnEnd;
     bool mRotate, mRunning;
-    eWrapMode mMode;
+    bool mLoop;
 
     internal void Reset(List<Transform> points, float duration, Transform target)
     {
@@ -37,9 +35,10 @@ public class SplineInterpolator : MonoBehaviour
         mDuration = duration; mTarget = target; mRunning = false;
     }
 
-    public void StartInterpolation(Action onEnd, bool rotations, eWrapMode mode)
+    /// <summary>mode is the game's eWrapMode (declared in its own files): ONCE (0) or LOOP (1).</summary>
+    public void StartInterpolation(Action onEnd, bool rotations, Enum mode)
     {
-        mOnEnd = onEnd; mRotate = rotations; mMode = mode; mTime = 0f;
+        mOnEnd = onEnd; mRotate = rotations; mLoop = Convert.ToInt32(mode) == 1; mTime = 0f;
         mRunning = mPositions.Count > 0;
         Sample(0f);
     }
@@ -50,7 +49,7 @@ public class SplineInterpolator : MonoBehaviour
         mTime += Time.deltaTime;
         if (mTime >= mDuration)
         {
-            if (mMode == eWrapMode.LOOP) mTime %= Math.Max(mDuration, 1e-3f);
+            if (mLoop) mTime %= Math.Max(mDuration, 1e-3f);
             else { Sample(1f); mRunning = false; mOnEnd?.Invoke(); return; }
         }
         Sample(mDuration > 0f ? mTime / mDuration : 1f);
