@@ -3,7 +3,6 @@ using System.IO;
 using UnityEngine;
 using Photon;
 using SelroVan;
-using SelroVan.AI;
 using SelroVan.Events;
 using SelroVan.GameData;
 using SelroVan.Operations;
@@ -13,8 +12,8 @@ using SelroVan.QuestEvents;
 /// The level scene's controller. It starts the (local) game through ServerRequest, keeps the
 /// client's copy of the battle (a LevelData loaded like the server's and kept in step by the
 /// server events), makes the scene units, and turns the player's choices into card logics and
-/// requests. Server events wait until the running logic and game actions are done; an AI unit's
-/// turn is thought out here on the client copy and sent like the player's.
+/// requests. Server events wait until the running logic and game actions are done; the AI's
+/// cards (chosen by the server's AI user) are played on the scene from their events.
 /// </summary>
 public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
 {
@@ -50,10 +49,8 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
     private LevelData _level;
     private LogicProcessor _processor;
     private readonly List<Unit> _units = new List<Unit>();
-    private readonly Queue<AbstractEvent> _events = new Queue<AbstractEvent>();
+    private readonly List<AbstractEvent> _events = new List<AbstractEvent>();
     private Unit _currentUnit;
-    private Brain _brain;
-    private bool _aiThinking;
     private bool _gameFromSave;
     private bool _gameEnded;
     private int _winnerTeam = -1;
@@ -120,13 +117,9 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
 
         while (_events.Count > 0 && !_processor.IsWorking())
         {
-            HandleEvent(_events.Dequeue());
-        }
-
-        if (_aiThinking && !_processor.IsWorking() && _events.Count == 0)
-        {
-            _aiThinking = false;
-            ThinkAI();
+            AbstractEvent next = _events[0];
+            _events.RemoveAt(0);
+            HandleEvent(next);
         }
     }
 
@@ -141,7 +134,7 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
     public void OnServerEvent(AbstractEvent e, bool immediately)
     {
         if (immediately) HandleEvent(e);
-        else _events.Enqueue(e);
+        else _events.Add(e);
     }
 
     void IPhotonListener.OnServerResponse(AbstractResponse response)
@@ -217,10 +210,11 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
                 break;
         }
 
+        // Events this one set off come next, after the logic it may have started.
         var gameEvent = e as AbstractGameEvent;
         if (gameEvent != null && gameEvent.triggeredEvents != null)
         {
-            foreach (AbstractGameEvent triggered in gameEvent.triggeredEvents) HandleEvent(triggered);
+            _events.InsertRange(0, gameEvent.triggeredEvents);
         }
     }
 
@@ -296,7 +290,6 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
         if (_currentUnit.GetHUD() != null) _currentUnit.GetHUD().SetIsCurrentUnit(true);
         _processor.AddGameAction(new CameraGameAction(_currentUnit.gameObject, true), -1);
         SetUnitControlsVisible(!_currentUnit.IsControllerByAi());
-        if (_currentUnit.IsControllerByAi()) _aiThinking = true;
     }
 
     private void OnUnitChangedDirection(UnitChangedDirectionEvent e)
@@ -323,8 +316,12 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
         switch ((CardAction)e.action)
         {
             case CardAction.Move:
+                // The event has no facing: the player's own move already turned its unit, an AI
+                // unit faces along its last step.
                 CellData to = _level.map.GetCellData(e.targetI, e.targetJ);
-                if (to != null && user.GetCell() != null && to != user.GetCell()) user.direction = GameUtils.GetDirection(user.GetCell(), to);
+                Unit mover = FindUnit(e.unitId);
+                if (mover != null && !mover.IsControllerByAi()) user.direction = Utils.GetDirection(mover);
+                else if (to != null && user.GetCell() != null && to != user.GetCell()) user.direction = GameUtils.GetDirection(user.GetCell(), to);
                 user.SetCell(to);
                 break;
             case CardAction.Use:
@@ -367,7 +364,6 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
         {
             UpdateUnitsHUD();
         }
-        if (unit == _currentUnit && unit.IsControllerByAi()) _aiThinking = true;
     }
 
     private void OnCardsDropped(CardsDroppedEvent e)
@@ -378,7 +374,6 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
         unit.AddActionPoints(-1);
         UpdateUnitsHUD();
         if (gameUi != null && !_currentUnit.IsControllerByAi()) gameUi.ResetUnitUI();
-        if (_currentUnit.IsControllerByAi()) _aiThinking = true;
     }
 
     private void OnUnitDied(CardUsedEvent e)
@@ -415,18 +410,7 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
     {
         _gameEnded = true;
         _winnerTeam = winnerTeam;
-        _aiThinking = false;
-        Utils.DeletePersistentFile(ApplicationWrapper.loadedLevelName + "_saved_game");
         if (gameUi != null) gameUi.ShowLevelEnd(IsPlayerWinner());
-    }
-
-    /// <summary>The AI plays its unit on the client copy and sends its choice like a player.</summary>
-    private void ThinkAI()
-    {
-        if (_gameEnded || _currentUnit == null || !_currentUnit.IsControllerByAi()) return;
-        if (_brain == null) _brain = new Brain(_level);
-        _brain.SetUnit(_currentUnit.GetServerUnit());
-        ServerRequest.ExecuteGameOperation(_brain.Think(_currentUnit.GetActionsLeft() == 0));
     }
 
     #endregion
@@ -475,7 +459,6 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
     public void AbortGame()
     {
         _events.Clear();
-        _aiThinking = false;
         ServerRequest.AbortGame();
     }
 

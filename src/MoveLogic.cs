@@ -4,6 +4,7 @@ using SelroVan;
 using SelroVan.Events;
 using SelroVan.GameData;
 using SelroVan.Operations;
+using SelroVan.PathFind;
 
 /// <summary>
 /// Moving a unit with a card's move points (or jump range): pick a reachable free cell (tap twice),
@@ -24,7 +25,7 @@ public class MoveLogic : AbstractLogic
     }
 
     private State _state = State.None;
-    private readonly Dictionary<Cell, Cell> _reachable = new Dictionary<Cell, Cell>();
+    private readonly Dictionary<Cell, List<Cell>> _reachable = new Dictionary<Cell, List<Cell>>();
     private readonly List<Cell> _path = new List<Cell>();
     private readonly Dictionary<Cell, ServerUnit.Direction> _arrows = new Dictionary<Cell, ServerUnit.Direction>();
     private Cell _target;
@@ -36,6 +37,7 @@ public class MoveLogic : AbstractLogic
     private Vector3 _jumpFrom;
     private float _timer;
     private bool _confirmed;
+    private bool _refused;
 
     public State GetCurrentState()
     {
@@ -125,7 +127,17 @@ public class MoveLogic : AbstractLogic
                 break;
 
             case State.WaitingConfirm:
-                if (_confirmed) _isEnd = true;
+                if (!_confirmed) break;
+                if (_refused)
+                {
+                    // The server kept the unit where it was: so does the scene.
+                    ServerUnit unit = _unit.GetServerUnit();
+                    _unit.SetCell(GameLogic.Instance().GetCellMap().GetCell(unit.GetCell().i, unit.GetCell().j));
+                    Quaternion rotation = _unit.GetTransform().rotation;
+                    Utils.SetDirection(ref rotation, unit.direction);
+                    _unit.GetTransform().rotation = rotation;
+                }
+                _isEnd = true;
                 break;
         }
     }
@@ -151,35 +163,40 @@ public class MoveLogic : AbstractLogic
         return false;
     }
 
+    /// <summary>An accepted card answers with a UseCardResponse, a refused one with a bare response.</summary>
     public override void OnServerResponse(AbstractResponse response)
     {
-        if (response.code == OperationCodes.UseCard) _confirmed = true;
+        if (response.code != OperationCodes.UseCard) return;
+        _confirmed = true;
+        _refused = !(response is UseCardResponse);
     }
 
     public override void OnServerEvent(AbstractEvent e)
     {
     }
 
-    /// <summary>Breadth-first over free neighbours; a jump ignores the cells in between.</summary>
+    /// <summary>
+    /// The free cells the game's path finder reaches within the points; each keeps its path.
+    /// </summary>
     private void FindReachableCells(int points, bool jump)
     {
         _reachable.Clear();
-        Cell start = _unit.GetCell();
-        if (start == null) return;
-        var depth = new Dictionary<Cell, int> { { start, 0 } };
-        var queue = new Queue<Cell>();
-        queue.Enqueue(start);
-        while (queue.Count > 0)
+        ServerUnit unit = _unit.GetServerUnit();
+        CellMap map = GameLogic.Instance().GetCellMap();
+        if (unit.GetCell() == null) return;
+        foreach (CellData cell in unit.GetLevelData().map.cells)
         {
-            Cell cell = queue.Dequeue();
-            if (depth[cell] >= points) continue;
-            foreach (Cell next in cell.GetAllNeighbours())
+            if (cell == unit.GetCell() || cell.isBusy) continue;
+            CellPath path = PathFinder.FindPath(unit.GetLevelData(), unit, unit.GetCell(), cell, jump, points);
+            Cell target = path != null && path.TotalCost <= points ? map.GetCell(cell.i, cell.j) : null;
+            if (target == null) continue;
+            var cells = new List<Cell>();
+            foreach (CellData step in path)
             {
-                if (next == null || depth.ContainsKey(next) || (!jump && next.isBusy)) continue;
-                depth[next] = depth[cell] + 1;
-                if (!next.isBusy) _reachable[next] = cell;
-                queue.Enqueue(next);
+                Cell c = map.GetCell(step.i, step.j);
+                if (c != null && c != _unit.GetCell()) cells.Add(c);
             }
+            _reachable[target] = cells;
         }
     }
 
@@ -188,10 +205,9 @@ public class MoveLogic : AbstractLogic
         _target = target;
         GameLogic.Instance().GetCellMap().ClearHighlight();
         _path.Clear();
-        for (Cell c = target; c != null && c != _unit.GetCell(); c = _reachable.ContainsKey(c) ? _reachable[c] : null)
-        {
-            _path.Insert(0, c);
-        }
+        List<Cell> path;
+        if (_reachable.TryGetValue(target, out path)) _path.AddRange(path);
+        else _path.Add(target);
         _timer = 0f;
         _jumpFrom = _unit.GetTransform().position;
         if (_card.IsJump())

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using SelroVan;
+using SelroVan.Areas;
 using SelroVan.Events;
 using SelroVan.GameData;
 using SelroVan.Operations;
@@ -29,9 +30,9 @@ public class UseCardLogic : AbstractLogic
     private State _state = State.None;
     private readonly UnitSelectLogic _selectLogic = new UnitSelectLogic();
     private Unit _target;
-    private int _equipSlot = -1;
     private int _qtePercent = -1;
     private bool _confirmed;
+    private bool _refused;
 
     public State GetCurrentState()
     {
@@ -48,11 +49,10 @@ public class UseCardLogic : AbstractLogic
         return _target;
     }
 
-    /// <summary>Uses the active card in an equipment slot instead of a hand card.</summary>
+    /// <summary>Uses the active card in an equipment slot (card index MAX_HAND + slot) instead of a hand card.</summary>
     public void PrepareEquip(Unit unit, int slot, bool isMainLogic)
     {
-        _equipSlot = slot;
-        Prepare(unit, unit.GetCardFromEquipment(slot), -1, isMainLogic);
+        Prepare(unit, unit.GetCardFromEquipment(slot), ServerUnit.MAX_HAND + slot, isMainLogic);
     }
 
     public override void Prepare(Unit unit, CardData card, int cardIndex, bool isMainLogic)
@@ -69,8 +69,7 @@ public class UseCardLogic : AbstractLogic
             Send();
             return;
         }
-        List<Unit> targets = GameLogic.Instance().GetUnits().FindAll(
-            u => u != null && card.IsValidTarget(unit.GetServerUnit(), u.GetServerUnit()));
+        List<Unit> targets = GameLogic.Instance().GetUnits().FindAll(u => u != null && IsInReach(u));
         _selectLogic.Prepare(targets.ToArray(), GameLogic.Instance().gameUi);
         _state = State.SelectTarget;
     }
@@ -114,7 +113,13 @@ public class UseCardLogic : AbstractLogic
                 break;
 
             case State.WaitingConfirm:
-                if (_confirmed) ShowUsedCard();
+                if (!_confirmed) break;
+                if (_refused)
+                {
+                    SetLockInput(false);
+                    _isEnd = true;
+                }
+                else ShowUsedCard();
                 break;
 
             case State.WaitUsedCardsAnimation:
@@ -162,13 +167,32 @@ public class UseCardLogic : AbstractLogic
         return false;
     }
 
+    /// <summary>An accepted card answers with a UseCardResponse, a refused one with a bare response.</summary>
     public override void OnServerResponse(AbstractResponse response)
     {
-        if (response.code == OperationCodes.UseCard) _confirmed = true;
+        if (response.code != OperationCodes.UseCard) return;
+        _confirmed = true;
+        _refused = !(response is UseCardResponse);
     }
 
     public override void OnServerEvent(AbstractEvent e)
     {
+    }
+
+    /// <summary>
+    /// A target the card may hit: of the card's side, inside its area laid from the user's cell and
+    /// facing, and (except round areas) in the line of fire.
+    /// </summary>
+    private bool IsInReach(Unit target)
+    {
+        ServerUnit user = _unit.GetServerUnit();
+        CellData from = user.GetCell();
+        CellData to = target.GetServerUnit().GetCell();
+        if (from == null || to == null || !_card.IsValidTarget(user, target.GetServerUnit())) return false;
+        Area area = AreaFactory.Create(_card.areaType);
+        area.Init(from.i, from.j, user.direction, _card.MinRange(), _card.MaxRange());
+        return area.IsInside(to.i, to.j) && (_card.areaType == CardData.AreaType.Round
+            || BulletTracer.Trace(from.i, from.j, to.i, to.j, user.GetLevelData().map.IsShootable));
     }
 
     /// <summary>With a full rage the tap challenge decides the bonus first.</summary>
