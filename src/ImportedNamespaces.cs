@@ -8,3 +8,6 @@ namespace SelroVan.UseLogicClasses {}
 namespace SelroVan.UseResultClasses {}
 namespace SelroVan.Users {}
 namespace UI.Windows.MatchMaking {}
+namespace WarhammerCommon.Controller {}
+namespace WarhammerCommon.RPS.MiniwarServer {}
+namespace WarhammerCommon.Network.Messages {}
