@@ -124,7 +124,7 @@ public class CardContainer : MonoBehaviour {
 		}
 	}
 
-	public void SetCard(CardData card, int cardsNum) {
+	public void SetCard(CardData card, int cardsNum = 1) {
 		if (_cardsArray == null) {
 			return;
 		}

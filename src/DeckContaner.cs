@@ -63,7 +63,7 @@ public class DeckContaner : MonoBehaviour {
 		}
 	}
 
-	public void SetDeck(DeckData deck, int cardsNum){
+	public void SetDeck(DeckData deck, int cardsNum = 1){
 		deckPrefab.SetDeck(deck);
 	}
 

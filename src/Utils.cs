@@ -389,7 +389,7 @@ public static class Utils
         q.eulerAngles = angles;
     }
 
-    public static void ParentTo(GameObject obj, Transform parent)
+    public static void ParentTo(this GameObject obj, Transform parent)
     {
         if ((obj == null) || (parent == null))
             return;
@@ -414,7 +414,7 @@ public static class Utils
         return InstatiateAndParent(obj, parent, obj.gameObject.activeSelf);
     }
 
-    public static GameObject InstatiateAndParentGO(GameObject obj, Transform parent, bool activate)
+    public static GameObject InstatiateAndParentGO(GameObject obj, Transform parent, bool activate = false)
     {
         GameObject inst = GameObject.Instantiate(obj) as GameObject;
         ParentTo(inst.gameObject, parent);

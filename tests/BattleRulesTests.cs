@@ -284,7 +284,7 @@ public class BattleRulesTests : EngineTest
         Add(level, 3, 1, 6, 6, ServerUnit.Direction.Down, AccountData.PlayerUnits.None, Brain.BehaviorType.Standing, 4, 7, 1, 7, 10, 7);
         Add(level, 23, 1, 5, 5, ServerUnit.Direction.Left, AccountData.PlayerUnits.None, Brain.BehaviorType.Agressive, 3, 7, 3, 7);
         Add(level, 23, 1, 0, 6, ServerUnit.Direction.Down, AccountData.PlayerUnits.None, Brain.BehaviorType.Agressive, 3, 7, 3, 7);
-        level.spawners.Add(new SpawnerData { questObjectId = "reinforcements", cells = { new[] { 6, 3 }, new[] { 5, 3 } }, units = { new[] { 23, 1, 1, (int)Brain.BehaviorType.Agressive, 3, 7, 3, 7 } } });
+        level.spawners.Add(new SpawnerData { questObjectId = 1, cells = { new[] { 6, 3 }, new[] { 5, 3 } }, units = { new[] { 23, 1, 1, (int)Brain.BehaviorType.Agressive, 3, 7, 3, 7 } } });
         quests = new QuestEventManager(null, level);
         var exit = new QuestEvent(level) { textId = "quest_reach_exit", challengeId = 38, isShowAsObjective = true };
         exit.GetConditions().Add(new QuestCondition(QuestCondition.Type.UnitInZone, 0, 6, 0, 0));

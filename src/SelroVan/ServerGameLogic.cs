@@ -175,7 +175,7 @@ namespace SelroVan
             }
             foreach (var unit in _level.units)
                 if (!unit.IsDead())
-                    Send(new SpawnedUnitEvent(unit.id, 0, unit.unitLevel, unit.unitDataId, unit.GetCell(), unit.team, (int)unit.direction));
+                    Send(new SpawnedUnitEvent(unit.id, 0, unit.unitLevel, unit.dataId, unit.GetCell(), unit.team, (int)unit.direction));
         }
 
         /// <summary>Starts the battle, or resumes a saved one with the unit whose turn it was.</summary>
@@ -211,7 +211,7 @@ namespace SelroVan
             else if (e.id == GameEventType.SpawnedUnit)
             {
                 var unit = _level.FindUnit(((GameUnitSpawnEvent)e).unitId);
-                AddTriggeredEvent(new SpawnedUnitEvent(unit.id, 0, unit.unitLevel, unit.unitDataId, unit.GetCell(), unit.team, (int)unit.direction));
+                AddTriggeredEvent(new SpawnedUnitEvent(unit.id, 0, unit.unitLevel, unit.dataId, unit.GetCell(), unit.team, (int)unit.direction));
             }
         }
 

@@ -38,7 +38,7 @@ namespace SelroVan
 
         public int id;
         public int team;
-        public int unitDataId;
+        public int dataId;
         public int unitLevel;
         public int health;
         public int maxHealth;
@@ -76,7 +76,7 @@ namespace SelroVan
         {
             _level = level;
             this.id = id;
-            this.unitDataId = unitDataId;
+            dataId = unitDataId;
             this.team = team;
             _unitType = unitType;
             var data = UnitsDB.Get(unitDataId);
@@ -319,7 +319,7 @@ namespace SelroVan
         public void Save(BinaryWriter writer)
         {
             writer.Write(id);
-            writer.Write(unitDataId);
+            writer.Write(dataId);
             writer.Write(team);
             writer.Write((byte)_unitType);
             writer.Write(unitLevel);

@@ -25,6 +25,15 @@ public static class NGUITools
 
 public static class NGUIMath
 {
+    /// <summary>The box around the active widgets under <paramref name="content"/>, in the space of <paramref name="relativeTo"/>.</summary>
+    public static Bounds CalculateRelativeWidgetBounds(Transform relativeTo, Transform content)
+    {
+        WidgetBounds(relativeTo, content, out Vector3 min, out Vector3 max);
+        var b = new Bounds(min, Vector3.zero);
+        b.Encapsulate(max);
+        return b;
+    }
+
     /// <summary>Corners of the active widgets under <paramref name="content"/>, in the space of <paramref name="relativeTo"/>.</summary>
     internal static bool WidgetBounds(Transform relativeTo, Transform content, out Vector3 min, out Vector3 max)
     {

@@ -203,16 +203,4 @@ namespace UnityEngine
             return found;
         }
     }
-
-    /// <summary>The parenting helper the game calls on game objects: child of parent, local pose reset.</summary>
-    public static class GameObjectParentExtensions
-    {
-        public static void ParentTo(this GameObject obj, Transform parent)
-        {
-            obj.transform.parent = parent;
-            obj.transform.localPosition = Vector3.zero;
-            obj.transform.localRotation = Quaternion.identity;
-            obj.transform.localScale = Vector3.one;
-        }
-    }
 }

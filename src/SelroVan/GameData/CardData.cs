@@ -93,6 +93,7 @@ namespace SelroVan.GameData
             }
         }
 
+        public bool IsCompatibleArmorType(AccountData.ArmorType armorType) { return armorCompatibility[(int)armorType]; }
         public bool IsUse() { return type == CardType.Use; }
         public bool IsEquip() { return type == CardType.Equip; }
         public bool IsMove() { return type == CardType.Move; }

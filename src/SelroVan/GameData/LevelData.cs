@@ -13,7 +13,7 @@ namespace SelroVan.GameData
     /// </summary>
     public class SpawnerData
     {
-        public string questObjectId = "";
+        public int questObjectId;
         public List<int[]> cells = new List<int[]>();
         public List<int[]> units = new List<int[]>();
     }
@@ -35,6 +35,16 @@ namespace SelroVan.GameData
         public List<ServerUnit> units = new List<ServerUnit>();
         public List<SpawnerData> spawners = new List<SpawnerData>();
         public QuestEventManager questEventManager;
+
+        public bool IsArena()
+        {
+            return questEventManager != null && questEventManager.IsArena();
+        }
+
+        public bool IsSkullsArena()
+        {
+            return questEventManager != null && questEventManager.IsSkullsArena();
+        }
         public readonly bool isServerSide;
         private readonly ServerGameLogic _serverLogic;
         private int _nextUnitId = 1;
@@ -201,7 +211,7 @@ namespace SelroVan.GameData
                 pair.Key.owner = FindUnit(pair.Value);
             spawners.Clear();
             for (int n = reader.ReadInt32(); n > 0; n--)
-                spawners.Add(new SpawnerData { questObjectId = reader.ReadString(), cells = ReadArrays(reader), units = ReadArrays(reader) });
+                spawners.Add(new SpawnerData { questObjectId = reader.ReadInt32(), cells = ReadArrays(reader), units = ReadArrays(reader) });
         }
     }
 }

@@ -110,22 +110,23 @@ namespace SelroVan.QuestEvents
         public enum Type { KillUnits, TeamDead, UnitInZone, GlobalParam }
 
         public Type type;
-        public int[] parameters;
+        /// <summary>By position, as the localized texts name them (quest_condition_paramN).</summary>
+        public Dictionary<int, int> parameters = new Dictionary<int, int>();
         public int progress;
         public string textId = "";
 
         public QuestCondition(Type type, params int[] parameters)
         {
             this.type = type;
-            this.parameters = parameters;
+            for (int n = 0; n < parameters.Length; n++) this.parameters[n] = parameters[n];
         }
 
         public QuestCondition(BinaryReader reader)
         {
             type = (Type)reader.ReadByte();
             textId = reader.ReadString();
-            parameters = new int[reader.ReadInt32()];
-            for (int n = 0; n < parameters.Length; n++) parameters[n] = reader.ReadInt32();
+            int count = reader.ReadInt32();
+            for (int n = 0; n < count; n++) parameters[n] = reader.ReadInt32();
             progress = reader.ReadInt32();
         }
 
@@ -133,8 +134,8 @@ namespace SelroVan.QuestEvents
         {
             writer.Write((byte)type);
             writer.Write(textId ?? "");
-            writer.Write(parameters.Length);
-            foreach (var p in parameters) writer.Write(p);
+            writer.Write(parameters.Count);
+            for (int n = 0; n < parameters.Count; n++) writer.Write(parameters[n]);
             writer.Write(progress);
         }
 
@@ -172,7 +173,7 @@ namespace SelroVan.QuestEvents
         public void ChechForPossibleErrors()
         {
             int needed = type == Type.UnitInZone ? 4 : type == Type.TeamDead ? 1 : 2;
-            if (parameters == null || parameters.Length < needed)
+            if (parameters == null || parameters.Count < needed)
                 Log.Error("Quest condition " + type + " needs " + needed + " parameters");
         }
     }
