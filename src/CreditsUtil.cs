@@ -231,6 +231,7 @@ static public class CreditsUtil
 			                                                                             purchase);
 			
 			SingletonCrossScene<AnalyticsHelper>.Instance().OnProductPurchaseRequest(purchase.Receipt, purchase.Signature);
+			ServerRequest.PurchaseCash(pack, purchase.Receipt, purchase.Signature, onPurchaseSucceed);
 		}
 		else
 		{

@@ -20,6 +20,19 @@ public static class InAppsManager {
     private static Action<string> _billingInitializationCallback; //if error -> callback(error); on success -> callback(null)
 
     public static void Init(Action<string> onBillingInitialization = null) {
+        _billingInitializationCallback = onBillingInitialization;
+        if (!_isInited) {
+            _isInited = true;
+            OpenIABEventManager.billingSupportedEvent += BillingSupportedEvent;
+            OpenIABEventManager.billingNotSupportedEvent += BillingNotSupportedEvent;
+            OpenIABEventManager.queryInventorySucceededEvent += QueryInventorySucceededEvent;
+            OpenIABEventManager.queryInventoryFailedEvent += QueryInventoryFailedEvent;
+            OpenIABEventManager.purchaseSucceededEvent += PurchaseSucceededEvent;
+            OpenIABEventManager.purchaseFailedEvent += PurchaseFailedEvent;
+            OpenIABEventManager.consumePurchaseSucceededEvent += ConsumePurchaseSucceededEvent;
+            OpenIABEventManager.consumePurchaseFailedEvent += ConsumePurchaseFailedEvent;
+        }
+        InitNativeManager();
     }
 
     private static void MapSku(string sku, string storeSku) {

@@ -41,6 +41,12 @@ namespace OnePF
         public static event Action<string> billingNotSupportedEvent;
         public static event Action<int, string> purchaseFailedEvent;
         public static event Action<string> consumePurchaseFailedEvent;
+        // never raised here: no store answers paid
+        public static event Action billingSupportedEvent;
+        public static event Action<Inventory> queryInventorySucceededEvent;
+        public static event Action<string> queryInventoryFailedEvent;
+        public static event Action<Purchase> purchaseSucceededEvent;
+        public static event Action<Purchase> consumePurchaseSucceededEvent;
 
         internal static void BillingNotSupported(string error) { billingNotSupportedEvent?.Invoke(error); }
         internal static void PurchaseFailed(int code, string error) { purchaseFailedEvent?.Invoke(code, error); }
