@@ -11,3 +11,4 @@ namespace UI.Windows.MatchMaking {}
 namespace WarhammerCommon.Controller {}
 namespace WarhammerCommon.RPS.MiniwarServer {}
 namespace WarhammerCommon.Network.Messages {}
+namespace WarhammerCommon.GameServer {}

@@ -11,7 +11,3 @@ namespace SelroVan
     {
     }
 }
-
-// Namespaces the game's files import; their types are declared elsewhere or not needed yet.
-namespace SendableClass {}
-namespace WarhammerCommon.GameServer {}

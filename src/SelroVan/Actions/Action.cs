@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using SelroVan.GameData;
 using SelroVan.GameEvents;
-using SendableClass;
+using static SelroVan.SendableClassAttribute;
 
 namespace SelroVan.Actions
 {
