@@ -40,11 +40,6 @@ public class LogicProcessor
         return _logic;
     }
 
-    public bool HasActions()
-    {
-        return _actions.Count > 0;
-    }
-
     public bool IsWorking()
     {
         return _logic != null || _actions.Exists(a => !a.isPassable);

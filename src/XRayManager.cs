@@ -11,11 +11,6 @@ public class XRayManager : SingletonOneScene<XRayManager>
 
     private int _count;
 
-    public bool IsXRay()
-    {
-        return _count > 0;
-    }
-
     public void StartXRay()
     {
         if (_count++ == 0) Apply(true);
