@@ -98,7 +98,7 @@ public class BattleTurnTests : EngineTest
             game.AddComponent<MissionParams>();
             var logic = game.AddComponent<GameLogic>();
             logic.cellMap = map;
-            logic.unitPrefabs = level.units.Select(u => u.unitDataId).Distinct().Select(id =>
+            logic.unitPrefabs = level.units.Select(u => u.dataId).Distinct().Select(id =>
             {
                 var unit = new GameObject("unit " + id, typeof(Health)).AddComponent<Unit>();
                 unit.dataId = id;

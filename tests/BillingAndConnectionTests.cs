@@ -24,6 +24,7 @@ public class BillingAndConnectionTests : EngineTest
         Assert.False(InAppsManager.IsBillingAvailable());
         Assert.Equal(cashBefore, ServerRequest.account.cash);
         Constants.IS_OFFLINE_BUILD = false;
+        ServerRequest.account = null;
     }
 
     class StateListener : IPhotonListener
