@@ -44,6 +44,23 @@ public class MoveLogic : AbstractLogic
         return _state;
     }
 
+    /// <summary>True once a target cell is picked and the path to it shown.</summary>
+    public bool IsPathBuilded()
+    {
+        return _target != null;
+    }
+
+    /// <summary>The facing is picked by this logic too, on the arrow cells round the target.</summary>
+    public MoveLogic GetDirectionSelectLogic()
+    {
+        return this;
+    }
+
+    public Cell[] GetDirections()
+    {
+        return new List<Cell>(_arrows.Keys).ToArray();
+    }
+
     public override void Prepare(Unit unit, CardData card, int cardIndex, bool isMainLogic)
     {
         base.Prepare(unit, card, cardIndex, isMainLogic);
