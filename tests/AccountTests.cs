@@ -168,4 +168,28 @@ public class AccountTests : EngineTest
         Assert.Equal(_account.cash, loaded.cash);
         Assert.Equal(GameParameters.prefabPowerArmor, loaded.GetPlayerUnitDataId(PlayerUnits.Hero));
     }
+
+    [Fact]
+    public void APromoCodeSentThroughTheOfflineServerGrantsItsRewardOnTheScreen()
+    {
+        ServerRequest.isOfflinePlay = true;
+        ServerRequest.account = _account;
+        try
+        {
+            new GameObject("keyboard").AddComponent<KeyboardManager>();
+            var promo = Placeholders.Mark(new GameObject("promo")).AddComponent<PromoCodeManager>();
+            int credits = _account.cash[0];
+
+            promo.SubmitPromoCode("WELCOME");
+            for (int i = 0; i < 5; i++) { Engine.Step(0.05f); ServerRequest.LocalUpdate(); }
+
+            Assert.Equal(credits + 500, _account.cash[0]);
+            Assert.Equal(1, _account.GetOwnedCount(5600));
+        }
+        finally
+        {
+            ServerRequest.isOfflinePlay = false;
+            ServerRequest.account = null;
+        }
+    }
 }
