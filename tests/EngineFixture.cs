@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -16,6 +17,10 @@ public abstract class EngineTest : IDisposable
         Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Engine.ThrowExceptions = true;
         Engine.Reset();
+        // the offline server's requests and battle left by an earlier test
+        const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Static;
+        ((System.Collections.IList)typeof(ServerRequest).GetField("_delayedRequests", flags).GetValue(null)).Clear();
+        typeof(ServerRequest).GetField("_serverGameLogic", flags).SetValue(null, null);
     }
 
     /// <summary>Runs frames of 1/30 s for the given game time.</summary>
