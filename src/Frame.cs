@@ -160,6 +160,7 @@ public class Frame : MonoBehaviour
         SingletonCrossScene<AnalyticsHelper>.Instance().OnGuiClick("ShopPlus");
         if (SingletonOneScene<LobbyUI>.IsExists())
         {
+            SingletonOneScene<LobbyUI>.Instance().ActivateScreen(SingletonOneScene<LobbyUI>.Instance().GetComponentInChildren<ShopScreenUI>(true));
         }
     }
 }

@@ -383,6 +383,9 @@ public class SettingsUI : SwitchableScreen
 
     public void OnLanguagesClick()
     {
+        languagesDialog.Init();
+        UIUtils.SetActive(languagesDialog.gameObject, true);
+        UIUtils.SetActive(languagesDialog.settings, false);
     }
 
     private void OnApplicationPause()

@@ -40,6 +40,7 @@ public class StarterPackScreenUI : SwitchableScreen
 
 	public void OnBuyButtonClick()
 	{
+		CreditsUtil.PurchaseCredits(_suggestion.GetProduct(), Hide);
 	}
 
 	public bool OnDataResponse(SuggestionState suggestion, bool canShowNow)

@@ -8,7 +8,12 @@ public static class UnlockArmorUtil
     /// The body is empty, so no confirmation is shown and nothing is unlocked through this entry.
     /// </summary>
     public static void Open(Action<AccountData.ArmorType> unlockCallback, AccountData.ArmorType armorType, GameObject armorLock)
-    {}
+    {
+        string price = Utils.CashToString(OperationsCalculator.GetArmorUnlockPrice(armorType));
+        MessageBox.ShowMessage(false, LocalizationUtils.LocalizeText("dialog_text_unlock_armor"), null, null,
+                               price, () => OnUnlockConfirm(unlockCallback, armorType, armorLock),
+                               "button_cancel");
+    }
 
     private static void OnUnlockConfirm(Action<AccountData.ArmorType> unlockCallback, AccountData.ArmorType armorType, GameObject armorLock)
     {

@@ -18,6 +18,7 @@ public class BillingAndConnectionTests : EngineTest
 
         InAppsManager.Init(error => initError = error);
         CreditsUtil.PurchaseCredits(InappData.Product.CashPack1);
+        Run(0.1f);
         ServerRequest.LocalUpdate();
 
         Assert.NotNull(initError);

@@ -1,5 +1,6 @@
 // Stand-in for the OpenIAB in-app billing plugin (OnePF): not OpenIAB itself. No store is reachable, so billing
 // answers unpaid: init reports billing not supported, every purchase fails, nothing is ever owned.
+// The answers come on the next frame of the engine stand-in.
 using System;
 using System.Collections.Generic;
 
@@ -35,9 +36,19 @@ namespace OnePF
         public SkuDetails GetSkuDetails(string sku) { return _details.TryGetValue(sku, out SkuDetails d) ? d : null; }
     }
 
-    /// <summary>The plugin's answers; raised during the OpenIAB call that causes them.</summary>
+    /// <summary>The plugin's answers; raised on the frame after the OpenIAB call that causes them, as a store answers later.</summary>
     public static class OpenIABEventManager
     {
+        static readonly List<Action> s_Pending = new List<Action>();
+        static OpenIABEventManager() { UnityEngine.Engine.FrameHooks += Deliver; }
+        static void Later(Action answer) { lock (s_Pending) s_Pending.Add(answer); }
+        static void Deliver()
+        {
+            Action[] answers;
+            lock (s_Pending) { answers = s_Pending.ToArray(); s_Pending.Clear(); }
+            foreach (Action answer in answers) answer();
+        }
+
         public static event Action<string> billingNotSupportedEvent;
         public static event Action<int, string> purchaseFailedEvent;
         public static event Action<string> consumePurchaseFailedEvent;
@@ -48,9 +59,9 @@ namespace OnePF
         public static event Action<Purchase> purchaseSucceededEvent;
         public static event Action<Purchase> consumePurchaseSucceededEvent;
 
-        internal static void BillingNotSupported(string error) { billingNotSupportedEvent?.Invoke(error); }
-        internal static void PurchaseFailed(int code, string error) { purchaseFailedEvent?.Invoke(code, error); }
-        internal static void ConsumeFailed(string error) { consumePurchaseFailedEvent?.Invoke(error); }
+        internal static void BillingNotSupported(string error) { Later(() => billingNotSupportedEvent?.Invoke(error)); }
+        internal static void PurchaseFailed(int code, string error) { Later(() => purchaseFailedEvent?.Invoke(code, error)); }
+        internal static void ConsumeFailed(string error) { Later(() => consumePurchaseFailedEvent?.Invoke(error)); }
     }
 
     public static class OpenIAB
