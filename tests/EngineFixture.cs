@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -17,11 +18,15 @@ public abstract class EngineTest : IDisposable
         Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Engine.ThrowExceptions = true;
         Engine.Reset();
-        // the offline server's requests and battle left by an earlier test
-        const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Static;
-        ((System.Collections.IList)typeof(ServerRequest).GetField("_delayedRequests", flags).GetValue(null)).Clear();
-        typeof(ServerRequest).GetField("_serverGameLogic", flags).SetValue(null, null);
+        // the game's static state as a fresh start has it, whatever an earlier test left
+        foreach (var (field, value) in s_GameStatics) field.SetValue(null, value);
+        ((System.Collections.IList)typeof(ServerRequest).GetField("_delayedRequests", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
     }
+
+    static readonly (FieldInfo, object)[] s_GameStatics = new[] { typeof(ServerRequest), typeof(Constants) }
+        .SelectMany(t => t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
+        .Where(f => !f.IsLiteral && !f.IsInitOnly)
+        .Select(f => (f, f.GetValue(null))).ToArray();
 
     /// <summary>Runs frames of 1/30 s for the given game time.</summary>
     protected static void Run(float seconds) { Engine.Run(seconds); }

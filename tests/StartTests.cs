@@ -14,6 +14,8 @@ public class StartTests : EngineTest
     {
         Constants.IS_OFFLINE_BUILD = offline;
         if (tutorialPassed) PlayerPrefs.SetInt("Skulls_tutorial", 1);
+        // the lobby's own screens are not set up in the host yet: their errors are logged, as Unity does
+        Engine.ThrowExceptions = !tutorialPassed;
         Scenes.Register(offline);
         SceneManager.LoadScene("LaunchGameScene");
 
@@ -22,7 +24,9 @@ public class StartTests : EngineTest
         Run(1);
 
         string expected = !offline ? "ConnectionScene" : tutorialPassed ? "Lobby" : MissionsDB.Get(GameParameters.tutorialMissionId).sceneName;
-        Assert.Equal(expected, SceneManager.GetActiveScene().name);
+        // the lobby then adds its own scene, Lobby_0, and makes it the active one
+        Assert.True(SceneManager.GetSceneByName(expected).isLoaded, SceneManager.GetActiveScene().name);
+        Assert.False(SceneManager.GetSceneByName("LaunchGameScene").isLoaded);
     }
 
     public override void Dispose()

@@ -205,8 +205,21 @@ namespace UnityEngine
 
         internal static Component AddMissing(GameObject go, Type type)
         {
-            if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface || type.ContainsGenericParameters) return null;
+            if (!typeof(Component).IsAssignableFrom(type) || type.IsInterface || type.ContainsGenericParameters) return null;
+            if (type.IsAbstract && (type = Concrete(type)) == null) return null;
             return go.AddComponent(type);
+        }
+
+        static readonly Dictionary<Type, Type> s_Concrete = new Dictionary<Type, Type>();
+
+        /// <summary>For an abstract component type, the first concrete one of its own assembly that derives from it, by name.</summary>
+        static Type Concrete(Type type)
+        {
+            if (!s_Concrete.TryGetValue(type, out Type found))
+                s_Concrete[type] = found = type.Assembly.GetTypes()
+                    .Where(t => type.IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters)
+                    .OrderBy(t => t.Name, StringComparer.Ordinal).FirstOrDefault();
+            return found;
         }
     }
 }
