@@ -63,48 +63,10 @@ public class BattleTurnTests : EngineTest
         Engine.Run(0.1f);
     }
 
-    /// <summary>The level scene: its grid (one cell per cell of the level file), sound, input, camera and GameLogic.</summary>
+    /// <summary>The level scene as the host sets it up.</summary>
     static void LoadBattle()
     {
-        GameDataManager.CheckDataIsLoaded();
-        var level = new LevelData();
-        using (Stream s = Utils.LoadBinary("/Export/" + Level))
-        {
-            var reader = new BinaryReader(s);
-            level.Load(reader, reader.ReadByte());
-        }
-        SceneManager.Register(Level, () =>
-        {
-            new GameObject("materials").AddComponent<MaterialManager>();
-            var sound = new GameObject("sound").AddComponent<SoundManager>();
-            sound.ambientMusic = new[] { new SoundManager.AmbientMusic { type = sound.locationType, sound = AudioClip.Create("ambient", 100, 1, 100, false) } };
-            sound.fxSounds = new AudioClip[0];
-            var map = new GameObject("grid").AddComponent<CellMap>();
-            foreach (CellData data in level.map.cells)
-            {
-                var cell = new GameObject("cell", typeof(MeshRenderer)).AddComponent<Cell>();
-                cell.transform.parent = map.transform;
-                cell.transform.position = cell.position = new Vector3(data.i, 0, data.j);
-                cell.i = data.i; cell.j = data.j; cell.size = 1; cell.neighbours = new List<Cell>();
-            }
-            Cell[] cells = map.GetComponentsInChildren<Cell>();
-            foreach (Cell a in cells) foreach (Cell b in cells) if (a.CanBeNeighbour(b)) a.AddNeighbour(b);
-            var camera = new GameObject("camera").AddComponent<Camera>();
-            camera.tag = "MainCamera";
-            camera.transform.position = new Vector3(3, 20, 3);
-            camera.transform.rotation = Quaternion.Euler(90, 0, 0);
-            new GameObject("input").AddComponent<InputManager>();
-            var game = new GameObject("GameLogic");
-            game.AddComponent<MissionParams>();
-            var logic = game.AddComponent<GameLogic>();
-            logic.cellMap = map;
-            logic.unitPrefabs = level.units.Select(u => u.dataId).Distinct().Select(id =>
-            {
-                var unit = new GameObject("unit " + id, typeof(Health)).AddComponent<Unit>();
-                unit.dataId = id;
-                return unit;
-            }).ToArray();
-        });
+        Scenes.Register(true);
         SceneManager.LoadScene(Level);
         Engine.Run(1f);
     }
