@@ -1,9 +1,5 @@
-// Namespaces the game's files import (ServerRequest, AnalyticsHelper, Utils) that hold nothing those files use.
+// Namespaces the game's files import (AnalyticsHelper, Utils) that hold nothing those files use.
 namespace SelroVan.Cmd
-{
-}
-
-namespace SelroVan.Users
 {
 }
 
