@@ -8,7 +8,3 @@ namespace SelroVan.UseLogicClasses {}
 namespace SelroVan.UseResultClasses {}
 namespace SelroVan.Users {}
 namespace UI.Windows.MatchMaking {}
-namespace WarhammerCommon.Controller {}
-namespace WarhammerCommon.RPS.MiniwarServer {}
-namespace WarhammerCommon.Network.Messages {}
-namespace WarhammerCommon.GameServer {}
