@@ -192,4 +192,22 @@ public class AccountTests : EngineTest
             ServerRequest.account = null;
         }
     }
+
+    [Fact]
+    public void ConvertingCashToABoosterAsksFirstThenPays()
+    {
+        ServerRequest.isOfflinePlay = true;
+        ServerRequest.account = _account;
+        var box = Placeholders.Mark(new GameObject("box")).AddComponent<MessageBox>();
+        MessageBox.SetInstance(box);
+        _account.cash[1] = GameParameters.boostersPack1Price;
+        int boosters = _account.cash[4];
+
+        CreditsUtil.PurchaseCash(SelroVan.Operations.ConvertCashRequest.CashConversionPack.BoosterPack1);
+        Assert.Equal(GameParameters.boostersPack1Price, _account.cash[1]);
+        box.OnButtonClick(box.leftButton.gameObject); // the price button confirms
+
+        Assert.Equal(0, _account.cash[1]);
+        Assert.Equal(boosters + GameParameters.boostersPack1Count, _account.cash[4]);
+    }
 }
