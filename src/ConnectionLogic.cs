@@ -7,8 +7,9 @@ using UnityEngine;
 
 /// <summary>
 /// Controller of the connection scene: logs in on the login server at <see cref="serverConnectionAdress"/>, moves to
-/// the game server the login answer names, authorizes there and opens the lobby. Failed connections with a retry,
-/// the login errors, the daily reward and the tutorial start are the online build's remaining work.
+/// the game server the login answer names, authorizes there and opens the tutorial, the daily reward or the lobby.
+/// It then stays across scenes as the client's listener: it drives <see cref="ServerRequest.Update"/>, hands battle
+/// events to the scene's GameLogic and reconnects once after a dropped connection.
 /// </summary>
 public class ConnectionLogic : MonoBehaviour, IPhotonListener
 {
@@ -18,13 +19,21 @@ public class ConnectionLogic : MonoBehaviour, IPhotonListener
     private const string MAIL_RU_TOKEN_ARGUMENT = "-mailru_token=";
 
     public static string serverConnectionAdress;
+    /// <summary>Shows the connection's state and errors; the retry button shows after a failed connection.</summary>
+    public UILabel statusLabel;
+    public GameObject retryButton;
     /// <summary>The next connection starts without the account held from before.</summary>
     public static bool shouldClearAccount;
 
     private static string _mailRuToken;
 
+    private static ConnectionLogic _instance;
+
     private string _gameServerAdress;
+    private string _authorizedServerAdress;
     private bool _isGameServer;
+    private bool _isReconnecting;
+    private string _lastAdress;
 
     public static bool IsTutorialPassed()
     {
@@ -39,6 +48,22 @@ public class ConnectionLogic : MonoBehaviour, IPhotonListener
         ServerRequest.isTutorial = true;
         ServerRequest.account = Utils.LoadAccount();
         SceneLoaderLogic.LoadScene(MissionsDB.Get(GameParameters.tutorialMissionId).sceneName);
+    }
+
+    /// <summary>
+    /// Joins the daily reward scene's wheel (called by the scene as it opens): it spins while the server draws
+    /// today's reward, which is granted to the account and where the wheel stops.
+    /// </summary>
+    public static void ShowDailyReward(DailyRewardsListUI rewards)
+    {
+        rewards.Init(ServerRequest.account);
+        rewards.RunAnimation();
+        ServerRequest.GetDailyReward(response =>
+        {
+            int rewardId = ((GetDailyRewardResponse)response).rewardId;
+            ServerRequest.account.AddCash(DailyRewardsDB.Get(rewardId).ToCashArray());
+            rewards.StopOnReward(rewardId);
+        });
     }
 
     /// <summary>Reads the launch arguments; true when the game was started by the Mail.Ru games center (not Steam).</summary>
@@ -56,6 +81,12 @@ public class ConnectionLogic : MonoBehaviour, IPhotonListener
 
     public void Start()
     {
+        if (_instance != null && _instance != this)
+        {
+            Destroy(_instance.gameObject);
+        }
+        _instance = this;
+        DontDestroyOnLoad(gameObject);
         if (shouldClearAccount)
         {
             shouldClearAccount = false;
@@ -71,9 +102,27 @@ public class ConnectionLogic : MonoBehaviour, IPhotonListener
         ServerRequest.Update();
     }
 
+    /// <summary>The retry button's action: connects to the login server again.</summary>
+    public void Retry()
+    {
+        UIUtils.SetActive(retryButton, false);
+        Connect(serverConnectionAdress, false);
+    }
+
+    private void ShowStatus(string textId, bool canRetry)
+    {
+        if (statusLabel != null)
+        {
+            statusLabel.text = LocalizationUtils.LocalizeText(textId);
+        }
+        UIUtils.SetActive(retryButton, canRetry);
+    }
+
     private void Connect(string adress, bool isGameServer)
     {
+        ShowStatus("label_status_connecting", false);
         _isGameServer = isGameServer;
+        _lastAdress = adress;
         ServerRequest.ConnectToServer(adress, this, isGameServer);
     }
 
@@ -86,12 +135,29 @@ public class ConnectionLogic : MonoBehaviour, IPhotonListener
         }
         else if (state == PhotonClientState.EncryptionEstablished)
         {
-            ServerRequest.Authorize(deviceId, deviceId, SystemInfo.deviceName, false, _mailRuToken);
+            ServerRequest.Authorize(deviceId, deviceId, SystemInfo.deviceName, _isReconnecting, _mailRuToken);
+            _isReconnecting = false;
         }
         else if (state == PhotonClientState.Disconnected && _gameServerAdress != null)
         {
             Connect(_gameServerAdress, true);
             _gameServerAdress = null;
+        }
+        else if (state == PhotonClientState.ConnectionError && _authorizedServerAdress != null && !_isReconnecting)
+        {
+            // A dropped connection after authorization: one reconnect, which replays the held request.
+            _isReconnecting = true;
+            Connect(_authorizedServerAdress, true);
+        }
+        else if (state == PhotonClientState.ConnectionError && _authorizedServerAdress != null)
+        {
+            _isReconnecting = false;
+            _authorizedServerAdress = null;
+            ApplicationWrapper.LoadLevel("ConnectionScene");
+        }
+        else if (state == PhotonClientState.ConnectionError)
+        {
+            ShowStatus("label_connection_error", true);
         }
     }
 
@@ -99,17 +165,42 @@ public class ConnectionLogic : MonoBehaviour, IPhotonListener
     {
         if (response.code == OperationCodes.Login)
         {
+            SelroVan.Operations.LoginResponse login = (SelroVan.Operations.LoginResponse)response;
+            if (login.error != SelroVan.Operations.LoginResponse.LoginError.None)
+            {
+                ServerRequest.Disconnect();
+                ShowStatus(login.error == SelroVan.Operations.LoginResponse.LoginError.ClientOutdated ? "label_client_outdated" : "label_server_maintenance",
+                    login.error == SelroVan.Operations.LoginResponse.LoginError.Maintenance);
+                return;
+            }
             // The login server only names the game server: leave it, then connect there.
-            _gameServerAdress = ((SelroVan.Operations.LoginResponse)response).gameServerAdress;
+            _gameServerAdress = login.gameServerAdress;
             ServerRequest.Disconnect();
         }
         else if (response.code == OperationCodes.Authorize)
         {
-            SceneLoaderLogic.LoadScene(LobbyLogic.SCENE_NAME);
+            _authorizedServerAdress = _lastAdress;
+            if (!IsTutorialPassed())
+            {
+                LoadTutorial();
+            }
+            else if (((AuthorizationResponse)response).isDailyRewardAvailable)
+            {
+                ApplicationWrapper.LoadLevel("DailyRewardScene");
+            }
+            else
+            {
+                SceneLoaderLogic.LoadScene(LobbyLogic.SCENE_NAME);
+            }
         }
     }
 
+    /// <summary>Battle events go to the scene's GameLogic, as the local play's user hands them.</summary>
     public void OnServerEvent(AbstractEvent e)
     {
+        if (SingletonOneScene<GameLogic>.IsExists())
+        {
+            ((IPhotonListener)SingletonOneScene<GameLogic>.Instance()).OnServerEvent(e);
+        }
     }
 }

@@ -1,0 +1,79 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// The online build's part of the host: the game-server stand-in on this machine, under the address the host's
+/// setting names (<see cref="ConnectionLogic.serverConnectionAdress"/>), and the set-ups of the connection and
+/// daily reward scenes with the objects their code fills. Called after the scenes are registered.
+/// </summary>
+public static class Online
+{
+    public static GameServer server;
+
+    public static void Register()
+    {
+        server = GameServer.Start(ConnectionLogic.serverConnectionAdress);
+
+        SceneManager.Register("ConnectionScene", () =>
+        {
+            ConnectionLogic logic = new GameObject("Connection").AddComponent<ConnectionLogic>();
+            GameObject ui = Placeholders.Mark(new GameObject("ConnectionUI"));
+            logic.statusLabel = Child("Status", ui).AddComponent<UILabel>();
+            logic.retryButton = Child("RetryButton", ui);
+            logic.retryButton.AddComponent<UILabel>().text = LocalizationUtils.LocalizeText("button_retry");
+            logic.retryButton.AddComponent<UIButton>().onClick.Add(new EventDelegate(logic.Retry));
+            logic.retryButton.SetActive(false);
+            Placeholders.Mark(logic.gameObject);
+        });
+
+        SceneManager.Register("DailyRewardScene", () =>
+        {
+            DailyRewardsListUI rewards = new GameObject("DailyRewards").AddComponent<DailyRewardsListUI>();
+            rewards.rewardsGrid = Child("Grid", rewards.gameObject).AddComponent<UIGridCentered>();
+            rewards.containerPrefab = Container("RewardPrefab", rewards.gameObject);
+            rewards.rewardPanel = Child("RewardPanel", rewards.gameObject).AddComponent<UIPanel>();
+            rewards.finalReward = Container("FinalReward", rewards.rewardPanel.gameObject);
+            GameObject ok = Child("OkButton", rewards.rewardPanel.gameObject);
+            ok.AddComponent<UILabel>().text = LocalizationUtils.LocalizeText("button_ok");
+            ok.AddComponent<UIButton>().onClick.Add(new EventDelegate(() =>
+            {
+                rewards.Close();
+                SceneLoaderLogic.LoadScene(LobbyLogic.SCENE_NAME);
+            }));
+            rewards.rewardPanel.gameObject.SetActive(false);
+            Placeholders.Mark(rewards.gameObject);
+            ConnectionLogic.ShowDailyReward(rewards);
+        });
+    }
+
+    static GameObject Child(string name, GameObject parent)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
+    /// <summary>A reward tile: its label and icons, and the highlight tween that tells the tile when it ends.</summary>
+    static DailyRewardContainerUI Container(string name, GameObject parent)
+    {
+        GameObject go = Child(name, parent);
+        TweenScale tween = go.AddComponent<TweenScale>();
+        tween.duration = 0.05f;
+        tween.enabled = false;
+        DailyRewardContainerUI container = go.AddComponent<DailyRewardContainerUI>();
+        tween.onFinished.Add(new EventDelegate(container, "OnAnimationFinished"));
+        container.rewardText = Child("Amount", go).AddComponent<UILabel>();
+        container.loginNumText = Child("Day", go).AddComponent<UILabel>();
+        foreach (string icon in new[] { "Credits", "Parts", "ReviveRunes", "CraftRunes", "Boosters", "Unavailable" })
+        {
+            Child(icon, go).SetActive(false);
+        }
+        container.iconCredits = go.transform.Find("Credits").gameObject;
+        container.iconParts = go.transform.Find("Parts").gameObject;
+        container.iconReviveRunes = go.transform.Find("ReviveRunes").gameObject;
+        container.iconCraftRunes = go.transform.Find("CraftRunes").gameObject;
+        container.iconBoosters = go.transform.Find("Boosters").gameObject;
+        container.unavailableOverlay = go.transform.Find("Unavailable").gameObject;
+        return container;
+    }
+}

@@ -1,0 +1,285 @@
+// Stands in for the game's servers (the Photon applications "WarhammerLoginServer" and "SelroVan"): it is not
+// that server. It lives in this process, reached through the Photon stand-in under one address, and answers the
+// client's calls the way the client's own offline play computes them.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using ExitGames.Client.Photon;
+using SelroVan;
+using SelroVan.Events;
+using SelroVan.GameData;
+using SelroVan.GameOperations;
+using SelroVan.Operations;
+using SelroVan.Rating;
+using SelroVan.Utils;
+using WarhammerCommon.Protocol;
+
+/// <summary>
+/// Login: no error, this server's own address as the game server. Authorization: the account as the online build
+/// starts one (<see cref="ServerRequest.account"/>, which the operations compute on, as offline play does), with the
+/// daily reward once a day when the account's days allow one. Other operations run their ExecuteLocal; battle
+/// operations run on a <see cref="ServerGameLogic"/> with the AI as the opponent. PvP search finds no human, so
+/// only the play-with-bot answer starts a battle (on the first main mission: the data holds no PvP map). Ratings are kept in a table filled by the requests.
+/// </summary>
+public class GameServer : IPhotonServer
+{
+    /// <summary>The event parameter holding a protocol message (the client's ProtocolConverter reads it).</summary>
+    const byte MESSAGE_KEY = 127;
+    const string LOGIN_APPLICATION = "WarhammerLoginServer";
+
+    public readonly string address;
+
+    static Dictionary<OperationCodes, Type> s_OperationTypes;
+
+    readonly Dictionary<PhotonPeer, string> _applications = new Dictionary<PhotonPeer, string>();
+    readonly Dictionary<int, Dictionary<int, long>> _ratings = new Dictionary<int, Dictionary<int, long>>();
+    DateTime _dailyRewardDate;
+    ServerGameLogic _game;
+    PhotonPeer _searchingPeer;
+
+    GameServer(string address)
+    {
+        this.address = address;
+    }
+
+    /// <summary>Starts a server reachable under <paramref name="address"/>.</summary>
+    public static GameServer Start(string address)
+    {
+        GameServer server = new GameServer(address);
+        PhotonPeer.RegisterServer(address, server);
+        return server;
+    }
+
+    public void Stop()
+    {
+        PhotonPeer.RegisterServer(address, null);
+    }
+
+    /// <summary>Drops every connection, as a lost link does (the clients see a connection error).</summary>
+    public void DropConnections()
+    {
+        foreach (PhotonPeer peer in _applications.Keys.ToList())
+        {
+            peer.Disconnect();
+        }
+    }
+
+    /// <summary>
+    /// Sends an event to every client: a server message (MessageFromServerEvent), or EventId.Disconnect, which sends
+    /// them back to the connection scene.
+    /// </summary>
+    public void SendToAll(AbstractEvent e)
+    {
+        foreach (PhotonPeer peer in _applications.Keys.ToList())
+        {
+            SendEvent(peer, e);
+        }
+    }
+
+    public bool OnConnect(PhotonPeer peer, string application)
+    {
+        _applications[peer] = application;
+        return true;
+    }
+
+    public void OnDisconnect(PhotonPeer peer)
+    {
+        _applications.Remove(peer);
+        if (_searchingPeer == peer)
+        {
+            _searchingPeer = null;
+        }
+    }
+
+    public void OnOperationRequest(PhotonPeer peer, OperationRequest request)
+    {
+        OperationCodes code = (OperationCodes)request.OperationCode;
+        if (code == OperationCodes.Login)
+        {
+            byte[] message = new MessageSerializer().Serialize(new WarhammerCommon.Login.LoginResponse { GameServerAdress = address });
+            peer.SendEvent(new EventData { Parameters = { { MESSAGE_KEY, message } } });
+            return;
+        }
+        AbstractOperation operation = (AbstractOperation)Activator.CreateInstance(OperationType(code), true);
+        Serializer.FromData(request.Parameters, operation);
+        AbstractResponse response;
+        try
+        {
+            response = Execute(peer, operation, request.Parameters);
+        }
+        catch (Exception e)
+        {
+            peer.SendResponse(new OperationResponse { OperationCode = request.OperationCode, ReturnCode = 1, DebugMessage = e.Message });
+            return;
+        }
+        response.requestUID = operation.requestUID;
+        peer.SendResponse(new OperationResponse { OperationCode = request.OperationCode, Parameters = Serializer.ToData(response) });
+    }
+
+    AbstractResponse Execute(PhotonPeer peer, AbstractOperation operation, Dictionary<byte, object> parameters)
+    {
+        switch (operation.operationCode)
+        {
+            case OperationCodes.Authorize:
+                if (ServerRequest.account == null)
+                {
+                    ServerRequest.account = Utils.LoadAccount();
+                }
+                return new AuthorizationResponse { isDailyRewardAvailable = _dailyRewardDate != DateTime.Today && DailyRewardsDB.Iterator().Any(IsAvailable) };
+            case OperationCodes.GetDailyReward:
+                _dailyRewardDate = DateTime.Today;
+                return operation.ExecuteLocal();
+            case OperationCodes.StartGame:
+                // StartGameRequest's fields by their codes: 0 the mission, 1 PvP.
+                if ((bool)parameters[1])
+                {
+                    _searchingPeer = peer;
+                }
+                else
+                {
+                    StartBattle(peer, MissionsDB.Get((int)parameters[0]), null);
+                }
+                return new AbstractResponse(OperationCodes.StartGame);
+            case OperationCodes.AbortMatchMaking:
+                PhotonPeer searching = _searchingPeer;
+                _searchingPeer = null;
+                if ((bool)parameters[0] && searching != null)
+                {
+                    StartBattle(searching, MissionsDB.Iterator().First(m => m.isMainMission), new GameReadyEvent.OpponentData { name = "Bot", pvpRating = ServerRequest.account.pvpRating, selectedArmor = ServerRequest.account.selectedArmor, upgrades = new int[0], deck = new int[0] });
+                }
+                return new AbortMatchMakingResponse { isAborted = searching != null };
+            case OperationCodes.IncrementRatingCounter:
+                foreach (RatingCounterIncrement increment in ((IncrementRatingCounterRequest)operation).increments)
+                {
+                    Counter(increment.counterId)[ServerRequest.account.id] = Counter(increment.counterId).GetValueOrDefault(ServerRequest.account.id) + increment.delta;
+                }
+                return new AbstractResponse(OperationCodes.IncrementRatingCounter);
+            case OperationCodes.GetRatingByCounter:
+                return new GetRatingByCounterResponse(RatingOf(((GetRatingByCounterRequest)operation).columns[0].counterId));
+        }
+        AbstractGameOperation gameOperation = operation as AbstractGameOperation;
+        if (gameOperation == null)
+        {
+            return operation.ExecuteLocal();
+        }
+        AbstractResponse response = gameOperation.Execute(_game);
+        if (operation.operationCode == OperationCodes.ClientReady)
+        {
+            _game.Start();
+        }
+        return response;
+    }
+
+    bool IsAvailable(DailyRewardData reward)
+    {
+        int days = ServerRequest.account.daysInGame;
+        return days >= reward.requiredDays && (reward.expirationDays == 0 || days < reward.expirationDays);
+    }
+
+    /// <summary>A battle on the mission's level, the client's team against the AI; GameReady sends the client there.</summary>
+    void StartBattle(PhotonPeer peer, MissionData mission, GameReadyEvent.OpponentData opponent)
+    {
+        _game = new ServerGameLogic(mission, opponent != null);
+        _game.RegisterUser(new RemoteUser(this, peer), true);
+        _game.RegisterUser(new AIUser(_game), false);
+        _game.EndRegistration();
+        using (Stream level = Utils.LoadBinary("/Export/" + mission.sceneName))
+        using (Stream events = Utils.LoadBinary("/Export/" + mission.sceneName + "_events"))
+        {
+            _game.Init(level, events, 0, null);
+        }
+        SendEvent(peer, new GameReadyEvent
+        {
+            missionId = mission.id,
+            team = 0,
+            teamsHumanity = _game.GetTeamsHumanity(),
+            opponentData = opponent,
+            randomNumber = _game.randomNumber,
+            difficulty = _game.difficulty,
+            precalculatedChallengeRewards = _game.GetPrecalculatedChallengeRewards()
+        });
+    }
+
+    Dictionary<int, long> Counter(int counterId)
+    {
+        if (!_ratings.TryGetValue(counterId, out Dictionary<int, long> counter))
+        {
+            _ratings[counterId] = counter = new Dictionary<int, long>();
+        }
+        return counter;
+    }
+
+    SelroVan.Rating.Rating RatingOf(int counterId)
+    {
+        int place = 0;
+        return new SelroVan.Rating.Rating
+        {
+            top = Counter(counterId).OrderByDescending(p => p.Value).Select(p => new RatingItem
+            {
+                place = ++place,
+                accountId = p.Key,
+                name = p.Key == ServerRequest.account.id ? ServerRequest.account.name : null,
+                values = new Dictionary<int, long> { { counterId, p.Value } }
+            }).ToList(),
+            globalCounters = new Dictionary<int, long>()
+        };
+    }
+
+    static void SendEvent(PhotonPeer peer, AbstractEvent e)
+    {
+        EventData data = new EventData();
+        foreach (KeyValuePair<byte, object> pair in Serializer.ToData(e))
+        {
+            data.Parameters[pair.Key] = pair.Value;
+        }
+        peer.SendEvent(data);
+    }
+
+    /// <summary>The operation class for a code: every operation of the game's assembly, made once without an account.</summary>
+    static Type OperationType(OperationCodes code)
+    {
+        if (s_OperationTypes == null)
+        {
+            AccountData account = ServerRequest.account;
+            ServerRequest.account = null;
+            s_OperationTypes = typeof(AbstractOperation).Assembly.GetTypes()
+                .Where(t => t.IsSubclassOf(typeof(AbstractOperation)) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
+                .ToDictionary(t => ((AbstractOperation)Activator.CreateInstance(t, true)).operationCode);
+            ServerRequest.account = account;
+        }
+        return s_OperationTypes[code];
+    }
+
+    /// <summary>The client's side of a battle: the logic's events go out over its connection.</summary>
+    class RemoteUser : AbstractUser
+    {
+        readonly GameServer _server;
+        readonly PhotonPeer _peer;
+
+        public RemoteUser(GameServer server, PhotonPeer peer)
+        {
+            _server = server;
+            _peer = peer;
+        }
+
+        public override AccountData GetAccountData()
+        {
+            return ServerRequest.account;
+        }
+
+        /// <summary>The client already has its GameReady (sent when the battle was made): the logic's own one stays here.</summary>
+        public override void SendServerEvent(AbstractEvent e)
+        {
+            if (!(e is GameReadyEvent))
+            {
+                SendEvent(_peer, e);
+            }
+        }
+
+        public override bool IsAi()
+        {
+            return false;
+        }
+    }
+}
