@@ -7,6 +7,7 @@ using SelroVan.Events;
 using SelroVan.GameData;
 using SelroVan.GameOperations;
 using SelroVan.Operations;
+using SelroVan.QuestEvents;
 using UnityEngine;
 using Xunit;
 
@@ -28,11 +29,11 @@ public class BattleRulesTests : EngineTest
     ServerGameLogic logic;
     LevelData level;
 
-    ServerGameLogic Battle(string scene, int missionId, Stream saved = null)
+    ServerGameLogic Battle(string scene, int missionId, Stream saved = null, AccountData account = null)
     {
         GameDataManager.CheckDataIsLoaded();
         logic = new ServerGameLogic(MissionsDB.Get(missionId), false);
-        logic.RegisterUser(human = new Player { account = new AccountData() }, true);
+        logic.RegisterUser(human = new Player { account = account ?? new AccountData() }, true);
         logic.RegisterUser(enemy = new Player(), false);
         logic.EndRegistration();
         logic.Init(File("Export/" + scene), File("Export/" + scene + "_events"), 0, saved);
@@ -80,7 +81,22 @@ public class BattleRulesTests : EngineTest
     }
 
     [Fact]
-    public void CardsOfEachActionTypeOverTheirAreasAndDroppingTwoCards()
+    public void TheHeroPlaysTheAccountsDeckWithItsUpgrades()
+    {
+        var account = new AccountData();
+        account.GetDeck(AccountData.ArmorType.PowerArmor).cards.Add(new AccountData.DeckCard { cardId = 8, count = 3 });
+        account.upgrades.Add(1);                         // two stimulants more
+        account.upgrades.Add(4);                         // buff 2 (the next slot)
+        account.upgrades.Add(5);                         // a terminator upgrade: not for power armour
+        Battle("Tutorial", 100, account: account);
+        var hero = Unit(0, 0);
+        var cards = hero.GetHand().Concat(hero.GetDeck()).Select(c => c.id).OrderBy(id => id);
+        Assert.Equal(new[] { 8, 8, 8, 10, 10 }, cards);
+        Assert.Single(hero.GetBuffs());
+    }
+
+    [Fact]
+    public void CardsOfEachActionTypeEquipReloadAndDroppingTwoCards()
     {
         Battle("Tutorial", 100);
         var hero = Unit(0, 0);
@@ -110,6 +126,15 @@ public class BattleRulesTests : EngineTest
         Assert.Same(hero, grenade.owner);
         Assert.Equal(20, grenade.deathCard.id);
 
+        hero.AddCards(new[] { 1, 1 });                   // bolt pistols: one equipped and fired, one to reload
+        Use(hero, 0, 3, slot: 0);
+        Use(hero, 6, 2, 0, 4);
+        Assert.Equal(cultist.maxHealth - 3, cultist.health);
+        hero.GetEquipment()[0].ammoCapacity = 0;
+        Assert.IsNotType<UseCardResponse>(Use(hero, 6, 2, 0, 4));   // out of ammo
+        Use(hero, 0, 4, slot: 0);
+        Assert.Equal(6, hero.GetEquipment()[0].ammoCapacity);
+
         hero.AddCards(new[] { 14, 3, 7 });
         Use(hero, 0, 2, 0, 3);                           // auspex scan draws two
         Assert.Equal(4, hero.GetHand().Count);
@@ -117,6 +142,11 @@ public class BattleRulesTests : EngineTest
         Run(new DropCardsRequest { cardsToDrop = new[] { 0, 1 } });
         Assert.Equal(deck, human.Last<CardsDroppedEvent>().cardsDrawed);
         Assert.Equal(4, hero.GetHand().Count);
+
+        Run(new EndTurnRequest());                       // the cultist's turn starts with a bleed
+        Assert.Same(cultist, logic.GetCurrentUnit());
+        Assert.Equal(cultist.maxHealth - 4, cultist.health);
+        Assert.Equal(1, cultist.GetStatuses().Single().duration);
     }
 
     [Fact]
@@ -167,8 +197,19 @@ public class BattleRulesTests : EngineTest
         Assert.True(challenge.IsComplete());
         Assert.False(logic.IsGameEnded());
 
-        foreach (var u in level.units.Where(u => u.team == 1)) u.Kill(hero);
+        var enemies = level.units.Where(u => u.team == 1).ToList();
+        enemies[0].Kill(hero);
+        enemies[1].Kill(hero);
+        logic.ProcessDeaths(hero);                       // two kills bring reinforcements from the spawner
+        var reinforcement = Unit(6, 3);
+        Assert.Equal(1, reinforcement.team);
+        enemies[2].Kill(hero);
         logic.ProcessDeaths(hero);
+        Assert.False(logic.IsGameEnded());
+        reinforcement.Kill(hero);
+        logic.ProcessDeaths(hero);
+        var spawn = human.Last<GameEndedEvent>().triggeredEvents.OfType<SpawnEvent>().Single();
+        Assert.Equal(reinforcement.id, spawn.unitId);
         var reward = human.Last<MissionCompletedEvent>().reward;
         Assert.Equal(new[] { 38 }, reward.completedChallenges);
         Assert.Equal(100, reward.cash.Sum() - 20);
@@ -217,5 +258,84 @@ public class BattleRulesTests : EngineTest
         Assert.True(logic.IsGameEnded());
         Battle("Tutorial", 100);
         Assert.Equal(hero.id, Unit(0, 0).id);
+    }
+
+    /// <summary>The shipped levels are what the game's own save code writes for these boards.</summary>
+    [Fact]
+    public void ShippedLevelFilesAreWrittenByTheGamesSaveCode()
+    {
+        GameDataManager.CheckDataIsLoaded();
+        // Tutorial: 5x6, a crate at (2,2); the hero at (0,0) facing up, a cultist at (0,4) facing down.
+        var level = Board(5, 6, 2, 2);
+        Add(level, 1, 0, 0, 0, ServerUnit.Direction.Up, AccountData.PlayerUnits.Hero, Brain.BehaviorType.Agressive, 7, 1, 10, 14, 11, 8, 7, 1, 25, 24);
+        Add(level, 23, 1, 0, 4, ServerUnit.Direction.Down, AccountData.PlayerUnits.None, Brain.BehaviorType.Agressive, 3, 7, 3, 7, 3, 7);
+        var quests = new QuestEventManager(null, level);
+        var win = new QuestEvent(level) { textId = "quest_tutorial_kill", isShowAsObjective = true };
+        win.GetConditions().Add(new QuestCondition(QuestCondition.Type.TeamDead, 1));
+        win.GetEffects().Add(new QuestEffect(QuestEffect.Type.WinMission, 0));
+        quests.AddEvent(win);
+        Write("Tutorial", level, quests);
+
+        // Chapter 1, mission 1: 7x7, crates at (3,3) and (3,4); the hero at (0,0), a chaos marine with a bolter
+        // at (6,6) and two cultists. Challenge 38: reach (6,0); two enemies killed bring a cultist from the
+        // spawner at (6,3)/(5,3); victory: no enemy left.
+        level = Board(7, 7, 3, 3, 3, 4);
+        Add(level, 1, 0, 0, 0, ServerUnit.Direction.Up, AccountData.PlayerUnits.Hero, Brain.BehaviorType.Agressive, 7, 4, 8, 1, 10, 25, 7, 19, 22, 23);
+        Add(level, 3, 1, 6, 6, ServerUnit.Direction.Down, AccountData.PlayerUnits.None, Brain.BehaviorType.Standing, 4, 7, 1, 7, 10, 7);
+        Add(level, 23, 1, 5, 5, ServerUnit.Direction.Left, AccountData.PlayerUnits.None, Brain.BehaviorType.Agressive, 3, 7, 3, 7);
+        Add(level, 23, 1, 0, 6, ServerUnit.Direction.Down, AccountData.PlayerUnits.None, Brain.BehaviorType.Agressive, 3, 7, 3, 7);
+        level.spawners.Add(new SpawnerData { questObjectId = "reinforcements", cells = { new[] { 6, 3 }, new[] { 5, 3 } }, units = { new[] { 23, 1, 1, (int)Brain.BehaviorType.Agressive, 3, 7, 3, 7 } } });
+        quests = new QuestEventManager(null, level);
+        var exit = new QuestEvent(level) { textId = "quest_reach_exit", challengeId = 38, isShowAsObjective = true };
+        exit.GetConditions().Add(new QuestCondition(QuestCondition.Type.UnitInZone, 0, 6, 0, 0));
+        exit.GetEffects().Add(new QuestEffect(QuestEffect.Type.Reward, 12));
+        quests.AddEvent(exit);
+        var reinforce = new QuestEvent(level) { textId = "quest_kill_two" };
+        reinforce.GetConditions().Add(new QuestCondition(QuestCondition.Type.KillUnits, 1, 2));
+        reinforce.GetEffects().Add(new QuestEffect(QuestEffect.Type.SpawnUnits, 0));
+        quests.AddEvent(reinforce);
+        win = new QuestEvent(level) { textId = "quest_kill_all" };
+        win.GetConditions().Add(new QuestCondition(QuestCondition.Type.TeamDead, 1));
+        win.GetEffects().Add(new QuestEffect(QuestEffect.Type.WinMission, 0));
+        quests.AddEvent(win);
+        Write("Chapter1_Mission1", level, quests);
+    }
+
+    static ServerUnit Add(LevelData level, int dataId, int team, int i, int j, ServerUnit.Direction dir, AccountData.PlayerUnits pu, Brain.BehaviorType ai, params int[] deck)
+    {
+        var u = level.SpawnUnit(null, dataId, team, level.map.GetCellData(i, j), dir, 1);
+        u.playerUnitType = pu;
+        u.aiBehavior = ai;
+        var cards = new List<CardData>();
+        foreach (var c in deck) cards.Add(CardsDB.Get(c));
+        u.SetDeck(cards);
+        return u;
+    }
+
+    /// <summary>Compares with the shipped files, or rewrites them when LEVEL_FILES_DIR names their folder.</summary>
+    static void Write(string scene, LevelData level, QuestEventManager quests)
+    {
+        var levelFile = new MemoryStream();
+        var w = new BinaryWriter(levelFile);
+        w.Write(ServerGameLogic.SAVE_FORMAT);
+        level.Save(w);
+        var eventsFile = new MemoryStream();
+        quests.Save(eventsFile);
+        var dir = System.Environment.GetEnvironmentVariable("LEVEL_FILES_DIR");
+        if (!string.IsNullOrEmpty(dir))
+        {
+            System.IO.File.WriteAllBytes(Path.Combine(dir, scene + ".bytes"), levelFile.ToArray());
+            System.IO.File.WriteAllBytes(Path.Combine(dir, scene + "_events.bytes"), eventsFile.ToArray());
+        }
+        Assert.Equal(levelFile.ToArray(), Resources.Load<TextAsset>("Export/" + scene).bytes);
+        Assert.Equal(eventsFile.ToArray(), Resources.Load<TextAsset>("Export/" + scene + "_events").bytes);
+    }
+
+    static LevelData Board(int w, int h, params int[] crates)
+    {
+        var level = new LevelData();
+        for (int i = 0; i < w; i++) for (int j = 0; j < h; j++) level.map.Add(new CellData(i, j));
+        for (int n = 0; n < crates.Length; n += 2) level.map.GetCellData(crates[n], crates[n + 1]).SetBlocker(true, true, false);
+        return level;
     }
 }
