@@ -203,16 +203,17 @@ namespace UnityEngine
             return found;
         }
     }
+}
 
-    /// <summary>The parenting helper the game calls on game objects: child of parent, local pose reset.</summary>
-    public static class GameObjectParentExtensions
+/// <summary>The parenting helper the game calls on game objects: child of parent, local pose reset. In the global
+/// namespace, as the game's files call it without importing UnityEngine.</summary>
+public static class GameObjectParentExtensions
+{
+    public static void ParentTo(this UnityEngine.GameObject obj, UnityEngine.Transform parent)
     {
-        public static void ParentTo(this GameObject obj, Transform parent)
-        {
-            obj.transform.parent = parent;
-            obj.transform.localPosition = Vector3.zero;
-            obj.transform.localRotation = Quaternion.identity;
-            obj.transform.localScale = Vector3.one;
-        }
+        obj.transform.parent = parent;
+        obj.transform.localPosition = UnityEngine.Vector3.zero;
+        obj.transform.localRotation = UnityEngine.Quaternion.identity;
+        obj.transform.localScale = UnityEngine.Vector3.one;
     }
 }

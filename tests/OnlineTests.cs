@@ -1,0 +1,97 @@
+using System;
+using System.Diagnostics;
+using System.Threading;
+using SelroVan.GameData;
+using SelroVan.Operations;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>The online build against the game-server stand-in: the connection scene, the daily reward and a PvP game with a bot.</summary>
+public class OnlineTests : EngineTest
+{
+    public OnlineTests()
+    {
+        PlayerPrefs.SetInt("Skulls_tutorial", 1);
+        Scenes.Register(false);
+        Online.Register();
+        ServerRequest.account = Utils.LoadAccount();
+        ServerRequest.account.daysInGame = 0;
+    }
+
+    /// <summary>Runs frames until the condition holds; the Photon stand-in is served by the game's own thread in real time.</summary>
+    static void Until(Func<bool> condition)
+    {
+        Stopwatch watch = Stopwatch.StartNew();
+        while (!condition())
+        {
+            Assert.True(watch.Elapsed.TotalSeconds < 20, "timed out");
+            Run(0.1f);
+            Thread.Sleep(10);
+        }
+    }
+
+    static void Login()
+    {
+        SceneManager.LoadScene("ConnectionScene");
+        Until(() => SceneManager.GetActiveScene().name == LobbyLogic.SCENE_NAME);
+    }
+
+    [Fact]
+    public void LoginAndAuthorizationOpenTheLobby()
+    {
+        Login();
+        Assert.True(ServerRequest.IsAuthorized());
+        Assert.False(ServerRequest.isOfflinePlay);
+    }
+
+    [Fact]
+    public void NoServerAtTheAddressShowsTheErrorAndTheRetryConnects()
+    {
+        ConnectionLogic.serverConnectionAdress = "nowhere";
+        SceneManager.LoadScene("ConnectionScene");
+        Until(() => GameObject.Find("RetryButton") != null);
+        Assert.Equal(LocalizationUtils.LocalizeText("label_connection_error"), GameObject.Find("Status").GetComponent<UILabel>().text);
+
+        ExitGames.Client.Photon.PhotonPeer.RegisterServer("nowhere", Online.server);
+        UICamera.Click(GameObject.Find("RetryButton"));
+        Until(() => SceneManager.GetActiveScene().name == LobbyLogic.SCENE_NAME);
+    }
+
+    [Fact]
+    public void DailyRewardIsDrawnGrantedAndShownOnTheWheel()
+    {
+        ServerRequest.account.daysInGame = 1;
+        int credits = ServerRequest.account.cash[0];
+        SceneManager.LoadScene("ConnectionScene");
+        Until(() => ServerRequest.account.cash[0] == credits + DailyRewardsDB.Get(1).credits);
+
+        Assert.Equal("DailyRewardScene", SceneManager.GetActiveScene().name);
+        Assert.NotNull(GameObject.Find("reward_container_1"));
+    }
+
+    [Fact]
+    public void PvpSearchFindsNoOneAndPlayWithBotStartsTheBattle()
+    {
+        Login();
+        bool searching = false, aborted = false;
+        ServerRequest.StartGame(-1, 0, new AccountData.PlayerUnits[0], ServerRequest.account.selectedArmor, true, r => searching = true);
+        Until(() => searching);
+        ServerRequest.AbortMatchMaking(true, r => aborted = ((AbortMatchMakingResponse)r).isAborted);
+
+        Until(() => aborted && SceneManager.GetActiveScene().name == ServerRequest.missionData?.sceneName);
+        Assert.True(ServerRequest.isPvp);
+        Assert.Equal("Bot", ServerRequest.opponentData.name);
+    }
+
+    public override void Dispose()
+    {
+        ServerRequest.Disconnect();
+        Until(() => { ServerRequest.Update(); return !ServerRequest.IsConnected(); });
+        ServerRequest.isPvp = false;
+        ServerRequest.account = null;
+        ConnectionLogic.serverConnectionAdress = null;
+        Online.server.Stop();
+        base.Dispose();
+    }
+}
