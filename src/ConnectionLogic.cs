@@ -17,6 +17,7 @@ public class ConnectionLogic : MonoBehaviour, IPhotonListener
     private const string TUTORIAL_PASSED_ID = "Skulls";
     /// <summary>Launch argument of the Mail.Ru games center, carrying the player's token for authorization.</summary>
     private const string MAIL_RU_TOKEN_ARGUMENT = "-mailru_token=";
+    private const float RECONNECT_DELAY = 1f;
 
     public static string serverConnectionAdress;
     /// <summary>Shows the connection's state and errors; the retry button shows after a failed connection.</summary>
@@ -109,6 +110,11 @@ public class ConnectionLogic : MonoBehaviour, IPhotonListener
         Connect(serverConnectionAdress, false);
     }
 
+    private void Reconnect()
+    {
+        Connect(_authorizedServerAdress, true);
+    }
+
     private void ShowStatus(string textId, bool canRetry)
     {
         if (statusLabel != null)
@@ -145,9 +151,10 @@ public class ConnectionLogic : MonoBehaviour, IPhotonListener
         }
         else if (state == PhotonClientState.ConnectionError && _authorizedServerAdress != null && !_isReconnecting)
         {
-            // A dropped connection after authorization: one reconnect, which replays the held request.
+            // A dropped connection after authorization: one reconnect a moment later (once the client has reported
+            // the loss), which replays the held request.
             _isReconnecting = true;
-            Connect(_authorizedServerAdress, true);
+            Invoke("Reconnect", RECONNECT_DELAY);
         }
         else if (state == PhotonClientState.ConnectionError && _authorizedServerAdress != null)
         {
