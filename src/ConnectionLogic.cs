@@ -8,8 +8,8 @@ using UnityEngine;
 /// <summary>
 /// Controller of the connection scene: logs in on the login server at <see cref="serverConnectionAdress"/>, moves to
 /// the game server the login answer names, authorizes there and opens the tutorial, the daily reward or the lobby.
-/// It then stays across scenes as the client's listener: it drives <see cref="ServerRequest.Update"/>, hands battle
-/// events to the scene's GameLogic and reconnects once after a dropped connection.
+/// It then stays across scenes: it drives <see cref="ServerRequest.Update"/> and, while it is the client's listener
+/// (until a battle's GameLogic takes over), reconnects once after a dropped connection.
 /// </summary>
 public class ConnectionLogic : MonoBehaviour, IPhotonListener
 {
@@ -202,12 +202,7 @@ public class ConnectionLogic : MonoBehaviour, IPhotonListener
         }
     }
 
-    /// <summary>Battle events go to the scene's GameLogic, as the local play's user hands them.</summary>
     public void OnServerEvent(AbstractEvent e)
     {
-        if (SingletonOneScene<GameLogic>.IsExists())
-        {
-            ((IPhotonListener)SingletonOneScene<GameLogic>.Instance()).OnServerEvent(e);
-        }
     }
 }
