@@ -168,7 +168,7 @@ public class SwitchableScreen : MonoBehaviour
     /// </summary>
     private void FrameTweenEnded()
     {
-        ArmorLockUI[] armorLockUIs = Utils.GetComponentsInChildren<ArmorLockUI>(transform);
+        var armorLockUIs = Utils.GetComponentsInChildren<ArmorLockUI>(transform);
         foreach (ArmorLockUI armorLockUi in armorLockUIs)
         {
             armorLockUi.dontStartAnimation = false;

@@ -422,6 +422,12 @@ public static class Utils
         return inst;
     }
 
+    /// <summary>The copy keeps the original's own active state.</summary>
+    public static GameObject InstatiateAndParentGO(GameObject obj, Transform parent)
+    {
+        return InstatiateAndParentGO(obj, parent, obj.activeSelf);
+    }
+
     public static Dictionary<int, List<int>> FindAllUpgrades(UpgradeData.TargetType targetType)
     {
         Dictionary<int, List<int>> upgrades = new Dictionary<int, List<int>>();
