@@ -1,13 +1,14 @@
 using System;
 using System.Diagnostics;
 using System.Threading;
+using SelroVan.Events;
 using SelroVan.GameData;
 using SelroVan.Operations;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>The online build against the game-server stand-in: the connection scene, the daily reward and a PvP game with a bot.</summary>
+/// <summary>The online build against the game-server stand-in: the connection scene, the daily reward, a PvP game with a bot, a lost connection.</summary>
 public class OnlineTests : EngineTest
 {
     public OnlineTests()
@@ -82,6 +83,20 @@ public class OnlineTests : EngineTest
         Until(() => aborted && SceneManager.GetActiveScene().name == ServerRequest.missionData?.sceneName);
         Assert.True(ServerRequest.isPvp);
         Assert.Equal("Bot", ServerRequest.opponentData.name);
+    }
+
+    [Fact]
+    public void DroppedConnectionReplaysTheHeldRequestAndAKickReturnsToTheConnectionScene()
+    {
+        Login();
+        Online.server.DropConnections();
+        bool answered = false;
+        ServerRequest.UpdateDiscounts(r => answered = true);
+        Until(() => answered);
+
+        Online.server.SendToAll(new AbstractEvent(EventId.Disconnect));
+        Until(() => SceneManager.GetActiveScene().name == "ConnectionScene");
+        Assert.Null(ServerRequest.account);
     }
 
     public override void Dispose()
