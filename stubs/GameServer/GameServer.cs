@@ -26,13 +26,12 @@ public class GameServer : IPhotonServer
 {
     /// <summary>The event parameter holding a protocol message (the client's ProtocolConverter reads it).</summary>
     const byte MESSAGE_KEY = 127;
-    const string LOGIN_APPLICATION = "WarhammerLoginServer";
 
     public readonly string address;
 
     static Dictionary<OperationCodes, Type> s_OperationTypes;
 
-    readonly Dictionary<PhotonPeer, string> _applications = new Dictionary<PhotonPeer, string>();
+    readonly HashSet<PhotonPeer> _peers = new HashSet<PhotonPeer>();
     readonly Dictionary<int, Dictionary<int, long>> _ratings = new Dictionary<int, Dictionary<int, long>>();
     DateTime _dailyRewardDate;
     ServerGameLogic _game;
@@ -59,7 +58,7 @@ public class GameServer : IPhotonServer
     /// <summary>Drops every connection, as a lost link does (the clients see a connection error).</summary>
     public void DropConnections()
     {
-        foreach (PhotonPeer peer in _applications.Keys.ToList())
+        foreach (PhotonPeer peer in _peers.ToList())
         {
             peer.Disconnect();
         }
@@ -71,7 +70,7 @@ public class GameServer : IPhotonServer
     /// </summary>
     public void SendToAll(AbstractEvent e)
     {
-        foreach (PhotonPeer peer in _applications.Keys.ToList())
+        foreach (PhotonPeer peer in _peers.ToList())
         {
             SendEvent(peer, e);
         }
@@ -79,13 +78,12 @@ public class GameServer : IPhotonServer
 
     public bool OnConnect(PhotonPeer peer, string application)
     {
-        _applications[peer] = application;
-        return true;
+        return _peers.Add(peer);
     }
 
     public void OnDisconnect(PhotonPeer peer)
     {
-        _applications.Remove(peer);
+        _peers.Remove(peer);
         if (_searchingPeer == peer)
         {
             _searchingPeer = null;
