@@ -99,11 +99,12 @@ public class GameServer : IPhotonServer
             peer.SendEvent(new EventData { Parameters = { { MESSAGE_KEY, message } } });
             return;
         }
-        AbstractOperation operation = (AbstractOperation)Activator.CreateInstance(OperationType(code), true);
-        Serializer.FromData(request.Parameters, operation);
+        AbstractOperation operation;
         AbstractResponse response;
         try
         {
+            operation = (AbstractOperation)Activator.CreateInstance(OperationType(code), true);
+            Serializer.FromData(request.Parameters, operation);
             response = Execute(peer, operation, request.Parameters);
         }
         catch (Exception e)
