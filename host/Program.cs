@@ -25,6 +25,7 @@ public static partial class Program
         Constants.IS_OFFLINE_BUILD = offline;
         Screen.SetResolution(1280, 720, false);
         RegisterScenes(offline);
+        if (!offline) Online.Register();
         SceneManager.LoadScene("LaunchGameScene");
 
         new Thread(ReadInput) { IsBackground = true }.Start();
@@ -40,7 +41,7 @@ public static partial class Program
             if (command == null)
             {
                 Engine.Step(Step);
-                if (Time.time >= waitUntil) Thread.Sleep((int)(Step * 1000));
+                Thread.Sleep((int)(Step * 1000));
                 continue;
             }
             string[] words = command.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);

@@ -14,8 +14,6 @@ public class StartTests : EngineTest
     {
         Constants.IS_OFFLINE_BUILD = offline;
         if (tutorialPassed) PlayerPrefs.SetInt("Skulls_tutorial", 1);
-        // the lobby's own screens are not set up in the host yet: their errors are logged, as Unity does
-        Engine.ThrowExceptions = !tutorialPassed;
         Scenes.Register(offline);
         SceneManager.LoadScene("LaunchGameScene");
 

@@ -148,6 +148,9 @@ namespace UnityEngine
     {
         public static int MaxDepth = 2;
 
+        /// <summary>Objects the host supplies for a reference type (a prefab made in its scene set-up); used instead of a blank one.</summary>
+        public static readonly Dictionary<Type, Object> Supplied = new Dictionary<Type, Object>();
+
         /// <summary>Marks an object (and its children) as placeholder content and fills its components' references.</summary>
         public static GameObject Mark(GameObject go)
         {
@@ -170,9 +173,12 @@ namespace UnityEngine
                 if (f.GetValue(c) is object v && !(v is Object o && o == null)) continue;
                 Type ft = f.FieldType;
                 if (ft != typeof(GameObject) && !(typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)) continue;
+                if (Supplied.TryGetValue(ft, out Object supplied) && supplied != null) { f.SetValue(c, supplied); continue; }
                 var child = new GameObject(f.Name) { m_Placeholder = true, m_PlaceholderDepth = owner.m_PlaceholderDepth + 1 };
                 if (owner.m_Asset) Engine.MakeAsset(child);
                 child.transform.SetParent(c.transform, false);
+                // a screen's part starts hidden, as in a scene until its code shows it
+                child.m_ActiveSelf = false;
                 f.SetValue(c, ft == typeof(GameObject) ? (object)child : child.GetComponent(ft));
             }
         }
