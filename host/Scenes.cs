@@ -10,7 +10,7 @@ using UnityEngine.SceneManagement;
 /// The scenes the game loads, as placeholder content: the root objects with the game's components that the code
 /// finds, names or expects there, and only the inspector values the code reads.
 /// </summary>
-public static class Scenes
+public static partial class Scenes
 {
     public static void Register(bool offline)
     {
@@ -54,27 +54,7 @@ public static class Scenes
 
         SceneManager.Register("DailyRewardScene", () => Placeholders.Mark(New("DailyRewards", null).AddComponent<DailyRewardsListUI>().gameObject));
 
-        SceneManager.Register(LobbyLogic.SCENE_NAME, () =>
-        {
-            LobbyLogic lobby = New("Lobby", null).AddComponent<LobbyLogic>();
-            lobby.stayOffline = offline;
-            lobby.externalLobbySceneName = "LobbyScene";
-            lobby.externalSquadSceneName = "SquadScene";
-            lobby.externalStarterPackScemeName = "StarterPackScene";
-            lobby.externalSpecialOfferSceneName = "SpecialOfferScene";
-            lobby.externalSkullsSceneName = "SkullsScene";
-            lobby.allGuiContainer = New("AllGui", lobby.transform);
-            lobby.allGuiContainer.AddComponent<LobbyUI>();
-            // the screens' window frame: its top centre slides in, and the screen hears when it ends
-            Frame frame = New("WindowFrame", lobby.transform).AddComponent<Frame>();
-            frame.topCeneter = New("TopCenter", frame.transform).AddComponent<TweenPosition>().transform;
-            frame.gameObject.SetActive(false);
-            Placeholders.Supplied[typeof(Frame)] = frame;
-            lobby.loadingScreen = Label("LoadingScreen", lobby.allGuiContainer.transform, "Loading...");
-            lobby.loadingScreen.AddComponent<SwitchableScreen>();
-            lobby.loadingScreen.SetActive(false);
-            Placeholders.Mark(lobby.gameObject);
-        });
+        SceneManager.Register(LobbyLogic.SCENE_NAME, () => Lobby(offline));
 
         SceneManager.Register("Lobby_0", () =>
         {
@@ -93,45 +73,6 @@ public static class Scenes
             if (Resources.Load<TextAsset>("Export/" + name) != null) SceneManager.Register(name, () => Level(name));
             else SceneManager.Register(name, () => Placeholders.Mark(New(name, null)));
         }
-    }
-
-    /// <summary>A level scene: its grid (a cell per cell of the level file), sound, input, a camera above it and GameLogic.</summary>
-    static void Level(string scene)
-    {
-        var level = new LevelData();
-        using (var stream = Utils.LoadBinary("/Export/" + scene))
-        {
-            var reader = new System.IO.BinaryReader(stream);
-            level.Load(reader, reader.ReadByte());
-        }
-        New("materials", null).AddComponent<MaterialManager>();
-        var sound = New("sound", null).AddComponent<SoundManager>();
-        sound.ambientMusic = new[] { new SoundManager.AmbientMusic { type = sound.locationType, sound = AudioClip.Create("ambient", 100, 1, 100, false) } };
-        var map = New("grid", null).AddComponent<CellMap>();
-        foreach (CellData data in level.map.cells)
-        {
-            var cell = new GameObject("cell " + data.i + "," + data.j, typeof(MeshRenderer)).AddComponent<Cell>();
-            cell.transform.parent = map.transform;
-            cell.transform.position = cell.position = new Vector3(data.i, 0, data.j);
-            cell.i = data.i; cell.j = data.j; cell.size = 1; cell.neighbours = new List<Cell>();
-        }
-        Cell[] cells = map.GetComponentsInChildren<Cell>();
-        foreach (Cell a in cells) foreach (Cell b in cells) if (a.CanBeNeighbour(b)) a.AddNeighbour(b);
-        var camera = New("camera", null).AddComponent<Camera>();
-        camera.tag = "MainCamera";
-        camera.transform.position = new Vector3(3, 20, 3);
-        camera.transform.rotation = Quaternion.Euler(90, 0, 0);
-        New("input", null).AddComponent<InputManager>();
-        var game = New("GameLogic", null);
-        game.AddComponent<MissionParams>();
-        var logic = game.AddComponent<GameLogic>();
-        logic.cellMap = map;
-        logic.unitPrefabs = level.units.Select(u => u.dataId).Distinct().Select(id =>
-        {
-            var unit = new GameObject("unit " + id, typeof(Health)).AddComponent<Unit>();
-            unit.dataId = id;
-            return unit;
-        }).ToArray();
     }
 
     static GameObject New(string name, Transform parent)

@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using System.Linq;
+using SelroVan.GameData;
+using UnityEngine;
+
+/// <summary>The missions' battle scenes, built from their level files.</summary>
+public static partial class Scenes
+{
+    /// <summary>A level scene: its grid (a cell per cell of the level file), sound, input, a camera above it and GameLogic.</summary>
+    static void Level(string scene)
+    {
+        var level = new LevelData();
+        using (var stream = Utils.LoadBinary("/Export/" + scene))
+        {
+            var reader = new System.IO.BinaryReader(stream);
+            level.Load(reader, reader.ReadByte());
+        }
+        New("materials", null).AddComponent<MaterialManager>();
+        var sound = New("sound", null).AddComponent<SoundManager>();
+        sound.ambientMusic = new[] { new SoundManager.AmbientMusic { type = sound.locationType, sound = AudioClip.Create("ambient", 100, 1, 100, false) } };
+        var map = New("grid", null).AddComponent<CellMap>();
+        foreach (CellData data in level.map.cells)
+        {
+            var cell = new GameObject("cell " + data.i + "," + data.j, typeof(MeshRenderer)).AddComponent<Cell>();
+            cell.transform.parent = map.transform;
+            cell.transform.position = cell.position = new Vector3(data.i, 0, data.j);
+            cell.i = data.i; cell.j = data.j; cell.size = 1; cell.neighbours = new List<Cell>();
+        }
+        Cell[] cells = map.GetComponentsInChildren<Cell>();
+        foreach (Cell a in cells) foreach (Cell b in cells) if (a.CanBeNeighbour(b)) a.AddNeighbour(b);
+        var camera = New("camera", null).AddComponent<Camera>();
+        camera.tag = "MainCamera";
+        camera.transform.position = new Vector3(3, 20, 3);
+        camera.transform.rotation = Quaternion.Euler(90, 0, 0);
+        New("input", null).AddComponent<InputManager>();
+        var game = New("GameLogic", null);
+        game.AddComponent<MissionParams>();
+        var logic = game.AddComponent<GameLogic>();
+        logic.cellMap = map;
+        logic.unitPrefabs = level.units.Select(u => u.dataId).Distinct().Select(id =>
+        {
+            var unit = new GameObject("unit " + id, typeof(Health)).AddComponent<Unit>();
+            unit.dataId = id;
+            return unit;
+        }).ToArray();
+    }
+}
