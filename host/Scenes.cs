@@ -60,6 +60,7 @@ public static partial class Scenes
         {
             foreach (string name in new[] { "LobbyScene", "SquadScene", "StarterPackScene", "SpecialOfferScene", "SkullsScene" })
                 Placeholders.Mark(New(name, null));
+            LobbyCharacters(GameObject.Find("LobbyScene").transform);
         });
 
         foreach (string loading in new[] { "LoadingScreen", "PvpLoadingScreen" })

@@ -162,6 +162,15 @@ namespace UnityEngine
             return go;
         }
 
+        /// <summary>Fills the null references of the components of an object built by the host (and its children) with
+        /// blank placeholder objects; the object itself stays as built.</summary>
+        public static GameObject FillReferences(GameObject go)
+        {
+            foreach (Transform t in go.transform.SelfAndDescendants().ToList())
+                foreach (Component c in t.gameObject.m_Components.ToList()) Fill(c);
+            return go;
+        }
+
         public static bool IsPlaceholder(GameObject go) { return go != null && go.m_Placeholder; }
 
         internal static void Fill(Component c)
