@@ -62,9 +62,14 @@ public static partial class Program
                     default: Console.WriteLine("commands: click NAME-OR-PATH, tap X Y, key KEYCODE, type NAME TEXT, wait SECONDS, show, quit"); break;
                 }
             }
-            catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
+            catch (Exception e) when (e is FormatException || e is ArgumentException)
             {
                 Console.WriteLine("? " + e.Message);
+            }
+            catch (Exception e)
+            {
+                // as Unity logs an exception of an input handler and goes on
+                Console.WriteLine("Exception: " + e);
             }
         }
     }
@@ -112,7 +117,7 @@ public static partial class Program
         if (!t.gameObject.activeInHierarchy) return false;
         string line = new string(' ', depth * 2) + t.name;
         // TryGetComponent: a placeholder object's GetComponent would add what it lacks
-        bool isLabel = t.TryGetComponent(out UILabel label), isButton = t.TryGetComponent(out UIButton button), isToggle = t.TryGetComponent(out UIToggle toggle);
+        bool isLabel = t.TryGetComponent(out UILabel label), isButton = t.TryGetComponent(out UIButton button) || t.TryGetComponent(out UIButtonMessage message), isToggle = t.TryGetComponent(out UIToggle toggle);
         if (isLabel) line += ": \"" + label.text + "\"";
         bool isImage = t.TryGetComponent(out UITexture texture) && texture.mainTexture != null;
         if (isImage) line += " (image " + texture.mainTexture.name + ")";

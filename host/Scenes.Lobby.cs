@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Assets._Scripts.Camera;
+using SelroVan.GameData;
 using UnityEngine;
 
 /// <summary>The lobby scene: LobbyLogic, the lobby's GUI with its screens, the window frame.</summary>
@@ -29,10 +30,26 @@ public static partial class Scenes
         lobby.loadingScreen.AddComponent<SwitchableScreen>();
         lobby.loadingScreen.SetActive(false);
         ui.statusLabel = Label("Status", lobby.allGuiContainer.transform, "").GetComponent<UILabel>();
+        ui.popup = New("Popup", lobby.allGuiContainer.transform).AddComponent<PopupMessageUI>();
+        ui.popup.textLabel = Label("Text", ui.popup.transform, "").GetComponent<UILabel>();
+        ui.popup.gameObject.SetActive(false);
+        ui.messageBox = MessageBoxIn(lobby.allGuiContainer.transform);
+        ui.progressDialog = New("Progress", lobby.allGuiContainer.transform).AddComponent<ProgressDialogUI>();
+        ui.progressDialog.textLabel = Label("Text", ui.progressDialog.transform, "").GetComponent<UILabel>();
+        ui.progressDialog.gameObject.SetActive(false);
 
         // the control panel: a tab for each screen it opens
         ui.controlTabs = New("ControlTabs", lobby.allGuiContainer.transform);
         ui.defaultScreen = MainScreen(ui);
+        // a blank model for each unit (no art)
+        var models = New("CharactersModels", lobby.allGuiContainer.transform).AddComponent<CharactersModelsManager>();
+        foreach (UnitData unit in UnitsDB.Iterator())
+        {
+            GameObject model = New("Model " + unit.id, models.transform);
+            model.SetActive(false);
+            models.models.Add(new CharactersModelsManager.Model { unitDataId = unit.id, prefab = model });
+        }
+        Tab(ui, MissionsMap(ui, MissionConfig(ui)));
         CardScreens(ui);
         SquadScreens(ui);
         Placeholders.FillReferences(lobby.gameObject);
@@ -63,6 +80,118 @@ public static partial class Scenes
         return main;
     }
 
+    /// <summary>The missions map: a tab per chapter, the chapter's mission buttons (named by mission id), the mission's info and Select.</summary>
+    static MissionsMapScreenUI MissionsMap(LobbyUI ui, MissionConfigScreenUI config)
+    {
+        var map = Screen<MissionsMapScreenUI>(ui, "Missions");
+        map.missionConfigScreen = config;
+        int[] chapters = MissionsDB.Iterator().Select(m => m.chapter).Where(c => c > 0).Distinct().OrderBy(c => c).ToArray();
+        map.chapterButtons = chapters.Select(c => Button("Chapter" + c, map.transform, "Chapter " + c, null, null).AddComponent<GameButtonUI>()).ToArray();
+        foreach (GameButtonUI chapter in map.chapterButtons) MessageOnClick(chapter.gameObject, map, "OnChapterClick");
+        map.chapterScreens = chapters.Select(c =>
+        {
+            GameObject screen = New("Missions" + c, map.transform);
+            foreach (MissionData mission in MissionsDB.Iterator().Where(m => m.chapter == c))
+            {
+                var reference = New(mission.id.ToString(), screen.transform).AddComponent<ButtonReference>();
+                GameObject button = Label(mission.id.ToString(), reference.transform, "");
+                button.AddComponent<GameButtonUI>().label = button.GetComponent<UILabel>();
+                button.AddComponent<MissionButtonUI>().missionName = button.GetComponent<UILabel>();
+                button.AddComponent<UILocalize>().key = "mission_name_" + mission.id;
+                MessageOnClick(button, map, "OnMissionClick");
+            }
+            return screen;
+        }).ToArray();
+        map.missionInfoScreen = MissionInfo(map.transform);
+        Button("Select", map.transform, "Select", map, "OnMissionSelectClick");
+        return map;
+    }
+
+    static MissionInfoUI MissionInfo(Transform parent)
+    {
+        var info = New("MissionInfo", parent).AddComponent<MissionInfoUI>();
+        info.labelMissionName = Label("Name", info.transform, "").GetComponent<UILabel>();
+        info.labelMissionName.gameObject.AddComponent<UILocalize>().key = "mission_name_1";
+        info.labelDescription = Label("Description", info.transform, "").GetComponent<UILabel>();
+        info.labelDescription.gameObject.AddComponent<UILocalize>().key = "mission_description_1";
+        var objective = Label("Objective", info.transform, "").AddComponent<ObjectiveUI>();
+        objective.textLabel = objective.GetComponent<UILabel>();
+        info.challenges = new ObjectiveUI[8];
+        info.challenges[0] = objective;
+        return info;
+    }
+
+    /// <summary>Mission config: the squad (armour class, mates), the mission's info, difficulty and Play.</summary>
+    static MissionConfigScreenUI MissionConfig(LobbyUI ui)
+    {
+        var config = Screen<MissionConfigScreenUI>(ui, "MissionConfig");
+        config.loadingScreen = Label("Loading", config.transform, "Loading...");
+        config.loadingScreen.SetActive(false);
+        Set(config, "squadConfig", SquadConfig(config.transform));
+        Set(config, "missionInfoScreen", MissionInfo(config.transform));
+        Set(config, "goBackButton", Button("Back", config.transform, "Back", config, "OnBackClick"));
+        Set(config, "startGameButton", Button("Play", config.transform, "Play", config, "OnPlayClick"));
+        Set(config, "difficultyButton", Button("Difficulty", config.transform, "Difficulty", config, "OnDifficultyButtonClick"));
+        var difficulty = New("DifficultyScreen", config.transform).AddComponent<DifficultyScreen>();
+        foreach (string level in new[] { "Easy", "Normal", "Hard" })
+            Button(level, difficulty.transform, level, difficulty, "On" + level + "Click").AddComponent<GameButtonUI>();
+        Button("PlayOnDifficulty", difficulty.transform, "Play", config, "OnPlayClick");
+        Set(difficulty, "tabsController", difficulty.gameObject.AddComponent<TabsControllerUI>());
+        Set(difficulty.GetComponent<TabsControllerUI>(), "tabs", new[] { "Easy", "Normal", "Hard" }.Select(n => difficulty.transform.Find(n).gameObject).ToArray());
+        Set(config, "difficultyScreen", difficulty);
+        return config;
+    }
+
+    /// <summary>The squad of a mission: a button per armour class (with its lock and the "Disable" mark of an incomplete deck), the hero and two mate slots.</summary>
+    static SquadConfigScreen SquadConfig(Transform parent)
+    {
+        var squad = New("Squad", parent).AddComponent<SquadConfigScreen>();
+        squad.heroCamera = New("HeroCamera", squad.transform);
+        // the lock's prefab: its animation is child 0
+        GameObject armorLock = New("ArmorLockPrefab", squad.transform);
+        armorLock.SetActive(false);
+        armorLock.AddComponent<UISprite>();
+        armorLock.AddComponent<ArmorLockUI>();
+        New("Animation", armorLock.transform).SetActive(false);
+        squad.armorButtons = new[] { "PowerArmor", "Terminator", "Scout" }.Select(name =>
+        {
+            var button = Label(name, squad.transform, name).AddComponent<ArmorClassButtonUI>();
+            button.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(squad, "On" + name));
+            button.armorLock = New("Lock", button.transform).AddComponent<ObjectReference>();
+            button.armorLock.prefab = armorLock;
+            Label("Disable", button.transform, "incomplete deck").SetActive(false);
+            return button;
+        }).ToArray();
+        Set(squad, "mainHeroButton", Label("Hero", squad.transform, "Hero").AddComponent<GameButtonUI>());
+        squad.matesSlots = new[] { 0, 1 }.Select(i => Label("Mate" + (i + 1), squad.transform, "Mate").AddComponent<SelectMateUI>()).ToArray();
+        foreach (SelectMateUI slot in squad.matesSlots) slot.gameObject.AddComponent<GameButtonUI>();
+        // the stats of the hero and of each mate
+        Set(squad, "_unitsInfoUI", new[] { "HeroInfo", "Mate1Info", "Mate2Info" }.Select(name =>
+        {
+            var info = New(name, squad.transform).AddComponent<UnitInfoUI>();
+            info.nameLabel = Label("Name", info.transform, "").GetComponent<UILabel>();
+            info.levelLabel = Label("Level", info.transform, "").GetComponent<UILabel>();
+            info.levelLabel.gameObject.AddComponent<UILocalize>().key = "label_unit_level";
+            info.hpLabel = Label("Health", info.transform, "").GetComponent<UILabel>();
+            return info;
+        }).ToArray());
+        return squad;
+    }
+
+    /// <summary>A click on the object sends the message to the target with the object as its argument (NGUI's UIButtonMessage).</summary>
+    static void MessageOnClick(GameObject go, MonoBehaviour target, string method)
+    {
+        var message = go.AddComponent<UIButtonMessage>();
+        message.target = target.gameObject;
+        message.functionName = method;
+    }
+
+    /// <summary>An inspector value of a private serialized field.</summary>
+    static void Set(object component, string field, object value)
+    {
+        component.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(component, value);
+    }
+
     /// <summary>The lobby's 3D scene (Lobby_0): the hero and the characters beside him.</summary>
     static void LobbyCharacters(Transform scene)
     {
@@ -84,7 +213,8 @@ public static partial class Scenes
     static GameObject Button(string name, Transform parent, string text, MonoBehaviour target, string method)
     {
         GameObject go = Label(name, parent, text);
-        go.AddComponent<UIButton>().onClick.Add(new EventDelegate(target, method));
+        UIButton button = go.AddComponent<UIButton>();
+        if (target != null) button.onClick.Add(new EventDelegate(target, method));
         return go;
     }
 

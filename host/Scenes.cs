@@ -83,6 +83,27 @@ public static partial class Scenes
         return go;
     }
 
+    /// <summary>The message box: its text and three buttons, each telling the box which was clicked.</summary>
+    public static MessageBox MessageBoxIn(Transform parent)
+    {
+        var box = New("MessageBox", parent).AddComponent<MessageBox>();
+        box.textLabel = Label("Text", box.transform, "").GetComponent<UILabel>();
+        ButtonReference Part(string name)
+        {
+            var reference = New(name, box.transform).AddComponent<ButtonReference>();
+            GameObject button = Label(name + "Button", reference.transform, "");
+            button.AddComponent<GameButtonUI>().label = button.GetComponent<UILabel>();
+            button.AddComponent<UIButtonMessage>().target = box.gameObject;
+            button.GetComponent<UIButtonMessage>().functionName = "OnButtonClick";
+            return reference;
+        }
+        box.leftButton = Part("Left");
+        box.middleButton = Part("Middle");
+        box.rightButton = Part("Right");
+        box.gameObject.SetActive(false);
+        return box;
+    }
+
     static GameObject Label(string name, Transform parent, string text)
     {
         GameObject go = New(name, parent);

@@ -16,6 +16,8 @@ public partial class LobbyUI : SingletonOneScene<LobbyUI>
     public GameObject controlTabs;
     /// <summary>Tab panels by SwitchableScreen.TabsPanelType (Armory, CardsAndDecks, Help).</summary>
     public GameObject[] screenTabs = new GameObject[0];
+    public MessageBox messageBox;
+    public ProgressDialogUI progressDialog;
 
     SwitchableScreen _current;
     readonly Stack<SwitchableScreen> _history = new Stack<SwitchableScreen>();
@@ -24,6 +26,8 @@ public partial class LobbyUI : SingletonOneScene<LobbyUI>
     /// <summary>Leaves the screen shown while loading (none allowed) for the default screen.</summary>
     public void Init(SwitchableScreen loadingScreen)
     {
+        MessageBox.SetInstance(messageBox);
+        ProgressDialogUI.SetInstance(progressDialog);
         _current = loadingScreen;
         _history.Clear();
         ActivateScreen(defaultScreen);
