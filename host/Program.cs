@@ -55,7 +55,10 @@ public static partial class Program
                     case "quit": return;
                     case "wait": waitUntil = Time.time + float.Parse(rest); break;
                     case "show": Show(); break;
-                    case "click": UICamera.Click(Find(rest)); break;
+                    case "click":
+                        if (MobileNativeDialog.Shown != null && Array.IndexOf(MobileNativeDialog.Shown.buttons, rest) >= 0) MobileNativeDialog.Shown.PickButton(rest);
+                        else UICamera.Click(Find(rest));
+                        break;
                     case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); break;
                     case "tap": Tap(rest.Split(' ')); break;
                     case "type": Type(rest); break;
@@ -110,6 +113,8 @@ public static partial class Program
     {
         Console.WriteLine("[" + SceneManager.GetActiveScene().name + "]");
         foreach (GameObject root in Engine.RootObjects()) Show(root.transform, 1);
+        MobileNativeRateUs dialog = MobileNativeDialog.Shown;
+        if (dialog != null) Console.WriteLine("  (native dialog) " + dialog.title + " " + dialog.message + " [" + string.Join("] [", dialog.buttons) + "]");
     }
 
     static bool Show(Transform t, int depth, List<string> pending = null)

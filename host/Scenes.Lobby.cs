@@ -50,6 +50,8 @@ public static partial class Scenes
             models.models.Add(new CharactersModelsManager.Model { unitDataId = unit.id, prefab = model });
         }
         Tab(ui, MissionsMap(ui, MissionConfig(ui)));
+        Tab(ui, Settings(ui));
+        Tab(ui, Help(ui));
         CardScreens(ui);
         SquadScreens(ui);
         Placeholders.FillReferences(lobby.gameObject);
@@ -176,6 +178,91 @@ public static partial class Scenes
             return info;
         }).ToArray());
         return squad;
+    }
+
+    /// <summary>Settings: switches (lit when on), sound sliders, language, credits, rate us and the account's reset.</summary>
+    static SettingsUI Settings(LobbyUI ui)
+    {
+        var settings = Screen<SettingsUI>(ui, "Settings");
+        Transform t = settings.transform;
+        settings.gridButton = Switch("Grid", t, settings, "OnGridClick");
+        settings.qualityButton = Switch("Quality", t, settings, "OnQualityClick");
+        GameButtonUI haste = Switch("HasteAI", t, null, null);
+        haste.GetComponent<UIButton>().onClick.Add(new EventDelegate(() => SettingsUI.OnHasteAIButtonClick(haste)));
+        haste.SetHighlight(SettingsUI.IsHasteAI());
+        settings.endTurnDialogButton = Switch("EndTurnConfirm", t, null, null);
+        MessageOnClick(settings.endTurnDialogButton.gameObject, settings, "OnShowEndTurnDialogClick");
+        settings.combatCameraZoomButton = Switch("CameraZoom", t, null, null);
+        MessageOnClick(settings.combatCameraZoomButton.gameObject, settings, "OnCombatCameraZoomClick");
+        settings.fullscreenToggle = Switch("Fullscreen", t, null, null);
+        settings.windowedToggle = Switch("Windowed", t, null, null);
+        MessageOnClick(settings.fullscreenToggle.gameObject, settings, "OnFullscreenClick");
+        MessageOnClick(settings.windowedToggle.gameObject, settings, "OnFullscreenClick");
+        settings.volumeSliders = new[] { "Master", "Music", "Sound", "Amb" }.Select(name =>
+        {
+            var slider = New(name + "Volume", t).AddComponent<UISlider>();
+            slider.onChange.Add(new EventDelegate(settings, "On" + name + "VolumeChanged"));
+            return slider;
+        }).ToArray();
+        settings.userName = Label("UserName", t, "").GetComponent<UILabel>();
+        settings.userId = Label("UserId", t, "").GetComponent<UILabel>();
+        Button("Languages", t, "Language", settings, "OnLanguagesClick");
+        GameObject dialog = New("LanguagesDialog", ui.transform);
+        dialog.SetActive(false);
+        var languages = settings.languagesDialog = dialog.AddComponent<LanguagesUI>();
+        languages.settings = settings.gameObject;
+        languages.buttonsGrid = languages.gameObject.AddComponent<UIGrid>();
+        Set(languages, "buttons", LanguagesDB.Iterator().Select(l =>
+        {
+            var toggle = Label("Language", languages.transform, "").AddComponent<UIToggle>();
+            toggle.group = 1;
+            toggle.onChange.Add(new EventDelegate(languages, "OnLanguageClick"));
+            return toggle;
+        }).ToArray());
+        Button("Confirm", languages.transform, "OK", languages, "OnConfirmClick");
+        Button("Credits", t, "Credits", settings, "OnCreditsClick");
+        settings.creditsDialog = Label("CreditsDialog", t, "Made by the studio's team.");
+        settings.creditsDialog.SetActive(false);
+        var rateUs = New("RateUs", t).AddComponent<RateUs>();
+        Button("RateUsButton", t, "Rate us", rateUs, "OpenRateAppDialog");
+        Button("ResetProgress", t, "Reset progress", settings, "ShowDialogReset");
+        settings.resetAccountDialog = New("ResetDialog", t);
+        settings.userIdInput = Label("UserIdInput", settings.resetAccountDialog.transform, "").AddComponent<UIInput>();
+        settings.userIdInput.label = settings.userIdInput.GetComponent<UILabel>();
+        settings.userIdInput.onSubmit.Add(new EventDelegate(settings, "ResetUserAccount"));
+        settings.resetAccountDialog.SetActive(false);
+        New("Keyboard", ui.transform).AddComponent<KeyboardManager>();
+        return settings;
+    }
+
+    /// <summary>A switch: a button whose highlight (a label "on") is lit while its setting is on.</summary>
+    static GameButtonUI Switch(string name, Transform parent, MonoBehaviour target, string method)
+    {
+        var button = Button(name, parent, name, target, method).AddComponent<GameButtonUI>();
+        button.highlight = Label("On", button.transform, "on");
+        button.highlight.SetActive(false);
+        return button;
+    }
+
+    /// <summary>Help: a page per tab (its header and text), the first shown on opening.</summary>
+    static SwitchableScreen Help(LobbyUI ui)
+    {
+        var help = Screen<SwitchableScreen>(ui, "Help");
+        help.tabsType = SwitchableScreen.TabsPanelType.Help;
+        var menu = New("HelpMenu", help.transform).AddComponent<HelpMenu>();
+        Set(menu, "headerText", Label("Header", menu.transform, "").GetComponent<UILabel>());
+        Set(menu, "helpText", Label("Text", menu.transform, "").GetComponent<UILabel>());
+        string[] pages = { "move", "attack", "cards" };
+        Set(menu, "helpMenuPages", pages.Select(p => new HelpMenu.HelpMenuItem { headerId = "help_" + p, textId = "help_text_" + p, videoPath = "Help/" + p }).ToArray());
+        Set(menu, "tabs", pages.Select((p, i) =>
+        {
+            var tab = New(i.ToString(), menu.transform).AddComponent<ButtonReference>();
+            GameObject button = Label(i.ToString(), tab.transform, p);
+            button.AddComponent<GameButtonUI>();
+            MessageOnClick(button, menu, "OnTabClick");
+            return tab;
+        }).ToArray());
+        return help;
     }
 
     /// <summary>A click on the object sends the message to the target with the object as its argument (NGUI's UIButtonMessage).</summary>

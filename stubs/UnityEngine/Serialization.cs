@@ -167,13 +167,15 @@ namespace UnityEngine
         public static GameObject FillReferences(GameObject go)
         {
             foreach (Transform t in go.transform.SelfAndDescendants().ToList())
-                foreach (Component c in t.gameObject.m_Components.ToList()) Fill(c);
+                foreach (Component c in t.gameObject.m_Components.ToList()) Fill(c, true);
             return go;
         }
 
         public static bool IsPlaceholder(GameObject go) { return go != null && go.m_Placeholder; }
 
-        internal static void Fill(Component c)
+        /// <summary>Fills the component's null references with blank children; a blank part of an object the host
+        /// built holds just the component of its field (it adds none when asked for another).</summary>
+        internal static void Fill(Component c, bool blank = false)
         {
             GameObject owner = c.gameObject;
             if (owner.m_PlaceholderDepth >= MaxDepth) return;
@@ -183,12 +185,14 @@ namespace UnityEngine
                 Type ft = f.FieldType;
                 if (ft != typeof(GameObject) && !(typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)) continue;
                 if (Supplied.TryGetValue(ft, out Object supplied) && supplied != null) { f.SetValue(c, supplied); continue; }
-                var child = new GameObject(f.Name) { m_Placeholder = true, m_PlaceholderDepth = owner.m_PlaceholderDepth + 1 };
+                var child = new GameObject(f.Name) { m_Placeholder = !blank, m_PlaceholderDepth = owner.m_PlaceholderDepth + 1 };
                 if (owner.m_Asset) Engine.MakeAsset(child);
                 child.transform.SetParent(c.transform, false);
                 // a screen's part starts hidden, as in a scene until its code shows it
                 child.m_ActiveSelf = false;
-                f.SetValue(c, ft == typeof(GameObject) ? (object)child : child.GetComponent(ft));
+                Component part = ft == typeof(GameObject) ? null : blank ? child.AddComponent(ft) : child.GetComponent(ft);
+                if (blank && part != null) Fill(part, true);
+                f.SetValue(c, ft == typeof(GameObject) ? (object)child : part);
             }
         }
 

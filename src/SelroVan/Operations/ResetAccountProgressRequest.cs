@@ -8,5 +8,10 @@ namespace SelroVan.Operations
     public ResetAccountProgressRequest() : base(OperationCodes.ResetAccountProgress)
     {
     }
+
+    protected override void ExecuteImpl()
+    {
+      response = new ResetAccountProgressResponse(true);
+    }
   }
 }
