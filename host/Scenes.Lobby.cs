@@ -16,6 +16,8 @@ public static partial class Scenes
         lobby.externalStarterPackScemeName = "StarterPackScene";
         lobby.externalSpecialOfferSceneName = "SpecialOfferScene";
         lobby.externalSkullsSceneName = "SkullsScene";
+        lobby.lobbySceneContainer = New("LobbySceneContainer", lobby.transform).transform;
+        lobby.squadSceneContainer = New("SquadSceneContainer", lobby.transform).transform;
         lobby.allGuiContainer = New("AllGui", lobby.transform);
         LobbyUI ui = lobby.allGuiContainer.AddComponent<LobbyUI>();
         // the screens' window frame: its top centre slides in, and the screen hears when it ends
@@ -67,7 +69,7 @@ public static partial class Scenes
     static MainLobbyScreen MainScreen(LobbyUI ui)
     {
         var main = Screen<MainLobbyScreen>(ui, "MainScreen");
-        main.mainHeroObjectName = "MainHero";
+        main.mainHeroObjectName = "MainHeroModel";
         foreach (LobbyCharacter character in Enum.GetValues(typeof(LobbyCharacter)))
             Button(character.ToString(), main.transform, character.ToString(), main, "OnLobbyCharacterClick").AddComponent<LobbyCharacterUI>().type = character;
         main.messageDialog = New("Dialogue", main.transform).AddComponent<GameMessageUI>();
@@ -136,7 +138,7 @@ public static partial class Scenes
         Set(config, "difficultyButton", Button("Difficulty", config.transform, "Difficulty", config, "OnDifficultyButtonClick"));
         var difficulty = New("DifficultyScreen", config.transform).AddComponent<DifficultyScreen>();
         foreach (string level in new[] { "Easy", "Normal", "Hard" })
-            Button(level, difficulty.transform, level, difficulty, "On" + level + "Click").AddComponent<GameButtonUI>();
+            Switch(level, difficulty.transform, difficulty, "On" + level + "Click");
         Button("PlayOnDifficulty", difficulty.transform, "Play", config, "OnPlayClick");
         Set(difficulty, "tabsController", difficulty.gameObject.AddComponent<TabsControllerUI>());
         Set(difficulty.GetComponent<TabsControllerUI>(), "tabs", new[] { "Easy", "Normal", "Hard" }.Select(n => difficulty.transform.Find(n).gameObject).ToArray());
@@ -283,7 +285,7 @@ public static partial class Scenes
     static void LobbyCharacters(Transform scene)
     {
         foreach (LobbyCharacter character in Enum.GetValues(typeof(LobbyCharacter)))
-            New(character.ToString(), scene).AddComponent<LobbyCharacterUI>().type = character;
+            New(character + "Model", scene).AddComponent<LobbyCharacterUI>().type = character;
     }
 
     /// <summary>A screen under the lobby's GUI, hidden until shown, with the lobby's window frame.</summary>

@@ -298,6 +298,9 @@ public class BattleRulesTests : EngineTest
         win.GetConditions().Add(new QuestCondition(QuestCondition.Type.TeamDead, 1));
         win.GetEffects().Add(new QuestEffect(QuestEffect.Type.WinMission, 0));
         quests.AddEvent(win);
+        // the mission is played on a difficulty chosen before it starts
+        quests.GetGlobalParameterNames().Add("Difficulty");
+        quests.GetGlobalParameters().Add(0);
         Write("Chapter1_Mission1", level, quests);
     }
 

@@ -23,7 +23,7 @@ public abstract class EngineTest : IDisposable
         ((System.Collections.IList)typeof(ServerRequest).GetField("_delayedRequests", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
     }
 
-    static readonly (FieldInfo, object)[] s_GameStatics = new[] { typeof(ServerRequest), typeof(Constants) }
+    static readonly (FieldInfo, object)[] s_GameStatics = new[] { typeof(ServerRequest), typeof(Constants), typeof(GameDataManager) }
         .SelectMany(t => t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
         .Where(f => !f.IsLiteral && !f.IsInitOnly)
         .Select(f => (f, f.GetValue(null))).ToArray();

@@ -1,0 +1,133 @@
+using SelroVan.GameData;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>The lobby's jobs through its screens, as the host builds the lobby scene (offline build, tutorial passed).</summary>
+public class LobbyTests : EngineTest
+{
+    public LobbyTests()
+    {
+        Constants.IS_OFFLINE_BUILD = true;
+        PlayerPrefs.SetInt("Skulls_tutorial", 1);
+        Scenes.Register(true);
+        SceneManager.LoadScene("LaunchGameScene");
+        Run(6);
+        Click("SkipButton");
+        Run(2);
+    }
+
+    public override void Dispose()
+    {
+        Constants.IS_OFFLINE_BUILD = false;
+        base.Dispose();
+    }
+
+    static void Click(string name)
+    {
+        GameObject go = GameObject.Find(name);
+        Assert.True(go != null, "no active " + name);
+        UICamera.Click(go);
+        Run(0.2f);
+    }
+
+    const string Gui = "Lobby/AllGui/";
+
+    static string Text(string path) { return GameObject.Find(Gui + path).GetComponent<UILabel>().text; }
+
+    static bool Lit(string name) { return GameObject.Find(name).GetComponent<GameButtonUI>().IsHighlight(); }
+
+    [Fact]
+    public void TheMainScreensCharacterSpeaksTheMissionsDialogueAndBackReturnsToIt()
+    {
+        Click("WolfPriest");
+        Run(1);   // the window fades in, then its text shows
+        Assert.Equal(Localization.Get("lobby_chapter1_briefing_1"), Text("MainScreen/Dialogue/Text"));
+        Click("WolfPriest");
+        Click("WolfPriest");
+        Assert.Null(GameObject.Find("WolfPriest"));   // read through: the character is silent
+
+        Click("MissionsTab");
+        Click("Select");
+        Assert.Equal("MissionConfig", LobbyUI.Instance().GetCurrentScreenName());
+        Input.PressKey(KeyCode.Escape);
+        Run(0.2f);
+        Assert.Equal("Missions", LobbyUI.Instance().GetCurrentScreenName());
+        Input.PressKey(KeyCode.Escape);
+        Run(0.2f);
+        Assert.Equal("MainScreen", LobbyUI.Instance().GetCurrentScreenName());
+    }
+
+    [Fact]
+    public void AMissionStartsFromItsConfigOnTheChosenDifficultyOnlyWithACompleteDeck()
+    {
+        Click("MissionsTab");
+        Assert.Equal(Localization.Get("mission_name_1"), Text("Missions/MissionInfo/Name"));
+        Click("Select");
+        int cardId = ServerRequest.account.decks[0].cards[0].cardId;
+        ServerRequest.account.decks[0].Change(cardId, -1);
+        Click("Difficulty");
+        Click("Hard");
+        Assert.True(Lit("Hard"));
+        Assert.Equal(LevelData.Difficulty.Hard, Object.FindObjectOfType<MissionConfigScreenUI>().GetDifficultyLevel());
+        Click("PlayOnDifficulty");
+        Assert.Equal(Localization.Get("popup_not_complete_deck"), Text("Popup/Text"));
+
+        ServerRequest.account.decks[0].Change(cardId, 1);
+        Click("PlayOnDifficulty");
+        Run(2);
+        Assert.Equal("Chapter1_Mission1", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void SettingsSwitchAndAreKeptAndTheLanguageChanges()
+    {
+        Click("SettingsTab");
+        Assert.False(Lit("Grid"));
+        Click("Grid");
+        Click("HasteAI");
+        Assert.True(Lit("Grid") && SettingsUI.IsVisibleGrid() && SettingsUI.IsHasteAI());
+        Click("EndTurnConfirm");
+        Assert.False(SettingsUI.IsShowEndTurnConfirmation() || Lit("EndTurnConfirm"));
+
+        Click("Languages");
+        Click("Russian");
+        Assert.Equal("Russian", Localization.language);
+        Click("Confirm");
+        Click("Quality");
+        Assert.Equal(Localization.Get("dialog_text_restart_game_to_apply"), Text("MessageBox/Text"));
+    }
+
+    [Fact]
+    public void ResettingProgressAsksForTheAccountsIdThenReconnects()
+    {
+        Click("SettingsTab");
+        Click("ResetProgress");
+        var input = GameObject.Find("UserIdInput").GetComponent<UIInput>();
+        input.value = "2";
+        input.Submit();
+        Assert.True(GameObject.Find("ResetDialog") != null);   // not this account's id
+        input.value = ServerRequest.account.id.ToString();
+        input.Submit();
+        Run(3);
+        Assert.Equal("ConnectionScene", SceneManager.GetActiveScene().name);
+        Assert.Equal(1, PlayerPrefs.GetInt("is_account_reset"));
+    }
+
+    [Fact]
+    public void HelpShowsThePageOfTheClickedTabAndRateUsRemembersTheAnswer()
+    {
+        Click("HelpTab");
+        Assert.Equal(Localization.Get("help_move"), Text("Help/HelpMenu/Header"));
+        Run(0.5f);
+        Click(Gui + "Help/HelpMenu/1/1");
+        Assert.Equal(Localization.Get("help_text_attack"), Text("Help/HelpMenu/Text"));
+
+        Click("SettingsTab");
+        Click("Credits");
+        Assert.NotNull(GameObject.Find("CreditsDialog"));
+        Click("RateUsButton");
+        MobileNativeDialog.Shown.PickButton(Localization.Get("rate_us_button_no"));
+        Assert.Equal(1, PlayerPrefs.GetInt("RateApp_is_user_declined"));
+    }
+}
