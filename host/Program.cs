@@ -98,11 +98,16 @@ public static partial class Program
         Input.ClickMouseButton(0);
     }
 
-    /// <summary>Types the text into the named input field and submits it.</summary>
+    /// <summary>Types the text into the named input field and submits it (or sets a slider to the number).</summary>
     static void Type(string rest)
     {
         string[] words = rest.Split(' ', 2);
-        UIInput input = Find(words[0]).GetComponent<UIInput>() ?? throw new ArgumentException(words[0] + " is not an input field");
+        if (Find(words[0]).TryGetComponent(out UIProgressBar slider))
+        {
+            slider.value = float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture);
+            return;
+        }
+        UIInput input = Find(words[0]).GetComponent<UIInput>() ?? throw new ArgumentException(words[0] + " is not an input field or slider");
         input.isSelected = true;
         input.value = words.Length > 1 ? words[1] : "";
         input.Submit();
@@ -128,8 +133,10 @@ public static partial class Program
         if (isImage) line += " (image " + texture.mainTexture.name + ")";
         if (isButton) line += " [button]";
         if (isToggle) line += toggle.value ? " [x]" : " [ ]";
+        bool isSlider = t.TryGetComponent(out UIProgressBar bar);
+        if (isSlider) line += " [slider " + bar.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + "]";
         List<string> path = new List<string>(pending ?? new List<string>()) { line };
-        bool shown = isLabel || isButton || isToggle || isImage;
+        bool shown = isLabel || isButton || isToggle || isImage || isSlider;
         if (shown)
         {
             path.ForEach(Console.WriteLine);

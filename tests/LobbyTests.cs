@@ -89,6 +89,8 @@ public class LobbyTests : EngineTest
         Assert.True(Lit("Grid") && SettingsUI.IsVisibleGrid() && SettingsUI.IsHasteAI());
         Click("EndTurnConfirm");
         Assert.False(SettingsUI.IsShowEndTurnConfirmation() || Lit("EndTurnConfirm"));
+        GameObject.Find("MusicVolume").GetComponent<UISlider>().value = 0.3f;
+        Assert.Equal(0.3f, SettingsUI.GetVolume(SettingsUI.SoundType.Music));
 
         Click("Languages");
         Click("Russian");
