@@ -6,5 +6,9 @@ using SelroVan.GameData;
 /// </summary>
 public class GeneUpgradeScreenUI : UpgradeScreenUI
 {
-
+    protected override void OnActivated()
+    {
+        base.OnActivated();
+        Setup(UpgradeData.TargetType.HeroGenetic);
+    }
 }

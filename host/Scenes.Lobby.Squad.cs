@@ -1,0 +1,311 @@
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using SelroVan.GameData;
+using UnityEngine;
+
+/// <summary>
+/// The lobby's squad screens: the squad (mates, their rest, the armour locks), a mate's level-up and upgrades, the
+/// upgrades hub with the armour and gene upgrade screens, and the squad configuration of the mission config screen;
+/// with the lock prefab they instantiate and the characters' models the screens show.
+/// </summary>
+public static partial class Scenes
+{
+    const int CharactersLayer = 8;
+
+    static partial void SquadScreens(LobbyUI ui)
+    {
+        Transform prefabs = New("SquadPrefabs", ui.transform.parent).transform;
+        prefabs.gameObject.SetActive(false);
+        GameObject armorLock = ArmorLockPrefab(prefabs);
+        SharedLobbyParts(ui, prefabs);
+
+        var squad = Screen<SquadScreenUI>(ui, "SquadScreen");
+        Tab(ui, squad);
+        squad.upgradeScreen = SquadUpgradeScreen(ui);
+        squad.mateInterfaces = Enumerable.Range(0, AccountData.MATES_COUNT).Select(i => SquadMate(squad.transform, i + 1, armorLock)).ToArray();
+
+        var upgrades = Screen<UpgradesAndBonusesScreenUI>(ui, "UpgradesScreen");
+        Tab(ui, upgrades);
+        Button("ArmorUpgrade", upgrades.transform, "Armour upgrades", upgrades, "OnOpenArmorUpgrade");
+        Button("GeneUpgrade", upgrades.transform, "Gene upgrades", upgrades, "OnOpenGeneUpgrade");
+        var armor = Screen<ArmorUpgradeScreenUI>(ui, "ArmorUpgradeScreen");
+        armor.armorButtons = ArmorButtons(armor.transform, armor, armorLock);
+        armor.charactersCamera = Layered(New("CharactersCamera", armor.transform));
+        armor.SkullLabel = Label("Skulls", armor.transform, "").GetComponent<UILabel>();
+        UpgradeSlots(armor, "Armor", 2);
+        upgrades.armorUpgradeScreen = armor;
+        var gene = Screen<GeneUpgradeScreenUI>(ui, "GeneUpgradeScreen");
+        UpgradeSlots(gene, "Gene", 2);
+        upgrades.geneUpgradeScreen = gene;
+
+        // the mission config screen's squad part; a screen of its own (the first mission) until the lobby has one
+        MissionConfigScreenUI[] configs = ui.GetComponentsInChildren<MissionConfigScreenUI>(true);
+        if (configs.Length == 0)
+        {
+            var config = Screen<MissionConfigScreenUI>(ui, "MissionConfigScreen");
+            Label(config.name + "Tab", ui.controlTabs.transform, config.name).AddComponent<UIButton>().onClick.Add(new EventDelegate(() =>
+            {
+                config.Setup(MissionsDB.Iterator().First(m => m.id != GameParameters.tutorialMissionId).id);
+                ui.ActivateScreen(config);
+            }));
+            Button("Play", config.transform, "Play", config, "OnPlayClick");
+            configs = new[] { config };
+        }
+        FieldInfo field = typeof(MissionConfigScreenUI).GetField("squadConfig", BindingFlags.Instance | BindingFlags.NonPublic);
+        foreach (MissionConfigScreenUI config in configs)
+            if (field.GetValue(config) == null) field.SetValue(config, SquadConfig(config.transform, armorLock));
+    }
+
+    /// <summary>The squad configuration: the hero's armour class, the two mate slots and the list of mates to fill them.</summary>
+    static SquadConfigScreen SquadConfig(Transform parent, GameObject armorLock)
+    {
+        var config = New("SquadConfig", parent).AddComponent<SquadConfigScreen>();
+        config.gameObject.SetActive(false);
+        config.heroCamera = Layered(New("HeroCamera", config.transform));
+        var hero = MessageButton("HeroSlot", config.transform, "Hero", config.gameObject, "OnHeroSlotClick").AddComponent<GameButtonUI>();
+        SetSerialized(config, "mainHeroButton", hero);
+        GameObject armours = New("Armours", config.transform);
+        SetSerialized(config, "heroArmorsList", armours);
+        config.armorButtons = ArmorButtons(armours.transform, config, armorLock);
+        foreach (ArmorClassButtonUI button in config.armorButtons) New("Disable", button.transform).SetActive(false);
+        config.matesSlots = new SelectMateUI[2];
+        var infos = new UnitInfoUI[3];
+        infos[0] = UnitInfo("HeroInfo", config.transform);
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject go = MessageButton("MateSlot" + (i + 1), config.transform, "Mate slot " + (i + 1), config.gameObject, "OnMateSlotClick");
+            go.AddComponent<GameButtonUI>();
+            SelectMateUI slot = config.matesSlots[i] = go.AddComponent<SelectMateUI>();
+            slot.characterCamera = config.heroCamera;
+            slot.deleteBtn = Button("RemoveMate" + (i + 1), go.transform, "Remove", slot, "OnDeleteMateClick");
+            infos[i + 1] = UnitInfo("MateInfo" + (i + 1), go.transform);
+        }
+        SetSerialized(config, "_unitsInfoUI", infos);
+        SetSerialized(config, "matesList", MatesList(config.transform, config.gameObject));
+        return config;
+    }
+
+    /// <summary>A mate on the squad screen: name, level, rest time with the finish button, the armour lock and unlock button.</summary>
+    static SquadScreenMateUI SquadMate(Transform parent, int number, GameObject armorLock)
+    {
+        var mate = New("SquadMate" + number, parent).AddComponent<SquadScreenMateUI>();
+        Transform t = mate.transform;
+        mate.mateNameLabel = Keyed("Name", t, "mate_name_0");
+        mate.mateLevelLabel = Keyed("Level", t, "label_unit_level");
+        mate.restTimePanel = New("Rest", t);
+        mate.restTimeLabel = Label("RestTime", mate.restTimePanel.transform, "").GetComponent<UILabel>();
+        mate.restTimeIcon = New("RestIcon", mate.restTimePanel.transform).AddComponent<UISprite>();
+        Button("Mate" + number + "FinishRest", mate.restTimePanel.transform, "Finish rest", mate, "OnFinishClick");
+        mate.unlockPanel = New("Unlock", t);
+        Button("Mate" + number + "Unlock", mate.unlockPanel.transform, "Unlock armour", mate, "OnUnlockClick");
+        Button("Mate" + number + "Upgrades", t, "Upgrades", mate, "OnInfoClick");
+        mate.armorLock = ObjectRef("ArmorLock", t, armorLock);
+        return mate;
+    }
+
+    /// <summary>A mate's upgrade screen: the mate's stats, the list of mates, the slots whose lock levels the mate up.</summary>
+    static SquadUpgradeScreenUI SquadUpgradeScreen(LobbyUI ui)
+    {
+        var screen = Screen<SquadUpgradeScreenUI>(ui, "SquadUpgradeScreen");
+        screen.charactersCamera = Layered(New("CharactersCamera", screen.transform));
+        UpgradeSlots(screen, "Squad", 2);
+        screen.cardsNumLabel = Label("CardsCount", screen.infoRoot.transform, "").GetComponent<UILabel>();
+        var slot = New("MateSlot", screen.transform).AddComponent<SelectMateUI>();
+        slot.characterCamera = screen.charactersCamera;
+        SetSerialized(screen, "_matesSlot", slot);
+        SetSerialized(screen, "_matesList", MatesList(screen.transform, screen.gameObject));
+        return screen;
+    }
+
+    /// <summary>An upgrade screen's rows of two upgrades (a button each) with the lock that unlocks the row, the info
+    /// panel of the chosen upgrade, the unit's stats and the cash.</summary>
+    static void UpgradeSlots(UpgradeScreenUI screen, string prefix, int rows)
+    {
+        Transform t = screen.transform;
+        screen.upgradeSlots = new UpgradeContainerUI[rows];
+        for (int i = 0; i < rows; i++)
+        {
+            var row = New(prefix + "Slot" + (i + 1), t).AddComponent<UpgradeContainerUI>();
+            row.slot1 = UpgradeButton(prefix + "Slot" + (i + 1) + "A", row);
+            row.slot2 = UpgradeButton(prefix + "Slot" + (i + 1) + "B", row);
+            row.lockButton = Button(prefix + "Slot" + (i + 1) + "Unlock", row.transform, "Unlock", row, "OnUnlockClick");
+            row.labelLevelRequirement = Label("Level", row.lockButton.transform, "").GetComponent<UILabel>();
+            screen.upgradeSlots[i] = row;
+        }
+        screen.infoRoot = New("Info", t);
+        screen.infoRoot.SetActive(false);
+        screen.infoImage = New("Image", screen.infoRoot.transform).AddComponent<UISprite>();
+        screen.infoHeader = Keyed("Header", screen.infoRoot.transform, "upgrade_name_0");
+        screen.infoText = Keyed("Text", screen.infoRoot.transform, "upgrade_text_0");
+        screen.cashLabel = Label("Credits", t, "").GetComponent<UILabel>();
+        SetSerialized(screen, "unitInfo", UnitInfo("Unit", t));
+    }
+
+    static GameButtonUI UpgradeButton(string name, UpgradeContainerUI row)
+    {
+        GameObject go = MessageButton(name, row.transform, name, row.gameObject, "OnSelectSlot");
+        var button = go.AddComponent<UpgradeButtonUI>();
+        button.sprites = new[] { go.AddComponent<UISprite>() };
+        button.highlight = Label("Selected", go.transform, "selected");
+        button.highlight.SetActive(false);
+        return button;
+    }
+
+    /// <summary>The armour class buttons (power armour, terminator, scout), each with its lock.</summary>
+    static ArmorClassButtonUI[] ArmorButtons(Transform parent, MonoBehaviour target, GameObject armorLock)
+    {
+        string[] methods = { "OnPowerArmor", "OnTerminator", "OnScout" };
+        return Enumerable.Range(0, AccountData.ARMORS_COUNT).Select(i =>
+        {
+            var type = (AccountData.ArmorType)i;
+            var button = Button(type.ToString(), parent, type.ToString(), target, methods[i]).AddComponent<ArmorClassButtonUI>();
+            button.armorType = type;
+            button.highlight = Label("Selected", button.transform, "selected");
+            button.highlight.SetActive(false);
+            button.armorLock = ObjectRef("ArmorLock", button.transform, armorLock);
+            return button;
+        }).ToArray();
+    }
+
+    /// <summary>The row of the five mates' buttons; a click sends the button to the listener's OnUnitButtonClick.</summary>
+    static MatesListUI MatesList(Transform parent, GameObject listener)
+    {
+        var list = New("Mates", parent).AddComponent<MatesListUI>();
+        SetSerialized(list, "unitButtons", Enumerable.Range(1, AccountData.MATES_COUNT).Select(i =>
+        {
+            var reference = New("Mate" + i, list.transform).AddComponent<ButtonReference>();
+            GameObject button = UnitInfo("Mate" + i + "Button", reference.transform).gameObject;
+            button.AddComponent<GameButtonUI>();
+            button.AddComponent<UIButton>();
+            reference.target = listener;
+            reference.targetFunction = "OnUnitButtonClick";
+            return reference;
+        }).ToArray());
+        return list;
+    }
+
+    /// <summary>A unit's name, level and health (with its portrait and class icon).</summary>
+    static UnitInfoUI UnitInfo(string name, Transform parent)
+    {
+        var info = New(name, parent).AddComponent<UnitInfoUI>();
+        info.nameLabel = Label("Name", info.transform, "").GetComponent<UILabel>();
+        info.levelLabel = Keyed("Level", info.transform, "label_unit_level");
+        info.hpLabel = Label("Health", info.transform, "").GetComponent<UILabel>();
+        info.portrait = New("Portrait", info.transform).AddComponent<UITexture>();
+        info.classIcon = New("ClassIcon", info.transform).AddComponent<UISprite>();
+        return info;
+    }
+
+    /// <summary>The armour lock: its picture, and (child 0) the unlock animation, which tells the lock when it ends.</summary>
+    static GameObject ArmorLockPrefab(Transform prefabs)
+    {
+        GameObject lockObject = Label("ArmorLock", prefabs, "locked");
+        lockObject.AddComponent<UISprite>();
+        lockObject.AddComponent<ArmorLockUI>();
+        New("Unlocking", lockObject.transform).AddComponent<UnlockAnimation>().gameObject.SetActive(false);
+        return lockObject;
+    }
+
+    /// <summary>Parts the lobby's screens share, made here while the lobby has none: the message box, the popup line,
+    /// the units' pictures and the characters' models (the hero in each armour, the mates).</summary>
+    static void SharedLobbyParts(LobbyUI ui, Transform prefabs)
+    {
+        if (!MessageBox.IsExists())
+        {
+            var box = New("MessageBox", ui.transform).AddComponent<MessageBox>();
+            box.textLabel = Label("Text", box.transform, "").GetComponent<UILabel>();
+            box.leftButton = BoxButton("MessageBoxLeft", box);
+            box.middleButton = BoxButton("MessageBoxMiddle", box);
+            box.rightButton = BoxButton("MessageBoxRight", box);
+            box.gameObject.SetActive(false);
+            MessageBox.SetInstance(box);
+        }
+        if (ui.popup == null)
+        {
+            ui.popup = New("Popup", ui.transform).AddComponent<PopupMessageUI>();
+            ui.popup.textLabel = Label("Text", ui.popup.transform, "").GetComponent<UILabel>();
+            ui.popup.gameObject.SetActive(false);
+        }
+        if (!SingletonOneScene<UnitsTexturesManager>.IsExists()) New("UnitsTextures", ui.transform.parent).AddComponent<UnitsTexturesManager>();
+        if (!SingletonOneScene<CharactersModelsManager>.IsExists())
+        {
+            var models = New("CharactersModels", ui.transform.parent).AddComponent<CharactersModelsManager>();
+            int[] units = { GameParameters.prefabPowerArmor, GameParameters.prefabTerminator, GameParameters.prefabScout, GameParameters.mate1Prefab,
+                GameParameters.mate2Prefab, GameParameters.mate3Prefab, GameParameters.mate4Prefab, GameParameters.mate5Prefab };
+            foreach (int unit in units.Distinct())
+                models.models.Add(new CharactersModelsManager.Model { unitDataId = unit, prefab = New("Unit" + unit, prefabs) });
+        }
+    }
+
+    static ButtonReference BoxButton(string name, MessageBox box)
+    {
+        var reference = New(name, box.transform).AddComponent<ButtonReference>();
+        GameObject button = Label("Button", reference.transform, "");
+        button.AddComponent<UIButton>();
+        button.AddComponent<GameButtonUI>().label = button.GetComponent<UILabel>();
+        reference.target = box.gameObject;
+        reference.targetFunction = "OnButtonClick";
+        return reference;
+    }
+
+    /// <summary>A button that sends its click, with itself as argument, to the target's method (a UIButtonMessage).</summary>
+    static GameObject MessageButton(string name, Transform parent, string text, GameObject target, string method)
+    {
+        GameObject go = Label(name, parent, text);
+        go.AddComponent<UIButton>();
+        var message = go.AddComponent<UIButtonMessage>();
+        message.target = target;
+        message.functionName = method;
+        return go;
+    }
+
+    static ObjectReference ObjectRef(string name, Transform parent, GameObject prefab)
+    {
+        var reference = New(name, parent).AddComponent<ObjectReference>();
+        reference.prefab = prefab;
+        return reference;
+    }
+
+    /// <summary>A label whose text the code localizes by its UILocalize's key (the UILocalize itself stays off).</summary>
+    static UILabel Keyed(string name, Transform parent, string key)
+    {
+        GameObject go = Label(name, parent, "");
+        UILocalize localize = go.AddComponent<UILocalize>();
+        localize.key = key;
+        localize.enabled = false;
+        return go.GetComponent<UILabel>();
+    }
+
+    /// <summary>The layer the characters' camera draws (the models shown on a screen take it).</summary>
+    static GameObject Layered(GameObject go)
+    {
+        go.layer = CharactersLayer;
+        return go;
+    }
+
+    /// <summary>Sets a field the scene would fill (serialized private fields).</summary>
+    static void SetSerialized(object o, string field, object value)
+    {
+        for (System.Type t = o.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+            if (f != null) { f.SetValue(o, value); return; }
+        }
+    }
+
+    /// <summary>Plays the part of the lock's unlock animation: a second after it shows, its end event reaches the lock.</summary>
+    class UnlockAnimation : MonoBehaviour
+    {
+        void OnEnable()
+        {
+            StartCoroutine(End());
+        }
+
+        IEnumerator End()
+        {
+            yield return new WaitForSeconds(1f);
+            GetComponentInParent<ArmorLockUI>().LockAnimationEnded();
+        }
+    }
+}
