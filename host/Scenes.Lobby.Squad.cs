@@ -19,6 +19,8 @@ public static partial class Scenes
         prefabs.gameObject.SetActive(false);
         GameObject armorLock = ArmorLockPrefab(prefabs);
         SharedLobbyParts(ui, prefabs);
+        // a screen looks for its armour locks among all its children when its frame shows
+        Placeholders.NotMade.Add(typeof(ArmorLockUI));
 
         var squad = Screen<SquadScreenUI>(ui, "SquadScreen");
         Tab(ui, squad);
@@ -111,11 +113,33 @@ public static partial class Scenes
         screen.charactersCamera = Layered(New("CharactersCamera", screen.transform));
         UpgradeSlots(screen, "Squad", 2);
         screen.cardsNumLabel = Label("CardsCount", screen.infoRoot.transform, "").GetComponent<UILabel>();
+        screen.firstCard = UpgradeCard(screen.infoRoot.transform);
         var slot = New("MateSlot", screen.transform).AddComponent<SelectMateUI>();
         slot.characterCamera = screen.charactersCamera;
         SetSerialized(screen, "_matesSlot", slot);
         SetSerialized(screen, "_matesList", MatesList(screen.transform, screen.gameObject));
         return screen;
+    }
+
+    /// <summary>The card a mate's upgrade gives: its name, type, effort and description.</summary>
+    static CardUI UpgradeCard(Transform parent)
+    {
+        CardUI card = New("Card", parent).AddComponent<CardUI>();
+        Transform t = card.transform;
+        card.nameLabel = Keyed("CardName", t, "card_name_0");
+        card.secondNameLabel = Keyed("CardSecondName", t, "card_second_name_0");
+        foreach (string header in new[] { "BigHeader", "Header" })
+        {
+            GameObject h = New(header, t);
+            Keyed("LabelType", h.transform, "card_type_0");
+            Label("LabelEffort", h.transform, "");
+            if (header == "Header") card.normalHeader = h; else card.bigHeader = h;
+        }
+        card.descriptionLabel = Keyed("Description", t, "card_text_0");
+        card.descriptionTypeDamage = new[] { Label("Damage", t, "").GetComponent<UILabel>() };
+        card.descriptionTypeDamageAndText = new[] { Label("DamageLine", t, "").GetComponent<UILabel>(), Label("DamageText", t, "").GetComponent<UILabel>() };
+        card.image = New("Image", t).AddComponent<UITexture>();
+        return card;
     }
 
     /// <summary>An upgrade screen's rows of two upgrades (a button each) with the lock that unlocks the row, the info
@@ -208,7 +232,7 @@ public static partial class Scenes
     }
 
     /// <summary>Parts the lobby's screens share, made here while the lobby has none: the message box, the popup line,
-    /// the units' pictures and the characters' models (the hero in each armour, the mates).</summary>
+    /// the cards' and units' pictures and the characters' models (the hero in each armour, the mates).</summary>
     static void SharedLobbyParts(LobbyUI ui, Transform prefabs)
     {
         if (!MessageBox.IsExists())
@@ -227,6 +251,7 @@ public static partial class Scenes
             ui.popup.textLabel = Label("Text", ui.popup.transform, "").GetComponent<UILabel>();
             ui.popup.gameObject.SetActive(false);
         }
+        if (!SingletonOneScene<MaterialManager>.IsExists()) New("Materials", ui.transform.parent).AddComponent<MaterialManager>();
         if (!SingletonOneScene<UnitsTexturesManager>.IsExists()) New("UnitsTextures", ui.transform.parent).AddComponent<UnitsTexturesManager>();
         if (!SingletonOneScene<CharactersModelsManager>.IsExists())
         {
@@ -241,7 +266,7 @@ public static partial class Scenes
     static ButtonReference BoxButton(string name, MessageBox box)
     {
         var reference = New(name, box.transform).AddComponent<ButtonReference>();
-        GameObject button = Label("Button", reference.transform, "");
+        GameObject button = Label(name + "Button", reference.transform, "");
         button.AddComponent<UIButton>();
         button.AddComponent<GameButtonUI>().label = button.GetComponent<UILabel>();
         reference.target = box.gameObject;
