@@ -47,7 +47,8 @@ namespace UnityEngine
             {
                 string file = FindFile(path);
                 if (file != null) return new TextAsset(File.ReadAllBytes(file), Path.GetFileNameWithoutExtension(file));
-                if (systemTypeInstance == typeof(TextAsset)) return null;
+                // nothing at the path: null for a text asset, and for an untyped load (the game reads its data files so)
+                if (systemTypeInstance == typeof(TextAsset) || systemTypeInstance == typeof(Object)) return null;
             }
             return s_OtherAssets?.Invoke(path, systemTypeInstance);
         }
