@@ -41,17 +41,23 @@ public static partial class Scenes
         UpgradeSlots(gene, "Gene", 2);
         upgrades.geneUpgradeScreen = gene;
 
-        // the mission config screen's squad part; a screen of its own (the first mission) until the lobby has one
+        // the mission config screen's squad part; a screen of its own (the first mission with mates) until the lobby has one
         MissionConfigScreenUI[] configs = ui.GetComponentsInChildren<MissionConfigScreenUI>(true);
         if (configs.Length == 0)
         {
             var config = Screen<MissionConfigScreenUI>(ui, "MissionConfigScreen");
             Label(config.name + "Tab", ui.controlTabs.transform, config.name).AddComponent<UIButton>().onClick.Add(new EventDelegate(() =>
             {
-                config.Setup(MissionsDB.Iterator().First(m => m.id != GameParameters.tutorialMissionId).id);
+                config.Setup(MissionsDB.Iterator().First(m => !m.noMates).id);
                 ui.ActivateScreen(config);
             }));
             Button("Play", config.transform, "Play", config, "OnPlayClick");
+            var info = New("MissionInfo", config.transform).AddComponent<MissionInfoUI>();
+            info.labelMissionName = Keyed("MissionName", info.transform, "mission_name_0");
+            info.labelDescription = Keyed("MissionText", info.transform, "mission_text_0");
+            info.challenges = new ObjectiveUI[8];
+            info.challenges[0] = New("Objective", info.transform).AddComponent<ObjectiveUI>();
+            SetSerialized(config, "missionInfoScreen", info);
             configs = new[] { config };
         }
         FieldInfo field = typeof(MissionConfigScreenUI).GetField("squadConfig", BindingFlags.Instance | BindingFlags.NonPublic);
@@ -70,7 +76,7 @@ public static partial class Scenes
         GameObject armours = New("Armours", config.transform);
         SetSerialized(config, "heroArmorsList", armours);
         config.armorButtons = ArmorButtons(armours.transform, config, armorLock);
-        foreach (ArmorClassButtonUI button in config.armorButtons) New("Disable", button.transform).SetActive(false);
+        foreach (ArmorClassButtonUI button in config.armorButtons) Label("Disable", button.transform, "deck incomplete").SetActive(false);
         config.matesSlots = new SelectMateUI[2];
         var infos = new UnitInfoUI[3];
         infos[0] = UnitInfo("HeroInfo", config.transform);

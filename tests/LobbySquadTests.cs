@@ -1,0 +1,120 @@
+using System.Linq;
+using SelroVan.GameData;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>The lobby's squad screens as the host builds them, played by clicks on the offline account.</summary>
+public class LobbySquadTests : EngineTest
+{
+    static AccountData Account => ServerRequest.account;
+
+    /// <summary>Starts the offline build after the tutorial and waits in the lobby.</summary>
+    public LobbySquadTests()
+    {
+        Constants.IS_OFFLINE_BUILD = true;
+        PlayerPrefs.SetInt("Skulls_tutorial", 1);
+        Scenes.Register(true);
+        SceneManager.LoadScene("LaunchGameScene");
+        Run(6);
+        Click("SkipButton");
+        Run(4);
+    }
+
+    static void Click(params string[] names)
+    {
+        foreach (string name in names)
+        {
+            GameObject go = GameObject.Find(name);
+            Assert.True(go != null, name);
+            UICamera.Click(go);
+            Run(0.2f);
+        }
+    }
+
+    /// <summary>The text of a label under an active object.</summary>
+    static string Text(string name, string label)
+    {
+        Transform t = GameObject.Find(name).transform.Find(label);
+        return t != null && t.gameObject.activeInHierarchy ? t.GetComponent<UILabel>().text : null;
+    }
+
+    static string Mate(int index) { return LocalizationUtils.LocalizeText("mate_name_" + index); }
+
+    static string Level(int level) { return LocalizationUtils.LocalizeText("label_unit_level", level); }
+
+    [Fact]
+    public void SquadConfigTakesTheChosenMateAndArmour()
+    {
+        var config = LobbyUI.Instance().GetComponentsInChildren<MissionConfigScreenUI>(true)[0];
+        config.Setup(MissionsDB.Iterator().First(m => !m.noMates).id);
+        LobbyUI.Instance().ActivateScreen(config);
+        Run(0.5f);
+        Assert.Equal((Mate(1), Mate(0)), (Text("MateInfo1", "Name"), Text("MateInfo2", "Name")));
+
+        // the first mate goes to the first slot and leaves the second
+        Click("MateSlot1", "Mate1Button");
+        Assert.Equal((Mate(0), null), (Text("MateInfo1", "Name"), Text("MateSlot2", "MateInfo2")));
+        Click("HeroSlot", "PowerArmor");
+        Assert.True(config.GetComponentInChildren<SquadConfigScreen>().PrepareToPlay(out var mates, out var armour));
+        Assert.Equal((AccountData.PlayerUnits.Mate1, AccountData.ArmorType.PowerArmor), (mates.Single(), armour));
+    }
+
+    [Fact]
+    public void FinishingAMatesRestIsPaidAndHidesTheTimer()
+    {
+        AccountData.MateData mate = Account.GetMateData(AccountData.Mate.Mate1);
+        mate.timeWhenRested = SelroVan.DateTimeUtils.CurrentTimeInMillisUTC() + 120000;
+        Click("SquadScreenTab");
+        Assert.NotNull(Text("Rest", "RestTime"));
+
+        Click("Mate1FinishRest", "MessageBoxLeftButton");
+        Assert.True(mate.IsRested());
+        Assert.Equal(500 - 2 * GameParameters.instantRestPricesCoeff, Account.cash[0]);
+        Assert.Null(GameObject.Find("Mate1FinishRest"));
+    }
+
+    [Fact]
+    public void AMateLevelsUpOnHisUpgradeScreenAndKeepsTheUpgradeChosen()
+    {
+        Click("SquadScreenTab", "Mate1Upgrades", "SquadSlot1Unlock");
+        Assert.Equal(LocalizationUtils.LocalizeText("dialog_text_confirm_mate_levelup", 0, "† 100"), Text("MessageBox", "Text"));
+        Click("MessageBoxLeftButton");
+        Assert.Equal((Level(2), "400"), (Text("Unit", "Level"), Text("SquadUpgradeScreen", "Credits")));
+
+        Click("SquadSlot1B", "SquadScreenTab");
+        Assert.Equal(new[] { 18 }, Account.upgrades.Where(id => id > 16));
+        Assert.Equal(Level(2), Text("SquadMate1", "Level"));
+    }
+
+    [Fact]
+    public void ArmourAndGeneSlotsOpenAtLevelTwoForCredits()
+    {
+        Click("UpgradesScreenTab", "ArmorUpgrade", "ArmorSlot1Unlock");
+        Assert.Equal(LocalizationUtils.LocalizeText("dialog_text_low_level", 2), Text("Popup", "Text"));
+        Assert.False(Account.IsUpgradeSlotUnlocked(1));
+
+        Account.level = 2;
+        Click("ArmorSlot1Unlock", "MessageBoxLeftButton", "ArmorSlot1B");
+        Click("UpgradesScreenTab", "GeneUpgrade", "GeneSlot1Unlock", "MessageBoxLeftButton", "GeneSlot1B", "UpgradesScreenTab");
+        Assert.True(Account.IsUpgradeSlotUnlocked(1) && Account.IsUpgradeSlotUnlocked(13));
+        Assert.Equal(new[] { 2, 14 }, Account.upgrades.OrderBy(id => id));
+        Assert.Equal(300, Account.cash[0]);
+    }
+
+    [Fact]
+    public void UnlockingAnArmourAsksThenWantsTheCashThenOpensItsLock()
+    {
+        Click("UpgradesScreenTab", "ArmorUpgrade", "Terminator", "MessageBoxLeftButton");
+        Assert.Equal(LocalizationUtils.LocalizeText("dialog_text_insufficient_founds", "† 500"), Text("MessageBox", "Text"));
+        Assert.False(Account.IsArmorUnlocked(AccountData.ArmorType.Terminator));
+
+        Account.cash[0] = GameParameters.armorUnlockPrice;
+        Click("MessageBoxMiddleButton", "Terminator");
+        Assert.Equal(LocalizationUtils.LocalizeText("dialog_text_unlock_armor"), Text("MessageBox", "Text"));
+        Click("MessageBoxLeftButton");
+        Run(1.5f);   // the lock's animation, then the armour is chosen
+        Assert.True(Account.IsArmorUnlocked(AccountData.ArmorType.Terminator));
+        Assert.Equal((0, "selected", null), (Account.cash[0], Text("Terminator", "Selected"), Text("Terminator", "ArmorLock/ArmorLock(Clone)")));
+    }
+}
