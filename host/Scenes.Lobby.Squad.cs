@@ -19,7 +19,7 @@ public static partial class Scenes
         prefabs.gameObject.SetActive(false);
         GameObject armorLock = ArmorLockPrefab(prefabs);
         SharedLobbyParts(ui, prefabs);
-        // a screen looks for its armour locks among all its children when its frame shows
+        // a blank part is no armour lock (a screen looks for its locks among all its children when its frame shows)
         Placeholders.NotMade.Add(typeof(ArmorLockUI));
 
         var squad = Screen<SquadScreenUI>(ui, "SquadScreen");
@@ -36,6 +36,7 @@ public static partial class Scenes
         armor.charactersCamera = Layered(New("CharactersCamera", armor.transform));
         armor.SkullLabel = Label("Skulls", armor.transform, "").GetComponent<UILabel>();
         UpgradeSlots(armor, "Armor", 2);
+        SetSerialized(armor, "unitInfo", UnitInfo("Unit", armor.transform));
         upgrades.armorUpgradeScreen = armor;
         var gene = Screen<GeneUpgradeScreenUI>(ui, "GeneUpgradeScreen");
         UpgradeSlots(gene, "Gene", 2);
@@ -118,6 +119,7 @@ public static partial class Scenes
         var screen = Screen<SquadUpgradeScreenUI>(ui, "SquadUpgradeScreen");
         screen.charactersCamera = Layered(New("CharactersCamera", screen.transform));
         UpgradeSlots(screen, "Squad", 2);
+        SetSerialized(screen, "unitInfo", UnitInfo("Unit", screen.transform));
         screen.cardsNumLabel = Label("CardsCount", screen.infoRoot.transform, "").GetComponent<UILabel>();
         screen.firstCard = UpgradeCard(screen.infoRoot.transform);
         var slot = New("MateSlot", screen.transform).AddComponent<SelectMateUI>();
@@ -149,7 +151,7 @@ public static partial class Scenes
     }
 
     /// <summary>An upgrade screen's rows of two upgrades (a button each) with the lock that unlocks the row, the info
-    /// panel of the chosen upgrade, the unit's stats and the cash.</summary>
+    /// panel of the chosen upgrade and the cash.</summary>
     static void UpgradeSlots(UpgradeScreenUI screen, string prefix, int rows)
     {
         Transform t = screen.transform;
@@ -169,7 +171,6 @@ public static partial class Scenes
         screen.infoHeader = Keyed("Header", screen.infoRoot.transform, "upgrade_name_0");
         screen.infoText = Keyed("Text", screen.infoRoot.transform, "upgrade_text_0");
         screen.cashLabel = Label("Credits", t, "").GetComponent<UILabel>();
-        SetSerialized(screen, "unitInfo", UnitInfo("Unit", t));
     }
 
     static GameButtonUI UpgradeButton(string name, UpgradeContainerUI row)
