@@ -144,6 +144,8 @@ public static partial class Scenes
             if (header == "Header") card.normalHeader = h; else card.bigHeader = h;
         }
         card.descriptionLabel = Keyed("Description", t, "card_text_0");
+        card.backsideInfo = Label("BackInfo", t, "").GetComponent<UILabel>();
+        card.backsideText = Keyed("BackText", t, "card_back_0");
         card.descriptionTypeDamage = new[] { Label("Damage", t, "").GetComponent<UILabel>() };
         card.descriptionTypeDamageAndText = new[] { Label("DamageLine", t, "").GetComponent<UILabel>(), Label("DamageText", t, "").GetComponent<UILabel>() };
         card.image = New("Image", t).AddComponent<UITexture>();
