@@ -42,7 +42,7 @@ public static partial class Scenes
         UpgradeSlots(gene, "Gene", 2);
         upgrades.geneUpgradeScreen = gene;
 
-        // the mission config screen's squad part; a screen of its own (the first mission with mates) until the lobby has one
+        // the mission config screen's squad: its mates (a screen of its own, the first mission with mates, until the lobby has one)
         MissionConfigScreenUI[] configs = ui.GetComponentsInChildren<MissionConfigScreenUI>(true);
         if (configs.Length == 0)
         {
@@ -59,40 +59,51 @@ public static partial class Scenes
             info.challenges = new ObjectiveUI[8];
             info.challenges[0] = New("Objective", info.transform).AddComponent<ObjectiveUI>();
             SetSerialized(config, "missionInfoScreen", info);
+            SetSerialized(config, "squadConfig", SquadConfig(config.transform, armorLock));
             configs = new[] { config };
         }
-        FieldInfo field = typeof(MissionConfigScreenUI).GetField("squadConfig", BindingFlags.Instance | BindingFlags.NonPublic);
         foreach (MissionConfigScreenUI config in configs)
-            if (field.GetValue(config) == null) field.SetValue(config, SquadConfig(config.transform, armorLock));
+        {
+            SquadConfigScreen squadConfig = config.GetComponentInChildren<SquadConfigScreen>(true);
+            if (squadConfig != null && GetSerialized(squadConfig, "matesList") == null) SquadMates(squadConfig);
+        }
     }
 
-    /// <summary>The squad configuration: the hero's armour class, the two mate slots and the list of mates to fill them.</summary>
+    /// <summary>The squad configuration: the hero's armour class, the two mate slots with their stats.</summary>
     static SquadConfigScreen SquadConfig(Transform parent, GameObject armorLock)
     {
         var config = New("SquadConfig", parent).AddComponent<SquadConfigScreen>();
         config.gameObject.SetActive(false);
         config.heroCamera = Layered(New("HeroCamera", config.transform));
-        var hero = MessageButton("HeroSlot", config.transform, "Hero", config.gameObject, "OnHeroSlotClick").AddComponent<GameButtonUI>();
-        SetSerialized(config, "mainHeroButton", hero);
-        GameObject armours = New("Armours", config.transform);
-        SetSerialized(config, "heroArmorsList", armours);
-        config.armorButtons = ArmorButtons(armours.transform, config, armorLock);
-        foreach (ArmorClassButtonUI button in config.armorButtons) Label("Disable", button.transform, "deck incomplete").SetActive(false);
+        SetSerialized(config, "mainHeroButton", Label("Hero", config.transform, "Hero").AddComponent<GameButtonUI>());
+        config.armorButtons = ArmorButtons(config.transform, config, armorLock);
+        foreach (ArmorClassButtonUI button in config.armorButtons) Label("Disable", button.transform, "incomplete deck").SetActive(false);
         config.matesSlots = new SelectMateUI[2];
         var infos = new UnitInfoUI[3];
         infos[0] = UnitInfo("HeroInfo", config.transform);
         for (int i = 0; i < 2; i++)
         {
-            GameObject go = MessageButton("MateSlot" + (i + 1), config.transform, "Mate slot " + (i + 1), config.gameObject, "OnMateSlotClick");
-            go.AddComponent<GameButtonUI>();
-            SelectMateUI slot = config.matesSlots[i] = go.AddComponent<SelectMateUI>();
-            slot.characterCamera = config.heroCamera;
-            slot.deleteBtn = Button("RemoveMate" + (i + 1), go.transform, "Remove", slot, "OnDeleteMateClick");
-            infos[i + 1] = UnitInfo("MateInfo" + (i + 1), go.transform);
+            config.matesSlots[i] = Label("Mate" + (i + 1), config.transform, "Mate").AddComponent<SelectMateUI>();
+            config.matesSlots[i].gameObject.AddComponent<GameButtonUI>();
+            infos[i + 1] = UnitInfo("Mate" + (i + 1) + "Info", config.transform);
         }
         SetSerialized(config, "_unitsInfoUI", infos);
-        SetSerialized(config, "matesList", MatesList(config.transform, config.gameObject));
         return config;
+    }
+
+    /// <summary>The squad configuration's choice of mates: the hero and each mate slot take clicks, a slot can be emptied,
+    /// and the list of mates fills the slot last clicked.</summary>
+    static void SquadMates(SquadConfigScreen config)
+    {
+        GameObject hero = ((GameButtonUI)GetSerialized(config, "mainHeroButton")).gameObject;
+        MessageTo(hero, config.gameObject, "OnHeroSlotClick");
+        foreach (SelectMateUI slot in config.matesSlots)
+        {
+            MessageTo(slot.gameObject, config.gameObject, "OnMateSlotClick");
+            slot.characterCamera = config.heroCamera;
+            slot.deleteBtn = Button("Remove" + slot.name, slot.transform, "Remove", slot, "OnDeleteMateClick");
+        }
+        SetSerialized(config, "matesList", MatesList(config.transform, config.gameObject));
     }
 
     /// <summary>A mate on the squad screen: name, level, rest time with the finish button, the armour lock and unlock button.</summary>
@@ -177,7 +188,8 @@ public static partial class Scenes
 
     static GameButtonUI UpgradeButton(string name, UpgradeContainerUI row)
     {
-        GameObject go = MessageButton(name, row.transform, name, row.gameObject, "OnSelectSlot");
+        GameObject go = Label(name, row.transform, name);
+        MessageTo(go, row.gameObject, "OnSelectSlot");
         var button = go.AddComponent<UpgradeButtonUI>();
         button.sprites = new[] { go.AddComponent<UISprite>() };
         button.highlight = Label("Selected", go.transform, "selected");
@@ -207,7 +219,7 @@ public static partial class Scenes
         var list = New("Mates", parent).AddComponent<MatesListUI>();
         SetSerialized(list, "unitButtons", Enumerable.Range(1, AccountData.MATES_COUNT).Select(i =>
         {
-            var reference = New("Mate" + i, list.transform).AddComponent<ButtonReference>();
+            var reference = New("ListMate" + i, list.transform).AddComponent<ButtonReference>();
             GameObject button = UnitInfo("Mate" + i + "Button", reference.transform).gameObject;
             button.AddComponent<GameButtonUI>();
             button.AddComponent<UIButton>();
@@ -244,13 +256,13 @@ public static partial class Scenes
     /// the cards' and units' pictures and the characters' models (the hero in each armour, the mates).</summary>
     static void SharedLobbyParts(LobbyUI ui, Transform prefabs)
     {
-        if (!MessageBox.IsExists())
+        if (ui.GetComponentInChildren<MessageBox>(true) == null)
         {
             var box = New("MessageBox", ui.transform).AddComponent<MessageBox>();
             box.textLabel = Label("Text", box.transform, "").GetComponent<UILabel>();
-            box.leftButton = BoxButton("MessageBoxLeft", box);
-            box.middleButton = BoxButton("MessageBoxMiddle", box);
-            box.rightButton = BoxButton("MessageBoxRight", box);
+            box.leftButton = BoxButton("Left", box);
+            box.middleButton = BoxButton("Middle", box);
+            box.rightButton = BoxButton("Right", box);
             box.gameObject.SetActive(false);
             MessageBox.SetInstance(box);
         }
@@ -283,15 +295,13 @@ public static partial class Scenes
         return reference;
     }
 
-    /// <summary>A button that sends its click, with itself as argument, to the target's method (a UIButtonMessage).</summary>
-    static GameObject MessageButton(string name, Transform parent, string text, GameObject target, string method)
+    /// <summary>The object's click goes, with the object as argument, to the target's method (a UIButtonMessage).</summary>
+    static void MessageTo(GameObject go, GameObject target, string method)
     {
-        GameObject go = Label(name, parent, text);
-        go.AddComponent<UIButton>();
+        if (go.GetComponent<UIButton>() == null) go.AddComponent<UIButton>();
         var message = go.AddComponent<UIButtonMessage>();
         message.target = target;
         message.functionName = method;
-        return go;
     }
 
     static ObjectReference ObjectRef(string name, Transform parent, GameObject prefab)
@@ -318,13 +328,23 @@ public static partial class Scenes
         return go;
     }
 
+    static object GetSerialized(object o, string field)
+    {
+        return Field(o, field).GetValue(o);
+    }
+
     /// <summary>Sets a field the scene would fill (serialized private fields).</summary>
     static void SetSerialized(object o, string field, object value)
     {
-        for (System.Type t = o.GetType(); t != null; t = t.BaseType)
+        Field(o, field).SetValue(o, value);
+    }
+
+    static FieldInfo Field(object o, string field)
+    {
+        for (System.Type t = o.GetType(); ; t = t.BaseType)
         {
             FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(o, value); return; }
+            if (f != null) return f;
         }
     }
 

@@ -21,15 +21,15 @@ public partial class LobbyUI : SingletonOneScene<LobbyUI>
     readonly Stack<SwitchableScreen> _history = new Stack<SwitchableScreen>();
     bool _initialized;
 
-    /// <summary>Leaves the screen shown while loading (none allowed) for the default screen. Every screen is
-    /// prepared first: some are set up before they are shown (a mate's upgrades from the squad screen).</summary>
+    /// <summary>Leaves the screen shown while loading (none allowed) for the default screen.</summary>
     public void Init(SwitchableScreen loadingScreen)
     {
-        foreach (SwitchableScreen screen in GetComponentsInChildren<SwitchableScreen>(true)) screen.CheckPrepared();
         _current = loadingScreen;
         _history.Clear();
         ActivateScreen(defaultScreen);
         _history.Clear();
+        // every screen is prepared: some are set up before they show (a mate's upgrades from the squad screen)
+        foreach (SwitchableScreen screen in GetComponentsInChildren<SwitchableScreen>(true)) screen.CheckPrepared();
         _initialized = true;
     }
 

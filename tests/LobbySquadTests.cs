@@ -35,7 +35,7 @@ public class LobbySquadTests : EngineTest
     /// <summary>The text of a label under an active object.</summary>
     static string Text(string name, string label)
     {
-        Transform t = GameObject.Find(name).transform.Find(label);
+        Transform t = GameObject.Find(name)?.transform.Find(label);
         return t != null && t.gameObject.activeInHierarchy ? t.GetComponent<UILabel>().text : null;
     }
 
@@ -50,12 +50,12 @@ public class LobbySquadTests : EngineTest
         config.Setup(MissionsDB.Iterator().First(m => !m.noMates).id);
         LobbyUI.Instance().ActivateScreen(config);
         Run(0.5f);
-        Assert.Equal((Mate(1), Mate(0)), (Text("MateInfo1", "Name"), Text("MateInfo2", "Name")));
+        Assert.Equal((Mate(1), Mate(0)), (Text("Mate1Info", "Name"), Text("Mate2Info", "Name")));
 
         // the first mate goes to the first slot and leaves the second
-        Click("MateSlot1", "Mate1Button");
-        Assert.Equal((Mate(0), null), (Text("MateInfo1", "Name"), Text("MateSlot2", "MateInfo2")));
-        Click("HeroSlot", "PowerArmor");
+        Click("Mate1", "Mate1Button");
+        Assert.Equal((Mate(0), null), (Text("Mate1Info", "Name"), Text("Mate2Info", "Name")));
+        Click("Hero", "PowerArmor");
         Assert.True(config.GetComponentInChildren<SquadConfigScreen>().PrepareToPlay(out var mates, out var armour));
         Assert.Equal((AccountData.PlayerUnits.Mate1, AccountData.ArmorType.PowerArmor), (mates.Single(), armour));
     }
@@ -68,7 +68,7 @@ public class LobbySquadTests : EngineTest
         Click("SquadScreenTab");
         Assert.NotNull(Text("Rest", "RestTime"));
 
-        Click("Mate1FinishRest", "MessageBoxLeftButton");
+        Click("Mate1FinishRest", "LeftButton");
         Assert.True(mate.IsRested());
         Assert.Equal(500 - 2 * GameParameters.instantRestPricesCoeff, Account.cash[0]);
         Assert.Null(GameObject.Find("Mate1FinishRest"));
@@ -79,7 +79,7 @@ public class LobbySquadTests : EngineTest
     {
         Click("SquadScreenTab", "Mate1Upgrades", "SquadSlot1Unlock");
         Assert.Equal(LocalizationUtils.LocalizeText("dialog_text_confirm_mate_levelup", 0, "† 100"), Text("MessageBox", "Text"));
-        Click("MessageBoxLeftButton");
+        Click("LeftButton");
         Assert.Equal((Level(2), "400"), (Text("Unit", "Level"), Text("SquadUpgradeScreen", "Credits")));
 
         Click("SquadSlot1B", "SquadScreenTab");
@@ -95,8 +95,8 @@ public class LobbySquadTests : EngineTest
         Assert.False(Account.IsUpgradeSlotUnlocked(1));
 
         Account.level = 2;
-        Click("ArmorSlot1Unlock", "MessageBoxLeftButton", "ArmorSlot1B");
-        Click("UpgradesScreenTab", "GeneUpgrade", "GeneSlot1Unlock", "MessageBoxLeftButton", "GeneSlot1B", "UpgradesScreenTab");
+        Click("ArmorSlot1Unlock", "LeftButton", "ArmorSlot1B");
+        Click("UpgradesScreenTab", "GeneUpgrade", "GeneSlot1Unlock", "LeftButton", "GeneSlot1B", "UpgradesScreenTab");
         Assert.True(Account.IsUpgradeSlotUnlocked(1) && Account.IsUpgradeSlotUnlocked(13));
         Assert.Equal(new[] { 2, 14 }, Account.upgrades.OrderBy(id => id));
         Assert.Equal(300, Account.cash[0]);
@@ -105,14 +105,14 @@ public class LobbySquadTests : EngineTest
     [Fact]
     public void UnlockingAnArmourAsksThenWantsTheCashThenOpensItsLock()
     {
-        Click("UpgradesScreenTab", "ArmorUpgrade", "Terminator", "MessageBoxLeftButton");
+        Click("UpgradesScreenTab", "ArmorUpgrade", "Terminator", "LeftButton");
         Assert.Equal(LocalizationUtils.LocalizeText("dialog_text_insufficient_founds", "† 500"), Text("MessageBox", "Text"));
         Assert.False(Account.IsArmorUnlocked(AccountData.ArmorType.Terminator));
 
         Account.cash[0] = GameParameters.armorUnlockPrice;
-        Click("MessageBoxMiddleButton", "Terminator");
+        Click("MiddleButton", "Terminator");
         Assert.Equal(LocalizationUtils.LocalizeText("dialog_text_unlock_armor"), Text("MessageBox", "Text"));
-        Click("MessageBoxLeftButton");
+        Click("LeftButton");
         Run(1.5f);   // the lock's animation, then the armour is chosen
         Assert.True(Account.IsArmorUnlocked(AccountData.ArmorType.Terminator));
         Assert.Equal((0, "selected", null), (Account.cash[0], Text("Terminator", "Selected"), Text("Terminator", "ArmorLock/ArmorLock(Clone)")));
