@@ -32,6 +32,8 @@ public partial class LobbyUI : SingletonOneScene<LobbyUI>
         _history.Clear();
         ActivateScreen(defaultScreen);
         _history.Clear();
+        // every screen is prepared: some are set up before they show (a mate's upgrades from the squad screen)
+        foreach (SwitchableScreen screen in GetComponentsInChildren<SwitchableScreen>(true)) screen.CheckPrepared();
         _initialized = true;
     }
 
