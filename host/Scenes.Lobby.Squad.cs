@@ -18,9 +18,7 @@ public static partial class Scenes
         Transform prefabs = New("SquadPrefabs", ui.transform.parent).transform;
         prefabs.gameObject.SetActive(false);
         GameObject armorLock = ArmorLockPrefab(prefabs);
-        SharedLobbyParts(ui, prefabs);
-        // a blank part is no armour lock (a screen looks for its locks among all its children when its frame shows)
-        Placeholders.NotMade.Add(typeof(ArmorLockUI));
+        SharedLobbyParts(ui);
 
         var squad = Screen<SquadScreenUI>(ui, "SquadScreen");
         Tab(ui, squad);
@@ -42,30 +40,12 @@ public static partial class Scenes
         UpgradeSlots(gene, "Gene", 2);
         upgrades.geneUpgradeScreen = gene;
 
-        // the mission config screen's squad: its mates (a screen of its own, the first mission with mates, until the lobby has one)
-        MissionConfigScreenUI[] configs = ui.GetComponentsInChildren<MissionConfigScreenUI>(true);
-        if (configs.Length == 0)
+        // the mission config screen's squad: the armour classes, the hero and the mates
+        foreach (MissionConfigScreenUI config in ui.GetComponentsInChildren<MissionConfigScreenUI>(true))
         {
-            var config = Screen<MissionConfigScreenUI>(ui, "MissionConfigScreen");
-            Label(config.name + "Tab", ui.controlTabs.transform, config.name).AddComponent<UIButton>().onClick.Add(new EventDelegate(() =>
-            {
-                config.Setup(MissionsDB.Iterator().First(m => !m.noMates).id);
-                ui.ActivateScreen(config);
-            }));
-            Button("Play", config.transform, "Play", config, "OnPlayClick");
-            var info = New("MissionInfo", config.transform).AddComponent<MissionInfoUI>();
-            info.labelMissionName = Keyed("MissionName", info.transform, "mission_name_0");
-            info.labelDescription = Keyed("MissionText", info.transform, "mission_text_0");
-            info.challenges = new ObjectiveUI[8];
-            info.challenges[0] = New("Objective", info.transform).AddComponent<ObjectiveUI>();
-            SetSerialized(config, "missionInfoScreen", info);
-            SetSerialized(config, "squadConfig", SquadConfig(config.transform, armorLock));
-            configs = new[] { config };
-        }
-        foreach (MissionConfigScreenUI config in configs)
-        {
-            SquadConfigScreen squadConfig = config.GetComponentInChildren<SquadConfigScreen>(true);
-            if (squadConfig != null && GetSerialized(squadConfig, "matesList") == null) SquadMates(squadConfig);
+            SquadConfigScreen squadConfig = SquadConfig(config.transform, armorLock);
+            SetSerialized(config, "squadConfig", squadConfig);
+            SquadMates(squadConfig);
         }
     }
 
@@ -252,47 +232,11 @@ public static partial class Scenes
         return lockObject;
     }
 
-    /// <summary>Parts the lobby's screens share, made here while the lobby has none: the message box, the popup line,
-    /// the cards' and units' pictures and the characters' models (the hero in each armour, the mates).</summary>
-    static void SharedLobbyParts(LobbyUI ui, Transform prefabs)
+    /// <summary>Parts the lobby's screens share: the units' pictures and materials.</summary>
+    static void SharedLobbyParts(LobbyUI ui)
     {
-        if (ui.GetComponentInChildren<MessageBox>(true) == null)
-        {
-            var box = New("MessageBox", ui.transform).AddComponent<MessageBox>();
-            box.textLabel = Label("Text", box.transform, "").GetComponent<UILabel>();
-            box.leftButton = BoxButton("Left", box);
-            box.middleButton = BoxButton("Middle", box);
-            box.rightButton = BoxButton("Right", box);
-            box.gameObject.SetActive(false);
-            MessageBox.SetInstance(box);
-        }
-        if (ui.popup == null)
-        {
-            ui.popup = New("Popup", ui.transform).AddComponent<PopupMessageUI>();
-            ui.popup.textLabel = Label("Text", ui.popup.transform, "").GetComponent<UILabel>();
-            ui.popup.gameObject.SetActive(false);
-        }
-        if (!SingletonOneScene<MaterialManager>.IsExists()) New("Materials", ui.transform.parent).AddComponent<MaterialManager>();
-        if (!SingletonOneScene<UnitsTexturesManager>.IsExists()) New("UnitsTextures", ui.transform.parent).AddComponent<UnitsTexturesManager>();
-        if (!SingletonOneScene<CharactersModelsManager>.IsExists())
-        {
-            var models = New("CharactersModels", ui.transform.parent).AddComponent<CharactersModelsManager>();
-            int[] units = { GameParameters.prefabPowerArmor, GameParameters.prefabTerminator, GameParameters.prefabScout, GameParameters.mate1Prefab,
-                GameParameters.mate2Prefab, GameParameters.mate3Prefab, GameParameters.mate4Prefab, GameParameters.mate5Prefab };
-            foreach (int unit in units.Distinct())
-                models.models.Add(new CharactersModelsManager.Model { unitDataId = unit, prefab = New("Unit" + unit, prefabs) });
-        }
-    }
-
-    static ButtonReference BoxButton(string name, MessageBox box)
-    {
-        var reference = New(name, box.transform).AddComponent<ButtonReference>();
-        GameObject button = Label(name + "Button", reference.transform, "");
-        button.AddComponent<UIButton>();
-        button.AddComponent<GameButtonUI>().label = button.GetComponent<UILabel>();
-        reference.target = box.gameObject;
-        reference.targetFunction = "OnButtonClick";
-        return reference;
+        New("Materials", ui.transform.parent).AddComponent<MaterialManager>();
+        New("UnitsTextures", ui.transform.parent).AddComponent<UnitsTexturesManager>();
     }
 
     /// <summary>The object's click goes, with the object as argument, to the target's method (a UIButtonMessage).</summary>

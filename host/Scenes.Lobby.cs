@@ -91,7 +91,7 @@ public static partial class Scenes
         map.missionConfigScreen = config;
         int[] chapters = MissionsDB.Iterator().Select(m => m.chapter).Where(c => c > 0).Distinct().OrderBy(c => c).ToArray();
         map.chapterButtons = chapters.Select(c => Button("Chapter" + c, map.transform, "Chapter " + c, null, null).AddComponent<GameButtonUI>()).ToArray();
-        foreach (GameButtonUI chapter in map.chapterButtons) MessageOnClick(chapter.gameObject, map, "OnChapterClick");
+        foreach (GameButtonUI chapter in map.chapterButtons) MessageTo(chapter.gameObject, map.gameObject, "OnChapterClick");
         map.chapterScreens = chapters.Select(c =>
         {
             GameObject screen = New("Missions" + c, map.transform);
@@ -102,7 +102,7 @@ public static partial class Scenes
                 button.AddComponent<GameButtonUI>().label = button.GetComponent<UILabel>();
                 button.AddComponent<MissionButtonUI>().missionName = button.GetComponent<UILabel>();
                 button.AddComponent<UILocalize>().key = "mission_name_" + mission.id;
-                MessageOnClick(button, map, "OnMissionClick");
+                MessageTo(button, map.gameObject, "OnMissionClick");
             }
             return screen;
         }).ToArray();
@@ -131,55 +131,18 @@ public static partial class Scenes
         var config = Screen<MissionConfigScreenUI>(ui, "MissionConfig");
         config.loadingScreen = Label("Loading", config.transform, "Loading...");
         config.loadingScreen.SetActive(false);
-        Set(config, "squadConfig", SquadConfig(config.transform));
-        Set(config, "missionInfoScreen", MissionInfo(config.transform));
-        Set(config, "goBackButton", Button("Back", config.transform, "Back", config, "OnBackClick"));
-        Set(config, "startGameButton", Button("Play", config.transform, "Play", config, "OnPlayClick"));
-        Set(config, "difficultyButton", Button("Difficulty", config.transform, "Difficulty", config, "OnDifficultyButtonClick"));
+        SetSerialized(config, "missionInfoScreen", MissionInfo(config.transform));
+        SetSerialized(config, "goBackButton", Button("Back", config.transform, "Back", config, "OnBackClick"));
+        SetSerialized(config, "startGameButton", Button("Play", config.transform, "Play", config, "OnPlayClick"));
+        SetSerialized(config, "difficultyButton", Button("Difficulty", config.transform, "Difficulty", config, "OnDifficultyButtonClick"));
         var difficulty = New("DifficultyScreen", config.transform).AddComponent<DifficultyScreen>();
         foreach (string level in new[] { "Easy", "Normal", "Hard" })
             Switch(level, difficulty.transform, difficulty, "On" + level + "Click");
         Button("PlayOnDifficulty", difficulty.transform, "Play", config, "OnPlayClick");
-        Set(difficulty, "tabsController", difficulty.gameObject.AddComponent<TabsControllerUI>());
-        Set(difficulty.GetComponent<TabsControllerUI>(), "tabs", new[] { "Easy", "Normal", "Hard" }.Select(n => difficulty.transform.Find(n).gameObject).ToArray());
-        Set(config, "difficultyScreen", difficulty);
+        SetSerialized(difficulty, "tabsController", difficulty.gameObject.AddComponent<TabsControllerUI>());
+        SetSerialized(difficulty.GetComponent<TabsControllerUI>(), "tabs", new[] { "Easy", "Normal", "Hard" }.Select(n => difficulty.transform.Find(n).gameObject).ToArray());
+        SetSerialized(config, "difficultyScreen", difficulty);
         return config;
-    }
-
-    /// <summary>The squad of a mission: a button per armour class (with its lock and the "Disable" mark of an incomplete deck), the hero and two mate slots.</summary>
-    static SquadConfigScreen SquadConfig(Transform parent)
-    {
-        var squad = New("Squad", parent).AddComponent<SquadConfigScreen>();
-        squad.heroCamera = New("HeroCamera", squad.transform);
-        // the lock's prefab: its animation is child 0
-        GameObject armorLock = New("ArmorLockPrefab", squad.transform);
-        armorLock.SetActive(false);
-        armorLock.AddComponent<UISprite>();
-        armorLock.AddComponent<ArmorLockUI>();
-        New("Animation", armorLock.transform).SetActive(false);
-        squad.armorButtons = new[] { "PowerArmor", "Terminator", "Scout" }.Select(name =>
-        {
-            var button = Label(name, squad.transform, name).AddComponent<ArmorClassButtonUI>();
-            button.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(squad, "On" + name));
-            button.armorLock = New("Lock", button.transform).AddComponent<ObjectReference>();
-            button.armorLock.prefab = armorLock;
-            Label("Disable", button.transform, "incomplete deck").SetActive(false);
-            return button;
-        }).ToArray();
-        Set(squad, "mainHeroButton", Label("Hero", squad.transform, "Hero").AddComponent<GameButtonUI>());
-        squad.matesSlots = new[] { 0, 1 }.Select(i => Label("Mate" + (i + 1), squad.transform, "Mate").AddComponent<SelectMateUI>()).ToArray();
-        foreach (SelectMateUI slot in squad.matesSlots) slot.gameObject.AddComponent<GameButtonUI>();
-        // the stats of the hero and of each mate
-        Set(squad, "_unitsInfoUI", new[] { "HeroInfo", "Mate1Info", "Mate2Info" }.Select(name =>
-        {
-            var info = New(name, squad.transform).AddComponent<UnitInfoUI>();
-            info.nameLabel = Label("Name", info.transform, "").GetComponent<UILabel>();
-            info.levelLabel = Label("Level", info.transform, "").GetComponent<UILabel>();
-            info.levelLabel.gameObject.AddComponent<UILocalize>().key = "label_unit_level";
-            info.hpLabel = Label("Health", info.transform, "").GetComponent<UILabel>();
-            return info;
-        }).ToArray());
-        return squad;
     }
 
     /// <summary>Settings: switches (lit when on), sound sliders, language, credits, rate us and the account's reset.</summary>
@@ -193,13 +156,13 @@ public static partial class Scenes
         haste.GetComponent<UIButton>().onClick.Add(new EventDelegate(() => SettingsUI.OnHasteAIButtonClick(haste)));
         haste.SetHighlight(SettingsUI.IsHasteAI());
         settings.endTurnDialogButton = Switch("EndTurnConfirm", t, null, null);
-        MessageOnClick(settings.endTurnDialogButton.gameObject, settings, "OnShowEndTurnDialogClick");
+        MessageTo(settings.endTurnDialogButton.gameObject, settings.gameObject, "OnShowEndTurnDialogClick");
         settings.combatCameraZoomButton = Switch("CameraZoom", t, null, null);
-        MessageOnClick(settings.combatCameraZoomButton.gameObject, settings, "OnCombatCameraZoomClick");
+        MessageTo(settings.combatCameraZoomButton.gameObject, settings.gameObject, "OnCombatCameraZoomClick");
         settings.fullscreenToggle = Switch("Fullscreen", t, null, null);
         settings.windowedToggle = Switch("Windowed", t, null, null);
-        MessageOnClick(settings.fullscreenToggle.gameObject, settings, "OnFullscreenClick");
-        MessageOnClick(settings.windowedToggle.gameObject, settings, "OnFullscreenClick");
+        MessageTo(settings.fullscreenToggle.gameObject, settings.gameObject, "OnFullscreenClick");
+        MessageTo(settings.windowedToggle.gameObject, settings.gameObject, "OnFullscreenClick");
         settings.volumeSliders = new[] { "Master", "Music", "Sound", "Amb" }.Select(name =>
         {
             var slider = New(name + "Volume", t).AddComponent<UISlider>();
@@ -214,7 +177,7 @@ public static partial class Scenes
         var languages = settings.languagesDialog = dialog.AddComponent<LanguagesUI>();
         languages.settings = settings.gameObject;
         languages.buttonsGrid = languages.gameObject.AddComponent<UIGrid>();
-        Set(languages, "buttons", LanguagesDB.Iterator().Select(l =>
+        SetSerialized(languages, "buttons", LanguagesDB.Iterator().Select(l =>
         {
             var toggle = Label("Language", languages.transform, "").AddComponent<UIToggle>();
             toggle.group = 1;
@@ -252,33 +215,19 @@ public static partial class Scenes
         var help = Screen<SwitchableScreen>(ui, "Help");
         help.tabsType = SwitchableScreen.TabsPanelType.Help;
         var menu = New("HelpMenu", help.transform).AddComponent<HelpMenu>();
-        Set(menu, "headerText", Label("Header", menu.transform, "").GetComponent<UILabel>());
-        Set(menu, "helpText", Label("Text", menu.transform, "").GetComponent<UILabel>());
+        SetSerialized(menu, "headerText", Label("Header", menu.transform, "").GetComponent<UILabel>());
+        SetSerialized(menu, "helpText", Label("Text", menu.transform, "").GetComponent<UILabel>());
         string[] pages = { "move", "attack", "cards" };
-        Set(menu, "helpMenuPages", pages.Select(p => new HelpMenu.HelpMenuItem { headerId = "help_" + p, textId = "help_text_" + p, videoPath = "Help/" + p }).ToArray());
-        Set(menu, "tabs", pages.Select((p, i) =>
+        SetSerialized(menu, "helpMenuPages", pages.Select(p => new HelpMenu.HelpMenuItem { headerId = "help_" + p, textId = "help_text_" + p, videoPath = "Help/" + p }).ToArray());
+        SetSerialized(menu, "tabs", pages.Select((p, i) =>
         {
             var tab = New(i.ToString(), menu.transform).AddComponent<ButtonReference>();
             GameObject button = Label(i.ToString(), tab.transform, p);
             button.AddComponent<GameButtonUI>();
-            MessageOnClick(button, menu, "OnTabClick");
+            MessageTo(button, menu.gameObject, "OnTabClick");
             return tab;
         }).ToArray());
         return help;
-    }
-
-    /// <summary>A click on the object sends the message to the target with the object as its argument (NGUI's UIButtonMessage).</summary>
-    static void MessageOnClick(GameObject go, MonoBehaviour target, string method)
-    {
-        var message = go.AddComponent<UIButtonMessage>();
-        message.target = target.gameObject;
-        message.functionName = method;
-    }
-
-    /// <summary>An inspector value of a private serialized field.</summary>
-    static void Set(object component, string field, object value)
-    {
-        component.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(component, value);
     }
 
     /// <summary>The lobby's 3D scene (Lobby_0): the hero and the characters beside him.</summary>

@@ -151,10 +151,6 @@ namespace UnityEngine
         /// <summary>Objects the host supplies for a reference type (a prefab made in its scene set-up); used instead of a blank one.</summary>
         public static readonly Dictionary<Type, Object> Supplied = new Dictionary<Type, Object>();
 
-        /// <summary>Component types a placeholder object does not make when asked for (GetComponent gives null): parts the
-        /// code looks for among all children to find the real ones.</summary>
-        public static readonly HashSet<Type> NotMade = new HashSet<Type>();
-
         /// <summary>Marks an object (and its children) as placeholder content and fills its components' references.</summary>
         public static GameObject Mark(GameObject go)
         {
@@ -228,7 +224,7 @@ namespace UnityEngine
 
         internal static Component AddMissing(GameObject go, Type type)
         {
-            if (!typeof(Component).IsAssignableFrom(type) || type.IsInterface || type.ContainsGenericParameters || NotMade.Contains(type)) return null;
+            if (!typeof(Component).IsAssignableFrom(type) || type.IsInterface || type.ContainsGenericParameters) return null;
             if (type.IsAbstract && (type = Concrete(type)) == null) return null;
             return go.AddComponent(type);
         }
