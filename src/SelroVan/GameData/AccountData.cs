@@ -134,6 +134,7 @@ namespace SelroVan.GameData
 		public void SetCash(int[] value)
 		{
 			Array.Copy(value, cash, Math.Min(value.Length, cash.Length));
+			CashChanged();
 		}
 
 		public bool HasEnoughCash(int[] price)
@@ -149,6 +150,7 @@ namespace SelroVan.GameData
 		{
 			for (int i = 0; i < value.Length; i++)
 				cash[i] += value[i];
+			CashChanged();
 		}
 
 		/// <summary>Takes the price off (a negative entry adds); callers check HasEnoughCash first.</summary>
@@ -156,6 +158,14 @@ namespace SelroVan.GameData
 		{
 			for (int i = 0; i < price.Length; i++)
 				cash[i] -= price[i];
+			CashChanged();
+		}
+
+		/// <summary>The lobby's listeners hear of a change of the player's cash.</summary>
+		void CashChanged()
+		{
+			if (this == ServerRequest.account && SingletonOneScene<LobbyLogic>.IsExists())
+				SingletonOneScene<LobbyLogic>.Instance().FireAccountCashChanged();
 		}
 
 		// ---- cards and decks ---- //
