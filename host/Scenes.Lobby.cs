@@ -54,6 +54,7 @@ public static partial class Scenes
         Tab(ui, MissionsMap(ui, MissionConfig(ui)));
         Tab(ui, Settings(ui));
         Tab(ui, Help(ui));
+        PvpScreens(ui);
         CardScreens(ui);
         SquadScreens(ui);
         Placeholders.FillReferences(lobby.gameObject);
@@ -143,6 +144,42 @@ public static partial class Scenes
         SetSerialized(difficulty.GetComponent<TabsControllerUI>(), "tabs", new[] { "Easy", "Normal", "Hard" }.Select(n => difficulty.transform.Find(n).gameObject).ToArray());
         SetSerialized(config, "difficultyScreen", difficulty);
         return config;
+    }
+
+    /// <summary>PvP: its config (the player's rating shield and the victory reward), the search for an opponent
+    /// (play with a bot while searching, cancel) and the skulls arena with its rating counters.</summary>
+    static void PvpScreens(LobbyUI ui)
+    {
+        var search = ui.screenPvpSearch = Screen<PvpSearchScreenUI>(ui, "PvpSearch");
+        search.playerAvatar = Avatar("Player", search.transform);
+        search.enemyAvatar = Avatar("Opponent", search.transform);
+        search.searchingEffect = Label("Searching", search.transform, "Searching for an opponent...");
+        search.searchingSuccessEffect = Label("Found", search.transform, "Opponent found");
+        search.searchingSuccessEffect.SetActive(false);
+        MessageTo(Button("PlayWithBot", search.transform, "Play with a bot", null, null), search.gameObject, "OnPlayWithBot");
+        Button("Cancel", search.transform, "Cancel", search, "OnBackClick");
+
+        var pvp = Screen<PvpMissionConfigScreenUI>(ui, "Pvp");
+        pvp.ratingAvatar = Avatar("Rating", pvp.transform);
+        pvp.rewardLabel = Label("Reward", pvp.transform, "").GetComponent<UILabel>();
+        SetSerialized(pvp, "startGameButton", Button("Play", pvp.transform, "Search", pvp, "OnPlayClick"));
+        Tab(ui, pvp);
+
+        var skulls = Screen<SkullsScreen>(ui, "Skulls");
+        skulls.playerSkullsCounter = Label("PlayerSkulls", skulls.transform, "").GetComponent<UILabel>();
+        skulls.totalSkullsCounter = Label("TotalSkulls", skulls.transform, "").GetComponent<UILabel>();
+        Button("AddPlayerSkulls", skulls.transform, "+100", skulls, "OnPlayerSkullsClick");
+        Tab(ui, skulls);
+    }
+
+    /// <summary>A rating shield: the player's name and the label of each subgroup of a rating group.</summary>
+    static PvpRatingAvatar Avatar(string name, Transform parent)
+    {
+        var avatar = New(name, parent).AddComponent<PvpRatingAvatar>();
+        avatar.playerName = Label("Name", avatar.transform, "").GetComponent<UILabel>();
+        avatar.subgroupLabels = new[] { "I", "II", "III" }.Select(n => Label("Rank" + n, avatar.transform, "Rank " + n).GetComponent<UILabel>()).ToList();
+        avatar.sGroupRating = Label("Place", avatar.transform, "").GetComponent<UILabel>();
+        return avatar;
     }
 
     /// <summary>Settings: switches (lit when on), sound sliders, language, credits, rate us and the account's reset.</summary>
