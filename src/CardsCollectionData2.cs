@@ -9,6 +9,7 @@ using SelroVan.GameData;
 /// </summary>
 public class CardsCollectionData2
 {
+    /// <summary>Rarity flags; no flag set (as the deck editor starts) lets every rarity through, like All.</summary>
     [Flags]
     public enum FilterRare { Common = 1, UnCommon = 2, Rare = 4, Epic = 8, Legendary = 16, All = 31 }
 
@@ -95,7 +96,7 @@ public class CardsCollectionData2
 
     bool Passes(CardData card)
     {
-        bool rare = (_rare & (FilterRare)(1 << (int)card.rarity)) != 0;
+        bool rare = _rare == 0 || (_rare & (FilterRare)(1 << (int)card.rarity)) != 0;
         FilterType type = card.IsMove() ? FilterType.Move : card.IsUse() ? FilterType.Use : FilterType.Equip;
         return rare && (_type == FilterType.All || (_type & type) != 0);
     }
