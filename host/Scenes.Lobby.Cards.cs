@@ -69,7 +69,7 @@ public static partial class Scenes
         deckUi.armorLock = New("Lock", deckUi.transform).AddComponent<ArmorLockUI>();
         deckUi.armorLock.gameObject.AddComponent<UISprite>();
         Clip("Unlocking", deckUi.armorLock.transform, deckUi.armorLock.gameObject, false, "LockAnimationEnded");
-        deckUi.gameObject.AddComponent<GameButtonUI>();
+        GameButton(deckUi.gameObject);
         deck.deckPrefab = New("DeckTile", prefabs).AddComponent<DeckContaner>();
         deck.deckPrefab.deckPrefab = deckUi;
         deck.deckPrefab.deckHolder = deck.deckPrefab.transform;
@@ -81,12 +81,13 @@ public static partial class Scenes
         var cell = New("Cell", prefabs).AddComponent<CardLevelsContainer2>();
         cell.cardContainer = Tile("CellCard", cell.transform, card, false);
         cell.inDeckLabel = Label("InDeck", cell.transform, "").GetComponent<UILabel>();
+        cell.gameObject.AddComponent<Named>();
         ui.cardLevelsContainerPrefab = cell;
         deck.cardsTable = New("Table", t).AddComponent<CardsCollection2UI>();
         deck.cardsTable.containerPrefab = cell;
         CardContainer level = Tile("LevelTile", prefabs, card, true);
-        level.upgradeModeButton = Message("EvolveButton", level.controlButtonsRoot.transform, "Evolve", level, "OnUpgradeButtonClick").AddComponent<GameButtonUI>();
-        level.disassembleModeButton = Message("DisassembleButton", level.controlButtonsRoot.transform, "Disassemble", level, "OnDisassembleButtonClick").AddComponent<GameButtonUI>();
+        level.upgradeModeButton = GameButton(Message("EvolveButton", level.controlButtonsRoot.transform, "Evolve", level, "OnUpgradeButtonClick"));
+        level.disassembleModeButton = GameButton(Message("DisassembleButton", level.controlButtonsRoot.transform, "Disassemble", level, "OnDisassembleButtonClick"));
         deck.cardsTable.selectedCardPrefab = level;
         deck.cardsTable.selectedCardsGrid = New("Levels", t).AddComponent<UICardScroll>();
 
@@ -111,10 +112,10 @@ public static partial class Scenes
         // the filters: the buttons are named after the flags they toggle
         deck.filter = New("Filter", t);
         deck.filter.SetActive(false);
-        deck.buttonFilter = Button("FilterButton", t, "Filter", deck, "OnFilterDialogClick").AddComponent<GameButtonUI>();
-        deck.buttonFilterApply = Button("FilterApply", t, "Apply", deck, "OnFilterDialogClick").AddComponent<GameButtonUI>();
+        deck.buttonFilter = GameButton(Button("FilterButton", t, "Filter", deck, "OnFilterDialogClick"));
+        deck.buttonFilterApply = GameButton(Button("FilterApply", t, "Apply", deck, "OnFilterDialogClick"));
         deck.buttonFilterApply.gameObject.SetActive(false);
-        GameButtonUI Filter(object flag, string method) => Message(flag.ToString(), deck.filter.transform, flag.ToString(), deck, method).AddComponent<GameButtonUI>();
+        GameButtonUI Filter(object flag, string method) => GameButton(Message(flag.ToString(), deck.filter.transform, flag.ToString(), deck, method));
         deck.ButtonRareCommon = Filter(CardsCollectionData2.FilterRare.Common, "OnRareFilterClick");
         deck.ButtonRareUnCommon = Filter(CardsCollectionData2.FilterRare.UnCommon, "OnRareFilterClick");
         deck.ButtonRareRare = Filter(CardsCollectionData2.FilterRare.Rare, "OnRareFilterClick");
@@ -146,8 +147,8 @@ public static partial class Scenes
         deck.sourceCard = Tile("Disassembled", disassemble, card, false);
         deck.partsReward = Label("PartsReward", disassemble, "").GetComponent<UILabel>();
         deck.partsLabel = Label("Parts", disassemble, "").GetComponent<UILabel>();
-        deck.disassembleButton = Button("DisassembleConfirm", disassemble, "Disassemble", deck, "OnDisassembleClick").AddComponent<GameButtonUI>();
-        deck.undoButton = Button("Undo", disassemble, "Undo", deck, "OnUndoClick").AddComponent<GameButtonUI>();
+        deck.disassembleButton = GameButton(Button("DisassembleConfirm", disassemble, "Disassemble", deck, "OnDisassembleClick"));
+        deck.undoButton = GameButton(Button("Undo", disassemble, "Undo", deck, "OnUndoClick"));
         deck.undoButton.colliderToResize = deck.undoButton.gameObject.AddComponent<BoxCollider>();
         deck.disassembleEffectPrefab = Clip("DisassembleEffect", prefabs, null, true, "DisassembleDecreaseCardsCount", "DisassembleShowRewardFlash");
         deck.disassembleEffectPrefab.AddComponent<MessageSender>();
@@ -175,14 +176,14 @@ public static partial class Scenes
         foreach (AccountUtils.CraftLevel craftLevel in Enum.GetValues(typeof(AccountUtils.CraftLevel)))
         {
             GameObject button = Message(((int)craftLevel).ToString(), craft.craftLevelsButtonsContainer, craftLevel.ToString(), craft, "OnCraftLevelClick");
-            button.AddComponent<GameButtonUI>().label = button.GetComponent<UILabel>();
+            GameButton(button);
             button.AddComponent<ButtonReference>();
         }
         craft.chanceLabels = New("Chances", root).transform;
         for (int rarity = 0; rarity < 5; rarity++) New(rarity.ToString(), craft.chanceLabels).AddComponent<ProgressBarUI>();
         craft.priceLabel = Label("Price", root, "").GetComponent<UILabel>();
         craft.cashLabel = Label("Parts", root, "").GetComponent<UILabel>();
-        craft.craftButton = Button("CraftButton", root, "Craft", craft, "OnCraftClick").AddComponent<GameButtonUI>();
+        craft.craftButton = GameButton(Button("CraftButton", root, "Craft", craft, "OnCraftClick"));
         craft.craftedCardPreview = Card("CraftedCard", root);
         craft.unfinishedCardPreview = Card("UnfinishedCard", root);
         craft.unfinishedCardPreview.gameObject.SetActive(false);
@@ -232,7 +233,10 @@ public static partial class Scenes
         {
             GameObject button = Message(pack.ToString(), shop.transform, pack.ToString(), shop, "OnConversionPackClick");
             var item = button.AddComponent<ShopScreenItem>();
-            item.nameLabel = Label("Name", button.transform, "").GetComponent<UILabel>();
+            // the pack's name, a text id by kind and by whether it holds one
+            string kind = pack.ToString(), one = kind.EndsWith("1") ? "one" : "count";
+            item.nameLabel = Localized("Name", button.transform, kind.StartsWith("Booster") ? "booster_pack_" + one
+                : (kind.StartsWith("Craft") ? "craft_rune" : "revive_rune") + (one == "one" ? "_one_pack_name" : "s_pack_name"));
             item.priceLabel = Label("Price", button.transform, "").GetComponent<UILabel>();
             return button;
         }).ToArray();
@@ -251,7 +255,7 @@ public static partial class Scenes
         shop.rewardsScreen.cardContainerPrefab = New("RewardCard", prefabs);
         shop.rewardsScreen.gridContainer = New("RewardCards", shop.rewardsScreen.transform).AddComponent<UIGridCentered>();
         shop.rewardsScreen.scrollView = shop.rewardsScreen.gridContainer.gameObject.AddComponent<UIScrollView>();
-        shop.rewardsScreen.cashRewardLabel = Label("Reward", shop.rewardsScreen.transform, "").GetComponent<UILabel>();
+        shop.rewardsScreen.cashRewardLabel = Localized("Reward", shop.rewardsScreen.transform, "label_shop_ad_video_reward");
         shop.rewardsScreen.gameObject.SetActive(false);
         Parts(shop);
     }
@@ -263,8 +267,8 @@ public static partial class Scenes
         help.tabsType = SwitchableScreen.TabsPanelType.Help;
         help.pages = new[] { "help_cards_page_1", "help_cards_page_2", "help_cards_page_3" }.Select(page => Label(page, help.transform, page)).ToArray();
         help.currentPageLabel = Label("Page", help.transform, "").GetComponent<UILabel>();
-        help.prevPageBtn = Button("PrevPage", help.transform, "<", help, "PrevPage").AddComponent<GameButtonUI>();
-        help.nextPageBtn = Button("NextPage", help.transform, ">", help, "NextPage").AddComponent<GameButtonUI>();
+        help.prevPageBtn = GameButton(Button("PrevPage", help.transform, "<", help, "PrevPage"));
+        help.nextPageBtn = GameButton(Button("NextPage", help.transform, ">", help, "NextPage"));
         Parts(help);
     }
 
@@ -286,6 +290,15 @@ public static partial class Scenes
             field.SetValue(c, Hidden(field.Name, c.transform));
     }
 
+    /// <summary>The lobby's button look on a labelled button, with its highlight, marker and disabled look.</summary>
+    static GameButtonUI GameButton(GameObject go)
+    {
+        var button = go.AddComponent<GameButtonUI>();
+        button.label = go.GetComponent<UILabel>();
+        Parts(button);
+        return button;
+    }
+
     static GameObject Hidden(string name, Transform parent)
     {
         GameObject go = New(name, parent);
@@ -299,6 +312,7 @@ public static partial class Scenes
         var card = New(name, parent).AddComponent<CardUI>();
         card.nameLabel = Localized("CardName", card.transform, "card_name_0");
         card.secondNameLabel = Localized("CardSecondName", card.transform, "card_second_name_0");
+        card.backsideText = Localized("BacksideText", Hidden("Backside", card.transform).transform, "card_backside_0");
         card.image = New("Image", card.transform).AddComponent<UITexture>();
         card.levelBackground = Hidden("Level", card.transform).AddComponent<UISprite>();
         card.normalHeader = New("Header", card.transform);
@@ -328,7 +342,7 @@ public static partial class Scenes
         tile.cardsNumLabel = Label("Count", tile.transform, "").GetComponent<UILabel>();
         tile.cardsNumBackNormal = Hidden("CountBack", tile.transform);
         tile.cardsNumBackNoCards = Hidden("NoCards", tile.transform);
-        if (clickable) tile.gameObject.AddComponent<ReleaseClick>();
+        if (clickable) { tile.gameObject.AddComponent<Pointer>(); tile.gameObject.AddComponent<Named>(); }
         Parts(tile);
         return tile;
     }
@@ -349,12 +363,12 @@ public static partial class Scenes
     {
         var reference = New(name, parent).AddComponent<ButtonReference>();
         GameObject button = Message(name + "Button", reference.transform, name, target, method);
-        button.AddComponent<GameButtonUI>().label = button.GetComponent<UILabel>();
+        GameButton(button);
         return reference;
     }
 
     /// <summary>An object playing an animation with events: while it shows, each event's method is sent to the
-    /// target half a second apart (to its own MessageSender when it has no target), then it hides if it ends.</summary>
+    /// target half a second apart (through its own MessageSender when it has one), then it hides if it ends.</summary>
     static GameObject Clip(string name, Transform parent, GameObject target, bool ends, params string[] events)
     {
         var clip = New(name, parent).AddComponent<ClipEvents>();
@@ -378,19 +392,41 @@ public static partial class Scenes
             foreach (string e in events)
             {
                 yield return new WaitForSeconds(0.5f);
-                if (target != null) target.SendMessage(e);
-                else GetComponent<MessageSender>().SendMessageToObject(e);
+                MessageSender sender = GetComponent<MessageSender>();
+                if (sender != null) sender.SendMessageToObject(e);
+                else target.SendMessage(e);
             }
             yield return new WaitForSeconds(0.5f);
             if (ends) gameObject.SetActive(false);
         }
     }
 
-    /// <summary>NGUI delivers a click as the mouse button goes up, which CardContainer.OnCardClick checks; UICamera.Click
-    /// does not move Input, so the tile releases the left button and hands the click on in the frame that sees it up.</summary>
-    class ReleaseClick : MonoBehaviour
+    /// <summary>Names a cell or tile after the id of the card it shows ("Cell 1"), so a click can pick it.</summary>
+    class Named : MonoBehaviour
+    {
+        string _name;
+
+        void Awake() { _name = name.Replace("(Clone)", ""); }
+
+        void Update()
+        {
+            SelroVan.GameData.CardData card = GetComponentInChildren<CardContainer>().GetCard();
+            string shown = card == null ? _name : _name + " " + card.id;
+            if (name != shown) name = shown;
+        }
+    }
+
+    /// <summary>Plays the pointer for a card tile: Unity tells a collider under the pointer OnMouseOver; NGUI delivers a
+    /// click as the mouse button goes up, which CardContainer.OnCardClick checks, and UICamera.Click does not move Input,
+    /// so the tile releases the left button and hands the click on in the frame that sees it up.</summary>
+    class Pointer : MonoBehaviour
     {
         bool _clicked;
+
+        void OnHover(bool over)
+        {
+            if (over) SendMessage("OnMouseOver");
+        }
 
         void OnClick()
         {

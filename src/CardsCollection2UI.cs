@@ -101,7 +101,7 @@ public class CardsCollection2UI : MonoBehaviour
 
     public void OnDrag(Vector2 delta) { _drag += delta.x; }
 
-    /// <summary>Opens an entry: one card per level held goes into the selected-cards grid.</summary>
+    /// <summary>Opens an entry: one card per level of its chain (held or not) goes into the selected-cards grid.</summary>
     public void OnContainerClickCallback(CardLevelsContainer2 container)
     {
         CloseCards();
@@ -109,7 +109,6 @@ public class CardsCollection2UI : MonoBehaviour
         CardLevelsContainerData2 data = container.data;
         for (CardData card = data.GetInitialCard(); card != null; card = card.greaterCardId != 0 ? CardsDB.Get(card.greaterCardId) : null)
         {
-            if (data.GetCardsNum(card.id) == 0) continue;
             var shown = (CardContainer)Instantiate(selectedCardPrefab);
             shown.transform.parent = selectedCardsGrid.transform;
             shown.SetCard(card, data.GetCardsNum(card.id));
@@ -146,15 +145,18 @@ public class CardsCollection2UI : MonoBehaviour
         UpdateModeVisual2();
     }
 
-    /// <summary>In the normal mode the opened cards offer evolving (two copies of an upgradable level) and
-    /// disassembling; while evolving or disassembling they offer neither.</summary>
+    /// <summary>In the normal mode the opened cards offer disassembling, and a level offers evolving into it when the
+    /// level before it has two copies (DeckCardsEditor2UI.UpgradeCard merges the card before the chosen one); while
+    /// evolving or disassembling they offer neither.</summary>
     public void UpdateModeVisual2()
     {
         if (selectedCardsGrid == null || selectedCardsGrid.cards == null) return;
-        foreach (CardContainer card in selectedCardsGrid.cards)
+        List<CardContainer> cards = selectedCardsGrid.cards;
+        for (int i = 0; i < cards.Count; i++)
         {
-            card.SetUpgradable(_mode == Mode.Normal && card.GetCard().IsUpgradable() && card.cardsNum >= 2);
-            card.SetDisassemblable(_mode == Mode.Normal && card.cardsNum > 0);
+            CardContainer below = i > 0 ? cards[i - 1] : null;
+            cards[i].SetUpgradable(_mode == Mode.Normal && below != null && below.GetCard().IsUpgradable() && below.cardsNum >= 2);
+            cards[i].SetDisassemblable(_mode == Mode.Normal && cards[i].cardsNum > 0);
         }
     }
 
