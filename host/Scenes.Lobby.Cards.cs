@@ -17,6 +17,7 @@ public static partial class Scenes
         DeckScreen(ui, prefabs, card);
         CraftScreen(ui, prefabs, card);
         ShopScreen(ui, prefabs, card);
+        StarterPackScreen(ui);
         HelpCardsScreen(ui, card);
     }
 
@@ -258,6 +259,26 @@ public static partial class Scenes
         shop.rewardsScreen.cashRewardLabel = Localized("Reward", shop.rewardsScreen.transform, "label_shop_ad_video_reward");
         shop.rewardsScreen.gameObject.SetActive(false);
         Parts(shop);
+    }
+
+    /// <summary>The starter pack's offer: what it holds, its price and time left, and the button that buys it. It opens
+    /// itself when a suggestion arrives (StarterPackScreenUI.OnDataResponse); no tab, as nothing in the game asks for one.</summary>
+    static void StarterPackScreen(LobbyUI ui)
+    {
+        var offer = Screen<StarterPackScreenUI>(ui, "StarterPackScreen");
+        Transform t = offer.transform;
+        offer.mainLobbyScreen = (MainLobbyScreen)ui.defaultScreen;
+        UITimer Timer(string name, Transform parent) { var timer = Label(name, parent, "").AddComponent<UITimer>(); timer.label = timer.GetComponent<UILabel>(); return timer; }
+        offer.Timer = Timer("TimeLeft", New("Timer", t).transform);
+        offer.LobbyTimer = Timer("LobbyTimeLeft", t);
+        offer.BoostersLabel = Label("OfferBoosters", t, "").GetComponent<UILabel>();
+        offer.CreditsLabel = Label("OfferCredits", t, "").GetComponent<UILabel>();
+        offer.RunesLabel = Label("OfferRunes", t, "").GetComponent<UILabel>();
+        offer.SaleLabel = Label("Discount", New("Sale", t).transform, "").GetComponent<UILabel>();
+        offer.ActualPriceLabel = Label("OfferPrice", t, "").GetComponent<UILabel>();
+        offer.OriginalPriceLabel = Label("OfferOriginalPrice", t, "").GetComponent<UILabel>();
+        Button("BuyButton", t, "Buy", offer, "OnBuyButtonClick");
+        Parts(offer);
     }
 
     /// <summary>The cards help: pages turned by its buttons.</summary>

@@ -19,7 +19,7 @@ public class LobbyCardsTests : EngineTest
         Run(6);
         Click("SkipButton");
         Run(4);
-        Click(tab);
+        if (tab != null) Click(tab);
         Run(1);
         return ServerRequest.account;
     }
@@ -161,6 +161,26 @@ public class LobbyCardsTests : EngineTest
         Run(0.5f);
         Assert.Equal(1000, account.cash[0]);
         Assert.NotNull(GameObject.Find("Reward"));
+    }
+
+    [Fact]
+    public void TheStarterPackShowsItsOfferAndBuyingItsCreditsEndsUnpaid()
+    {
+        AccountData account = Open(null);
+        var offer = LobbyUI.Instance().GetComponentInChildren<StarterPackScreenUI>(true);
+        Utils.SetTutorialCompleted(0);   // full-screen offers wait for the first tutorials
+        Utils.SetTutorialCompleted(1);
+        // the offline game server's suggestion (ReceiveSuggestionRequest), as its answer would bring it
+        offer.OnDataResponse(new SuggestionState { strId = "suggestion.starter.pack", expirationTimeSec = 60, rewardId = 2000, canShowImmediately = true }, true);
+        Run(1);
+        Assert.Equal("StarterPackScreen", LobbyUI.Instance().GetCurrentScreenName());
+        Assert.Equal("1000", Text("OfferCredits"));
+        Assert.Equal("-50%", Text("Discount"));
+        int[] cash = (int[])account.cash.Clone();
+
+        Click("BuyButton");
+        Assert.StartsWith(Localization.Get("dialog_text_failed_inapp").Split('{')[0], Text("MessageText"));
+        Assert.Equal(cash, account.cash);
     }
 
     [Fact]
