@@ -4,7 +4,7 @@ using System.Linq;
 using SelroVan.Operations;
 using UnityEngine;
 
-/// <summary>The lobby's screens of cards: the deck editor, craft with the boosters, the shop and the cards help.</summary>
+/// <summary>The lobby's screens of cards: the deck editor, craft with the boosters, the shop, the starter pack offer and the cards help.</summary>
 public static partial class Scenes
 {
     static partial void CardScreens(LobbyUI ui)
