@@ -9,7 +9,7 @@ public static partial class Scenes
 {
     static partial void CardScreens(LobbyUI ui)
     {
-        Dialogs(ui);
+        New("SpawnObjectManager", ui.transform).AddComponent<SpawnObjectManager>();
         // the prefabs the screens instantiate, kept out of sight
         Transform prefabs = New("CardPrefabs", ui.transform).transform;
         prefabs.gameObject.SetActive(false);
@@ -19,34 +19,6 @@ public static partial class Scenes
         ShopScreen(ui, prefabs, card);
         StarterPackScreen(ui);
         HelpCardsScreen(ui, card);
-    }
-
-    /// <summary>The lobby's message box, progress dialog and popup line (the screens' confirmations and refusals).</summary>
-    static void Dialogs(LobbyUI ui)
-    {
-        if (ui.popup == null)
-        {
-            ui.popup = New("Popup", ui.transform).AddComponent<PopupMessageUI>();
-            ui.popup.textLabel = Label("PopupText", ui.popup.transform, "").GetComponent<UILabel>();
-            ui.popup.gameObject.SetActive(false);
-        }
-        if (!MessageBox.IsExists())
-        {
-            var box = New("MessageBox", ui.transform).AddComponent<MessageBox>();
-            box.textLabel = Label("MessageText", box.transform, "").GetComponent<UILabel>();
-            box.leftButton = Reference("MessageLeft", box.transform, box, "OnButtonClick");
-            box.middleButton = Reference("MessageMiddle", box.transform, box, "OnButtonClick");
-            box.rightButton = Reference("MessageRight", box.transform, box, "OnButtonClick");
-            box.gameObject.SetActive(false);
-            MessageBox.SetInstance(box);
-            var progress = Label("Progress", ui.transform, "").AddComponent<ProgressDialogUI>();
-            progress.textLabel = progress.GetComponent<UILabel>();
-            progress.gameObject.SetActive(false);
-            ProgressDialogUI.SetInstance(progress);
-        }
-        // the scene's managers the screens look up
-        foreach (Type manager in new[] { typeof(SpawnObjectManager), typeof(MaterialManager), typeof(CharactersModelsManager) })
-            if (UnityEngine.Object.FindObjectOfType(manager) == null) New(manager.Name, ui.transform).AddComponent(manager);
     }
 
     /// <summary>The deck editor: the decks, the cards table with the opened card's levels, the deck's cards, filters, evolving and disassembling.</summary>

@@ -33,7 +33,7 @@ public static partial class Scenes
         lobby.loadingScreen.SetActive(false);
         ui.statusLabel = Label("Status", lobby.allGuiContainer.transform, "").GetComponent<UILabel>();
         ui.popup = New("Popup", lobby.allGuiContainer.transform).AddComponent<PopupMessageUI>();
-        ui.popup.textLabel = Label("Text", ui.popup.transform, "").GetComponent<UILabel>();
+        ui.popup.textLabel = Label("PopupText", ui.popup.transform, "").GetComponent<UILabel>();
         ui.popup.gameObject.SetActive(false);
         ui.messageBox = MessageBoxIn(lobby.allGuiContainer.transform);
         ui.progressDialog = New("Progress", lobby.allGuiContainer.transform).AddComponent<ProgressDialogUI>();

@@ -87,11 +87,11 @@ public static partial class Scenes
     public static MessageBox MessageBoxIn(Transform parent)
     {
         var box = New("MessageBox", parent).AddComponent<MessageBox>();
-        box.textLabel = Label("Text", box.transform, "").GetComponent<UILabel>();
+        box.textLabel = Label("MessageText", box.transform, "").GetComponent<UILabel>();
         ButtonReference Part(string name)
         {
-            var reference = New(name, box.transform).AddComponent<ButtonReference>();
-            GameObject button = Label(name + "Button", reference.transform, "");
+            var reference = New("Message" + name, box.transform).AddComponent<ButtonReference>();
+            GameObject button = Label("Message" + name + "Button", reference.transform, "");
             button.AddComponent<GameButtonUI>().label = button.GetComponent<UILabel>();
             button.AddComponent<UIButtonMessage>().target = box.gameObject;
             button.GetComponent<UIButtonMessage>().functionName = "OnButtonClick";

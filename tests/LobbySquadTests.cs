@@ -68,7 +68,7 @@ public class LobbySquadTests : EngineTest
         Click("SquadScreenTab");
         Assert.NotNull(Text("Rest", "RestTime"));
 
-        Click("Mate1FinishRest", "LeftButton");
+        Click("Mate1FinishRest", "MessageLeftButton");
         Assert.True(mate.IsRested());
         Assert.Equal(500 - 2 * GameParameters.instantRestPricesCoeff, Account.cash[0]);
         Assert.Null(GameObject.Find("Mate1FinishRest"));
@@ -78,8 +78,8 @@ public class LobbySquadTests : EngineTest
     public void AMateLevelsUpOnHisUpgradeScreenAndKeepsTheUpgradeChosen()
     {
         Click("SquadScreenTab", "Mate1Upgrades", "SquadSlot1Unlock");
-        Assert.Equal(LocalizationUtils.LocalizeText("dialog_text_confirm_mate_levelup", 0, "† 100"), Text("MessageBox", "Text"));
-        Click("LeftButton");
+        Assert.Equal(LocalizationUtils.LocalizeText("dialog_text_confirm_mate_levelup", 0, "† 100"), Text("MessageBox", "MessageText"));
+        Click("MessageLeftButton");
         Assert.Equal((Level(2), "400"), (Text("Unit", "Level"), Text("SquadUpgradeScreen", "Credits")));
 
         Click("SquadSlot1B", "SquadScreenTab");
@@ -91,12 +91,12 @@ public class LobbySquadTests : EngineTest
     public void ArmourAndGeneSlotsOpenAtLevelTwoForCredits()
     {
         Click("UpgradesScreenTab", "ArmorUpgrade", "ArmorSlot1Unlock");
-        Assert.Equal(LocalizationUtils.LocalizeText("dialog_text_low_level", 2), Text("Popup", "Text"));
+        Assert.Equal(LocalizationUtils.LocalizeText("dialog_text_low_level", 2), Text("Popup", "PopupText"));
         Assert.False(Account.IsUpgradeSlotUnlocked(1));
 
         Account.level = 2;
-        Click("ArmorSlot1Unlock", "LeftButton", "ArmorSlot1B");
-        Click("UpgradesScreenTab", "GeneUpgrade", "GeneSlot1Unlock", "LeftButton", "GeneSlot1B", "UpgradesScreenTab");
+        Click("ArmorSlot1Unlock", "MessageLeftButton", "ArmorSlot1B");
+        Click("UpgradesScreenTab", "GeneUpgrade", "GeneSlot1Unlock", "MessageLeftButton", "GeneSlot1B", "UpgradesScreenTab");
         Assert.True(Account.IsUpgradeSlotUnlocked(1) && Account.IsUpgradeSlotUnlocked(13));
         Assert.Equal(new[] { 2, 14 }, Account.upgrades.OrderBy(id => id));
         Assert.Equal(300, Account.cash[0]);
@@ -105,14 +105,14 @@ public class LobbySquadTests : EngineTest
     [Fact]
     public void UnlockingAnArmourAsksThenWantsTheCashThenOpensItsLock()
     {
-        Click("UpgradesScreenTab", "ArmorUpgrade", "Terminator", "LeftButton");
-        Assert.Equal(LocalizationUtils.LocalizeText("dialog_text_insufficient_founds", "† 500"), Text("MessageBox", "Text"));
+        Click("UpgradesScreenTab", "ArmorUpgrade", "Terminator", "MessageLeftButton");
+        Assert.Equal(LocalizationUtils.LocalizeText("dialog_text_insufficient_founds", "† 500"), Text("MessageBox", "MessageText"));
         Assert.False(Account.IsArmorUnlocked(AccountData.ArmorType.Terminator));
 
         Account.cash[0] = GameParameters.armorUnlockPrice;
-        Click("MiddleButton", "Terminator");
-        Assert.Equal(LocalizationUtils.LocalizeText("dialog_text_unlock_armor"), Text("MessageBox", "Text"));
-        Click("LeftButton");
+        Click("MessageMiddleButton", "Terminator");
+        Assert.Equal(LocalizationUtils.LocalizeText("dialog_text_unlock_armor"), Text("MessageBox", "MessageText"));
+        Click("MessageLeftButton");
         Run(1.5f);   // the lock's animation, then the armour is chosen
         Assert.True(Account.IsArmorUnlocked(AccountData.ArmorType.Terminator));
         Assert.Equal((0, "selected", null), (Account.cash[0], Text("Terminator", "Selected"), Text("Terminator", "ArmorLock/ArmorLock(Clone)")));

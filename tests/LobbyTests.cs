@@ -71,7 +71,7 @@ public class LobbyTests : EngineTest
         Assert.True(Lit("Hard"));
         Assert.Equal(LevelData.Difficulty.Hard, Object.FindObjectOfType<MissionConfigScreenUI>().GetDifficultyLevel());
         Click("PlayOnDifficulty");
-        Assert.Equal(Localization.Get("popup_not_complete_deck"), Text("Popup/Text"));
+        Assert.Equal(Localization.Get("popup_not_complete_deck"), Text("Popup/PopupText"));
 
         ServerRequest.account.decks[0].Change(cardId, 1);
         Click("PlayOnDifficulty");
@@ -97,7 +97,7 @@ public class LobbyTests : EngineTest
         Assert.Equal("Russian", Localization.language);
         Click("Confirm");
         Click("Quality");
-        Assert.Equal(Localization.Get("dialog_text_restart_game_to_apply"), Text("MessageBox/Text"));
+        Assert.Equal(Localization.Get("dialog_text_restart_game_to_apply"), Text("MessageBox/MessageText"));
     }
 
     [Fact]
