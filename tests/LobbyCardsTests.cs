@@ -5,31 +5,16 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>The lobby's card screens as the host builds them, played by clicks on the offline starting account.</summary>
-public class LobbyCardsTests : EngineTest
+public class LobbyCardsTests : LobbyTest
 {
     const int Bolter = 4, Advance = 7;
 
-    /// <summary>Starts the offline build past the tutorial and opens a screen's tab; the account the lobby plays.</summary>
+    /// <summary>Opens a screen's tab; the account the lobby plays.</summary>
     static AccountData Open(string tab)
     {
-        Constants.IS_OFFLINE_BUILD = true;
-        PlayerPrefs.SetInt("Skulls_tutorial", 1);
-        Scenes.Register(true);
-        SceneManager.LoadScene("LaunchGameScene");
-        Run(6);
-        Click("SkipButton");
-        Run(4);
         if (tab != null) Click(tab);
         Run(1);
         return ServerRequest.account;
-    }
-
-    static void Click(string name)
-    {
-        GameObject go = GameObject.Find(name);
-        Assert.True(go != null, name);
-        UICamera.Click(go);
-        Run(0.2f);
     }
 
     static string Text(string name) { return GameObject.Find(name).GetComponent<UILabel>().text; }
@@ -191,11 +176,5 @@ public class LobbyCardsTests : EngineTest
         Click("NextPage");
         Assert.Equal("2/3", Text("Page"));
         Assert.NotNull(GameObject.Find("help_cards_page_2"));
-    }
-
-    public override void Dispose()
-    {
-        Constants.IS_OFFLINE_BUILD = false;
-        base.Dispose();
     }
 }

@@ -5,32 +5,9 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>The lobby's squad screens as the host builds them, played by clicks on the offline account.</summary>
-public class LobbySquadTests : EngineTest
+public class LobbySquadTests : LobbyTest
 {
     static AccountData Account => ServerRequest.account;
-
-    /// <summary>Starts the offline build after the tutorial and waits in the lobby.</summary>
-    public LobbySquadTests()
-    {
-        Constants.IS_OFFLINE_BUILD = true;
-        PlayerPrefs.SetInt("Skulls_tutorial", 1);
-        Scenes.Register(true);
-        SceneManager.LoadScene("LaunchGameScene");
-        Run(6);
-        Click("SkipButton");
-        Run(4);
-    }
-
-    static void Click(params string[] names)
-    {
-        foreach (string name in names)
-        {
-            GameObject go = GameObject.Find(name);
-            Assert.True(go != null, name);
-            UICamera.Click(go);
-            Run(0.2f);
-        }
-    }
 
     /// <summary>The text of a label under an active object.</summary>
     static string Text(string name, string label)

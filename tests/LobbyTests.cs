@@ -3,10 +3,10 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>The lobby's jobs through its screens, as the host builds the lobby scene (offline build, tutorial passed).</summary>
-public class LobbyTests : EngineTest
+/// <summary>Starts the offline build past the tutorial and waits in the lobby, as the host builds it.</summary>
+public abstract class LobbyTest : EngineTest
 {
-    public LobbyTests()
+    protected LobbyTest()
     {
         Constants.IS_OFFLINE_BUILD = true;
         PlayerPrefs.SetInt("Skulls_tutorial", 1);
@@ -14,7 +14,7 @@ public class LobbyTests : EngineTest
         SceneManager.LoadScene("LaunchGameScene");
         Run(6);
         Click("SkipButton");
-        Run(2);
+        Run(4);
     }
 
     public override void Dispose()
@@ -23,14 +23,22 @@ public class LobbyTests : EngineTest
         base.Dispose();
     }
 
-    static void Click(string name)
+    /// <summary>The player's clicks, one after another, each followed by a few frames.</summary>
+    protected static void Click(params string[] names)
     {
-        GameObject go = GameObject.Find(name);
-        Assert.True(go != null, "no active " + name);
-        UICamera.Click(go);
-        Run(0.2f);
+        foreach (string name in names)
+        {
+            GameObject go = GameObject.Find(name);
+            Assert.True(go != null, "no active " + name);
+            UICamera.Click(go);
+            Run(0.2f);
+        }
     }
+}
 
+/// <summary>The lobby's jobs through its screens: main screen, missions, settings, help.</summary>
+public class LobbyTests : LobbyTest
+{
     const string Gui = "Lobby/AllGui/";
 
     static string Text(string path) { return GameObject.Find(Gui + path).GetComponent<UILabel>().text; }
