@@ -41,7 +41,8 @@ public static partial class Scenes
         upgrades.geneUpgradeScreen = gene;
 
         // the mission config screen's squad: the armour classes, the hero and the mates
-        foreach (MissionConfigScreenUI config in ui.GetComponentsInChildren<MissionConfigScreenUI>(true))
+        // (the skulls arena plays without a squad choice: its own Prepare sets none up)
+        foreach (MissionConfigScreenUI config in ui.GetComponentsInChildren<MissionConfigScreenUI>(true).Where(c => !(c is SkullsScreen)))
         {
             SquadConfigScreen squadConfig = SquadConfig(config.transform, armorLock);
             SetSerialized(config, "squadConfig", squadConfig);

@@ -58,6 +58,7 @@ public static partial class Scenes
         CardScreens(ui);
         SquadScreens(ui);
         Placeholders.FillReferences(lobby.gameObject);
+        Skulls(ui);
     }
 
     /// <summary>The lobby's screens of cards, decks, boosters and the shop (Scenes.Lobby.Cards.cs).</summary>
@@ -165,10 +166,23 @@ public static partial class Scenes
         SetSerialized(pvp, "startGameButton", Button("Play", pvp.transform, "Search", pvp, "OnPlayClick"));
         Tab(ui, pvp);
 
+    }
+
+    /// <summary>The skulls arena: the counters of the player's and everyone's skulls, and a pile of skulls for each in
+    /// its background. Built after the blank parts are filled: it has no squad or mission parts.</summary>
+    static void Skulls(LobbyUI ui)
+    {
         var skulls = Screen<SkullsScreen>(ui, "Skulls");
         skulls.playerSkullsCounter = Label("PlayerSkulls", skulls.transform, "").GetComponent<UILabel>();
         skulls.totalSkullsCounter = Label("TotalSkulls", skulls.transform, "").GetComponent<UILabel>();
         Button("AddPlayerSkulls", skulls.transform, "+100", skulls, "OnPlayerSkullsClick");
+        skulls.screenBackground = New("Background", skulls.transform);
+        Transform arena = New("Arena", skulls.screenBackground.transform).transform;
+        foreach (string pile in new[] { skulls.playerSkullsObjectName = "PlayerPile", skulls.totalSkullsObjectName = "TotalPile" })
+        {
+            Transform skullsPile = New(pile, arena).transform;
+            for (int i = 0; i < 4; i++) New("Skull", skullsPile);
+        }
         Tab(ui, skulls);
     }
 

@@ -123,7 +123,8 @@ public class GameServer : IPhotonServer
             case OperationCodes.Authorize:
                 if (ServerRequest.account == null)
                 {
-                    ServerRequest.account = Utils.LoadAccount();
+                    // the account this stand-in keeps for the player: the game's shipped starting account (cards and decks)
+                    using (System.IO.Stream stream = Utils.LoadBinary("/Export/fake_account_data")) ServerRequest.account = new AccountData(stream);
                 }
                 return new AuthorizationResponse { isDailyRewardAvailable = _dailyRewardDate != DateTime.Today && DailyRewardsDB.Iterator().Any(IsAvailable) };
             case OperationCodes.GetDailyReward:
