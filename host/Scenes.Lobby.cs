@@ -59,6 +59,7 @@ public static partial class Scenes
         SquadScreens(ui);
         Placeholders.FillReferences(lobby.gameObject);
         Skulls(ui);
+        Tutorials(ui);
     }
 
     /// <summary>The lobby's screens of cards, decks, boosters and the shop (Scenes.Lobby.Cards.cs).</summary>
@@ -74,6 +75,16 @@ public static partial class Scenes
         main.mainHeroObjectName = "MainHeroModel";
         foreach (LobbyCharacter character in Enum.GetValues(typeof(LobbyCharacter)))
             Button(character.ToString(), main.transform, character.ToString(), main, "OnLobbyCharacterClick").AddComponent<LobbyCharacterUI>().type = character;
+        // Play: a dialog of the campaign's map and PvP
+        GameObject play = Label("PlayDialog", main.transform, "");
+        Button("Play", main.transform, "Play", null, null).GetComponent<UIButton>().onClick.Add(new EventDelegate(() => play.SetActive(true)));
+        foreach (string screen in new[] { "Missions", "Pvp" })
+            Button("Play" + screen, play.transform, screen, null, null).GetComponent<UIButton>().onClick.Add(new EventDelegate(() =>
+            {
+                play.SetActive(false);
+                ui.ActivateScreen(ui.transform.Find(screen).GetComponent<SwitchableScreen>());
+            }));
+        play.SetActive(false);
         main.messageDialog = New("Dialogue", main.transform).AddComponent<GameMessageUI>();
         main.messageDialog.nameLabel = Label("Name", main.messageDialog.transform, "").GetComponent<UILabel>();
         main.messageDialog.textLabel = Label("Text", main.messageDialog.transform, "").GetComponent<UILabel>();
@@ -279,6 +290,31 @@ public static partial class Scenes
             return tab;
         }).ToArray());
         return help;
+    }
+
+    /// <summary>The lobby's tutorials (craft, the deck editor, going to a mission, disassemble and evolve) on the
+    /// lobby's own buttons and screens.</summary>
+    static void Tutorials(LobbyUI ui)
+    {
+        Transform tabs = ui.controlTabs.transform, main = ui.defaultScreen.transform;
+        GameObject Screen(string name) => ui.transform.Find(name).gameObject;
+        TutorialSetup.ForLobby(ui.transform, ui.transform, new TutorialSetup.LobbyObjects
+        {
+            craftButton = tabs.Find("CraftScreenTab").gameObject,
+            craftScreen = Screen("CraftScreen").GetComponent<CraftScreen>(),
+            extremeCraftLevel = Screen("CraftScreen").GetComponentsInChildren<UIButtonMessage>(true).Last(m => m.functionName == "OnCraftLevelClick").gameObject,
+            deckButton = tabs.Find("DeckScreenTab").gameObject,
+            deckEditorScreen = Screen("DeckScreen"),
+            deckGrid = Screen("DeckScreen").GetComponent<DeckCardsEditor2UI>().DeckGameObject,
+            cardsGrid = Screen("DeckScreen").GetComponent<DeckCardsEditor2UI>().cardsTable.gameObject,
+            playButton = main.Find("Play").gameObject,
+            playDialog = main.Find("PlayDialog").gameObject,
+            openMapButton = main.Find("PlayDialog/PlayMissions").gameObject,
+            chaptersAndMapScreen = Screen("Missions"),
+            missionInfo = Screen("Missions").GetComponentInChildren<MissionInfoUI>(true),
+            openMissionConfigButton = Screen("Missions").transform.Find("Select").gameObject,
+            configScreen = Screen("MissionConfig").GetComponent<MissionConfigScreenUI>(),
+        });
     }
 
     /// <summary>The lobby's 3D scene (Lobby_0): the hero and the characters beside him.</summary>

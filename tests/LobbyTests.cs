@@ -2,14 +2,19 @@ using SelroVan.GameData;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using TutorialIndex = TutorialManager.TutorialSequence.TutorialIndex;
 
 /// <summary>Starts the offline build past the tutorial and waits in the lobby, as the host builds it.</summary>
 public abstract class LobbyTest : EngineTest
 {
-    protected LobbyTest()
+    /// <param name="tutorial">the one lobby tutorial not yet done (the others are), or none</param>
+    protected LobbyTest(TutorialIndex tutorial = TutorialIndex.None)
     {
         Constants.IS_OFFLINE_BUILD = true;
         PlayerPrefs.SetInt("Skulls_tutorial", 1);
+        ServerRequest.account = Utils.LoadAccount();
+        foreach (TutorialIndex index in System.Enum.GetValues(typeof(TutorialIndex)))
+            if (index != tutorial) GameUtils.SetTutorialCompleted(ServerRequest.account, (int)index);
         Scenes.Register(true);
         SceneManager.LoadScene("LaunchGameScene");
         Run(6);

@@ -18,6 +18,8 @@ public class OnlineTests : EngineTest
         Online.Register();
         ServerRequest.account = Utils.LoadAccount();
         ServerRequest.account.daysInGame = 0;
+        for (int tutorial = 0; tutorial <= (int)TutorialManager.TutorialSequence.TutorialIndex.TapCardToPutItIntoDeck; tutorial++)
+            GameUtils.SetTutorialCompleted(ServerRequest.account, tutorial);
     }
 
     /// <summary>Runs frames until the condition holds; the Photon stand-in is served by the game's own thread in real time.</summary>
