@@ -14,7 +14,7 @@ public abstract class LobbyTest : EngineTest
         PlayerPrefs.SetInt("Skulls_tutorial", 1);
         ServerRequest.account = Utils.LoadAccount();
         foreach (TutorialIndex index in System.Enum.GetValues(typeof(TutorialIndex)))
-            if (index != tutorial) GameUtils.SetTutorialCompleted(ServerRequest.account, (int)index);
+            if (index != tutorial && index != TutorialIndex.None) GameUtils.SetTutorialCompleted(ServerRequest.account, (int)index);
         Scenes.Register(true);
         SceneManager.LoadScene("LaunchGameScene");
         Run(6);

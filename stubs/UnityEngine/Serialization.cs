@@ -182,6 +182,8 @@ namespace UnityEngine
             foreach (FieldInfo f in Serialization.Fields(c.GetType()))
             {
                 if (f.GetValue(c) is object v && !(v is Object o && o == null)) continue;
+                // a stand-in's own state is no part of a scene
+                if (f.DeclaringType.Assembly == typeof(Object).Assembly) continue;
                 Type ft = f.FieldType;
                 if (ft != typeof(GameObject) && !(typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)) continue;
                 if (Supplied.TryGetValue(ft, out Object supplied) && supplied != null) { f.SetValue(c, supplied); continue; }
