@@ -32,7 +32,13 @@ public static partial class Scenes
         camera.tag = "MainCamera";
         camera.transform.position = new Vector3(3, 20, 3);
         camera.transform.rotation = Quaternion.Euler(90, 0, 0);
-        New("input", null).AddComponent<InputManager>();
+        var input = New("input", null);
+        input.AddComponent<InputManager>();
+        input.AddComponent<KeyboardManager>();
+        New("units textures", null).AddComponent<UnitsTexturesManager>();
+        GameObject prefabs = New("Prefabs", null);
+        prefabs.SetActive(false);
+        GameUI ui = BattleGui(prefabs.transform);
         var game = New("GameLogic", null);
         game.AddComponent<MissionParams>();
         var logic = game.AddComponent<GameLogic>();
@@ -40,7 +46,13 @@ public static partial class Scenes
         logic.unitPrefabs = level.units.Select(u => u.dataId).Distinct().Select(id =>
         {
             var unit = new GameObject("unit " + id, typeof(Health)).AddComponent<Unit>();
+            unit.transform.SetParent(prefabs.transform, false);
             unit.dataId = id;
+            var hud = unit.gameObject.AddComponent<UnitHUD>();
+            hud.statsUiPrefab = UnitStats("UnitStats", prefabs.transform);
+            hud.highlight = new GameObject("highlight", typeof(MeshRenderer));
+            hud.highlight.GetComponent<Renderer>().sharedMaterial = new Material((Shader)null);
+            hud.highlight.transform.SetParent(unit.transform, false);
             return unit;
         }).ToArray();
     }

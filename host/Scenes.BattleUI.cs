@@ -1,0 +1,280 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// The battle scene's GUI: GameUI with the HUD the code drives (hand, big card with its action buttons, equipment
+/// slots, targets, end turn, drop cards, objectives, unit panels, in-battle menu, victory and defeat dialogs) and the
+/// prefabs it instantiates (a card, a hand slot, a unit panel, a unit's stats).
+/// </summary>
+public static partial class Scenes
+{
+    /// <summary>Builds the GUI hidden, so that GameUI wakes with its inspector values set, then shows it.</summary>
+    static GameUI BattleGui(Transform prefabs)
+    {
+        GameObject root = New("GameUI", null);
+        root.SetActive(false);
+        new GameObject("UICamera", typeof(Camera)).AddComponent<UICamera>();
+        GameUI ui = root.AddComponent<GameUI>();
+        Transform t = root.transform;
+
+        ui.cardPrefab = CardPrefab(prefabs);
+        ui.smallCardContainerPrefab = New("SmallCard", prefabs).AddComponent<SmallCardContainer>();
+        ui.smallCardContainerPrefab.cardHolder = New("Holder", ui.smallCardContainerPrefab.transform).transform;
+        ui.smallCardContainerPrefab.gameObject.AddComponent<UIButton>();
+
+        // the current unit: its panel, actions, hand, equipment
+        ui.currentUnitUI = UnitPanel("CurrentUnit", t);
+        ui.unitControls = New("UnitControls", t);
+        Transform controls = ui.unitControls.transform;
+        ui.actionsLeftLabel = Label("ActionsLeft", controls, "").GetComponent<UILabel>();
+        ui.cardsPanel = New("Cards", controls).transform;
+        ui.unitUICardsRoot = New("EquipmentCard", controls).transform;
+        ui.bigCardContainer = Hidden(New("BigCard", ui.cardsPanel));
+        ui.bigCardButtonClose = Button("CloseCardButton", ui.bigCardContainer.transform, "Close", ui, "OnCancelCardClick");
+        ui.bigCardBackDescription = New("BackDescription", ui.bigCardContainer.transform);
+        ui.bigCardBackDescriptionLabel = Label("Text", ui.bigCardBackDescription.transform, "").GetComponent<UILabel>();
+        Transform actions = New("Actions", ui.bigCardContainer.transform).transform;
+        ui.moveButton = Button("MoveButton", actions, "Move", ui, "OnMoveClick");
+        ui.useButton = Button("UseButton", actions, "Use", ui, "OnUseClick");
+        ui.equipButton = Button("EquipButton", actions, "Equip", ui, "OnEquipClick");
+        ui.reloadButton = Button("ReloadButton", actions, "Reload", ui, "OnReloadClick");
+        ui.currentUseCardPanel = New("CurrentCard", ui.cardsPanel);
+        ui.currentUseCardType = Localized(Label("UseType", ui.currentUseCardPanel.transform, ""), "card_use_type_0");
+        ui.currentUseCardContainer = New("Card", ui.currentUseCardPanel.transform);
+        ui.currentUseCardCancel = Button("CancelButton", ui.currentUseCardPanel.transform, "Cancel", ui, "OnCancelLogicClick");
+        ui.equipSlots = Enumerable.Range(0, 2).Select(i => EquipSlot(i, controls, ui)).ToArray();
+        ui.equipHintDialog = Hidden(Label("EquipHint", controls, "Choose a slot"));
+        ui.reloadHintDialog = Hidden(Label("ReloadHint", controls, "Choose a weapon to reload"));
+        ui.equipConfirmDialog = Dialog("EquipConfirm", controls, "Replace the equipped card?", ui, "OnEquipConfirmClick", "OnEquipCancelClick");
+        ui.dropCardsButton = Button("DropCardsButton", controls, "Drop cards", ui, "OnDropCardsClick");
+        ui.dropCardsHintDialog = Hidden(Label("DropCardsHint", controls, "Choose two cards to drop"));
+        ui.dropCardsConfirmDialog = Hidden(Button("DropCardsConfirm", controls, "Drop these cards", ui, "OnDropCardsClick"));
+        ui.endTurn = New("EndTurn", controls);
+        ui.endTurnButton = Button("EndTurnButton", ui.endTurn.transform, "End turn", ui, "OnEndTurnClick");
+        ui.endTurnNormal = New("Normal", ui.endTurnButton.transform);
+        ui.endTurnHighlight = Hidden(Label("NoActionsLeft", ui.endTurnButton.transform, "No actions left"));
+        ui.endTurnConfirmDialog = Dialog("EndTurnConfirm", t, "End the turn with actions left?", ui, "OnEndTurnConfirmClick", "OnEndTurnCancelClick");
+        ui.targetsIcons = Enumerable.Range(0, 4).Select(i =>
+        {
+            var icon = Hidden(New("Target" + i, controls)).AddComponent<TargetSelectionUI>();
+            icon.gameObject.AddComponent<UIButton>();
+            Message(icon.gameObject, ui.gameObject, "OnTargetClick");
+            icon.imageEnemySelected = Label("Selected", icon.transform, "selected");
+            icon.imageAllySelected = Label("AllySelected", icon.transform, "selected");
+            return icon;
+        }).ToArray();
+
+        // the panels around: objectives, units, control panel, menu
+        ui.mainQuestContainer = New("Objective", t);
+        ui.mainQuestLabel = Label("Text", ui.mainQuestContainer.transform, "").GetComponent<UILabel>();
+        ui.missionObjectivesButton = Button("ObjectivesButton", ui.mainQuestContainer.transform, "Objectives", ui, "OnObjectivesClick");
+        ui.enemyKilledPanel = New("EnemiesKilled", t);
+        ui.enemyKilledCounter = Label("Counter", ui.enemyKilledPanel.transform, "").GetComponent<UILabel>();
+        ui.missinObjectives = Hidden(New("Objectives", t)).AddComponent<MissionObjectivesUI>();
+        ui.missinObjectives._objectives = Enumerable.Range(0, 4).Select(i =>
+        {
+            var o = New("Objective" + i, ui.missinObjectives.transform).AddComponent<ObjectiveUI>();
+            o.textLabel = Label("Text", o.transform, "").GetComponent<UILabel>();
+            o.completeMark = Label("Done", o.transform, "done");
+            return o;
+        }).ToArray();
+        Button("CloseButton", ui.missinObjectives.transform, "Close", ui.missinObjectives, "OnBackClick");
+        ui.unitsInfoRoot = New("Units", t);
+        ui.unitsInfoPanels = new[] { UnitsPanel("Squad", ui.unitsInfoRoot.transform, prefabs), UnitsPanel("Queue", ui.unitsInfoRoot.transform, prefabs) };
+        ui.controlPanelRoot = New("ControlPanel", t);
+        Transform panel = ui.controlPanelRoot.transform;
+        Button("MenuButton", panel, "Menu", ui, "OnMenuClick");
+        Button("RotateButton", panel, "Rotate", ui, "OnRotateClick");
+        ui.gameSpeedButton = Button("GameSpeedButton", panel, "Speed", ui, "ChangeSpeed");
+        ui.gameSpeedLabel = Hidden(Label("GameSpeed", panel, "")).GetComponent<UILabel>();
+        ui.gameSpeedController = root.AddComponent<GameSpeed>();
+        ui.menuDialog = Menu(t, ui);
+        ui.popupsRoot = New("Popups", t).transform;
+        ui.gameMessage = GameMessages(t, ui);
+
+        // the ends: victory, defeat, revive, difficulty
+        ui.victoryDialog = Hidden(Label("Victory", t, "Victory"));
+        Button("OkButton", ui.victoryDialog.transform, "OK", ui, "OnExitClick");
+        Button("RestartButton", ui.victoryDialog.transform, "Restart", ui, "OnRestartClick");
+        ui.popupVictoryFx = Hidden(New("VictoryFx", prefabs)).AddComponent<PopupFxUI>();
+        ui.popupDefeatFx = Hidden(New("DefeatFx", prefabs)).AddComponent<PopupFxUI>();
+        ui.defeatDialog = Hidden(Label("Defeat", t, "Defeat"));
+        ui.reviveButton = Button("ReviveButton", ui.defeatDialog.transform, "Revive", null, null);
+        Message(ui.reviveButton, ui.gameObject, "OnReviveClick");
+        ui.restartButton = Button("RestartButton", ui.defeatDialog.transform, "Restart", ui, "OnRestartClick");
+        ui.abandonButton = Button("ExitButton", ui.defeatDialog.transform, "Exit", ui, "OnExitClick");
+        ui.difficultyButton = Button("DifficultyButton", ui.defeatDialog.transform, "Change difficulty", ui, "OnDifficultyClick");
+        ui.difficultyDialog = Hidden(New("Difficulty", t)).AddComponent<DifficultyScreen>();
+
+        Placeholders.Mark(prefabs.gameObject);
+        Placeholders.Mark(root);
+        root.SetActive(true);
+        for (int i = 0; i < ui.GetCardsUI().Length; i++) ui.GetCardsUI()[i].name = "Card" + i;
+        return ui;
+    }
+
+    static GameObject Hidden(GameObject go)
+    {
+        go.SetActive(false);
+        return go;
+    }
+
+    /// <summary>A labelled button calling the target's method by name (none when method is null).</summary>
+    static GameObject Button(string name, Transform parent, string text, MonoBehaviour target, string method)
+    {
+        GameObject go = Label(name, parent, text);
+        UIButton button = go.AddComponent<UIButton>();
+        if (method != null) button.onClick.Add(new EventDelegate(target, method));
+        return go;
+    }
+
+    /// <summary>A click on the object sends the method by name with the object to the target.</summary>
+    static void Message(GameObject go, GameObject target, string method)
+    {
+        UIButtonMessage message = go.AddComponent<UIButtonMessage>();
+        message.target = target;
+        message.functionName = method;
+    }
+
+    static GameObject Dialog(string name, Transform parent, string text, MonoBehaviour target, string yes, string no)
+    {
+        GameObject dialog = Hidden(Label(name, parent, text));
+        Button("YesButton", dialog.transform, "Yes", target, yes);
+        Button("NoButton", dialog.transform, "No", target, no);
+        return dialog;
+    }
+
+    /// <summary>A label whose text the code localizes by a key (the key's last part is the number it puts there).</summary>
+    static UILabel Localized(GameObject label, string key)
+    {
+        label.AddComponent<UILocalize>().key = key;
+        return label.GetComponent<UILabel>();
+    }
+
+    static void SetField(object target, string name, object value)
+    {
+        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+    }
+
+    /// <summary>A card's face: name, header (type, effort), description labels, overlays.</summary>
+    static CardUI CardPrefab(Transform parent)
+    {
+        CardUI card = New("CardUI", parent).AddComponent<CardUI>();
+        Transform t = card.transform;
+        card.nameLabel = Localized(Label("Name", t, ""), "card_name_0");
+        foreach (string header in new[] { "BigHeader", "Header" })
+        {
+            GameObject h = New(header, t);
+            Localized(Label("LabelType", h.transform, ""), "card_type_0");
+            Label("LabelEffort", h.transform, "");
+            if (header == "Header") card.normalHeader = h; else card.bigHeader = h;
+        }
+        card.descriptionLabel = Label("Description", t, "").GetComponent<UILabel>();
+        card.descriptionTypeDamage = new[] { Label("Damage", t, "").GetComponent<UILabel>() };
+        card.descriptionTypeDamageAndText = new[] { Label("DamageLine", t, "").GetComponent<UILabel>(), Label("Text", t, "").GetComponent<UILabel>() };
+        card.descriptionHints = new CardHintUI[0];
+        card.armorTypes = new UISprite[0];
+        card.noActionsOverlay = Hidden(Label("NoActions", t, "No actions left"));
+        card.noAmmoOverlay = Hidden(Label("NoAmmo", t, "No ammo"));
+        card.dimmer = Hidden(Label("Dimmed", t, "chosen"));
+        card.image = New("Image", t).AddComponent<UITexture>();
+        return card;
+    }
+
+    /// <summary>An equipment slot: its card's image, ammo and borders; a click goes to GameUI.OnEquipSlotClick.</summary>
+    static EquipSlotUI EquipSlot(int index, Transform parent, GameUI ui)
+    {
+        GameObject go = New("EquipSlot" + index, parent);
+        go.AddComponent<UIButton>();
+        Message(go, ui.gameObject, "OnEquipSlotClick");
+        EquipSlotUI slot = go.AddComponent<EquipSlotUI>();
+        slot.index = index;
+        slot.normalSlot = SlotVisual("Normal", go.transform);
+        slot.bigSlot = SlotVisual("TwoHanded", go.transform);
+        return slot;
+    }
+
+    static EquipSlotUI.EquipSlotVisual SlotVisual(string name, Transform parent)
+    {
+        Transform t = New(name, parent).transform;
+        return new EquipSlotUI.EquipSlotVisual
+        {
+            root = t.gameObject,
+            icon = New("Icon", t).AddComponent<UITexture>(),
+            iconBack = New("Back", t).AddComponent<UISprite>(),
+            normalBorder = New("Border", t),
+            highlightedBorder = Label("Highlight", t, "highlighted"),
+            dimmer = Hidden(Label("Empty", t, "empty")),
+            ammoPanel = New("Ammo", t),
+            ammoLabel = New("Count", t).AddComponent<UISprite>(),
+            ammoType = New("Type", t).AddComponent<UISprite>(),
+        };
+    }
+
+    /// <summary>A unit's panel: name and stats (health, effort, cards, defence).</summary>
+    static UnitInfoUI UnitPanel(string name, Transform parent)
+    {
+        UnitInfoUI info = New(name, parent).AddComponent<UnitInfoUI>();
+        info.nameLabel = Label("Name", info.transform, "").GetComponent<UILabel>();
+        info.unitStatsUI = UnitStats("Stats", info.transform);
+        info.unitStatsUI.followUnit = false;
+        return info;
+    }
+
+    static UnitStatsUI UnitStats(string name, Transform parent)
+    {
+        UnitStatsUI stats = New(name, parent).AddComponent<UnitStatsUI>();
+        stats.health = Label("Health", stats.transform, "").GetComponent<UILabel>();
+        stats.effort = Label("Effort", stats.transform, "").GetComponent<UILabel>();
+        stats.cards = Label("Cards", stats.transform, "").GetComponent<UILabel>();
+        stats.defence = Label("Defence", stats.transform, "").GetComponent<UILabel>();
+        return stats;
+    }
+
+    static UnitsInfoPanel UnitsPanel(string name, Transform parent, Transform prefabs)
+    {
+        UnitsInfoPanel panel = New(name, parent).AddComponent<UnitsInfoPanel>();
+        panel.unitsUIGrid = panel.gameObject.AddComponent<UIGrid>();
+        SetField(panel, "unitInfoPrefab", UnitPanel("Unit", prefabs));
+        return panel;
+    }
+
+    /// <summary>The in-battle menu: resume, restart, abort, settings, difficulty, help, quit, each tab with its screen.</summary>
+    static IngameMenu Menu(Transform parent, GameUI ui)
+    {
+        IngameMenu menu = Hidden(New("Menu", parent)).AddComponent<IngameMenu>();
+        Transform t = menu.transform;
+        Button("ResumeButton", t, "Resume", menu, "OnResumeGameClick");
+        GameObject tabs = New("Tabs", t);
+        string[] names = { "Restart", "Abort", "Settings", "Difficulty", "Help", "Quit" };
+        GameObject[] tabButtons = names.Select(n => Button(n + "Tab", tabs.transform, n, menu, "On" + (n == "Restart" || n == "Abort" ? n + "Mission" : n == "Quit" ? "QuitGame" : n) + "Click")).ToArray();
+        foreach (GameObject b in tabButtons) b.AddComponent<GameButtonUI>();
+        var tabsController = tabs.AddComponent<TabsControllerUI>();
+        SetField(tabsController, "tabs", tabButtons);
+        SetField(menu, "tabsController", tabsController);
+        SetField(menu, "tabsGameObject", tabs);
+        SetField(menu, "missionButtonsGrid", tabs.AddComponent<UIGrid>());
+        GameObject[] screens = names.Select(n => Hidden(New(n + "Screen", t))).ToArray();
+        Button("RestartConfirm", screens[0].transform, "Restart the mission", menu, "OnRestartMissionConfirmed");
+        Button("AbortConfirm", screens[1].transform, "Abort the mission", menu, "OnAbortMissionConfirmed");
+        Button("QuitConfirm", screens[5].transform, "Quit the game", menu, "OnQuitGameConfirmed");
+        screens[3].AddComponent<DifficultyScreen>();
+        SetField(menu, "switchableScreens", screens);
+        SetField(menu, "settingsScreens", new[] { New("Graphics", screens[2].transform), New("Sound", screens[2].transform) });
+        SetField(menu, "helpScreens", new[] { New("Controls", screens[4].transform), New("Cards", screens[4].transform) });
+        return menu;
+    }
+
+    /// <summary>The hero's dialog of the level's game messages: a tap on it goes on to the next.</summary>
+    static GameMessagesManager GameMessages(Transform parent, GameUI ui)
+    {
+        GameMessagesManager messages = New("GameMessages", parent).AddComponent<GameMessagesManager>();
+        messages.popupsRoot = messages.transform;
+        messages.heroDialog = Hidden(New("HeroDialog", messages.transform)).AddComponent<GameMessageUI>();
+        messages.heroDialog.nameLabel = Label("Name", messages.heroDialog.transform, "").GetComponent<UILabel>();
+        messages.heroDialog.textLabel = Label("Text", messages.heroDialog.transform, "").GetComponent<UILabel>();
+        messages.heroDialog.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(ui, "OnNextGameMessageClick"));
+        return messages;
+    }
+}
