@@ -15,7 +15,9 @@ public static partial class Scenes
             var reader = new System.IO.BinaryReader(stream);
             level.Load(reader, reader.ReadByte());
         }
-        New("materials", null).AddComponent<MaterialManager>();
+        var materials = New("materials", null).AddComponent<MaterialManager>();
+        materials.highlightAlly = new Material((Shader)null) { name = "highlight ally" };
+        materials.highlightEnemy = new Material((Shader)null) { name = "highlight enemy" };
         var sound = New("sound", null).AddComponent<SoundManager>();
         sound.ambientMusic = new[] { new SoundManager.AmbientMusic { type = sound.locationType, sound = AudioClip.Create("ambient", 100, 1, 100, false) } };
         var map = New("grid", null).AddComponent<CellMap>();

@@ -92,6 +92,10 @@ public static partial class Scenes
         ui.menuDialog = Menu(t, ui);
         ui.popupsRoot = New("Popups", t).transform;
         ui.gameMessage = GameMessages(t, ui);
+        CardUI usedCard = CardPrefab(prefabs);
+        usedCard.gameObject.AddComponent<TriggerCardTween>();
+        ui.usedCardsUI = UsedCards("UsedCards", t, usedCard, prefabs);
+        ui.enemyUsedCardsUI = UsedCards("EnemyUsedCards", t, usedCard, prefabs);
 
         // the ends: victory, defeat, revive, difficulty
         ui.victoryDialog = Hidden(Label("Victory", t, "Victory"));
@@ -238,6 +242,18 @@ public static partial class Scenes
         panel.unitsUIGrid = panel.gameObject.AddComponent<UIGrid>();
         SetField(panel, "unitInfoPrefab", UnitPanel("Unit", prefabs));
         return panel;
+    }
+
+    /// <summary>Where the cards a side plays fly in, one after the other.</summary>
+    static UsedCardsUI UsedCards(string name, Transform parent, CardUI cardPrefab, Transform prefabs)
+    {
+        UsedCardsUI used = New(name, parent).AddComponent<UsedCardsUI>();
+        used.cardPrefab = cardPrefab;
+        used.usedCard1 = New("First", used.transform).transform;
+        used.usedCard2 = New("Second", used.transform).transform;
+        used.usedCard2.localPosition = new Vector3(0, -100, 0);
+        used.chainFx = Hidden(Label("ChainFx", prefabs, "Chain!")).AddComponent<PopupFxUI>();
+        return used;
     }
 
     /// <summary>The in-battle menu: resume, restart, abort, settings, difficulty, help, quit, each tab with its screen.</summary>

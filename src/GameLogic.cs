@@ -363,6 +363,7 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
         else
         {
             UpdateUnitsHUD();
+            if (gameUi != null && unit == _currentUnit) gameUi.ResetUnitUI();
         }
     }
 
@@ -598,6 +599,15 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
     public bool SetUnitControlsVisible(bool visible, bool hideGameSpeedButton = false)
     {
         return gameUi != null && gameUi.SetControlsVisible(visible, hideGameSpeedButton);
+    }
+
+    /// <summary>After a card logic of the player's unit its controls come back (an equip hides them).</summary>
+    public void OnLogicEnded()
+    {
+        if (!_gameEnded && _currentUnit != null && !_currentUnit.IsControllerByAi() && gameUi != null && !gameUi.IsUnitControlsVisible())
+        {
+            SetUnitControlsVisible(true);
+        }
     }
 
     public void SetUnitsHighlightVisible(bool visible)

@@ -107,5 +107,6 @@ public class LogicProcessor
         logic.Clear();
         SetCameraInputLock(logic, false);
         if (GameLogic.Instance().gameUi != null) GameLogic.Instance().gameUi.LogicEnded();
+        GameLogic.Instance().OnLogicEnded();
     }
 }

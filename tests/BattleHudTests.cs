@@ -1,0 +1,90 @@
+using System.Linq;
+using System.Reflection;
+using SelroVan;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>A battle of Chapter1_Mission1 as the host builds its scene, played through GameUI's own buttons.</summary>
+public class BattleHudTests : EngineTest
+{
+    static GameLogic LoadBattle()
+    {
+        Scenes.Register(true);
+        SceneManager.LoadScene("Chapter1_Mission1");
+        Run(2f);
+        return GameLogic.Instance();
+    }
+
+    static void Click(string name)
+    {
+        GameObject go = GameObject.Find(name);
+        Assert.True(go != null, name + " is not shown");
+        UICamera.Click(go);
+        Engine.Run(0.5f);
+    }
+
+    static bool Shown(string name) { return GameObject.Find(name) != null; }
+
+    static string CardSlot(Unit unit, System.Predicate<SelroVan.GameData.CardData> match) { return "Card" + unit.GetHand().FindIndex(match); }
+
+    [Fact]
+    public void TheHudShowsTheHeroHandEquipmentAndEndTurn()
+    {
+        Unit hero = LoadBattle().GetCurrentUnit();
+        for (int i = 0; i < 6; i++) Assert.Equal(i < hero.GetHandSize(), Shown("Card" + i));
+        Assert.Equal("2", GameObject.Find("ActionsLeft").GetComponent<UILabel>().text);
+        Assert.Equal(Localization.Get("armor_type_0"), GameObject.Find("GameUI/CurrentUnit/Name").GetComponent<UILabel>().text);
+        Assert.True(Shown("EquipSlot0") && Shown("EndTurnButton") && Shown("DropCardsButton"));
+    }
+
+    [Fact]
+    public void AWeaponCardIsEquippedThenShotAtTheEnemyByItsTargetIcon()
+    {
+        GameLogic game = LoadBattle();
+        Unit hero = game.GetCurrentUnit();
+        Click(CardSlot(hero, c => c.IsEquip()));
+        Click("EquipButton");
+        Click("EquipSlot0");
+        Run(2f);
+        Assert.NotNull(hero.GetCardFromEquipment(0));
+        Assert.Equal("1", GameObject.Find("ActionsLeft").GetComponent<UILabel>().text);
+
+        Click("EquipSlot0");
+        Click("UseButton");
+        Unit target = ((UseCardLogic)game.GetLogicProcessor().GetLogic()).GetSelectLogic().GetTargets().Single();
+        int health = target.GetHealth().health;
+        Click("Target0");
+        Click("Target0");
+        Run(3f);
+        Assert.True(target.GetHealth().health < health);
+        Assert.Equal(0, hero.GetActionsLeft());
+        Assert.True(Shown("NoActionsLeft"));
+    }
+
+    static void Tap(Cell cell)
+    {
+        Input.mousePosition = Camera.main.WorldToScreenPoint(cell.transform.position);
+        Input.ClickMouseButton(0);
+        Engine.Run(0.5f);
+    }
+
+    [Fact]
+    public void TheMoveCardTakesTheHeroToTheTappedCellFacingTheNextTap()
+    {
+        GameLogic game = LoadBattle();
+        Unit hero = game.GetCurrentUnit();
+        Click(CardSlot(hero, c => c.CanBeUsedAsMove()));
+        Click("MoveButton");
+        Assert.True(Shown("CurrentCard"));
+        Cell to = hero.GetCell().GetAllNeighbours().First(c => !c.isBusy);
+        Tap(to);
+        Tap(to);
+        Run(2f);
+        Tap(to.GetAllNeighbours().First(c => c != hero.GetCell()));
+        Run(2f);
+        Assert.Same(to, hero.GetCell());
+        Assert.Equal("1", GameObject.Find("ActionsLeft").GetComponent<UILabel>().text);
+        Assert.False(Shown("CurrentCard"));
+    }
+}
