@@ -87,4 +87,54 @@ public class BattleHudTests : EngineTest
         Assert.Equal("1", GameObject.Find("ActionsLeft").GetComponent<UILabel>().text);
         Assert.False(Shown("CurrentCard"));
     }
+
+    [Fact]
+    public void EndTurnAsksWhileActionsAreLeftThenTheAIPlaysAndTheHeroComesBack()
+    {
+        GameLogic game = LoadBattle();
+        Unit hero = game.GetCurrentUnit();
+        Click("EndTurnButton");
+        Assert.True(Shown("EndTurnConfirm"));
+        Click("YesButton");
+        Run(1f);
+        Assert.False(Shown("UnitControls"));
+        Assert.True(game.GetCurrentUnit().IsControllerByAi());
+        for (int i = 0; i < 60 && game.GetCurrentUnit() != hero; i++) Run(1f);
+        Assert.Same(hero, game.GetCurrentUnit());
+        Assert.True(Shown("EndTurnButton"));
+    }
+
+    [Fact]
+    public void TwoChosenCardsAreDroppedForNewOnesAtTheCostOfAnAction()
+    {
+        Unit hero = LoadBattle().GetCurrentUnit();
+        var kept = hero.GetHand().Skip(2).ToList();
+        Click("DropCardsButton");
+        Assert.True(Shown("DropCardsHint"));
+        Click("Card0");
+        Click("Card1");
+        Assert.False(Shown("DropCardsHint"));
+        Click("DropCardsConfirm");
+        Run(2f);
+        Assert.Equal(kept, hero.GetHand().Take(kept.Count));
+        Assert.Equal(kept.Count + 2, hero.GetHandSize());
+        Assert.Equal("1", GameObject.Find("ActionsLeft").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
+    public void TheMenuAbortsTheMissionBackToTheLobby()
+    {
+        ServerRequest.isPlayingFromLobby = true;
+        LoadBattle();
+        Click("MenuButton");
+        Assert.True(Shown("Menu") && Shown("RestartTab") && Shown("DifficultyTab"));
+        Click("ResumeButton");
+        Assert.False(Shown("Menu"));
+        Click("MenuButton");
+        Click("AbortTab");
+        Click("AbortConfirm");
+        Run(3f);
+        Assert.NotNull(Object.FindObjectOfType<LobbyLogic>());
+        Assert.Null(Object.FindObjectOfType<GameLogic>());
+    }
 }
