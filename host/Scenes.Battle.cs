@@ -38,6 +38,7 @@ public static partial class Scenes
         input.AddComponent<InputManager>();
         input.AddComponent<KeyboardManager>();
         New("units textures", null).AddComponent<UnitsTexturesManager>();
+        New("spawned objects", null).AddComponent<SpawnObjectManager>();
         GameObject prefabs = New("Prefabs", null);
         prefabs.SetActive(false);
         GameUI ui = BattleGui(prefabs.transform);

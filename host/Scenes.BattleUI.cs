@@ -110,6 +110,7 @@ public static partial class Scenes
         ui.abandonButton = Button("ExitButton", ui.defeatDialog.transform, "Exit", ui, "OnExitClick");
         ui.difficultyButton = Button("DifficultyButton", ui.defeatDialog.transform, "Change difficulty", ui, "OnDifficultyClick");
         ui.difficultyDialog = Hidden(New("Difficulty", t)).AddComponent<DifficultyScreen>();
+        ui.victoryChallengeScreen = VictoryScreen(t, prefabs, ui.cardPrefab);
 
         Placeholders.Mark(prefabs.gameObject);
         Placeholders.Mark(root);
@@ -254,6 +255,101 @@ public static partial class Scenes
         used.usedCard2.localPosition = new Vector3(0, -100, 0);
         used.chainFx = Hidden(Label("ChainFx", prefabs, "Chain!")).AddComponent<PopupFxUI>();
         return used;
+    }
+
+    /// <summary>
+    /// The victory screen: the mission's challenges (each completed one turns gold), the hero's XP skulls and level,
+    /// the credits and parts, then the reward cards; Continue goes on, and the last one fades out of the battle.
+    /// </summary>
+    static VictoryChallengesScreenUI VictoryScreen(Transform parent, Transform prefabs, CardUI cardPrefab)
+    {
+        VictoryChallengesScreenUI screen = Hidden(New("VictoryScreen", parent)).AddComponent<VictoryChallengesScreenUI>();
+        Transform t = screen.transform;
+        screen.headerLabel = Label("Header", t, "").GetComponent<UILabel>();
+        screen.challengesParent = New("Challenges", t).transform;
+        screen.challengesScrollView = screen.challengesParent.gameObject.AddComponent<UIScrollView>();
+        screen.challengePrefab = Challenge(prefabs);
+        screen.xpSkullGrid = New("Xp", t).AddComponent<UIGridCentered>();
+        screen.xpSkulls = new[] { New("XpSkull", screen.xpSkullGrid.transform) };
+        Hidden(Label("Skull", screen.xpSkulls[0].transform, "*"));
+        screen.xpSkullProgressController = screen.xpSkullGrid.gameObject.AddComponent<SmoothValue>();
+        screen.xpSkullEffectPrefab = New("XpEffect", prefabs);
+        screen.levelLabel = Label("Level", t, "").GetComponent<UILabel>();
+        screen.levelUp = Hidden(New("LevelUp", t)).AddComponent<LevelUpUI>();
+        screen.levelUp.levelLabel = Label("Text", screen.levelUp.transform, "").GetComponent<UILabel>();
+        screen.levelUp.panel = screen.levelUp.gameObject.AddComponent<UIPanel>();
+        screen.levelUp.effectPrefab = New("LevelUpEffect", prefabs);
+        AnimationEvent.Add(screen.levelUp.effectPrefab, 1f, screen.levelUp, "OnEnd");
+        screen.cashLabels = new[] { "Credits", "Parts" }.Select(n => Label(n, t, "").GetComponent<UILabel>()).ToArray();
+        screen.cardPrefab = cardPrefab;
+        screen.cardsWindow = Hidden(New("RewardCards", t));
+        screen.cardsScrollViewPrefab = Hidden(New("Scroll", screen.cardsWindow.transform));
+        New("Grid", screen.cardsScrollViewPrefab.transform).AddComponent<UIGridCentered>();
+        screen.cardContainer = New("RewardCard", prefabs);
+        screen.cardContainer.AddComponent<TweenPosition>().duration = 0.2f;
+        screen.boosterContainer = screen.cardContainer;
+        screen.fadePanel = Hidden(New("Fade", t));
+        AnimationEvent.Add(screen.fadePanel, 0.5f, screen, "OnFadeAnimationFinished");
+        Message(Button("ContinueButton", t, "Continue", null, null), screen.gameObject, "OnContinueClick");
+        return screen;
+    }
+
+    /// <summary>A challenge's plate: its text, a mark when it is done, its rewards (credits, cards).</summary>
+    static VictoryChallengeUI Challenge(Transform prefabs)
+    {
+        VictoryChallengeUI c = New("Challenge", prefabs).AddComponent<VictoryChallengeUI>();
+        Transform t = c.transform;
+        c.gameObject.AddComponent<TweenPosition>().duration = 0.2f;
+        c.text = Label("Text", t, "").GetComponent<UILabel>();
+        c.background = New("Plate", t).AddComponent<UISprite>();
+        c.background.gameObject.AddComponent<Animation>();
+        c.completeEffectPrefab = New("CompleteEffect", prefabs);
+        AnimationEvent.Add(c.completeEffectPrefab, 0.5f, null, "OnEndCompleteAnimation");
+        c.completeIconEffectPrefab = New("CompleteIconEffect", prefabs);
+        c.mainMissionIcons = CompleteIcons("MainIcons", t);
+        c.additionalMissionIcons = CompleteIcons("Icons", t);
+        c.rewardsContainer = New("Rewards", t).AddComponent<UIGrid>();
+        c.rewardsUI = new[] { VictoryChallengeUI.RewardUI.RewardType.Credits, VictoryChallengeUI.RewardUI.RewardType.Cards }.Select(type =>
+        {
+            GameObject root = New(type.ToString(), c.rewardsContainer.transform);
+            return new VictoryChallengeUI.RewardUI { type = type, root = root, valueLabel = Label("Value", root.transform, "").GetComponent<UILabel>() };
+        }).ToArray();
+        return c;
+    }
+
+    static VictoryChallengeUI.CompleteIconUI CompleteIcons(string name, Transform parent)
+    {
+        GameObject root = New(name, parent);
+        return new VictoryChallengeUI.CompleteIconUI
+        {
+            completeIcon = Label("Done", root.transform, "done"),
+            completeIconBack = New("DoneBack", root.transform),
+            incompleteIconBack = New("Back", root.transform),
+        };
+    }
+
+    /// <summary>Plays the part of an animation's event: the time after the object shows, the method runs on the receiver (else up its parents).</summary>
+    class AnimationEvent : MonoBehaviour
+    {
+        public float delay;
+        public MonoBehaviour receiver;
+        public string method;
+
+        public static void Add(GameObject go, float delay, MonoBehaviour receiver, string method)
+        {
+            AnimationEvent e = go.AddComponent<AnimationEvent>();
+            e.delay = delay;
+            e.receiver = receiver;
+            e.method = method;
+        }
+
+        void OnEnable() { Invoke("Fire", delay); }
+
+        void Fire()
+        {
+            if (receiver != null) receiver.SendMessage(method);
+            else SendMessageUpwards(method);
+        }
     }
 
     /// <summary>The in-battle menu: resume, restart, abort, settings, difficulty, help, quit, each tab with its screen.</summary>

@@ -137,4 +137,46 @@ public class BattleHudTests : EngineTest
         Assert.NotNull(Object.FindObjectOfType<LobbyLogic>());
         Assert.Null(Object.FindObjectOfType<GameLogic>());
     }
+
+    /// <summary>The local server's copy of the battle (a shortcut to a battle's end).</summary>
+    static SelroVan.GameData.LevelData ServerLevel()
+    {
+        var server = (ServerGameLogic)typeof(ServerRequest).GetField("_serverGameLogic", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        return server.GetLevel();
+    }
+
+    /// <summary>Equips the weapon and shoots the one enemy in its line, every other enemy being dead already on the server.</summary>
+    static void ShootTheLastEnemy(GameLogic game)
+    {
+        Unit hero = game.GetCurrentUnit();
+        Click(CardSlot(hero, c => c.IsEquip()));
+        Click("EquipButton");
+        Click("EquipSlot0");
+        Run(2f);
+        Click("EquipSlot0");
+        Click("UseButton");
+        Unit target = ((UseCardLogic)game.GetLogicProcessor().GetLogic()).GetSelectLogic().GetTargets().Single();
+        foreach (ServerUnit u in ServerLevel().units.Where(u => u.team != hero.team))
+            if (u.id == target.id) u.health = 1; else u.Kill(null);
+        Click("Target0");
+        Click("Target0");
+        for (int i = 0; i < 50 && !game.IsPlayerWinner(); i++) Run(0.1f);
+    }
+
+    [Fact]
+    public void KillingTheLastEnemyWinsShowsTheVictoryScreenThenGoesBackToTheLobby()
+    {
+        ServerRequest.isPlayingFromLobby = true;
+        GameLogic game = LoadBattle();
+        ShootTheLastEnemy(game);
+        Assert.True(game.IsPlayerWinner());
+        Assert.True(Shown("Victory"));
+        Assert.False(Shown("UnitControls"));
+        Run(3f);
+        Assert.True(Shown("VictoryScreen"));
+        Assert.True(Shown("Challenge(Clone)"));
+        for (int i = 0; i < 3 && Shown("ContinueButton"); i++) Click("ContinueButton");
+        Run(3f);
+        Assert.NotNull(Object.FindObjectOfType<LobbyLogic>());
+    }
 }
