@@ -110,6 +110,16 @@ public static partial class Scenes
         ui.abandonButton = Button("ExitButton", ui.defeatDialog.transform, "Exit", ui, "OnExitClick");
         ui.difficultyButton = Button("DifficultyButton", ui.defeatDialog.transform, "Change difficulty", ui, "OnDifficultyClick");
         ui.difficultyDialog = Hidden(New("Difficulty", t)).AddComponent<DifficultyScreen>();
+        ReviveDialogUI revive = Hidden(Label("ReviveDialog", t, "Revive the hero with a revive rune?")).AddComponent<ReviveDialogUI>();
+        revive.runesCountLabel = Label("Runes", revive.transform, "").GetComponent<UILabel>();
+        revive.reviveHintLabel = Label("Hint", revive.transform, "").GetComponent<UILabel>();
+        GameObject useRune = Label("UseRuneButton", revive.transform, "");
+        Message(useRune, ui.gameObject, "OnReviveButtonClick");
+        revive.leftButton = useRune.AddComponent<GameButtonUI>();
+        revive.leftButton.label = useRune.GetComponent<UILabel>();
+        useRune.AddComponent<UIButton>();
+        Button("CloseButton", revive.transform, "Close", revive, "Close");
+        ui.useReviveRuneDialog = revive.gameObject;
         ui.victoryChallengeScreen = VictoryScreen(t, prefabs, ui.cardPrefab);
 
         Placeholders.Mark(prefabs.gameObject);
@@ -168,6 +178,8 @@ public static partial class Scenes
         CardUI card = New("CardUI", parent).AddComponent<CardUI>();
         Transform t = card.transform;
         card.nameLabel = Localized(Label("Name", t, ""), "card_name_0");
+        card.secondNameLabel = Localized(Hidden(Label("SecondName", t, "")), "card_second_name_0");
+        card.backsideText = Localized(Hidden(Label("BackText", t, "")), "card_backside_0");
         foreach (string header in new[] { "BigHeader", "Header" })
         {
             GameObject h = New(header, t);

@@ -140,6 +140,9 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
     void IPhotonListener.OnServerResponse(AbstractResponse response)
     {
         _processor.OnServerResponse(response);
+        // The local game is over on the server's side: a restart loads the level again.
+        if (response.code == OperationCodes.RestartGame) ServerRequest.OnGameRestarted();
+        else if (response.code == OperationCodes.AbortGame) ServerRequest.OnGameAborted();
     }
 
     void IPhotonListener.OnPhotonStateChanged(PhotonClientState state)

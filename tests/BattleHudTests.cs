@@ -139,10 +139,9 @@ public class BattleHudTests : EngineTest
     }
 
     /// <summary>The local server's copy of the battle (a shortcut to a battle's end).</summary>
-    static SelroVan.GameData.LevelData ServerLevel()
+    static ServerGameLogic Server()
     {
-        var server = (ServerGameLogic)typeof(ServerRequest).GetField("_serverGameLogic", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        return server.GetLevel();
+        return (ServerGameLogic)typeof(ServerRequest).GetField("_serverGameLogic", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
     }
 
     /// <summary>Equips the weapon and shoots the one enemy in its line, every other enemy being dead already on the server.</summary>
@@ -156,7 +155,7 @@ public class BattleHudTests : EngineTest
         Click("EquipSlot0");
         Click("UseButton");
         Unit target = ((UseCardLogic)game.GetLogicProcessor().GetLogic()).GetSelectLogic().GetTargets().Single();
-        foreach (ServerUnit u in ServerLevel().units.Where(u => u.team != hero.team))
+        foreach (ServerUnit u in Server().GetLevel().units.Where(u => u.team != hero.team))
             if (u.id == target.id) u.health = 1; else u.Kill(null);
         Click("Target0");
         Click("Target0");
@@ -178,5 +177,42 @@ public class BattleHudTests : EngineTest
         for (int i = 0; i < 3 && Shown("ContinueButton"); i++) Click("ContinueButton");
         Run(3f);
         Assert.NotNull(Object.FindObjectOfType<LobbyLogic>());
+    }
+
+    /// <summary>The hero dies on the local server (a shortcut to a lost battle).</summary>
+    static void KillTheHero(Unit hero)
+    {
+        Server().GetLevel().FindUnit(hero.id).Kill(null);
+        Server().ProcessDeaths(null);
+        Run(3f);
+    }
+
+    [Fact]
+    public void TheHerosDeathLosesAndTheDefeatDialogRestartsTheMission()
+    {
+        GameLogic game = LoadBattle();
+        KillTheHero(game.GetCurrentUnit());
+        Assert.True(Shown("Defeat") && Shown("ReviveButton"));
+        Assert.False(Shown("UnitControls"));
+        Click("RestartButton");
+        Run(3f);
+        Assert.NotSame(game, GameLogic.Instance());
+        Assert.Equal(2, GameLogic.Instance().GetCurrentUnit().GetActionsLeft());
+        Assert.True(Shown("EndTurnButton"));
+    }
+
+    [Fact]
+    public void ARevivesRuneBringsTheDeadHeroBackToTheBattle()
+    {
+        GameLogic game = LoadBattle();
+        Unit hero = game.GetCurrentUnit();
+        KillTheHero(hero);
+        int runes = ServerRequest.account.cash[2];
+        Click("ReviveButton");
+        Click("UseRuneButton");
+        Run(3f);
+        Assert.False(Shown("Defeat"));
+        Assert.False(hero.IsDead());
+        Assert.True(Shown("EndTurnButton"));
     }
 }
