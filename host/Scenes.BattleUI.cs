@@ -89,6 +89,13 @@ public static partial class Scenes
         ui.gameSpeedButton = Button("GameSpeedButton", panel, "Speed", ui, "ChangeSpeed");
         ui.gameSpeedLabel = Hidden(Label("GameSpeed", panel, "")).GetComponent<UILabel>();
         ui.gameSpeedController = root.AddComponent<GameSpeed>();
+        root.AddComponent<AIHasteManager>().gameSpeed = ui.gameSpeedController;
+        ControlPanelUI controlPanel = ui.controlPanelRoot.AddComponent<ControlPanelUI>();
+        SetField(controlPanel, "gridButton", Toggle("GridButton", panel, "Grid", controlPanel, "OnGridButtonClick"));
+        SetField(controlPanel, "hasteAIButton", Toggle("HasteAIButton", panel, "Haste AI", controlPanel, "OnHasteAIButtonClick"));
+        SetField(controlPanel, "cameraRotateAngle", 90f);
+        Button("RotateLeftButton", panel, "Rotate left", controlPanel, "OnCameraRotateLeftClick");
+        Button("RotateRightButton", panel, "Rotate right", controlPanel, "OnCameraRotateRightClick");
         ui.menuDialog = Menu(t, ui);
         ui.popupsRoot = New("Popups", t).transform;
         ui.gameMessage = GameMessages(t, ui);
@@ -142,6 +149,14 @@ public static partial class Scenes
         UIButton button = go.AddComponent<UIButton>();
         if (method != null) button.onClick.Add(new EventDelegate(target, method));
         return go;
+    }
+
+    /// <summary>A button whose highlight (an "on" mark) shows a setting.</summary>
+    static GameButtonUI Toggle(string name, Transform parent, string text, MonoBehaviour target, string method)
+    {
+        GameButtonUI button = Button(name, parent, text, target, method).AddComponent<GameButtonUI>();
+        button.highlight = Hidden(Label("On", button.transform, "on"));
+        return button;
     }
 
     /// <summary>A click on the object sends the method by name with the object to the target.</summary>

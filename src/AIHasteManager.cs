@@ -10,6 +10,7 @@ public class AIHasteManager : SingletonOneScene<AIHasteManager>
 
     private bool _dirty = true;
     private bool _aiTurn;
+    private bool _haste;
 
     public void SetDirty()
     {
@@ -20,12 +21,16 @@ public class AIHasteManager : SingletonOneScene<AIHasteManager>
     {
         Unit unit = GameLogic.IsExists() ? GameLogic.Instance().GetCurrentUnit() : null;
         bool aiTurn = unit != null && unit.IsControllerByAi();
-        if (!_dirty && aiTurn == _aiTurn) return;
+        if (_dirty) _haste = SettingsUI.IsHasteAI();
+        // GameUI puts the speed back to normal whenever it hides or shows the controls, so an AI
+        // turn in haste asks for it again.
+        bool again = aiTurn && _haste && gameSpeed != null && gameSpeed.IsSpeedNormal();
+        if (!_dirty && aiTurn == _aiTurn && !again) return;
 
         _dirty = false;
         _aiTurn = aiTurn;
         if (gameSpeed == null) return;
-        if (aiTurn && SettingsUI.IsHasteAI()) gameSpeed.IncreaseSpeed();
+        if (aiTurn && _haste) gameSpeed.IncreaseSpeed();
         else gameSpeed.DecreaseSpeed();
     }
 }

@@ -215,4 +215,21 @@ public class BattleHudTests : EngineTest
         Assert.False(hero.IsDead());
         Assert.True(Shown("EndTurnButton"));
     }
+
+    [Fact]
+    public void HasteAIDoublesTheGameSpeedWhileTheAIPlays()
+    {
+        GameLogic game = LoadBattle();
+        Unit hero = game.GetCurrentUnit();
+        Click("HasteAIButton");
+        Assert.True(Shown("GameUI/ControlPanel/HasteAIButton/On"));
+        Click("EndTurnButton");
+        Click("YesButton");
+        Assert.True(game.GetCurrentUnit().IsControllerByAi());
+        Run(0.5f);
+        Assert.Equal(2f, Time.timeScale, 1);
+        for (int i = 0; i < 60 && game.GetCurrentUnit() != hero; i++) Run(1f);
+        Run(1f);
+        Assert.Equal(1f, Time.timeScale, 1);
+    }
 }
