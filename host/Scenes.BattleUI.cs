@@ -414,6 +414,12 @@ public static partial class Scenes
         messages.heroDialog.nameLabel = Label("Name", messages.heroDialog.transform, "").GetComponent<UILabel>();
         messages.heroDialog.textLabel = Label("Text", messages.heroDialog.transform, "").GetComponent<UILabel>();
         messages.heroDialog.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(ui, "OnNextGameMessageClick"));
+        // its window fades in, then the name and text show
+        messages.heroDialog.background = New("Background", messages.heroDialog.transform).AddComponent<UISprite>();
+        TweenAlpha fade = messages.heroDialog.background.gameObject.AddComponent<TweenAlpha>();
+        fade.duration = 0.5f;
+        fade.enabled = false;
+        fade.onFinished.Add(new EventDelegate(messages.heroDialog, "OnEndAnimateBackground"));
         return messages;
     }
 }

@@ -67,6 +67,7 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
         ServerRequest.SetPhotonListener(this);
         ServerRequest.CheckLocalGameCreated();
         LoadLevel();
+        _level.gameEventListener = OnLevelGameEvent;
         if (cellMap != null) cellMap.Bind(_level.map);
     }
 
@@ -218,6 +219,16 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
         if (gameEvent != null && gameEvent.triggeredEvents != null)
         {
             _events.InsertRange(0, gameEvent.triggeredEvents);
+        }
+    }
+
+    /// <summary>The messages of the client's quests (hero dialogs, popups, rewards) are shown in turn.</summary>
+    private void OnLevelGameEvent(SelroVan.GameEvents.GameEvent e)
+    {
+        if (e is SelroVan.GameEvents.GameMessageEvent || e is SelroVan.GameEvents.GamePopupMessageEvent
+            || e is SelroVan.GameEvents.GameRewardMessageEvent || e is SelroVan.GameEvents.GameCurrentWaveMessageEvent)
+        {
+            _processor.AddGameAction(new GameMessageGameAction(e), -1);
         }
     }
 

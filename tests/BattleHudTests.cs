@@ -232,4 +232,27 @@ public class BattleHudTests : EngineTest
         Run(1f);
         Assert.Equal(1f, Time.timeScale, 1);
     }
+
+    [Fact]
+    public void TheObjectivesButtonListsTheMissionsChallenges()
+    {
+        LoadBattle();
+        Click("ObjectivesButton");
+        Assert.True(Shown("Objectives"));
+        Assert.True(Shown("GameUI/Objectives/Objective0"));
+        Click("GameUI/Objectives/CloseButton");
+        Assert.False(Shown("Objectives"));
+    }
+
+    [Fact]
+    public void AQuestsMessageShowsInTheHeroDialogUntilTappedAway()
+    {
+        GameLogic game = LoadBattle();
+        game.GetLevel().SendGameEvent(new SelroVan.GameEvents.GameMessageEvent(1, "tutorial_welcome_0"));
+        Run(1f);
+        Assert.True(Shown("HeroDialog"));
+        Assert.Equal(Localization.Get("tutorial_welcome_0"), GameObject.Find("GameUI/GameMessages/HeroDialog/Text").GetComponent<UILabel>().text);
+        Click("HeroDialog");
+        Assert.False(Shown("HeroDialog"));
+    }
 }

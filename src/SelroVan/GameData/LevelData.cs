@@ -146,10 +146,15 @@ namespace SelroVan.GameData
                 _serverLogic.ProcessDeaths(null);
         }
 
+        /// <summary>The client's copy hands its game events (its quests' messages) to the scene.</summary>
+        public System.Action<GameEvent> gameEventListener;
+
         public void SendGameEvent(GameEvent e)
         {
             if (questEventManager != null)
                 questEventManager.OnGameEvent(e);
+            if (gameEventListener != null)
+                gameEventListener(e);
             if (_serverLogic != null)
                 _serverLogic.OnGameEvent(e);
         }
