@@ -96,6 +96,13 @@ public static partial class Scenes
         SetField(controlPanel, "cameraRotateAngle", 90f);
         Button("RotateLeftButton", panel, "Rotate left", controlPanel, "OnCameraRotateLeftClick");
         Button("RotateRightButton", panel, "Rotate right", controlPanel, "OnCameraRotateRightClick");
+        ui.rageBar = Hidden(New("RageBar", t)).AddComponent<RageBarUI>();
+        ui.rageBar.ragePercent = Label("Percent", ui.rageBar.transform, "").GetComponent<UILabel>();
+        ui.rageBar.ragePlus = Hidden(Label("Plus", ui.rageBar.transform, "")).GetComponent<UILabel>();
+        ui.rageBar.rageFire = Hidden(Label("Full", ui.rageBar.transform, "Rage!"));
+        ui.rageBar.onFillTurnOn = new GameObject[0];
+        ui.rageBar.gameObject.AddComponent<SmoothValue>().duration = 0.3f;
+        QuickTimeEvent(t);
         ui.menuDialog = Menu(t, ui);
         ui.popupsRoot = New("Popups", t).transform;
         ui.gameMessage = GameMessages(t, ui);
@@ -377,6 +384,19 @@ public static partial class Scenes
             if (receiver != null) receiver.SendMessage(method);
             else SendMessageUpwards(method);
         }
+    }
+
+    /// <summary>The rage attack's tap challenge: tap the button fast to fill up to four sectors of bonus.</summary>
+    static void QuickTimeEvent(Transform parent)
+    {
+        QuickTimeEventManager manager = New("QuickTimeEvent", parent).AddComponent<QuickTimeEventManager>();
+        QuickTimeEventUI ui = Hidden(New("TapChallenge", manager.transform)).AddComponent<QuickTimeEventUI>();
+        manager.ui = ui;
+        ui.percentLabel = Label("Percent", ui.transform, "").GetComponent<UILabel>();
+        ui.percentSectorReachedLabel = Label("Bonus", ui.transform, "").GetComponent<UILabel>();
+        ui.clickButton = Button("TapButton", ui.transform, "Tap!", ui, "OnClick");
+        ui.percentSectors = Enumerable.Range(0, 4).Select(i => New("Sector" + i, ui.transform).AddComponent<UISprite>()).ToArray();
+        ui.percentSectorsFull = Enumerable.Range(0, 4).Select(i => New("Full" + i, ui.transform).AddComponent<UISprite>()).ToArray();
     }
 
     /// <summary>The in-battle menu: resume, restart, abort, settings, difficulty, help, quit, each tab with its screen.</summary>

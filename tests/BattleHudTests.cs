@@ -255,4 +255,28 @@ public class BattleHudTests : EngineTest
         Click("HeroDialog");
         Assert.False(Shown("HeroDialog"));
     }
+
+    [Fact]
+    public void WithFullRageTheShotStartsTheTapChallengeBeforeItIsFired()
+    {
+        GameLogic game = LoadBattle();
+        Unit hero = game.GetCurrentUnit();
+        hero.GetServerUnit().AddRage(100);
+        Server().GetLevel().FindUnit(hero.id).AddRage(100);
+        Click(CardSlot(hero, c => c.IsEquip()));
+        Click("EquipButton");
+        Click("EquipSlot0");
+        Run(2f);
+        Click("EquipSlot0");
+        Click("UseButton");
+        Click("Target0");
+        Click("Target0");
+        Run(1f);
+        Assert.True(Shown("TapButton"));
+        for (int i = 0; i < 20; i++) UICamera.Click(GameObject.Find("TapButton"));
+        Run(5f);
+        Assert.False(Shown("TapChallenge"));
+        Assert.Equal(50, QuickTimeEventManager.Instance().GetResult());
+        Assert.Equal(0, hero.GetActionsLeft());
+    }
 }
