@@ -58,5 +58,8 @@ public static partial class Scenes
             hud.highlight.transform.SetParent(unit.transform, false);
             return unit;
         }).ToArray();
+        // the tutorial mission leads the hero two cells up, facing the cultist
+        if (scene == "Tutorial")
+            TutorialSetup.ForTutorialMission(game.transform, ui.transform, ui, cells.First(c => c.i == 0 && c.j == 2), cells.First(c => c.i == 0 && c.j == 3));
     }
 }

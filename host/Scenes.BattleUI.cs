@@ -87,6 +87,7 @@ public static partial class Scenes
         Button("MenuButton", panel, "Menu", ui, "OnMenuClick");
         Button("RotateButton", panel, "Rotate", ui, "OnRotateClick");
         ui.gameSpeedButton = Button("GameSpeedButton", panel, "Speed", ui, "ChangeSpeed");
+        New("Glow", ui.gameSpeedButton.transform).AddComponent<GameButtonUI>().highlight = Hidden(Label("Fast", ui.gameSpeedButton.transform, "fast"));
         ui.gameSpeedLabel = Hidden(Label("GameSpeed", panel, "")).GetComponent<UILabel>();
         ui.gameSpeedController = root.AddComponent<GameSpeed>();
         root.AddComponent<AIHasteManager>().gameSpeed = ui.gameSpeedController;

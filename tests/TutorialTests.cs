@@ -14,7 +14,7 @@ public class TutorialTests : EngineTest
         return go;
     }
 
-    [Fact(Skip = "waits for the tutorial mission's scene set-up in the host: GameUI and TutorialSetup.ForTutorialMission")]
+    [Fact]
     public void TheFirstStartsTutorialMissionLeadsToTheMoveByItsMessages()
     {
         Constants.IS_OFFLINE_BUILD = true;
