@@ -58,8 +58,8 @@ public static partial class Scenes
             hud.highlight.transform.SetParent(unit.transform, false);
             return unit;
         }).ToArray();
-        // the tutorial mission leads the hero two cells up, facing the cultist
+        // the tutorial mission leads the hero a cell up (as far as any card moves), facing the cultist
         if (scene == "Tutorial")
-            TutorialSetup.ForTutorialMission(game.transform, ui.transform, ui, cells.First(c => c.i == 0 && c.j == 2), cells.First(c => c.i == 0 && c.j == 3));
+            TutorialSetup.ForTutorialMission(game.transform, ui.transform, ui, cells.First(c => c.i == 0 && c.j == 1), cells.First(c => c.i == 0 && c.j == 2));
     }
 }
