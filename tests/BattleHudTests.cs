@@ -10,6 +10,7 @@ public class BattleHudTests : EngineTest
 {
     static GameLogic LoadBattle()
     {
+        Random.InitState(1); // the same hands and hits each run
         Scenes.Register(true);
         SceneManager.LoadScene("Chapter1_Mission1");
         Run(2f);
