@@ -124,7 +124,7 @@ public static partial class Scenes
         ui.restartButton = Button("RestartButton", ui.defeatDialog.transform, "Restart", ui, "OnRestartClick");
         ui.abandonButton = Button("ExitButton", ui.defeatDialog.transform, "Exit", ui, "OnExitClick");
         ui.difficultyButton = Button("DifficultyButton", ui.defeatDialog.transform, "Change difficulty", ui, "OnDifficultyClick");
-        ui.difficultyDialog = Hidden(New("Difficulty", t)).AddComponent<DifficultyScreen>();
+        ui.difficultyDialog = Difficulty(Hidden(New("Difficulty", t)));
         ReviveDialogUI revive = Hidden(Label("ReviveDialog", t, "Revive the hero with a revive rune?")).AddComponent<ReviveDialogUI>();
         revive.runesCountLabel = Label("Runes", revive.transform, "").GetComponent<UILabel>();
         revive.reviveHintLabel = Label("Hint", revive.transform, "").GetComponent<UILabel>();
@@ -387,6 +387,22 @@ public static partial class Scenes
         }
     }
 
+    /// <summary>The difficulty choice: a level other than the battle's asks to restart the mission with it.</summary>
+    static DifficultyScreen Difficulty(GameObject go)
+    {
+        DifficultyScreen screen = go.AddComponent<DifficultyScreen>();
+        GameObject tabs = New("Levels", go.transform);
+        GameObject[] levels = new[] { "Easy", "Normal", "Hard" }.Select(n => Toggle(n + "Button", tabs.transform, n, screen, "On" + n + "Click").gameObject).ToArray();
+        TabsControllerUI controller = tabs.AddComponent<TabsControllerUI>();
+        SetField(controller, "tabs", levels);
+        SetField(screen, "tabsController", controller);
+        GameObject restart = Hidden(Label("RestartDialog", go.transform, "Restart the mission at this difficulty?"));
+        Button("RestartLevelButton", restart.transform, "Restart", screen, "OnRestartLevelClick");
+        Button("CancelButton", restart.transform, "Cancel", screen, "OnRestartLevelCancel");
+        SetField(screen, "restartGameDialog", restart);
+        return screen;
+    }
+
     /// <summary>The rage attack's tap challenge: tap the button fast to fill up to four sectors of bonus.</summary>
     static void QuickTimeEvent(Transform parent)
     {
@@ -419,7 +435,7 @@ public static partial class Scenes
         Button("RestartConfirm", screens[0].transform, "Restart the mission", menu, "OnRestartMissionConfirmed");
         Button("AbortConfirm", screens[1].transform, "Abort the mission", menu, "OnAbortMissionConfirmed");
         Button("QuitConfirm", screens[5].transform, "Quit the game", menu, "OnQuitGameConfirmed");
-        screens[3].AddComponent<DifficultyScreen>();
+        Difficulty(screens[3]);
         SetField(menu, "switchableScreens", screens);
         SetField(menu, "settingsScreens", new[] { New("Graphics", screens[2].transform), New("Sound", screens[2].transform) });
         SetField(menu, "helpScreens", new[] { New("Controls", screens[4].transform), New("Cards", screens[4].transform) });

@@ -280,4 +280,18 @@ public class BattleHudTests : EngineTest
         Assert.Equal(50, QuickTimeEventManager.Instance().GetResult());
         Assert.Equal(0, hero.GetActionsLeft());
     }
+
+    [Fact]
+    public void AnotherDifficultyInTheMenuAsksToRestartTheMission()
+    {
+        GameLogic game = LoadBattle();
+        Click("MenuButton");
+        Click("DifficultyTab");
+        Assert.True(Shown("GameUI/Menu/DifficultyScreen/Levels/EasyButton/On"));
+        Click("HardButton");
+        Assert.True(Shown("RestartDialog"));
+        Click("RestartLevelButton");
+        Run(3f);
+        Assert.NotSame(game, GameLogic.Instance());
+    }
 }
