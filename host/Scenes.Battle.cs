@@ -30,10 +30,20 @@ public static partial class Scenes
         }
         Cell[] cells = map.GetComponentsInChildren<Cell>();
         foreach (Cell a in cells) foreach (Cell b in cells) if (a.CanBeNeighbour(b)) a.AddNeighbour(b);
-        var camera = New("camera", null).AddComponent<Camera>();
+        // the camera rig: its pivot on the ground, the camera 20 above looking down (north up), following the current unit
+        var rig = New("camera", null);
+        rig.SetActive(false);
+        rig.transform.position = new Vector3(3, 0, 3);
+        var camera = New("main camera", rig.transform).AddComponent<Camera>();
         camera.tag = "MainCamera";
-        camera.transform.position = new Vector3(3, 20, 3);
-        camera.transform.rotation = Quaternion.Euler(90, 0, 0);
+        camera.transform.localPosition = new Vector3(0, 20, -0.01f);
+        var cameraMovement = rig.AddComponent<CameraMovement>();
+        cameraMovement.rootTransform = rig.transform;
+        cameraMovement.mainCamera = camera;
+        // the camera's height (zoom) keeps between 8 and 20.75 above the pivot
+        cameraMovement.minZoom = 8f;
+        cameraMovement.maxZoom = 20.75f;
+        rig.SetActive(true);
         var input = New("input", null);
         input.AddComponent<InputManager>();
         input.AddComponent<KeyboardManager>();

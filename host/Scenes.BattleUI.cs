@@ -106,6 +106,10 @@ public static partial class Scenes
         QuickTimeEvent(t);
         ui.menuDialog = Menu(t, ui);
         ui.popupsRoot = New("Popups", t).transform;
+        ui.popupYourTurnFx = Popup("YourTurn", prefabs, "Your turn");
+        ui.popupEnemyTurnFx = Popup("EnemyTurn", prefabs, "Enemy turn");
+        ui.popupOverwatchFx = Popup("Overwatch", prefabs, "Overwatch!");
+        ui.popupRageFx = Popup("RageAttack", prefabs, "Rage attack!");
         ui.gameMessage = GameMessages(t, ui);
         CardUI usedCard = CardPrefab(prefabs);
         usedCard.gameObject.AddComponent<TriggerCardTween>();
@@ -116,8 +120,8 @@ public static partial class Scenes
         ui.victoryDialog = Hidden(Label("Victory", t, "Victory"));
         Button("OkButton", ui.victoryDialog.transform, "OK", ui, "OnExitClick");
         Button("RestartButton", ui.victoryDialog.transform, "Restart", ui, "OnRestartClick");
-        ui.popupVictoryFx = Hidden(New("VictoryFx", prefabs)).AddComponent<PopupFxUI>();
-        ui.popupDefeatFx = Hidden(New("DefeatFx", prefabs)).AddComponent<PopupFxUI>();
+        ui.popupVictoryFx = Popup("VictoryFx", prefabs, "Victory!");
+        ui.popupDefeatFx = Popup("DefeatFx", prefabs, "Defeat!");
         ui.defeatDialog = Hidden(Label("Defeat", t, "Defeat"));
         ui.reviveButton = Button("ReviveButton", ui.defeatDialog.transform, "Revive", null, null);
         Message(ui.reviveButton, ui.gameObject, "OnReviveClick");
@@ -173,6 +177,14 @@ public static partial class Scenes
         UIButtonMessage message = go.AddComponent<UIButtonMessage>();
         message.target = target;
         message.functionName = method;
+    }
+
+    /// <summary>A popup that shows its text for a moment.</summary>
+    static PopupFxUI Popup(string name, Transform parent, string text)
+    {
+        PopupFxUI popup = Hidden(Label(name, parent, text)).AddComponent<PopupFxUI>();
+        popup.label = popup.GetComponent<UILabel>();
+        return popup;
     }
 
     static GameObject Dialog(string name, Transform parent, string text, MonoBehaviour target, string yes, string no)

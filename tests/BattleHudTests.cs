@@ -97,7 +97,8 @@ public class BattleHudTests : EngineTest
         Click("EndTurnButton");
         Assert.True(Shown("EndTurnConfirm"));
         Click("YesButton");
-        Run(1f);
+        for (int i = 0; i < 30 && !Shown("EnemyTurn(Clone)"); i++) Run(0.1f);
+        Assert.True(Shown("EnemyTurn(Clone)"));
         Assert.False(Shown("UnitControls"));
         Assert.True(game.GetCurrentUnit().IsControllerByAi());
         for (int i = 0; i < 60 && game.GetCurrentUnit() != hero; i++) Run(1f);
@@ -293,5 +294,22 @@ public class BattleHudTests : EngineTest
         Click("RestartLevelButton");
         Run(3f);
         Assert.NotSame(game, GameLogic.Instance());
+    }
+
+    [Fact]
+    public void TheCameraFollowsTheTurnAndItsKeysGoToTheNextUnitAndBack()
+    {
+        GameLogic game = LoadBattle();
+        Transform pivot = game.GetCameraMovement().rootTransform;
+        Vector3 hero = game.GetCurrentUnit().GetTransform().position;
+        Assert.True(Vector3.Distance(hero, pivot.position) < 0.01f);
+        Input.PressKey(KeyCode.Tab); // the first of the queue (the hero), then the next one
+        Run(1f);
+        Input.PressKey(KeyCode.Tab);
+        Run(1f);
+        Assert.Contains(game.GetUnits(), u => u.IsEnemy() && Vector3.Distance(u.GetTransform().position, pivot.position) < 0.01f);
+        Input.PressKey(KeyCode.Home);
+        Run(1f);
+        Assert.True(Vector3.Distance(hero, pivot.position) < 0.01f);
     }
 }
