@@ -312,4 +312,22 @@ public class BattleHudTests : EngineTest
         Run(1f);
         Assert.True(Vector3.Distance(hero, pivot.position) < 0.01f);
     }
+
+    [Fact]
+    public void AnEquippedWeaponFiresOverwatchAtAnEnemyMovingInItsLineOnTheAIsTurn()
+    {
+        GameLogic game = LoadBattle();
+        Unit hero = game.GetCurrentUnit();
+        Click(CardSlot(hero, c => c.IsEquip()));
+        Click("EquipButton");
+        Click("EquipSlot0");
+        Run(2f);
+        int ammo = hero.GetEquipment()[0].ammoCapacity;
+        Click("EndTurnButton");
+        Click("YesButton");
+        bool overwatch = false;
+        for (int i = 0; i < 300 && game.GetCurrentUnit() != hero; i++) { Run(0.1f); overwatch |= Shown("Overwatch(Clone)"); }
+        Assert.True(overwatch);
+        Assert.Equal(ammo - 1, hero.GetEquipment()[0].ammoCapacity);
+    }
 }
