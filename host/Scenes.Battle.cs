@@ -53,7 +53,7 @@ public static partial class Scenes
         prefabs.SetActive(false);
         GameUI ui = BattleGui(prefabs.transform);
         var game = New("GameLogic", null);
-        game.AddComponent<MissionParams>();
+        game.AddComponent<MissionParams>().sceneIdReadOnly = MissionsDB.Iterator().First(m => m.sceneName == scene).id;
         var logic = game.AddComponent<GameLogic>();
         logic.cellMap = map;
         logic.unitPrefabs = level.units.Select(u => u.dataId).Distinct().Select(id =>

@@ -88,7 +88,7 @@ public class BattleRulesTests : EngineTest
         account.upgrades.Add(1);                         // two stimulants more
         account.upgrades.Add(4);                         // buff 2 (the next slot)
         account.upgrades.Add(5);                         // a terminator upgrade: not for power armour
-        Battle("Tutorial", 100, account: account);
+        Battle("Tutorial", 1, account: account);    // as a campaign mission: the tutorial mission plays its level's deck
         var hero = Unit(0, 0);
         var cards = hero.GetHand().Concat(hero.GetDeck()).Select(c => c.id).OrderBy(id => id);
         Assert.Equal(new[] { 8, 8, 8, 10, 10 }, cards);

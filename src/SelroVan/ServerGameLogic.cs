@@ -99,8 +99,9 @@ namespace SelroVan
             }
             var levelReader = new BinaryReader(levelStream);
             _level.Load(levelReader, levelReader.ReadByte());
+            // The tutorial mission plays the hero's deck of its level file, made for its steps.
             foreach (var unit in _level.units)
-                if (unit.IsMainHero() && _users.ContainsKey(unit.team))
+                if (unit.IsMainHero() && _users.ContainsKey(unit.team) && (_mission == null || _mission.id != GameParameters.tutorialMissionId))
                     EquipHero(unit, _users[unit.team].GetAccountData());
             if (eventsStream != null)
                 _level.questEventManager.Load(eventsStream);
