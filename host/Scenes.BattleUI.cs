@@ -234,22 +234,26 @@ public static partial class Scenes
         return card;
     }
 
-    /// <summary>An equipment slot: its card's image, ammo and borders; a click goes to GameUI.OnEquipSlotClick.</summary>
+    /// <summary>
+    /// An equipment slot: its normal and two-handed looks (the card's image, ammo, borders); a tap on the look
+    /// goes through the slot to GameUI.OnEquipSlotClick.
+    /// </summary>
     static EquipSlotUI EquipSlot(int index, Transform parent, GameUI ui)
     {
         GameObject go = New("EquipSlot" + index, parent);
-        go.AddComponent<UIButton>();
         Message(go, ui.gameObject, "OnEquipSlotClick");
         EquipSlotUI slot = go.AddComponent<EquipSlotUI>();
         slot.index = index;
-        slot.normalSlot = SlotVisual("Normal", go.transform);
-        slot.bigSlot = SlotVisual("TwoHanded", go.transform);
+        slot.normalSlot = SlotVisual("Slot" + index, slot);
+        slot.bigSlot = SlotVisual("BigSlot" + index, slot);
         return slot;
     }
 
-    static EquipSlotUI.EquipSlotVisual SlotVisual(string name, Transform parent)
+    static EquipSlotUI.EquipSlotVisual SlotVisual(string name, EquipSlotUI slot)
     {
-        Transform t = New(name, parent).transform;
+        Transform t = New(name, slot.transform).transform;
+        t.gameObject.AddComponent<UIButton>();
+        Message(t.gameObject, slot.gameObject, "OnSlotClick");
         return new EquipSlotUI.EquipSlotVisual
         {
             root = t.gameObject,
