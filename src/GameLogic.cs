@@ -141,7 +141,8 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
     void IPhotonListener.OnServerResponse(AbstractResponse response)
     {
         _processor.OnServerResponse(response);
-        // The local game is over on the server's side: a restart loads the level again.
+        // The local game is over on the server's side (and its save with it): a restart loads the level again.
+        if (response.code == OperationCodes.RestartGame || response.code == OperationCodes.AbortGame) DeleteSave();
         if (response.code == OperationCodes.RestartGame) ServerRequest.OnGameRestarted();
         else if (response.code == OperationCodes.AbortGame) ServerRequest.OnGameAborted();
     }
@@ -423,9 +424,23 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
 
     private void OnGameEnded(int winnerTeam)
     {
+        DeleteSave();
         _gameEnded = true;
         _winnerTeam = winnerTeam;
         if (gameUi != null) gameUi.ShowLevelEnd(IsPlayerWinner());
+    }
+
+    /// <summary>A local battle left by quitting the game is saved; the level's next load goes on from there.</summary>
+    private void OnApplicationQuit()
+    {
+        if (ServerRequest.isOfflinePlay && !_gameEnded) ServerRequest.SaveGame();
+    }
+
+    private void DeleteSave()
+    {
+        if (!_gameFromSave) return;
+        ServerRequest.DeleteSavedGame();
+        _gameFromSave = false;
     }
 
     #endregion

@@ -330,4 +330,26 @@ public class BattleHudTests : EngineTest
         Assert.True(overwatch);
         Assert.Equal(ammo - 1, hero.GetEquipment()[0].ammoCapacity);
     }
+
+    [Fact]
+    public void QuittingFromTheMenuSavesTheBattleAndTheNextLoadGoesOnFromIt()
+    {
+        Unit hero = LoadBattle().GetCurrentUnit();
+        Click(CardSlot(hero, c => c.IsEquip()));
+        Click("EquipButton");
+        Click("EquipSlot0");
+        Run(2f);
+        int card = hero.GetCardFromEquipment(0).id;
+        Click("MenuButton");
+        Click("QuitTab");
+        Click("QuitConfirm");
+        Assert.True(Application.quitRequested);
+
+        SceneManager.LoadScene("Chapter1_Mission1");
+        Run(2f);
+        GameLogic game = GameLogic.Instance();
+        Assert.True(game.IsGameFromSave());
+        Assert.Equal(card, game.GetUnits().Single(u => u.IsMainHero()).GetCardFromEquipment(0).id);
+        Assert.True(Shown("GameUI/UnitControls/EquipSlot0/BigSlot0/Icon"));
+    }
 }
