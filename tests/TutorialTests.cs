@@ -28,7 +28,6 @@ public class TutorialTests : EngineTest
         {
             Assert.Equal(Localization.Get("tutorial_" + key), hint.text.text);
             // a welcome message closes by a tap on it; a step holding the input is done by a tap there
-            System.Console.WriteLine("T " + key + " cam " + Object.FindObjectOfType<UICamera>()?.enabled + " t " + Time.time + " unit " + GameLogic.Instance().GetCurrentUnit() + " logic " + GameLogic.Instance().LogicProcessorIsWorking());
             UICamera.Click(key.StartsWith("welcome") ? hint.closeCollider.gameObject : UICamera.fixedInputHandler);
             Run(0.5f);
         }
