@@ -29,6 +29,23 @@ public class BattleHudTests : EngineTest
 
     static string CardSlot(Unit unit, System.Predicate<SelroVan.GameData.CardData> match) { return "Card" + unit.GetHand().FindIndex(match); }
 
+    /// <summary>The hand's weapon card into slot 0 by the HUD: its card, Equip, the slot.</summary>
+    static void EquipTheWeapon(Unit hero)
+    {
+        Click(CardSlot(hero, c => c.IsEquip()));
+        Click("EquipButton");
+        Click("EquipSlot0");
+        Run(2f);
+    }
+
+    /// <summary>The equipped weapon's card, Use; the one target it offers.</summary>
+    static Unit AimTheWeapon(GameLogic game)
+    {
+        Click("EquipSlot0");
+        Click("UseButton");
+        return ((UseCardLogic)game.GetLogicProcessor().GetLogic()).GetSelectLogic().GetTargets().Single();
+    }
+
     [Fact]
     public void TheHudShowsTheHeroHandEquipmentAndEndTurn()
     {
@@ -44,16 +61,11 @@ public class BattleHudTests : EngineTest
     {
         GameLogic game = LoadBattle();
         Unit hero = game.GetCurrentUnit();
-        Click(CardSlot(hero, c => c.IsEquip()));
-        Click("EquipButton");
-        Click("EquipSlot0");
-        Run(2f);
+        EquipTheWeapon(hero);
         Assert.NotNull(hero.GetCardFromEquipment(0));
         Assert.Equal("1", GameObject.Find("ActionsLeft").GetComponent<UILabel>().text);
 
-        Click("EquipSlot0");
-        Click("UseButton");
-        Unit target = ((UseCardLogic)game.GetLogicProcessor().GetLogic()).GetSelectLogic().GetTargets().Single();
+        Unit target = AimTheWeapon(game);
         int health = target.GetHealth().health;
         Click("Target0");
         Click("Target0");
@@ -150,13 +162,8 @@ public class BattleHudTests : EngineTest
     static void ShootTheLastEnemy(GameLogic game)
     {
         Unit hero = game.GetCurrentUnit();
-        Click(CardSlot(hero, c => c.IsEquip()));
-        Click("EquipButton");
-        Click("EquipSlot0");
-        Run(2f);
-        Click("EquipSlot0");
-        Click("UseButton");
-        Unit target = ((UseCardLogic)game.GetLogicProcessor().GetLogic()).GetSelectLogic().GetTargets().Single();
+        EquipTheWeapon(hero);
+        Unit target = AimTheWeapon(game);
         foreach (ServerUnit u in Server().GetLevel().units.Where(u => u.team != hero.team))
             if (u.id == target.id) u.health = 1; else u.Kill(null);
         Click("Target0");
@@ -209,7 +216,6 @@ public class BattleHudTests : EngineTest
         GameLogic game = LoadBattle();
         Unit hero = game.GetCurrentUnit();
         KillTheHero(hero);
-        int runes = ServerRequest.account.cash[2];
         Click("ReviveButton");
         Click("UseRuneButton");
         Run(3f);
@@ -265,12 +271,8 @@ public class BattleHudTests : EngineTest
         Unit hero = game.GetCurrentUnit();
         hero.GetServerUnit().AddRage(100);
         Server().GetLevel().FindUnit(hero.id).AddRage(100);
-        Click(CardSlot(hero, c => c.IsEquip()));
-        Click("EquipButton");
-        Click("EquipSlot0");
-        Run(2f);
-        Click("EquipSlot0");
-        Click("UseButton");
+        EquipTheWeapon(hero);
+        AimTheWeapon(game);
         Click("Target0");
         Click("Target0");
         Run(1f);
@@ -318,10 +320,7 @@ public class BattleHudTests : EngineTest
     {
         GameLogic game = LoadBattle();
         Unit hero = game.GetCurrentUnit();
-        Click(CardSlot(hero, c => c.IsEquip()));
-        Click("EquipButton");
-        Click("EquipSlot0");
-        Run(2f);
+        EquipTheWeapon(hero);
         int ammo = hero.GetEquipment()[0].ammoCapacity;
         Click("EndTurnButton");
         Click("YesButton");
@@ -335,15 +334,13 @@ public class BattleHudTests : EngineTest
     public void QuittingFromTheMenuSavesTheBattleAndTheNextLoadGoesOnFromIt()
     {
         Unit hero = LoadBattle().GetCurrentUnit();
-        Click(CardSlot(hero, c => c.IsEquip()));
-        Click("EquipButton");
-        Click("EquipSlot0");
-        Run(2f);
+        EquipTheWeapon(hero);
         int card = hero.GetCardFromEquipment(0).id;
         Click("MenuButton");
         Click("QuitTab");
         Click("QuitConfirm");
         Assert.True(Application.quitRequested);
+        Application.CancelQuit();
 
         SceneManager.LoadScene("Chapter1_Mission1");
         Run(2f);
