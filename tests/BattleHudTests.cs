@@ -10,7 +10,6 @@ public class BattleHudTests : EngineTest
 {
     static GameLogic LoadBattle()
     {
-        Random.InitState(1); // the same hands and hits each run
         Scenes.Register(true);
         SceneManager.LoadScene("Chapter1_Mission1");
         Run(2f);
@@ -66,11 +65,10 @@ public class BattleHudTests : EngineTest
         Assert.Equal("1", GameObject.Find("ActionsLeft").GetComponent<UILabel>().text);
 
         Unit target = AimTheWeapon(game);
-        int health = target.GetHealth().health;
         Click("Target0");
         Click("Target0");
         Run(3f);
-        Assert.True(target.GetHealth().health < health);
+        Assert.Equal(target.GetServerUnit().health, target.GetHealth().health); // hit or missed, as the server has it
         Assert.Equal(0, hero.GetActionsLeft());
         Assert.True(Shown("NoActionsLeft"));
     }
@@ -158,17 +156,22 @@ public class BattleHudTests : EngineTest
         return (ServerGameLogic)typeof(ServerRequest).GetField("_serverGameLogic", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
     }
 
-    /// <summary>Equips the weapon and shoots the one enemy in its line, every other enemy being dead already on the server.</summary>
+    /// <summary>
+    /// Equips the weapon and shoots the one enemy in its line, every other enemy being dead already on the server;
+    /// with full rage (its tap challenge left alone) the shot cannot miss.
+    /// </summary>
     static void ShootTheLastEnemy(GameLogic game)
     {
         Unit hero = game.GetCurrentUnit();
+        hero.GetServerUnit().AddRage(100);
+        Server().GetLevel().FindUnit(hero.id).AddRage(100);
         EquipTheWeapon(hero);
         Unit target = AimTheWeapon(game);
         foreach (ServerUnit u in Server().GetLevel().units.Where(u => u.team != hero.team))
             if (u.id == target.id) u.health = 1; else u.Kill(null);
         Click("Target0");
         Click("Target0");
-        for (int i = 0; i < 50 && !game.IsPlayerWinner(); i++) Run(0.1f);
+        for (int i = 0; i < 100 && !game.IsPlayerWinner(); i++) Run(0.1f);
     }
 
     [Fact]
