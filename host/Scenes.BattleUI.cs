@@ -104,7 +104,7 @@ public static partial class Scenes
         ui.rageBar.onFillTurnOn = new GameObject[0];
         ui.rageBar.gameObject.AddComponent<SmoothValue>().duration = 0.3f;
         QuickTimeEvent(t);
-        ui.menuDialog = Menu(t, ui);
+        ui.menuDialog = Menu(t);
         ui.popupsRoot = New("Popups", t).transform;
         ui.popupYourTurnFx = Popup("YourTurn", prefabs, "Your turn");
         ui.popupEnemyTurnFx = Popup("EnemyTurn", prefabs, "Enemy turn");
@@ -433,7 +433,7 @@ public static partial class Scenes
     }
 
     /// <summary>The in-battle menu: resume, restart, abort, settings, difficulty, help, quit, each tab with its screen.</summary>
-    static IngameMenu Menu(Transform parent, GameUI ui)
+    static IngameMenu Menu(Transform parent)
     {
         IngameMenu menu = Hidden(New("Menu", parent)).AddComponent<IngameMenu>();
         Transform t = menu.transform;
