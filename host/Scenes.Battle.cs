@@ -15,7 +15,9 @@ public static partial class Scenes
             var reader = new System.IO.BinaryReader(stream);
             level.Load(reader, reader.ReadByte());
         }
-        New("materials", null).AddComponent<MaterialManager>();
+        var materials = New("materials", null).AddComponent<MaterialManager>();
+        materials.highlightAlly = new Material((Shader)null) { name = "highlight ally" };
+        materials.highlightEnemy = new Material((Shader)null) { name = "highlight enemy" };
         var sound = New("sound", null).AddComponent<SoundManager>();
         sound.ambientMusic = new[] { new SoundManager.AmbientMusic { type = sound.locationType, sound = AudioClip.Create("ambient", 100, 1, 100, false) } };
         var map = New("grid", null).AddComponent<CellMap>();
@@ -28,20 +30,46 @@ public static partial class Scenes
         }
         Cell[] cells = map.GetComponentsInChildren<Cell>();
         foreach (Cell a in cells) foreach (Cell b in cells) if (a.CanBeNeighbour(b)) a.AddNeighbour(b);
-        var camera = New("camera", null).AddComponent<Camera>();
+        // the camera rig: its pivot on the ground, the camera 20 above looking down (north up), following the current unit
+        var rig = New("camera", null);
+        rig.SetActive(false);
+        rig.transform.position = new Vector3(3, 0, 3);
+        var camera = New("main camera", rig.transform).AddComponent<Camera>();
         camera.tag = "MainCamera";
-        camera.transform.position = new Vector3(3, 20, 3);
-        camera.transform.rotation = Quaternion.Euler(90, 0, 0);
-        New("input", null).AddComponent<InputManager>();
+        camera.transform.localPosition = new Vector3(0, 20, -0.01f);
+        var cameraMovement = rig.AddComponent<CameraMovement>();
+        cameraMovement.rootTransform = rig.transform;
+        cameraMovement.mainCamera = camera;
+        // the camera's height (zoom) keeps between 8 and 20.75 above the pivot
+        cameraMovement.minZoom = 8f;
+        cameraMovement.maxZoom = 20.75f;
+        rig.SetActive(true);
+        var input = New("input", null);
+        input.AddComponent<InputManager>();
+        input.AddComponent<KeyboardManager>();
+        New("units textures", null).AddComponent<UnitsTexturesManager>();
+        New("spawned objects", null).AddComponent<SpawnObjectManager>();
+        GameObject prefabs = New("Prefabs", null);
+        prefabs.SetActive(false);
+        GameUI ui = BattleGui(prefabs.transform);
         var game = New("GameLogic", null);
-        game.AddComponent<MissionParams>();
+        game.AddComponent<MissionParams>().sceneIdReadOnly = MissionsDB.Iterator().First(m => m.sceneName == scene).id;
         var logic = game.AddComponent<GameLogic>();
         logic.cellMap = map;
         logic.unitPrefabs = level.units.Select(u => u.dataId).Distinct().Select(id =>
         {
             var unit = new GameObject("unit " + id, typeof(Health)).AddComponent<Unit>();
+            unit.transform.SetParent(prefabs.transform, false);
             unit.dataId = id;
+            var hud = unit.gameObject.AddComponent<UnitHUD>();
+            hud.statsUiPrefab = UnitStats("UnitStats", prefabs.transform);
+            hud.highlight = new GameObject("highlight", typeof(MeshRenderer));
+            hud.highlight.GetComponent<Renderer>().sharedMaterial = new Material((Shader)null);
+            hud.highlight.transform.SetParent(unit.transform, false);
             return unit;
         }).ToArray();
+        // the tutorial mission leads the hero a cell up (as far as any card moves), facing the cultist
+        if (scene == "Tutorial")
+            TutorialSetup.ForTutorialMission(game.transform, ui.transform, ui, cells.First(c => c.i == 0 && c.j == 1), cells.First(c => c.i == 0 && c.j == 2));
     }
 }

@@ -67,6 +67,7 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
         ServerRequest.SetPhotonListener(this);
         ServerRequest.CheckLocalGameCreated();
         LoadLevel();
+        _level.gameEventListener = OnLevelGameEvent;
         if (cellMap != null) cellMap.Bind(_level.map);
     }
 
@@ -140,6 +141,10 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
     void IPhotonListener.OnServerResponse(AbstractResponse response)
     {
         _processor.OnServerResponse(response);
+        // The local game is over on the server's side (and its save with it): a restart loads the level again.
+        if (response.code == OperationCodes.RestartGame || response.code == OperationCodes.AbortGame) DeleteSave();
+        if (response.code == OperationCodes.RestartGame) ServerRequest.OnGameRestarted();
+        else if (response.code == OperationCodes.AbortGame) ServerRequest.OnGameAborted();
     }
 
     void IPhotonListener.OnPhotonStateChanged(PhotonClientState state)
@@ -215,6 +220,16 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
         if (gameEvent != null && gameEvent.triggeredEvents != null)
         {
             _events.InsertRange(0, gameEvent.triggeredEvents);
+        }
+    }
+
+    /// <summary>The messages of the client's quests (hero dialogs, popups, rewards) are shown in turn.</summary>
+    private void OnLevelGameEvent(SelroVan.GameEvents.GameEvent e)
+    {
+        if (e is SelroVan.GameEvents.GameMessageEvent || e is SelroVan.GameEvents.GamePopupMessageEvent
+            || e is SelroVan.GameEvents.GameRewardMessageEvent || e is SelroVan.GameEvents.GameCurrentWaveMessageEvent)
+        {
+            _processor.AddGameAction(new GameMessageGameAction(e), -1);
         }
     }
 
@@ -363,6 +378,7 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
         else
         {
             UpdateUnitsHUD();
+            if (gameUi != null && unit == _currentUnit) gameUi.ResetUnitUI();
         }
     }
 
@@ -408,9 +424,23 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
 
     private void OnGameEnded(int winnerTeam)
     {
+        DeleteSave();
         _gameEnded = true;
         _winnerTeam = winnerTeam;
         if (gameUi != null) gameUi.ShowLevelEnd(IsPlayerWinner());
+    }
+
+    /// <summary>A local battle left by quitting the game is saved; the level's next load goes on from there.</summary>
+    private void OnApplicationQuit()
+    {
+        if (ServerRequest.isOfflinePlay && !_gameEnded) ServerRequest.SaveGame();
+    }
+
+    private void DeleteSave()
+    {
+        if (!_gameFromSave) return;
+        ServerRequest.DeleteSavedGame();
+        _gameFromSave = false;
     }
 
     #endregion
@@ -598,6 +628,15 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
     public bool SetUnitControlsVisible(bool visible, bool hideGameSpeedButton = false)
     {
         return gameUi != null && gameUi.SetControlsVisible(visible, hideGameSpeedButton);
+    }
+
+    /// <summary>After a card logic of the player's unit its controls come back (an equip hides them).</summary>
+    public void OnLogicEnded()
+    {
+        if (!_gameEnded && _currentUnit != null && !_currentUnit.IsControllerByAi() && gameUi != null && !gameUi.IsUnitControlsVisible())
+        {
+            SetUnitControlsVisible(true);
+        }
     }
 
     public void SetUnitsHighlightVisible(bool visible)
