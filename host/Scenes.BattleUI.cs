@@ -154,15 +154,6 @@ public static partial class Scenes
         return go;
     }
 
-    /// <summary>A labelled button calling the target's method by name (none when method is null).</summary>
-    static GameObject Button(string name, Transform parent, string text, MonoBehaviour target, string method)
-    {
-        GameObject go = Label(name, parent, text);
-        UIButton button = go.AddComponent<UIButton>();
-        if (method != null) button.onClick.Add(new EventDelegate(target, method));
-        return go;
-    }
-
     /// <summary>A button whose highlight (an "on" mark) shows a setting.</summary>
     static GameButtonUI Toggle(string name, Transform parent, string text, MonoBehaviour target, string method)
     {
