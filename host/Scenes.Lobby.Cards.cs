@@ -65,7 +65,7 @@ public static partial class Scenes
         deck.cardsTable.selectedCardsGrid = New("Levels", t).AddComponent<UICardScroll>();
 
         // the open deck's cards; a click takes one back
-        deck.DeckGameObject = New("DeckCards", t);
+        deck.DeckGameObject = Hidden("DeckCards", t);   // shown once a deck opens
         deck.deckTable = deck.DeckGameObject.AddComponent<UIGrid>();
         deck.deckScrollView = deck.DeckGameObject.AddComponent<UIScrollView>();
         deck.deckScrollView.gameObject.AddComponent<UIPanel>();

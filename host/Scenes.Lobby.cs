@@ -304,7 +304,7 @@ public static partial class Scenes
             craftScreen = Screen("CraftScreen").GetComponent<CraftScreen>(),
             extremeCraftLevel = Screen("CraftScreen").GetComponentsInChildren<UIButtonMessage>(true).Last(m => m.functionName == "OnCraftLevelClick").gameObject,
             deckButton = tabs.Find("DeckScreenTab").gameObject,
-            deckEditorScreen = Screen("DeckScreen"),
+            deckEditorScreen = Screen("DeckScreen").GetComponent<DeckCardsEditor2UI>().DeckGameObject,   // an open deck's cards
             deckGrid = Screen("DeckScreen").GetComponent<DeckCardsEditor2UI>().DeckGameObject,
             cardsGrid = Screen("DeckScreen").GetComponent<DeckCardsEditor2UI>().cardsTable.gameObject,
             playButton = main.Find("Play").gameObject,

@@ -39,46 +39,35 @@ public class TutorialTests : EngineTest
         Constants.IS_OFFLINE_BUILD = false;
         base.Dispose();
     }
+}
+
+/// <summary>A lobby tutorial as the host's lobby runs it: the deck editor's, the only one not done yet.</summary>
+public class LobbyTutorialTests : LobbyTest
+{
+    public LobbyTutorialTests() : base(TutorialIndex.DeckEditor) { }
 
     [Fact]
-    public void TheLobbysDeckEditorTutorialLeadsThroughItsClicksAndIsNotRepeated()
+    public void TheDeckEditorTutorialLeadsThroughItsClicksAndIsNotRepeated()
     {
-        ServerRequest.account = new AccountData();
-        var lobby = New("Lobby", null);
-        var screen = New("DeckEditor", lobby.transform, false);
-        var o = new TutorialSetup.LobbyObjects
-        {
-            craftButton = New("Craft", lobby.transform, false),
-            craftScreen = New("CraftScreen", lobby.transform, false).AddComponent<CraftScreen>(),
-            playButton = New("Play", lobby.transform, false),
-            deckButton = New("Deck", lobby.transform),
-            deckEditorScreen = screen,
-            deckGrid = New("DeckGrid", screen.transform),
-            cardsGrid = New("CardsGrid", screen.transform),
-        };
-        GameObject oldCard = New("OldCard", o.deckGrid.transform), newCard = New("NewCard", o.cardsGrid.transform);
-
-        TutorialManager manager = TutorialSetup.ForLobby(lobby.transform, lobby.transform, o);
-        Run(0.1f);
-        HintUI hint = manager.GetHintWindow();
+        HintUI hint = Object.FindObjectOfType<TutorialManager>().GetHintWindow();
         Assert.Equal(Localization.Get("tutorial_deck_button_0"), hint.text.text);
-        UICamera.Click(o.deckButton);
-        screen.SetActive(true); // the deck button's own work
-        Run(0.1f);
+        Assert.Equal(GameObject.Find("DeckScreenTab"), UICamera.fixedInputHandler);
+        Click("DeckScreenTab");
+        Click("PowerArmorDeck");
+        Run(1);
         Assert.Equal(Localization.Get("tutorial_deck_0"), hint.text.text);
-        UICamera.Click(oldCard);
-        Run(0.1f);
+        UICamera.Click(UICamera.fixedInputHandler);   // the deck's first card
+        Run(0.5f);
         Assert.Equal(Localization.Get("tutorial_deck_1"), hint.text.text);
-        UICamera.Click(newCard);
-        Run(0.1f);
+        UICamera.Click(UICamera.fixedInputHandler);   // the card the hint points at
+        Run(0.5f);
         Assert.False(hint.IsEnabled());
-        Assert.Null(UICamera.fixedInputHandler);
         Assert.True(Utils.IsTutorialCompleted((int)TutorialIndex.DeckEditor));
 
-        Object.Destroy(manager.gameObject);
-        manager = TutorialSetup.ForLobby(lobby.transform, lobby.transform, o);
-        Run(0.1f);
-        Assert.DoesNotContain(manager.tutorialSequences, s => s.index == TutorialIndex.DeckEditor);
-        Assert.False(manager.GetHintWindow().IsEnabled());
+        SceneManager.LoadScene(LobbyLogic.SCENE_NAME);   // the lobby again: the finished tutorial does not start
+        Run(3);
+        TutorialManager manager = Object.FindObjectOfType<TutorialManager>();   // with every sequence done it stops
+        Assert.True(manager == null || manager.tutorialSequences.TrueForAll(s => s.index != TutorialIndex.DeckEditor));
+        Assert.Null(UICamera.fixedInputHandler);
     }
 }
