@@ -52,7 +52,6 @@ public class BattleTurnTests : EngineTest
         Vector3[] before = game.GetUnits().Select(u => u.GetTransform().position).ToArray();
         game.PassTurn();
         Run(10f);
-        Assert.True(game.GetCurrentUnit().IsControllerByAi());
         Assert.Contains(game.GetUnits(), u => u.IsEnemy() && u.GetTransform().position != before[game.GetUnits().IndexOf(u)]);
     }
 

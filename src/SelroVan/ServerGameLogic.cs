@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using System.IO;
 using SelroVan.Areas;
@@ -307,7 +308,9 @@ namespace SelroVan
                 Refuse();
                 return null;
             }
+            int effort = cardsToDrop.Sum(n => unit.GetHand()[n].effort);
             unit.DropCardsFromHand(cardsToDrop);
+            unit.AddEffort(effort);
             var drawn = new List<int>();
             for (int n = 0; n < cardsToDrop.Length; n++)
             {
