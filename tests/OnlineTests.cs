@@ -96,9 +96,11 @@ public class OnlineTests : EngineTest
         ServerRequest.UpdateDiscounts(r => answered = true);
         Until(() => answered);
 
+        AccountData before = ServerRequest.account;
         Online.server.SendToAll(new AbstractEvent(EventId.Disconnect));
         Until(() => SceneManager.GetActiveScene().name == "ConnectionScene");
-        Assert.Null(ServerRequest.account);
+        // the account held before is dropped (the connection scene may already have logged in again for a new one)
+        Assert.NotSame(before, ServerRequest.account);
     }
 
     public override void Dispose()
