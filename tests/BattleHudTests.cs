@@ -73,6 +73,31 @@ public class BattleHudTests : EngineTest
         Assert.True(Shown("NoActionsLeft"));
     }
 
+    [Fact]
+    public void AnotherBoltWeaponReloadsTheEquippedOneOnceItHasShot()
+    {
+        ServerRequest.account = new SelroVan.GameData.AccountData();
+        ServerRequest.account.GetDeck(SelroVan.GameData.AccountData.ArmorType.PowerArmor).cards.Add(new SelroVan.GameData.AccountData.DeckCard { cardId = 4, count = 6 });
+        GameLogic game = LoadBattle();
+        Unit hero = game.GetCurrentUnit();
+        EquipTheWeapon(hero);
+        AimTheWeapon(game);
+        Click("Target0");
+        Click("Target0");
+        Run(3f);
+        int full = hero.GetCardFromEquipment(0).ammoCapacity;
+        Assert.True(hero.GetEquipment()[0].ammoCapacity < full);
+
+        Click("EndTurnButton");
+        for (int i = 0; i < 60 && game.GetCurrentUnit() != hero; i++) Run(1f);
+        Click(CardSlot(hero, c => c.IsWeapon()));
+        Click("ReloadButton");
+        Click("EquipSlot0");
+        Run(2f);
+        Assert.Equal(full, hero.GetEquipment()[0].ammoCapacity);
+        Assert.Equal(hero.GetServerUnit().GetEquipment()[0].ammoCapacity, hero.GetEquipment()[0].ammoCapacity);
+    }
+
     static void Tap(Cell cell)
     {
         Input.mousePosition = Camera.main.WorldToScreenPoint(cell.transform.position);
