@@ -118,6 +118,7 @@ public static partial class Program
     {
         Console.WriteLine("[" + SceneManager.GetActiveScene().name + "]");
         foreach (GameObject root in Engine.RootObjects()) Show(root.transform, 1);
+        if (UICamera.fixedInputHandler != null) Console.WriteLine("  (only " + UICamera.fixedInputHandler.name + " takes input)");
         MobileNativeRateUs dialog = MobileNativeDialog.Shown;
         if (dialog != null) Console.WriteLine("  (native dialog) " + dialog.title + " " + dialog.message + " [" + string.Join("] [", dialog.buttons) + "]");
     }

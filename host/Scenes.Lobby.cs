@@ -21,13 +21,7 @@ public static partial class Scenes
         lobby.allGuiContainer = New("AllGui", lobby.transform);
         LobbyUI ui = lobby.allGuiContainer.AddComponent<LobbyUI>();
         // the screens' window frame: its top centre slides in, and the screen hears when it ends
-        Frame frame = New("WindowFrame", lobby.transform).AddComponent<Frame>();
-        frame.topCeneter = New("TopCenter", frame.transform).AddComponent<TweenPosition>().transform;
-        frame.leftButton = Button("BackButton", frame.transform);
-        frame.cashOverlay = New("Cash", frame.transform);
-        frame.cashLabelsSets = new[] { new Frame.CashLabelsSet { cashLabels = Enumerable.Range(0, 3).Select(i => Label("Cash" + i, frame.cashOverlay.transform, "").GetComponent<UILabel>()).ToArray() } };
-        frame.gameObject.SetActive(false);
-        Placeholders.Supplied[typeof(Frame)] = frame;
+        Placeholders.Supplied[typeof(Frame)] = WindowFrame(lobby.transform);
         lobby.loadingScreen = Label("LoadingScreen", lobby.allGuiContainer.transform, "Loading...");
         lobby.loadingScreen.AddComponent<SwitchableScreen>();
         lobby.loadingScreen.SetActive(false);
@@ -142,6 +136,11 @@ public static partial class Scenes
     static MissionConfigScreenUI MissionConfig(LobbyUI ui)
     {
         var config = Screen<MissionConfigScreenUI>(ui, "MissionConfig");
+        // its frame's right button starts the mission too
+        config.windowFramePrefab = WindowFrame(config.transform.parent);
+        config.windowFramePrefab.rightButton = Button("Start", config.windowFramePrefab.transform);
+        config.windowFramePrefab.rightButton.target = config.gameObject;
+        config.windowFramePrefab.rightButton.targetFunction = "OnPlayClick";
         config.loadingScreen = Label("Loading", config.transform, "Loading...");
         config.loadingScreen.SetActive(false);
         SetSerialized(config, "missionInfoScreen", MissionInfo(config.transform));
@@ -324,6 +323,19 @@ public static partial class Scenes
             New(character + "Model", scene).AddComponent<LobbyCharacterUI>().type = character;
     }
 
+    /// <summary>A screen's window frame (a prefab each screen copies): its top centre slides in and the screen hears
+    /// when it ends; the back button, the cash.</summary>
+    static Frame WindowFrame(Transform parent)
+    {
+        Frame frame = New("WindowFrame", parent).AddComponent<Frame>();
+        frame.topCeneter = New("TopCenter", frame.transform).AddComponent<TweenPosition>().transform;
+        frame.leftButton = Button("Back", frame.transform);
+        frame.cashOverlay = New("Cash", frame.transform);
+        frame.cashLabelsSets = new[] { new Frame.CashLabelsSet { cashLabels = Enumerable.Range(0, 3).Select(i => Label("Cash" + i, frame.cashOverlay.transform, "").GetComponent<UILabel>()).ToArray() } };
+        frame.gameObject.SetActive(false);
+        return frame;
+    }
+
     /// <summary>A screen under the lobby's GUI, hidden until shown, with the lobby's window frame.</summary>
     static T Screen<T>(LobbyUI ui, string name) where T : SwitchableScreen
     {
@@ -351,7 +363,7 @@ public static partial class Scenes
     static ButtonReference Button(string name, Transform parent)
     {
         var reference = New(name, parent).AddComponent<ButtonReference>();
-        Label("Button", reference.transform, name).AddComponent<GameButtonUI>();
+        Label(name + "Button", reference.transform, name).AddComponent<GameButtonUI>();
         return reference;
     }
 }
