@@ -59,7 +59,7 @@ public static class TutorialSetup
 		chain.triggerCardsExplain = true;
 		Sequence(manager, TutorialIndex.EquipDefenceAndChain, Card(manager, ChooseCardTutorial.CardType.Equip, -1),
 			Action(manager, ChooseCardActionTutorial.ActionType.Equip), slot, Step<TriggerTutorial>(manager, "trigger", 0),
-			Card(manager, ChooseCardTutorial.CardType.Use, 0), Action(manager, ChooseCardActionTutorial.ActionType.Use), chain);
+			Card(manager, ChooseCardTutorial.CardType.Any, 0), Action(manager, ChooseCardActionTutorial.ActionType.Use), chain);
 
 		Sequence(manager, TutorialIndex.None, Step<OverwatchTutorial>(manager, "overwatch", 1));
 		manager.gameObject.SetActive(true);

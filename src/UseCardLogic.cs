@@ -207,6 +207,7 @@ public class UseCardLogic : AbstractLogic
         Cell cell = _target.GetCell() ?? _unit.GetCell();
         ServerRequest.UseCard(_cardIndex, _card.id, cell.i, cell.j, false, _qtePercent, _unit.id);
         SetLockInput(true);
+        GameLogic.Instance().SetUnitControlsVisible(false, false);
         _state = State.WaitingConfirm;
     }
 
