@@ -385,6 +385,8 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
     private void OnCardsDropped(CardsDroppedEvent e)
     {
         ServerUnit unit = _currentUnit.GetServerUnit();
+        // as on the server: the dropped cards' effort is added
+        foreach (int n in e.cardsDroppedIndexes) unit.AddEffort(unit.GetHand()[n].effort);
         unit.DropCardsFromHand(e.cardsDroppedIndexes);
         unit.AddCards(e.cardsDrawed);
         unit.AddActionPoints(-1);
