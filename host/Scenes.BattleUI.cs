@@ -331,6 +331,8 @@ public static partial class Scenes
         screen.cardContainer.AddComponent<TweenPosition>().duration = 0.2f;
         screen.boosterContainer = screen.cardContainer;
         screen.fadePanel = Hidden(New("Fade", t));
+        // the tutorial mission's hint on the skulls, shown once the challenges are counted; Continue closes it
+        screen.skullsTutorial = Hidden(Label("SkullsTutorial", t, "Skulls count your squad's experience. Press Continue."));
         AnimationEvent.Add(screen.fadePanel, 0.5f, screen, "OnFadeAnimationFinished");
         Message(Button("ContinueButton", t, "Continue", null, null), screen.gameObject, "OnContinueClick");
         return screen;

@@ -32,6 +32,29 @@ public class TutorialTests : EngineTest
             Run(0.5f);
         }
         Assert.Equal(Localization.Get("tutorial_move_0"), hint.text.text);
+
+        // on through each hint (null: tap where it holds the input) or a button between them: the move, equip,
+        // the chained attack from the slot, then on the next turn the effort step's cheap attack from the hand
+        (string key, string tap)[] steps = { ("move_0", "cell 0,1"), ("move_1", "cell 0,1"), ("move_2", "cell 0,2"),
+            ("choose_equip_0", null), ("action_equip_0", null), ("equip_slot_0", null), (null, "EndTurnButton"),
+            ("choose_any_0", null), ("action_use_0", null), ("chain_0", "Target0"), ("chain_1", "Target0"),
+            ("chain_2", "Close"), ("chain_3", "Close"), (null, "EndTurnButton"), (null, "YesButton"),
+            ("effort_icon_0", "Close"), ("choose_use_0", null), ("action_use_0", null), ("attack_0", "Target0"), ("attack_1", "Target0") };
+        foreach (var (key, tap) in steps)
+        {
+            for (int i = 0; i < 300 && (key != null ? !hint.IsEnabled() || hint.text.text != Localization.Get("tutorial_" + key) : GameObject.Find(tap) == null); i++)
+                Run(0.1f);
+            if (key != null) Assert.Equal(Localization.Get("tutorial_" + key), hint.text.text);
+            if (tap != null && tap.StartsWith("cell"))
+            {
+                Input.mousePosition = Camera.main.WorldToScreenPoint(GameObject.Find(tap).transform.position);
+                Input.ClickMouseButton(0);
+            }
+            else UICamera.Click(tap == null ? UICamera.fixedInputHandler : tap == "Close" ? hint.closeCollider.gameObject : GameObject.Find(tap));
+            Run(0.5f);
+        }
+        Run(3);
+        Assert.True(Utils.IsTutorialCompleted((int)TutorialIndex.EquipDefenceAndChain) && Utils.IsTutorialCompleted((int)TutorialIndex.Effort));
     }
 
     public override void Dispose()
