@@ -270,7 +270,7 @@ public class BattleRulesTests : EngineTest
         Add(level, 1, 0, 0, 0, ServerUnit.Direction.Up, AccountData.PlayerUnits.Hero, Brain.BehaviorType.Agressive, 7, 1, 23, 14, 22, 10, 11, 8, 7, 1, 25, 24);
         Add(level, 23, 1, 0, 4, ServerUnit.Direction.Down, AccountData.PlayerUnits.None, Brain.BehaviorType.Agressive, 3, 8, 3, 7, 3, 7);
         var quests = new QuestEventManager(null, level);
-        var win = new QuestEvent(level) { textId = "quest_tutorial_kill", isShowAsObjective = true };
+        var win = new QuestEvent(level) { textId = "quest_tutorial_kill", challengeId = 1000, isShowAsObjective = true };
         win.GetConditions().Add(new QuestCondition(QuestCondition.Type.TeamDead, 1));
         win.GetEffects().Add(new QuestEffect(QuestEffect.Type.WinMission, 0));
         quests.AddEvent(win);
