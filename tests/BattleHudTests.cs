@@ -151,7 +151,7 @@ public class BattleHudTests : EngineTest
     }
 
     /// <summary>The local server's copy of the battle (a shortcut to a battle's end).</summary>
-    static ServerGameLogic Server()
+    internal static ServerGameLogic Server()
     {
         return (ServerGameLogic)typeof(ServerRequest).GetField("_serverGameLogic", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
     }

@@ -15,7 +15,7 @@ public class TutorialTests : EngineTest
     }
 
     [Fact]
-    public void TheFirstStartsTutorialMissionLeadsToTheMoveByItsMessages()
+    public void TheFirstStartsTutorialMissionLeadsByItsHintsToVictoryAndTheLobbyWithTheTutorialPassed()
     {
         Constants.IS_OFFLINE_BUILD = true;
         Scenes.Register(true);
@@ -55,6 +55,24 @@ public class TutorialTests : EngineTest
         }
         Run(3);
         Assert.True(Utils.IsTutorialCompleted((int)TutorialIndex.EquipDefenceAndChain) && Utils.IsTutorialCompleted((int)TutorialIndex.Effort));
+
+        // unless the attacks killed him: a sure last shot from the slot (full rage, its tap challenge left alone) at the
+        // cultist left with 1 health; then victory, the skulls hint, Continue to the lobby with the tutorial passed
+        if (!GameLogic.Instance().IsPlayerWinner())
+        {
+            LevelData level = BattleHudTests.Server().GetLevel();
+            Unit hero = GameLogic.Instance().GetCurrentUnit();
+            hero.GetServerUnit().AddRage(100);
+            level.FindUnit(hero.id).AddRage(100);
+            level.units.Find(u => u.team != hero.GetServerUnit().team).health = 1;
+            foreach (string name in new[] { "EquipSlot0", "UseButton", "Target0", "Target0" }) { UICamera.Click(GameObject.Find(name)); Run(0.5f); }
+        }
+        for (int i = 0; i < 200 && Object.FindObjectOfType<LobbyLogic>() == null; i++)
+        {
+            Run(0.1f);
+            if (GameObject.Find("ContinueButton") != null) UICamera.Click(GameObject.Find("ContinueButton"));
+        }
+        Assert.True(ConnectionLogic.IsTutorialPassed() && Object.FindObjectOfType<LobbyLogic>() != null);
     }
 
     public override void Dispose()
