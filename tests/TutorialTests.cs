@@ -15,7 +15,7 @@ public class TutorialTests : EngineTest
     }
 
     [Fact]
-    public void TheFirstStartsTutorialMissionLeadsToTheMoveByItsMessages()
+    public void TheFirstStartsTutorialMissionLeadsByItsHintsToVictoryAndTheLobbyWithTheTutorialPassed()
     {
         Constants.IS_OFFLINE_BUILD = true;
         Scenes.Register(true);
@@ -32,6 +32,47 @@ public class TutorialTests : EngineTest
             Run(0.5f);
         }
         Assert.Equal(Localization.Get("tutorial_move_0"), hint.text.text);
+
+        // on through each hint (null: tap where it holds the input) or a button between them: the move, equip,
+        // the chained attack from the slot, then on the next turn the effort step's cheap attack from the hand
+        (string key, string tap)[] steps = { ("move_0", "cell 0,1"), ("move_1", "cell 0,1"), ("move_2", "cell 0,2"),
+            ("choose_equip_0", null), ("action_equip_0", null), ("equip_slot_0", null), (null, "EndTurnButton"),
+            ("choose_any_0", null), ("action_use_0", null), ("chain_0", "Target0"), ("chain_1", "Target0"),
+            ("chain_2", "Close"), ("chain_3", "Close"), (null, "EndTurnButton"), (null, "YesButton"),
+            ("effort_icon_0", "Close"), ("choose_use_0", null), ("action_use_0", null), ("attack_0", "Target0"), ("attack_1", "Target0") };
+        foreach (var (key, tap) in steps)
+        {
+            for (int i = 0; i < 300 && (key != null ? !hint.IsEnabled() || hint.text.text != Localization.Get("tutorial_" + key) : GameObject.Find(tap) == null); i++)
+                Run(0.1f);
+            if (key != null) Assert.Equal(Localization.Get("tutorial_" + key), hint.text.text);
+            if (tap != null && tap.StartsWith("cell"))
+            {
+                Input.mousePosition = Camera.main.WorldToScreenPoint(GameObject.Find(tap).transform.position);
+                Input.ClickMouseButton(0);
+            }
+            else UICamera.Click(tap == null ? UICamera.fixedInputHandler : tap == "Close" ? hint.closeCollider.gameObject : GameObject.Find(tap));
+            Run(0.5f);
+        }
+        Run(3);
+        Assert.True(Utils.IsTutorialCompleted((int)TutorialIndex.EquipDefenceAndChain) && Utils.IsTutorialCompleted((int)TutorialIndex.Effort));
+
+        // unless the attacks killed him: a sure last shot from the slot (full rage, its tap challenge left alone) at the
+        // cultist left with 1 health; then victory, the skulls hint, Continue to the lobby with the tutorial passed
+        if (!GameLogic.Instance().IsPlayerWinner())
+        {
+            LevelData level = BattleHudTests.Server().GetLevel();
+            Unit hero = GameLogic.Instance().GetCurrentUnit();
+            hero.GetServerUnit().AddRage(100);
+            level.FindUnit(hero.id).AddRage(100);
+            level.units.Find(u => u.team != hero.GetServerUnit().team).health = 1;
+            foreach (string name in new[] { "EquipSlot0", "UseButton", "Target0", "Target0" }) { UICamera.Click(GameObject.Find(name)); Run(0.5f); }
+        }
+        for (int i = 0; i < 200 && Object.FindObjectOfType<LobbyLogic>() == null; i++)
+        {
+            Run(0.1f);
+            if (GameObject.Find("ContinueButton") != null) UICamera.Click(GameObject.Find("ContinueButton"));
+        }
+        Assert.True(ConnectionLogic.IsTutorialPassed() && Object.FindObjectOfType<LobbyLogic>() != null);
     }
 
     public override void Dispose()
