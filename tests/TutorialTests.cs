@@ -6,14 +6,6 @@ using TutorialIndex = TutorialManager.TutorialSequence.TutorialIndex;
 
 public class TutorialTests : EngineTest
 {
-    static GameObject New(string name, Transform parent, bool active = true)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent, false);
-        go.SetActive(active);
-        return go;
-    }
-
     [Fact]
     public void TheFirstStartsTutorialMissionLeadsByItsHintsToVictoryAndTheLobbyWithTheTutorialPassed()
     {
