@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -92,9 +91,9 @@ public static partial class Scenes
         ui.gameSpeedController = root.AddComponent<GameSpeed>();
         root.AddComponent<AIHasteManager>().gameSpeed = ui.gameSpeedController;
         ControlPanelUI controlPanel = ui.controlPanelRoot.AddComponent<ControlPanelUI>();
-        SetField(controlPanel, "gridButton", Toggle("GridButton", panel, "Grid", controlPanel, "OnGridButtonClick"));
-        SetField(controlPanel, "hasteAIButton", Toggle("HasteAIButton", panel, "Haste AI", controlPanel, "OnHasteAIButtonClick"));
-        SetField(controlPanel, "cameraRotateAngle", 90f);
+        SetSerialized(controlPanel, "gridButton", Toggle("GridButton", panel, "Grid", controlPanel, "OnGridButtonClick"));
+        SetSerialized(controlPanel, "hasteAIButton", Toggle("HasteAIButton", panel, "Haste AI", controlPanel, "OnHasteAIButtonClick"));
+        SetSerialized(controlPanel, "cameraRotateAngle", 90f);
         Button("RotateLeftButton", panel, "Rotate left", controlPanel, "OnCameraRotateLeftClick");
         Button("RotateRightButton", panel, "Rotate right", controlPanel, "OnCameraRotateRightClick");
         ui.rageBar = Hidden(New("RageBar", t)).AddComponent<RageBarUI>();
@@ -192,12 +191,6 @@ public static partial class Scenes
         label.AddComponent<UILocalize>().key = key;
         return label.GetComponent<UILabel>();
     }
-
-    static void SetField(object target, string name, object value)
-    {
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-    }
-
     /// <summary>A card's face: name, header (type, effort), description labels, overlays.</summary>
     static CardUI CardPrefab(Transform parent)
     {
@@ -283,7 +276,7 @@ public static partial class Scenes
     {
         UnitsInfoPanel panel = New(name, parent).AddComponent<UnitsInfoPanel>();
         panel.unitsUIGrid = panel.gameObject.AddComponent<UIGrid>();
-        SetField(panel, "unitInfoPrefab", UnitPanel("Unit", prefabs));
+        SetSerialized(panel, "unitInfoPrefab", UnitPanel("Unit", prefabs));
         return panel;
     }
 
@@ -403,12 +396,12 @@ public static partial class Scenes
         GameObject tabs = New("Levels", go.transform);
         GameObject[] levels = new[] { "Easy", "Normal", "Hard" }.Select(n => Toggle(n + "Button", tabs.transform, n, screen, "On" + n + "Click").gameObject).ToArray();
         TabsControllerUI controller = tabs.AddComponent<TabsControllerUI>();
-        SetField(controller, "tabs", levels);
-        SetField(screen, "tabsController", controller);
+        SetSerialized(controller, "tabs", levels);
+        SetSerialized(screen, "tabsController", controller);
         GameObject restart = Hidden(Label("RestartDialog", go.transform, "Restart the mission at this difficulty?"));
         Button("RestartLevelButton", restart.transform, "Restart", screen, "OnRestartLevelClick");
         Button("CancelButton", restart.transform, "Cancel", screen, "OnRestartLevelCancel");
-        SetField(screen, "restartGameDialog", restart);
+        SetSerialized(screen, "restartGameDialog", restart);
         return screen;
     }
 
@@ -436,18 +429,18 @@ public static partial class Scenes
         GameObject[] tabButtons = names.Select(n => Button(n + "Tab", tabs.transform, n, menu, "On" + (n == "Restart" || n == "Abort" ? n + "Mission" : n == "Quit" ? "QuitGame" : n) + "Click")).ToArray();
         foreach (GameObject b in tabButtons) b.AddComponent<GameButtonUI>();
         var tabsController = tabs.AddComponent<TabsControllerUI>();
-        SetField(tabsController, "tabs", tabButtons);
-        SetField(menu, "tabsController", tabsController);
-        SetField(menu, "tabsGameObject", tabs);
-        SetField(menu, "missionButtonsGrid", tabs.AddComponent<UIGrid>());
+        SetSerialized(tabsController, "tabs", tabButtons);
+        SetSerialized(menu, "tabsController", tabsController);
+        SetSerialized(menu, "tabsGameObject", tabs);
+        SetSerialized(menu, "missionButtonsGrid", tabs.AddComponent<UIGrid>());
         GameObject[] screens = names.Select(n => Hidden(New(n + "Screen", t))).ToArray();
         Button("RestartConfirm", screens[0].transform, "Restart the mission", menu, "OnRestartMissionConfirmed");
         Button("AbortConfirm", screens[1].transform, "Abort the mission", menu, "OnAbortMissionConfirmed");
         Button("QuitConfirm", screens[5].transform, "Quit the game", menu, "OnQuitGameConfirmed");
         Difficulty(screens[3]);
-        SetField(menu, "switchableScreens", screens);
-        SetField(menu, "settingsScreens", new[] { New("Graphics", screens[2].transform), New("Sound", screens[2].transform) });
-        SetField(menu, "helpScreens", new[] { New("Controls", screens[4].transform), New("Cards", screens[4].transform) });
+        SetSerialized(menu, "switchableScreens", screens);
+        SetSerialized(menu, "settingsScreens", new[] { New("Graphics", screens[2].transform), New("Sound", screens[2].transform) });
+        SetSerialized(menu, "helpScreens", new[] { New("Controls", screens[4].transform), New("Cards", screens[4].transform) });
         return menu;
     }
 

@@ -294,9 +294,7 @@ public static partial class Scenes
 
     static GameObject Hidden(string name, Transform parent)
     {
-        GameObject go = New(name, parent);
-        go.SetActive(false);
-        return go;
+        return Hidden(New(name, parent));
     }
 
     /// <summary>A card's face: its name and its headers' type and effort (the name and type are text ids numbered by the card).</summary>
@@ -321,9 +319,7 @@ public static partial class Scenes
 
     static UILabel Localized(string name, Transform parent, string key)
     {
-        GameObject go = Label(name, parent, "");
-        go.AddComponent<UILocalize>().key = key;
-        return go.GetComponent<UILabel>();
+        return Localized(Label(name, parent, ""), key);
     }
 
     /// <summary>A card in a list with its count; a tile clicked by the player hands the click on (CardContainer.OnCardClick).</summary>
@@ -344,10 +340,7 @@ public static partial class Scenes
     static GameObject Message(string name, Transform parent, string text, MonoBehaviour target, string method)
     {
         GameObject go = Label(name, parent, text);
-        go.AddComponent<UIButton>();
-        var message = go.AddComponent<UIButtonMessage>();
-        message.target = target.gameObject;
-        message.functionName = method;
+        MessageTo(go, target.gameObject, method);
         return go;
     }
 

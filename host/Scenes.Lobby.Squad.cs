@@ -244,9 +244,7 @@ public static partial class Scenes
     static void MessageTo(GameObject go, GameObject target, string method)
     {
         if (go.GetComponent<UIButton>() == null) go.AddComponent<UIButton>();
-        var message = go.AddComponent<UIButtonMessage>();
-        message.target = target;
-        message.functionName = method;
+        Message(go, target, method);
     }
 
     static ObjectReference ObjectRef(string name, Transform parent, GameObject prefab)
@@ -259,11 +257,9 @@ public static partial class Scenes
     /// <summary>A label whose text the code localizes by its UILocalize's key (the UILocalize itself stays off).</summary>
     static UILabel Keyed(string name, Transform parent, string key)
     {
-        GameObject go = Label(name, parent, "");
-        UILocalize localize = go.AddComponent<UILocalize>();
-        localize.key = key;
-        localize.enabled = false;
-        return go.GetComponent<UILabel>();
+        UILabel label = Localized(Label(name, parent, ""), key);
+        label.GetComponent<UILocalize>().enabled = false;
+        return label;
     }
 
     /// <summary>The layer the characters' camera draws (the models shown on a screen take it).</summary>

@@ -149,7 +149,7 @@ public static partial class Scenes
         SetSerialized(config, "difficultyButton", Button("Difficulty", config.transform, "Difficulty", config, "OnDifficultyButtonClick"));
         var difficulty = New("DifficultyScreen", config.transform).AddComponent<DifficultyScreen>();
         foreach (string level in new[] { "Easy", "Normal", "Hard" })
-            Switch(level, difficulty.transform, difficulty, "On" + level + "Click");
+            Toggle(level, difficulty.transform, level, difficulty, "On" + level + "Click");
         Button("PlayOnDifficulty", difficulty.transform, "Play", config, "OnPlayClick");
         SetSerialized(difficulty, "tabsController", difficulty.gameObject.AddComponent<TabsControllerUI>());
         SetSerialized(difficulty.GetComponent<TabsControllerUI>(), "tabs", new[] { "Easy", "Normal", "Hard" }.Select(n => difficulty.transform.Find(n).gameObject).ToArray());
@@ -211,17 +211,17 @@ public static partial class Scenes
     {
         var settings = Screen<SettingsUI>(ui, "Settings");
         Transform t = settings.transform;
-        settings.gridButton = Switch("Grid", t, settings, "OnGridClick");
-        settings.qualityButton = Switch("Quality", t, settings, "OnQualityClick");
-        GameButtonUI haste = Switch("HasteAI", t, null, null);
+        settings.gridButton = Toggle("Grid", t, "Grid", settings, "OnGridClick");
+        settings.qualityButton = Toggle("Quality", t, "Quality", settings, "OnQualityClick");
+        GameButtonUI haste = Toggle("HasteAI", t, "HasteAI", null, null);
         haste.GetComponent<UIButton>().onClick.Add(new EventDelegate(() => SettingsUI.OnHasteAIButtonClick(haste)));
         haste.SetHighlight(SettingsUI.IsHasteAI());
-        settings.endTurnDialogButton = Switch("EndTurnConfirm", t, null, null);
+        settings.endTurnDialogButton = Toggle("EndTurnConfirm", t, "EndTurnConfirm", null, null);
         MessageTo(settings.endTurnDialogButton.gameObject, settings.gameObject, "OnShowEndTurnDialogClick");
-        settings.combatCameraZoomButton = Switch("CameraZoom", t, null, null);
+        settings.combatCameraZoomButton = Toggle("CameraZoom", t, "CameraZoom", null, null);
         MessageTo(settings.combatCameraZoomButton.gameObject, settings.gameObject, "OnCombatCameraZoomClick");
-        settings.fullscreenToggle = Switch("Fullscreen", t, null, null);
-        settings.windowedToggle = Switch("Windowed", t, null, null);
+        settings.fullscreenToggle = Toggle("Fullscreen", t, "Fullscreen", null, null);
+        settings.windowedToggle = Toggle("Windowed", t, "Windowed", null, null);
         MessageTo(settings.fullscreenToggle.gameObject, settings.gameObject, "OnFullscreenClick");
         MessageTo(settings.windowedToggle.gameObject, settings.gameObject, "OnFullscreenClick");
         settings.volumeSliders = new[] { "Master", "Music", "Sound", "Amb" }.Select(name =>
@@ -259,15 +259,6 @@ public static partial class Scenes
         settings.resetAccountDialog.SetActive(false);
         New("Keyboard", ui.transform).AddComponent<KeyboardManager>();
         return settings;
-    }
-
-    /// <summary>A switch: a button whose highlight (a label "on") is lit while its setting is on.</summary>
-    static GameButtonUI Switch(string name, Transform parent, MonoBehaviour target, string method)
-    {
-        var button = Button(name, parent, name, target, method).AddComponent<GameButtonUI>();
-        button.highlight = Label("On", button.transform, "on");
-        button.highlight.SetActive(false);
-        return button;
     }
 
     /// <summary>Help: a page per tab (its header and text), the first shown on opening.</summary>
