@@ -98,9 +98,8 @@ public class OnlineTests : EngineTest
 
         AccountData before = ServerRequest.account;
         Online.server.SendToAll(new AbstractEvent(EventId.Disconnect));
-        Until(() => SceneManager.GetActiveScene().name == "ConnectionScene");
-        // the account held before is dropped (the connection scene may already have logged in again for a new one)
-        Assert.NotSame(before, ServerRequest.account);
+        // the connection scene drops the account held before when it starts (it may already have logged in again for a new one)
+        Until(() => SceneManager.GetActiveScene().name == "ConnectionScene" && ServerRequest.account != before);
     }
 
     public override void Dispose()
