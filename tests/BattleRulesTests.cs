@@ -75,9 +75,9 @@ public class BattleRulesTests : EngineTest
         Assert.IsNotType<UseCardResponse>(Use(hero, 6, 2, 0, 4));          // no action points left
         Assert.Equal(cultist.maxHealth, cultist.health);
 
-        Run(new EndTurnRequest());
-        Assert.Equal(cultist.id, human.Last<UnitTurnEvent>().unitId);
-        Assert.Same(cultist, logic.GetCurrentUnit());
+        Run(new EndTurnRequest());                       // the cultist starts with effort 4: the hero's 3 goes first
+        Assert.Equal(hero.id, human.Last<UnitTurnEvent>().unitId);
+        Assert.Equal(1, cultist.GetEffort());
     }
 
     [Fact]
@@ -155,6 +155,7 @@ public class BattleRulesTests : EngineTest
         Battle("Tutorial", 100);
         var hero = Unit(0, 0);
         var cultist = Unit(0, 4);
+        cultist.ShiftEffort(-4);                         // its turn comes next
         hero.GetHand()[1] = CardsDB.Get(4);               // a bolter: 4 damage, 30% more on overwatch
         Use(hero, 1, 3, slot: 0);
         Run(new EndTurnRequest());                       // one point left: the hero watches
@@ -174,6 +175,7 @@ public class BattleRulesTests : EngineTest
     {
         Battle("Tutorial", 100);
         var cultist = Unit(0, 4);
+        cultist.ShiftEffort(-4);
         Run(new EndTurnRequest());
         var brain = new Brain(level);
         brain.SetUnit(cultist);
@@ -265,10 +267,14 @@ public class BattleRulesTests : EngineTest
     public void ShippedLevelFilesAreWrittenByTheGamesSaveCode()
     {
         GameDataManager.CheckDataIsLoaded();
-        // Tutorial: 5x6, a crate at (2,2); the hero at (0,0) facing up, a cultist at (0,4) facing down.
+        // Tutorial: 5x6, a crate at (2,2); the hero at (0,0) facing up, a cultist at (0,4) facing down, a
+        // chainsword equipped and effort 4, so the hero's second turn comes first and the cultist's run then meets
+        // the hero's overwatch.
         var level = Board(5, 6, 2, 2);
         Add(level, 1, 0, 0, 0, ServerUnit.Direction.Up, AccountData.PlayerUnits.Hero, Brain.BehaviorType.Agressive, 7, 1, 23, 14, 22, 10, 11, 8, 7, 1, 25, 24);
-        Add(level, 23, 1, 0, 4, ServerUnit.Direction.Down, AccountData.PlayerUnits.None, Brain.BehaviorType.Agressive, 3, 8, 3, 7, 3, 7);
+        var cultist = Add(level, 23, 1, 0, 4, ServerUnit.Direction.Down, AccountData.PlayerUnits.None, Brain.BehaviorType.Agressive, 8, 3, 7, 3, 7);
+        cultist.ShiftEffort(4);
+        cultist.GetEquipment()[0].card = CardsDB.Get(3);
         var quests = new QuestEventManager(null, level);
         var win = new QuestEvent(level) { textId = "quest_tutorial_kill", challengeId = 1000, isShowAsObjective = true };
         win.GetConditions().Add(new QuestCondition(QuestCondition.Type.TeamDead, 1));

@@ -26,11 +26,12 @@ public class TutorialTests : EngineTest
         Assert.Equal(Localization.Get("tutorial_move_0"), hint.text.text);
 
         // on through each hint (null: tap where it holds the input) or a button between them: the move, equip,
-        // the chained attack from the slot, then on the next turn the effort step's cheap attack from the hand
+        // the chained attack from the slot, the turn ended with an action left, the overwatch shot at the cultist's run,
+        // then on the next turn the effort step's cheap attack from the hand
         (string key, string tap)[] steps = { ("move_0", "cell 0,1"), ("move_1", "cell 0,1"), ("move_2", "cell 0,2"),
             ("choose_equip_0", null), ("action_equip_0", null), ("equip_slot_0", null), (null, "EndTurnButton"),
             ("choose_any_0", null), ("action_use_0", null), ("chain_0", "Target0"), ("chain_1", "Target0"),
-            ("chain_2", "Close"), ("chain_3", "Close"), (null, "EndTurnButton"), (null, "YesButton"),
+            ("chain_2", "Close"), ("chain_3", "Close"), (null, "EndTurnButton"), (null, "YesButton"), ("overwatch_0", "Close"),
             ("effort_icon_0", "Close"), ("choose_use_0", null), ("action_use_0", null), ("attack_0", "Target0"), ("attack_1", "Target0") };
         foreach (var (key, tap) in steps)
         {
