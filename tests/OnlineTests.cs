@@ -102,6 +102,18 @@ public class OnlineTests : EngineTest
         Until(() => SceneManager.GetActiveScene().name == "ConnectionScene" && ServerRequest.account != before);
     }
 
+    [Fact]
+    public void AnAchievementWithSteamAbsentIsNotReportedAndThePlayGoesOn()
+    {
+        Login();
+        var states = new System.Collections.Generic.List<AchievementState> { new AchievementState { strId = "first_blood", newProgress = 1, maxProgress = 1 } };
+        Online.server.SendToAll(new AchievementEvent(states));
+        bool answered = false;
+        ServerRequest.UpdateDiscounts(r => answered = true);
+        Until(() => answered);
+        Assert.True(SingletonOneScene<LobbyLogic>.IsExists() && ServerRequest.IsAuthorized());
+    }
+
     public override void Dispose()
     {
         ServerRequest.Disconnect();
