@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -44,6 +45,17 @@ public static class Online
             Placeholders.Mark(rewards.gameObject);
             ConnectionLogic.ShowDailyReward(rewards);
         });
+    }
+
+    /// <summary>What the game server does on its own: "message TEXT" sends a system message, "drop" drops the
+    /// connections, "kick" sends the players back to the connection scene.</summary>
+    public static void Command(string command)
+    {
+        string[] words = command.Split(' ', 2);
+        if (words[0] == "message") server.SendToAll(new SelroVan.Events.MessageFromServerEvent { messageType = SelroVan.Events.MessageFromServerEvent.MessageType.SystemMessage, systemMessage = words.Length > 1 ? words[1] : "" });
+        else if (words[0] == "drop") server.DropConnections();
+        else if (words[0] == "kick") server.SendToAll(new SelroVan.Events.AbstractEvent(SelroVan.Events.EventId.Disconnect));
+        else throw new ArgumentException("server message TEXT|drop|kick");
     }
 
     static GameObject Child(string name, GameObject parent)

@@ -62,7 +62,8 @@ public static partial class Program
                     case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); break;
                     case "tap": Tap(rest.Split(' ')); break;
                     case "type": Type(rest); break;
-                    default: Console.WriteLine("commands: click NAME-OR-PATH, tap X Y, key KEYCODE, type NAME TEXT, wait SECONDS, show, quit"); break;
+                    case "server" when !offline: Online.Command(rest); break;
+                    default: Console.WriteLine("commands: click NAME-OR-PATH, tap X Y, key KEYCODE, type NAME TEXT, wait SECONDS, show, quit; online: server message TEXT|drop|kick"); break;
                 }
             }
             catch (Exception e) when (e is FormatException || e is ArgumentException)

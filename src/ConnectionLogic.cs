@@ -9,7 +9,7 @@ using UnityEngine;
 /// Controller of the connection scene: logs in on the login server at <see cref="serverConnectionAdress"/>, moves to
 /// the game server the login answer names, authorizes there and opens the tutorial, the daily reward or the lobby.
 /// It then stays across scenes: it drives <see cref="ServerRequest.Update"/> and, while it is the client's listener
-/// (until a battle's GameLogic takes over), reconnects once after a dropped connection.
+/// (a battle's GameLogic takes over until it ends), reconnects once after a dropped connection.
 /// </summary>
 public class ConnectionLogic : MonoBehaviour, IPhotonListener
 {

@@ -76,6 +76,12 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
         ServerRequest.SendGameReady();
     }
 
+    private void OnDestroy()
+    {
+        // Out of the battle the connection's controller listens again (there is none in the offline build).
+        ServerRequest.SetPhotonListener(FindObjectOfType<ConnectionLogic>());
+    }
+
     /// <summary>
     /// The client's copy of the battle, built from the same files as the local server's: the
     /// saved battle when there is one, else the level export and its quests.

@@ -347,10 +347,11 @@ public class PhotonClient : IPhotonPeerListener
 
 
         // The reply to a reconnect authorization is handled immediately instead of being queued,
-        // and it never reaches the listener.
+        // and it never reaches the listener: the state is set directly.
         if (_isReconnecting && response.OperationCode == (byte)OperationCodes.Authorize)
         {
             _isReconnecting = false;
+            _state = PhotonClientState.Authorized;
 
             // Return code 2 discards the held request instead of replaying it.
             if (response.ReturnCode == 2)

@@ -91,15 +91,29 @@ public class OnlineTests : EngineTest
     public void DroppedConnectionReplaysTheHeldRequestAndAKickReturnsToTheConnectionScene()
     {
         Login();
+        // after a battle, whose GameLogic listens while it lasts, the connection scene's controller reconnects
+        ServerRequest.StartGame(1, 0, new AccountData.PlayerUnits[0], ServerRequest.account.selectedArmor, false, null);
+        Until(() => SingletonOneScene<GameLogic>.IsExists());
+        SceneManager.LoadScene(LobbyLogic.SCENE_NAME);
+        Run(1);
         Online.server.DropConnections();
         bool answered = false;
         ServerRequest.UpdateDiscounts(r => answered = true);
         Until(() => answered);
+        Assert.True(ServerRequest.CanSendRequest());   // authorized again: a mission or a PvP search can start
 
-        AccountData before = ServerRequest.account;
         Online.server.SendToAll(new AbstractEvent(EventId.Disconnect));
-        // the connection scene drops the account held before when it starts (it may already have logged in again for a new one)
-        Until(() => SceneManager.GetActiveScene().name == "ConnectionScene" && ServerRequest.account != before);
+        Until(() => SceneManager.GetActiveScene().name == "ConnectionScene");
+        Until(() => SceneManager.GetActiveScene().name == LobbyLogic.SCENE_NAME && ServerRequest.IsAuthorized());
+    }
+
+    [Fact]
+    public void AServerMessageShowsInTheLobbysMessageBox()
+    {
+        Login();
+        Online.server.SendToAll(new MessageFromServerEvent { messageType = MessageFromServerEvent.MessageType.SystemMessage, systemMessage = "Restart at noon" });
+        Until(() => MessageBox.IsShowing());
+        Assert.Equal("Restart at noon", GameObject.Find("MessageText").GetComponent<UILabel>().text);
     }
 
     [Fact]

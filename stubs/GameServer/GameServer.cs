@@ -33,6 +33,7 @@ public class GameServer : IPhotonServer
 
     readonly HashSet<PhotonPeer> _peers = new HashSet<PhotonPeer>();
     readonly Dictionary<int, Dictionary<int, long>> _ratings = new Dictionary<int, Dictionary<int, long>>();
+    AccountData _account;
     DateTime _dailyRewardDate;
     ServerGameLogic _game;
     PhotonPeer _searchingPeer;
@@ -121,11 +122,13 @@ public class GameServer : IPhotonServer
         switch (operation.operationCode)
         {
             case OperationCodes.Authorize:
-                if (ServerRequest.account == null)
+                if (ServerRequest.account == null && _account == null)
                 {
                     // the account this stand-in keeps for the player: the game's shipped starting account (cards and decks)
                     using (System.IO.Stream stream = Utils.LoadBinary("/Export/fake_account_data")) ServerRequest.account = new AccountData(stream);
                 }
+                // a client that dropped its account (a kick) gets the kept one back
+                ServerRequest.account = _account = ServerRequest.account ?? _account;
                 return new AuthorizationResponse { isDailyRewardAvailable = _dailyRewardDate != DateTime.Today && DailyRewardsDB.Iterator().Any(IsAvailable) };
             case OperationCodes.GetDailyReward:
                 _dailyRewardDate = DateTime.Today;
