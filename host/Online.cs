@@ -48,16 +48,17 @@ public static class Online
     }
 
     /// <summary>What the game server does on its own: "message TEXT" sends a system message, "drop" drops the
-    /// connections, "kick" sends the players back to the connection scene; "stop" leaves no server at the address until "start".</summary>
+    /// connections, "kick" sends the players back to the connection scene; "newday" starts a new day in game for the player; "stop" leaves no server at the address until "start".</summary>
     public static void Command(string command)
     {
         string[] words = command.Split(' ', 2);
         if (words[0] == "message") server.SendToAll(new SelroVan.Events.MessageFromServerEvent { messageType = SelroVan.Events.MessageFromServerEvent.MessageType.SystemMessage, systemMessage = words.Length > 1 ? words[1] : "" });
         else if (words[0] == "drop") server.DropConnections();
         else if (words[0] == "kick") server.SendToAll(new SelroVan.Events.AbstractEvent(SelroVan.Events.EventId.Disconnect));
+        else if (words[0] == "newday") server.NewDay();
         else if (words[0] == "stop") server.Stop();
         else if (words[0] == "start") ExitGames.Client.Photon.PhotonPeer.RegisterServer(server.address, server);
-        else throw new ArgumentException("server message TEXT|drop|kick|stop|start");
+        else throw new ArgumentException("server message TEXT|drop|kick|newday|stop|start");
     }
 
     static GameObject Child(string name, GameObject parent)

@@ -63,7 +63,7 @@ public static partial class Program
                     case "tap": Tap(rest.Split(' ')); break;
                     case "type": Type(rest); break;
                     case "server" when !offline: Online.Command(rest); break;
-                    default: Console.WriteLine("commands: click NAME-OR-PATH, tap X Y, key KEYCODE, type NAME TEXT, wait SECONDS, show, quit; online: server message TEXT|drop|kick|stop|start"); break;
+                    default: Console.WriteLine("commands: click NAME-OR-PATH, tap X Y, key KEYCODE, type NAME TEXT, wait SECONDS, show, quit; online: server message TEXT|drop|kick|newday|stop|start"); break;
                 }
             }
             catch (Exception e) when (e is FormatException || e is ArgumentException)

@@ -138,12 +138,13 @@ public class DailyRewardContainerUI : UnityEngine.MonoBehaviour {
 
     public void OnAnimationFinished()
     {
-        // The handler is cleared after the call, so a handler that calls RunAnimation again has
-        // its new callback wiped here.
+        // The handler is cleared before the call, so a handler that calls RunAnimation again on
+        // this tile (the only one available) keeps its new callback.
         if (_onAnimationFinished != null)
         {
-            _onAnimationFinished(this);
+            Action<DailyRewardContainerUI> handler = _onAnimationFinished;
             _onAnimationFinished = null;
+            handler(this);
         }
     }
 }

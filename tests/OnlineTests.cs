@@ -70,7 +70,7 @@ public class OnlineTests : EngineTest
         Until(() => ServerRequest.account.cash[0] == credits + DailyRewardsDB.Get(1).credits);
 
         Assert.Equal("DailyRewardScene", SceneManager.GetActiveScene().name);
-        Assert.NotNull(GameObject.Find("reward_container_1"));
+        Until(() => GameObject.Find("OkButton") != null);   // the wheel settles on day 1's only reward
     }
 
     [Fact]

@@ -56,6 +56,13 @@ public class GameServer : IPhotonServer
         PhotonPeer.RegisterServer(address, null);
     }
 
+    /// <summary>A new day in the game for the player's account: one more day in game, the daily reward drawn again.</summary>
+    public void NewDay()
+    {
+        _account.daysInGame++;
+        _dailyRewardDate = DateTime.MinValue;
+    }
+
     /// <summary>Drops every connection, as a lost link does (the clients see a connection error).</summary>
     public void DropConnections()
     {
