@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using SelroVan;
-using SelroVan.Areas;
 using SelroVan.Events;
 using SelroVan.GameData;
 using SelroVan.Operations;
@@ -179,20 +178,12 @@ public class UseCardLogic : AbstractLogic
     {
     }
 
-    /// <summary>
-    /// A target the card may hit: of the card's side, inside its area laid from the user's cell and
-    /// facing, and (except round areas) in the line of fire.
-    /// </summary>
+    /// <summary>A target the card may hit: of the card's side and inside its area, as the server checks it.</summary>
     private bool IsInReach(Unit target)
     {
         ServerUnit user = _unit.GetServerUnit();
-        CellData from = user.GetCell();
         CellData to = target.GetServerUnit().GetCell();
-        if (from == null || to == null || !_card.IsValidTarget(user, target.GetServerUnit())) return false;
-        Area area = AreaFactory.Create(_card.areaType);
-        area.Init(from.i, from.j, user.direction, _card.MinRange(), _card.MaxRange());
-        return area.IsInside(to.i, to.j) && (_card.areaType == CardData.AreaType.Round
-            || BulletTracer.Trace(from.i, from.j, to.i, to.j, user.GetLevelData().map.IsShootable));
+        return user.GetCell() != null && to != null && _card.IsValidTarget(user, target.GetServerUnit()) && _card.IsInArea(user, to);
     }
 
     /// <summary>With a full rage the tap challenge decides the bonus first.</summary>

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.IO;
-using SelroVan.Areas;
 using SelroVan.Buffs;
 using SelroVan.Events;
 using SelroVan.GameData;
@@ -435,11 +434,7 @@ namespace SelroVan
             var cell = unit.GetCell();
             if (card.IsUseOnSelf())
                 return target == cell;
-            Area area = AreaFactory.Create(card.areaType);
-            area.Init(cell.i, cell.j, unit.direction, card.MinRange(), card.MaxRange());
-            if (!area.IsInside(target.i, target.j))
-                return false;
-            if (card.areaType != CardData.AreaType.Round && !BulletTracer.Trace(cell.i, cell.j, target.i, target.j, _level.map.IsShootable))
+            if (!card.IsInArea(unit, target))
                 return false;
             return card.selectionType == CardData.SelectionType.Any || card.IsValidTarget(unit, _level.FindUnit(target));
         }

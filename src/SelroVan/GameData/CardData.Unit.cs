@@ -1,3 +1,5 @@
+using SelroVan.Areas;
+
 namespace SelroVan.GameData
 {
     /// <summary>
@@ -22,6 +24,19 @@ namespace SelroVan.GameData
                 case SelectionType.Ally: return target.team == user.team;
                 default: return true;
             }
+        }
+
+        /// <summary>
+        /// The target cell is inside the card's area laid from the user's cell and facing and, except for
+        /// round areas, in the line of fire.
+        /// </summary>
+        public bool IsInArea(ServerUnit user, CellData target)
+        {
+            CellData cell = user.GetCell();
+            Area area = AreaFactory.Create(areaType);
+            area.Init(cell.i, cell.j, user.direction, MinRange(), MaxRange());
+            return area.IsInside(target.i, target.j) && (areaType == AreaType.Round
+                || BulletTracer.Trace(cell.i, cell.j, target.i, target.j, user.GetLevelData().map.IsShootable));
         }
 
         /// <summary>Damage helps only against the other team, healing only a hurt unit.</summary>
