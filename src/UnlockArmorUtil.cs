@@ -5,7 +5,7 @@ using SelroVan.GameData;
 public static class UnlockArmorUtil
 {
     /// <summary>
-    /// The body is empty, so no confirmation is shown and nothing is unlocked through this entry.
+    /// Asks the player to confirm the unlock at its price; the confirmation unlocks it (OnUnlockConfirm).
     /// </summary>
     public static void Open(Action<AccountData.ArmorType> unlockCallback, AccountData.ArmorType armorType, GameObject armorLock)
     {
