@@ -129,13 +129,9 @@ public class GameServer : IPhotonServer
         switch (operation.operationCode)
         {
             case OperationCodes.Authorize:
-                if (ServerRequest.account == null && _account == null)
-                {
-                    // the account this stand-in keeps for the player: the game's shipped starting account (cards and decks)
-                    using (System.IO.Stream stream = Utils.LoadBinary("/Export/fake_account_data")) ServerRequest.account = new AccountData(stream);
-                }
-                // a client that dropped its account (a kick) gets the kept one back
-                ServerRequest.account = _account = ServerRequest.account ?? _account;
+                // the account this stand-in keeps for the player (a client that dropped it, as a kick does, gets it back);
+                // the first one is the game's shipped starting account (cards and decks)
+                ServerRequest.account = _account = ServerRequest.account ?? _account ?? StartingAccount();
                 return new AuthorizationResponse { isDailyRewardAvailable = _dailyRewardDate != DateTime.Today && DailyRewardsDB.Iterator().Any(IsAvailable) };
             case OperationCodes.GetDailyReward:
                 _dailyRewardDate = DateTime.Today;
@@ -179,6 +175,11 @@ public class GameServer : IPhotonServer
             _game.Start();
         }
         return response;
+    }
+
+    static AccountData StartingAccount()
+    {
+        using (Stream stream = Utils.LoadBinary("/Export/fake_account_data")) return new AccountData(stream);
     }
 
     bool IsAvailable(DailyRewardData reward)
