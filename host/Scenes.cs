@@ -93,8 +93,7 @@ public static partial class Scenes
             var reference = New("Message" + name, box.transform).AddComponent<ButtonReference>();
             GameObject button = Label("Message" + name + "Button", reference.transform, "");
             button.AddComponent<GameButtonUI>().label = button.GetComponent<UILabel>();
-            button.AddComponent<UIButtonMessage>().target = box.gameObject;
-            button.GetComponent<UIButtonMessage>().functionName = "OnButtonClick";
+            Message(button, box.gameObject, "OnButtonClick");
             return reference;
         }
         box.leftButton = Part("Left");
