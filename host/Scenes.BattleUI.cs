@@ -206,7 +206,7 @@ public static partial class Scenes
             Label("LabelEffort", h.transform, "");
             if (header == "Header") card.normalHeader = h; else card.bigHeader = h;
         }
-        card.descriptionLabel = Localized(Label("Description", t, ""), "card_description_0");
+        card.descriptionLabel = Keyed("Description", t, "card_description_0");
         card.descriptionTypeDamage = new[] { Label("Damage", t, "").GetComponent<UILabel>() };
         card.descriptionTypeDamageAndText = new[] { Label("DamageLine", t, "").GetComponent<UILabel>(), Label("Text", t, "").GetComponent<UILabel>() };
         card.descriptionHints = new CardHintUI[0];

@@ -208,7 +208,7 @@ public static partial class Scenes
             var item = button.AddComponent<ShopScreenItem>();
             // the pack's name, a text id by kind and by whether it holds one
             string kind = pack.ToString(), one = kind.EndsWith("1") ? "one" : "count";
-            item.nameLabel = Localized("Name", button.transform, kind.StartsWith("Booster") ? "booster_pack_" + one
+            item.nameLabel = Keyed("Name", button.transform, kind.StartsWith("Booster") ? "booster_pack_" + one
                 : (kind.StartsWith("Craft") ? "craft_rune" : "revive_rune") + (one == "one" ? "_one_pack_name" : "s_pack_name"));
             item.priceLabel = Label("Price", button.transform, "").GetComponent<UILabel>();
             return button;
@@ -228,7 +228,7 @@ public static partial class Scenes
         shop.rewardsScreen.cardContainerPrefab = New("RewardCard", prefabs);
         shop.rewardsScreen.gridContainer = New("RewardCards", shop.rewardsScreen.transform).AddComponent<UIGridCentered>();
         shop.rewardsScreen.scrollView = shop.rewardsScreen.gridContainer.gameObject.AddComponent<UIScrollView>();
-        shop.rewardsScreen.cashRewardLabel = Localized("Reward", shop.rewardsScreen.transform, "label_shop_ad_video_reward");
+        shop.rewardsScreen.cashRewardLabel = Keyed("Reward", shop.rewardsScreen.transform, "label_shop_ad_video_reward");
         shop.rewardsScreen.gameObject.SetActive(false);
         Parts(shop);
     }
@@ -253,12 +253,23 @@ public static partial class Scenes
         Parts(offer);
     }
 
-    /// <summary>The cards help: pages turned by its buttons.</summary>
+    /// <summary>The cards help: pages turned by its buttons, each showing a card of one type (move, use, equip).</summary>
     static void HelpCardsScreen(LobbyUI ui, CardUI card)
     {
         var help = CardsScreen<HelpCardsScreen>(ui, "HelpCardsScreen");
         help.tabsType = SwitchableScreen.TabsPanelType.Help;
-        help.pages = new[] { "help_cards_page_1", "help_cards_page_2", "help_cards_page_3" }.Select(page => Label(page, help.transform, page)).ToArray();
+        int[] cardIds = { 7, 10, 1 };
+        help.pages = cardIds.Select((id, i) => New("help_cards_page_" + (i + 1), help.transform)).ToArray();
+        var cards = Field(help, "cards");
+        Array helpCards = Array.CreateInstance(cards.FieldType.GetElementType(), cardIds.Length);
+        for (int i = 0; i < cardIds.Length; i++)
+        {
+            object helpCard = Activator.CreateInstance(cards.FieldType.GetElementType(), true);
+            SetSerialized(helpCard, "cardUI", Card("HelpCard", help.pages[i].transform));
+            SetSerialized(helpCard, "cardId", cardIds[i]);
+            helpCards.SetValue(helpCard, i);
+        }
+        cards.SetValue(help, helpCards);
         help.currentPageLabel = Label("Page", help.transform, "").GetComponent<UILabel>();
         help.prevPageBtn = GameButton(Button("PrevPage", help.transform, "<", help, "PrevPage"));
         help.nextPageBtn = GameButton(Button("NextPage", help.transform, ">", help, "NextPage"));
@@ -297,12 +308,13 @@ public static partial class Scenes
         return Hidden(New(name, parent));
     }
 
-    /// <summary>A card's face: its name and its headers' type and effort (the name and type are text ids numbered by the card).</summary>
+    /// <summary>A card's face: its name, its headers' type and effort, and its description (the name, type and description
+    /// are text ids numbered by the card).</summary>
     static CardUI Card(string name, Transform parent)
     {
         var card = New(name, parent).AddComponent<CardUI>();
         card.nameLabel = Localized("CardName", card.transform, "card_name_0");
-        card.secondNameLabel = Localized("CardSecondName", card.transform, "card_second_name_0");
+        card.secondNameLabel = Keyed("CardSecondName", card.transform, "card_second_name_0");
         card.backsideText = Localized("BacksideText", Hidden("Backside", card.transform).transform, "card_backside_0");
         card.image = New("Image", card.transform).AddComponent<UITexture>();
         card.levelBackground = Hidden("Level", card.transform).AddComponent<UISprite>();
@@ -313,6 +325,12 @@ public static partial class Scenes
             Localized("LabelType", header.transform, "card_type_0");
             Label("LabelEffort", header.transform, "");
         }
+        // the normal header's labels, as the face's references are set before it wakes (a card is shown while hidden)
+        card.typeLabel = card.normalHeader.transform.FindChild("LabelType").GetComponent<UILabel>();
+        card.effort = card.normalHeader.transform.FindChild("LabelEffort").GetComponent<UILabel>();
+        card.descriptionLabel = Keyed("Description", card.transform, "card_description_0");
+        card.descriptionTypeDamage = new[] { Label("Damage", card.transform, "").GetComponent<UILabel>() };
+        card.descriptionTypeDamageAndText = new[] { Label("DamageLine", card.transform, "").GetComponent<UILabel>(), Label("DamageText", card.transform, "").GetComponent<UILabel>() };
         Parts(card);
         return card;
     }

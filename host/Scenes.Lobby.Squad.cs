@@ -135,7 +135,7 @@ public static partial class Scenes
             Label("LabelEffort", h.transform, "");
             if (header == "Header") card.normalHeader = h; else card.bigHeader = h;
         }
-        card.descriptionLabel = Keyed("Description", t, "card_text_0");
+        card.descriptionLabel = Keyed("Description", t, "card_description_0");
         card.backsideInfo = Label("BackInfo", t, "").GetComponent<UILabel>();
         card.backsideText = Keyed("BackText", t, "card_back_0");
         card.descriptionTypeDamage = new[] { Label("Damage", t, "").GetComponent<UILabel>() };
