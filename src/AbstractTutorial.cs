@@ -81,6 +81,11 @@ public abstract partial class AbstractTutorial : MonoBehaviour
 		_isComplete = true;
 		HideCurrentMessage();
 		_owner.GetHighlight().gameObject.SetActive(false);
+		// A step ending on a tap-to-continue message gives the input back.
+		if (UICamera.fixedInputHandler == _owner.GetHintWindow().closeCollider.gameObject)
+		{
+			UICamera.fixedInputHandler = null;
+		}
 		if (isPrepared)
 		{
 			OnEnd();
@@ -124,8 +129,9 @@ public abstract partial class AbstractTutorial : MonoBehaviour
 		}
 		hint.AddOffset(message.offset);
 		hint.SetArrowVisible(message.arrow, true);
-		// A newly shown message closes only by its step until EnableMessageCollider is called.
-		hint.closeCollider.gameObject.SetActive(false);
+		// A newly shown message closes only by its step until EnableMessageCollider is called, or
+		// while the input is held on the close collider.
+		hint.closeCollider.gameObject.SetActive(UICamera.fixedInputHandler == hint.closeCollider.gameObject);
 		hint.StartAnimateAlpha();
 		_shownMessage = index;
 	}
@@ -153,12 +159,13 @@ public abstract partial class AbstractTutorial : MonoBehaviour
 		return _shownMessage == index && _owner.GetHintWindow().IsEnabled();
 	}
 
-	/// <summary>Lets a tap on the hint close the shown message.</summary>
+	/// <summary>Lets a tap on the hint close the shown message; until it is closed, no other object takes input.</summary>
 	protected void EnableMessageCollider(int index)
 	{
 		if (IsMessageVisible(index))
 		{
 			_owner.GetHintWindow().closeCollider.gameObject.SetActive(true);
+			UICamera.fixedInputHandler = _owner.GetHintWindow().closeCollider.gameObject;
 		}
 	}
 

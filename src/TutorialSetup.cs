@@ -4,7 +4,8 @@ using TutorialIndex = TutorialManager.TutorialSequence.TutorialIndex;
 /// <summary>
 /// Scene content for the scene set-ups (placeholder content, as a scene would hold it): the
 /// TutorialManager of the tutorial mission and of the lobby, with the steps of each sequence in the
-/// order they are polled. A message's text key is "tutorial_STEP_N", N being the index the step shows.
+/// order they are polled. A message's text key is "tutorial_STEP_N", N being the index the step shows; its header is
+/// "tutorial_header".
 /// </summary>
 public static class TutorialSetup
 {
@@ -162,7 +163,7 @@ public static class TutorialSetup
 		T step = New(typeof(T).Name, manager.transform).AddComponent<T>();
 		for (int i = 0; i < messages; ++i)
 		{
-			step.messages.Add(new AbstractTutorial.Message { textKey = "tutorial_" + name + "_" + i, arrow = HintUI.Arrow.LeftDown });
+			step.messages.Add(new AbstractTutorial.Message { headerKey = "tutorial_header", textKey = "tutorial_" + name + "_" + i, arrow = HintUI.Arrow.LeftDown });
 		}
 		return step;
 	}

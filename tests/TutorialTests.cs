@@ -19,7 +19,8 @@ public class TutorialTests : EngineTest
         foreach (string key in new[] { "welcome_0", "welcome_1", "choose_move_0", "action_move_0" })
         {
             Assert.Equal(Localization.Get("tutorial_" + key), hint.text.text);
-            // a welcome message closes by a tap on it; a step holding the input is done by a tap there
+            // a welcome message holds the input until a tap on it closes it; a step holding the input is done by a tap there
+            if (key.StartsWith("welcome")) Assert.Equal(hint.closeCollider.gameObject, UICamera.fixedInputHandler);
             UICamera.Click(key.StartsWith("welcome") ? hint.closeCollider.gameObject : UICamera.fixedInputHandler);
             Run(0.5f);
         }
@@ -103,5 +104,28 @@ public class LobbyTutorialTests : LobbyTest
         TutorialManager manager = Object.FindObjectOfType<TutorialManager>();   // with every sequence done it stops
         Assert.True(manager == null || manager.tutorialSequences.TrueForAll(s => s.index != TutorialIndex.DeckEditor));
         Assert.Null(UICamera.fixedInputHandler);
+    }
+}
+
+/// <summary>The craft tutorial's second part as the host's lobby runs it: the extreme level, its messages, the craft.</summary>
+public class CraftTutorialTests : LobbyTest
+{
+    public CraftTutorialTests() : base(TutorialIndex.ForgePart2) { }
+
+    [Fact]
+    public void TheExtremeCraftTutorialsMessagesCloseByTheirCloseAndItsCraftIsDone()
+    {
+        HintUI hint = Object.FindObjectOfType<TutorialManager>().GetHintWindow();
+        Click("CraftScreenTab", "3");
+        foreach (string key in new[] { "craft2_2", "craft2_3" })   // the chances, then the rune
+        {
+            Assert.Equal(Localization.Get("tutorial_" + key), hint.text.text);
+            Click("Close");
+        }
+        Assert.Equal(Localization.Get("tutorial_craft2_4"), hint.text.text);
+        Click("CraftButton");
+        Run(3);
+        Click("Close");
+        Assert.True(Utils.IsTutorialCompleted((int)TutorialIndex.ForgePart2));
     }
 }
