@@ -31,7 +31,10 @@ public static class Online
         {
             DailyRewardsListUI rewards = new GameObject("DailyRewards").AddComponent<DailyRewardsListUI>();
             rewards.rewardsGrid = Child("Grid", rewards.gameObject).AddComponent<UIGridCentered>();
-            rewards.containerPrefab = Container("RewardPrefab", rewards.gameObject);
+            // the tile template lies in a hidden part, so that only its copies show
+            GameObject prefabs = Child("Prefabs", rewards.gameObject);
+            prefabs.SetActive(false);
+            rewards.containerPrefab = Container("RewardPrefab", prefabs);
             rewards.rewardPanel = Child("RewardPanel", rewards.gameObject).AddComponent<UIPanel>();
             rewards.finalReward = Container("FinalReward", rewards.rewardPanel.gameObject);
             GameObject ok = Child("OkButton", rewards.rewardPanel.gameObject);

@@ -70,6 +70,16 @@ public static partial class Scenes
         ui.missionObjectivesButton = Button("ObjectivesButton", ui.mainQuestContainer.transform, "Objectives", ui, "OnObjectivesClick");
         ui.enemyKilledPanel = New("EnemiesKilled", t);
         ui.enemyKilledCounter = Label("Counter", ui.enemyKilledPanel.transform, "").GetComponent<UILabel>();
+        // the skulls arena: its skulls and the stop that takes the reward; PvP: the turn timer, the wait for the
+        // opponent and the start countdown
+        ui.skullsPanel = Hidden(New("Skulls", t));
+        ui.skullsCounter = Label("SkullsCounter", ui.skullsPanel.transform, "").GetComponent<UILabel>();
+        ui.rewardButton = Hidden(Button("RewardButton", t, "Take the reward", null, null));
+        Message(ui.rewardButton, ui.gameObject, "OnArenaStopClick");
+        ui.timerPanel = Hidden(New("TurnTimer", t));
+        ui.timerLabel = Label("Time", ui.timerPanel.transform, "").GetComponent<UILabel>();
+        ui.waitingOpponentAndTimerDialog = Hidden(New("WaitingOpponent", t));
+        ui.waitingOpponentAndTimerLabel = Label("Text", ui.waitingOpponentAndTimerDialog.transform, "").GetComponent<UILabel>();
         ui.missinObjectives = Hidden(New("Objectives", t)).AddComponent<MissionObjectivesUI>();
         ui.missinObjectives._objectives = Enumerable.Range(0, 4).Select(i =>
         {

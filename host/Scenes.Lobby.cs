@@ -174,6 +174,7 @@ public static partial class Scenes
         pvp.ratingAvatar = Avatar("Rating", pvp.transform);
         pvp.rewardLabel = Label("Reward", pvp.transform, "").GetComponent<UILabel>();
         SetSerialized(pvp, "startGameButton", Button("Play", pvp.transform, "Search", pvp, "OnPlayClick"));
+        Button("RatingButton", pvp.transform, "Rating", pvp, "OnRatingClick");
         Tab(ui, pvp);
 
     }
@@ -186,6 +187,7 @@ public static partial class Scenes
         skulls.playerSkullsCounter = Label("PlayerSkulls", skulls.transform, "").GetComponent<UILabel>();
         skulls.totalSkullsCounter = Label("TotalSkulls", skulls.transform, "").GetComponent<UILabel>();
         Button("AddPlayerSkulls", skulls.transform, "+100", skulls, "OnPlayerSkullsClick");
+        SetSerialized(skulls, "startGameButton", Button("Play", skulls.transform, "Play", skulls, "OnPlayClick"));
         skulls.screenBackground = New("Background", skulls.transform);
         Transform arena = New("Arena", skulls.screenBackground.transform).transform;
         foreach (string pile in new[] { skulls.playerSkullsObjectName = "PlayerPile", skulls.totalSkullsObjectName = "TotalPile" })
@@ -233,6 +235,8 @@ public static partial class Scenes
         settings.userName = Label("UserName", t, "").GetComponent<UILabel>();
         settings.userId = Label("UserId", t, "").GetComponent<UILabel>();
         Button("Languages", t, "Language", settings, "OnLanguagesClick");
+        Button("RatingButton", t, "Rating", settings, "OnRatingClick");
+        Button("AchievementsButton", t, "Achievements", settings, "OnAchievementsListClick");
         GameObject dialog = New("LanguagesDialog", ui.transform);
         dialog.SetActive(false);
         var languages = settings.languagesDialog = dialog.AddComponent<LanguagesUI>();

@@ -37,6 +37,9 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
         Death
     }
 
+    /// <summary>The countdown before a PvP battle's first turn, once the opponent is in.</summary>
+    public const float PVP_START_SECONDS = 3f;
+
     public GameUI gameUi;
     public CameraMovement cameraMovement;
     public CellMap cellMap;
@@ -74,6 +77,10 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
     private void Start()
     {
         ServerRequest.SendGameReady();
+        if (ServerRequest.isPvp && gameUi != null)
+        {
+            gameUi.ShowWaitingOpponentDialog();
+        }
     }
 
     private void OnDestroy()
@@ -151,6 +158,15 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
         if (response.code == OperationCodes.RestartGame || response.code == OperationCodes.AbortGame) DeleteSave();
         if (response.code == OperationCodes.RestartGame) ServerRequest.OnGameRestarted();
         else if (response.code == OperationCodes.AbortGame) ServerRequest.OnGameAborted();
+        if (gameUi != null && ServerRequest.isPvp && response.code == OperationCodes.ClientReady)
+        {
+            gameUi.ShowPvpStartTimer(PVP_START_SECONDS);
+        }
+        else if (gameUi != null && response.code == OperationCodes.PlayerReadyForTurn)
+        {
+            // the turn's time already gone on the server's clock
+            gameUi.StartTimer(((PlayerReadyForTurnResponse)response).currentTimerValueMs);
+        }
     }
 
     void IPhotonListener.OnPhotonStateChanged(PhotonClientState state)
@@ -211,6 +227,13 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
             case EventId.HeroRevived:
                 OnHeroRevived();
                 break;
+            case EventId.TurnTimeEnded:
+                // the server ends the turn next
+                if (gameUi != null)
+                {
+                    gameUi.StopTimer();
+                }
+                break;
             case EventId.GameEnded:
                 OnGameEnded(((GameEndedEvent)e).winnerTeamId);
                 break;
@@ -236,6 +259,10 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
             || e is SelroVan.GameEvents.GameRewardMessageEvent || e is SelroVan.GameEvents.GameCurrentWaveMessageEvent)
         {
             _processor.AddGameAction(new GameMessageGameAction(e), -1);
+        }
+        else if (e.id == SelroVan.GameEvents.GameEventType.UnitActionPointsAdded && gameUi != null)
+        {
+            gameUi.UnitRecievedActionPoints(((SelroVan.GameEvents.GameEventWithValue)e).value);
         }
     }
 
@@ -300,6 +327,16 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
 
         if (_currentUnit != null && _currentUnit.GetHUD() != null) _currentUnit.GetHUD().SetIsCurrentUnit(false);
         _currentUnit = FindUnit(e.unitId);
+        if (ServerRequest.isPvp && gameUi != null)
+        {
+            // the turn clock runs on the player's own turns, from the server's time once the client is ready
+            gameUi.StopTimer();
+            if (IsOurTeam(serverUnit.team))
+            {
+                gameUi.PrepareTimer(e.isAFK);
+                ServerRequest.PlayerReadyForTurn();
+            }
+        }
         UpdateUnitsHUD();
         if (gameUi != null)
         {
@@ -435,6 +472,11 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
         DeleteSave();
         _gameEnded = true;
         _winnerTeam = winnerTeam;
+        if (gameUi != null && ServerRequest.isPvp)
+        {
+            gameUi.StopTimer();
+            gameUi.HidePvpStartTimer();
+        }
         if (gameUi != null) gameUi.ShowLevelEnd(IsPlayerWinner());
     }
 

@@ -2,14 +2,15 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// A number that moves to its target over a duration; every frame of the move reports the current value.
+/// A number that moves to its target over a duration; every frame of the move reports the current value (a target
+/// equal to the value is reported too).
 /// </summary>
 public class SmoothValue : MonoBehaviour
 {
     public float duration = 0.5f;
 
     Action<float> _onChange;
-    float _from, _current, _target, _time;
+    float _from, _current, _target, _time = float.MaxValue;
 
     public void Init(Action<float> onChange) { _onChange = onChange; }
 
@@ -33,7 +34,7 @@ public class SmoothValue : MonoBehaviour
 
     void Update()
     {
-        if (_current == _target) return;
+        if (_time >= duration && _current == _target) return;
         _time += Time.deltaTime;
         _current = _time >= duration ? _target : Mathf.Lerp(_from, _target, _time / duration);
         if (_onChange != null) _onChange(_current);

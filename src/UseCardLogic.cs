@@ -192,6 +192,7 @@ public class UseCardLogic : AbstractLogic
         if (_qtePercent < 0 && _unit.IsRageFull() && QuickTimeEventManager.IsExists())
         {
             QuickTimeEventManager.Instance().StartQuickTimeEvent();
+            ServerRequest.ReserveQteTime();
             _state = State.QuickTimeEvent;
             return;
         }

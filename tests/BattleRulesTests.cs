@@ -281,6 +281,24 @@ public class BattleRulesTests : EngineTest
         win.GetEffects().Add(new QuestEffect(QuestEffect.Type.WinMission, 0));
         quests.AddEvent(win);
         Write("Tutorial", level, quests);
+        // The skulls arena (mission 4133): 7x7, the hero at (0,0) and five cultists; each kill is a skull
+        // (Total_counter), and five skulls are its wave, challenge 4134.
+        level = Board(7, 7);
+        Add(level, 1, 0, 0, 0, ServerUnit.Direction.Up, AccountData.PlayerUnits.Hero, Brain.BehaviorType.Agressive, 7, 4, 8, 1, 10, 25, 7, 19, 22, 23);
+        foreach (int[] cell in new[] { new[] { 6, 6 }, new[] { 3, 6 }, new[] { 0, 6 }, new[] { 6, 3 }, new[] { 6, 0 } })
+            Add(level, 23, 1, cell[0], cell[1], ServerUnit.Direction.Down, AccountData.PlayerUnits.None, Brain.BehaviorType.Agressive, 3, 7, 3, 7);
+        quests = new QuestEventManager(null, level);
+        var skull = new QuestEvent(level) { isReusable = true };
+        skull.GetConditions().Add(new QuestCondition(QuestCondition.Type.KillUnits, 1, 1));
+        skull.GetEffects().Add(new QuestEffect(QuestEffect.Type.ChangeGlobalParam, 0, 1));
+        quests.AddEvent(skull);
+        var wave = new QuestEvent(level) { textId = "quest_skulls_wave", challengeId = 4134, isShowAsObjective = true };
+        wave.GetConditions().Add(new QuestCondition(QuestCondition.Type.GlobalParam, 0, 5));
+        wave.GetEffects().Add(new QuestEffect(QuestEffect.Type.Reward, 12));
+        quests.AddEvent(wave);
+        quests.GetGlobalParameterNames().Add("Total_counter");
+        quests.GetGlobalParameters().Add(0);
+        Write("SkullsArena", level, quests);
 
         // Chapter 1, mission 1: 7x7, crates at (3,3) and (3,4); the hero at (0,0), a chaos marine with a bolter
         // at (6,6) and two cultists. Challenge 38: reach (6,0); two enemies killed bring a cultist from the

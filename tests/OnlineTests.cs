@@ -4,11 +4,13 @@ using System.Threading;
 using SelroVan.Events;
 using SelroVan.GameData;
 using SelroVan.Operations;
+using SelroVan.Rating;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>The online build against the game-server stand-in: the connection scene, the daily reward, a PvP game with a bot, a lost connection.</summary>
+/// <summary>The online build against the game-server stand-in: the connection scene, the daily reward, a PvP game with a bot
+/// (its turn clock, abort and rating), the skulls arena, a lost connection.</summary>
 public class OnlineTests : EngineTest
 {
     public OnlineTests()
@@ -85,6 +87,63 @@ public class OnlineTests : EngineTest
         Until(() => aborted && SceneManager.GetActiveScene().name == ServerRequest.missionData?.sceneName);
         Assert.True(ServerRequest.isPvp);
         Assert.Equal("Bot", ServerRequest.opponentData.name);
+    }
+
+    /// <summary>A PvP search answered by play-with-bot, on to the battle.</summary>
+    static GameUI PlayWithBot()
+    {
+        Login();
+        bool searching = false;
+        ServerRequest.StartGame(-1, 0, new AccountData.PlayerUnits[0], ServerRequest.account.selectedArmor, true, r => searching = true);
+        Until(() => searching);
+        ServerRequest.AbortMatchMaking(true, null);
+        Until(() => SingletonOneScene<GameLogic>.IsExists());
+        return GameLogic.Instance().gameUi;
+    }
+
+    [Fact]
+    public void APvpTurnWhoseTimeRunsOutEndsAndThePlayersNextTurnIsAfk()
+    {
+        GameUI ui = PlayWithBot();
+        GameParameters.pvpTurnTime = 3000;
+        GameParameters.pvpAfkTurnTime = 1000;
+        Func<bool> heroTurn = () => GameLogic.Instance().GetCurrentUnit() != null && GameLogic.Instance().GetCurrentUnit().IsMainHero() && ui.timerPanel.activeSelf;
+        Until(heroTurn);
+        Assert.True(ui.IsUnitAbleToRotate());   // more than a second left
+        int turn = ServerRequest.unitTurnIndex;
+
+        Until(() => ServerRequest.unitTurnIndex > turn && heroTurn());
+        Assert.False(ui.IsUnitAbleToRotate());  // the AFK time only
+    }
+
+    [Fact]
+    public void AnAbortedPvpGameIsWonByTheOtherSideAndMovesThePlayersRating()
+    {
+        ServerRequest.account.pvpRating = 1500;
+        GameUI ui = PlayWithBot();
+        int change = ELORating.CalculateRatingDelta(1500, false, 1500);   // the bot plays at the player's rating
+        ui.OnAbortConfirmed();
+
+        Until(() => ui.defeatDialog.activeSelf);
+        Assert.False(GameLogic.Instance().IsPlayerWinner());
+        Assert.Equal(1500 + change, ServerRequest.account.pvpRating);
+        Assert.Equal(change, GameLogic.Instance().GetLevel().questEventManager.GetReward().ratingChange);
+    }
+
+    [Fact]
+    public void TheSkullsArenaCountsSkullsAndItsStopEndsItWithTheReward()
+    {
+        Login();
+        UICamera.Click(GameObject.Find("SkullsTab"));
+        UICamera.Click(UnityEngine.Object.FindObjectOfType<SkullsScreen>().transform.Find("Play").gameObject);
+        Until(() => SingletonOneScene<GameLogic>.IsExists() && GameLogic.Instance().GetCurrentUnit() != null);
+        GameUI ui = GameLogic.Instance().gameUi;
+        Assert.True(ui.skullsPanel.activeSelf);
+        Assert.Equal("x 0", ui.skullsCounter.text);
+
+        UICamera.Click(ui.rewardButton);
+        Until(() => GameLogic.Instance().IsPlayerWinner());
+        Assert.NotNull(GameLogic.Instance().GetLevel().questEventManager.GetReward());
     }
 
     [Fact]

@@ -7,6 +7,7 @@ using SelroVan.Events;
 using SelroVan.GameData;
 using SelroVan.GameEvents;
 using SelroVan.QuestEvents;
+using SelroVan.Rating;
 using SelroVan.Statuses;
 
 namespace SelroVan
@@ -355,10 +356,16 @@ namespace SelroVan
             return true;
         }
 
+        /// <summary>Ends the battle; an aborted PvP game is lost by the player's team (0) and won by the other.</summary>
         public void AbortGame()
         {
             if (_isGameEnded)
                 return;
+            if (isPvp)
+            {
+                EndGame(FirstOtherTeam(0));
+                return;
+            }
             _isGameEnded = true;
             _currentUnit = null;
         }
@@ -574,7 +581,8 @@ namespace SelroVan
         }
 
         /// <summary>Ends the battle; a human winner gets the mission's reward: the rewards of the completed
-        /// challenges and of the rewards collected in battle.</summary>
+        /// challenges and of the rewards collected in battle. In PvP each human side's rating changes (in the reward
+        /// and the account) by the ELO rating's change against the other side.</summary>
         private void EndGame(int winnerTeam)
         {
             if (_isGameEnded)
@@ -604,10 +612,32 @@ namespace SelroVan
                 }
                 reward.cards = cards.ToArray();
                 reward.completedChallenges = challenges.ToArray();
+                if (isPvp)
+                {
+                    reward.ratingChange = ChangeRating(winnerTeam, true);
+                }
                 _level.questEventManager.SetReward(reward);
                 user.SendServerEvent(new MissionCompletedEvent(reward));
             }
+            foreach (var team in _users.Keys)
+            {
+                if (isPvp && team != winnerTeam && IsHumanTeam(team))
+                {
+                    _users[team].SendServerEvent(new MissionCompletedEvent(new MissionCompletedEvent.Reward { ratingChange = ChangeRating(team, false) }));
+                }
+            }
             Send(new GameEndedEvent(winnerTeam));
+        }
+
+        /// <summary>The side's account rating moves by the ELO change against the other side (a bot plays at the
+        /// player's own rating); returns the change.</summary>
+        private int ChangeRating(int team, bool isWinner)
+        {
+            var account = _users[team].GetAccountData();
+            var opponent = _users[FirstOtherTeam(team)].GetAccountData() ?? account;
+            int change = ELORating.CalculateRatingDelta(account.pvpRating, isWinner, opponent.pvpRating);
+            account.pvpRating += change;
+            return change;
         }
 
         private bool IsHumanTeam(int team)

@@ -243,7 +243,15 @@ namespace SelroVan
             CheckAndApplyBuffs(Buff.EventType.HandChanged);
         }
 
-        public void AddActionPoints(int points) { _actions += points; }
+        /// <summary>Points won are told to the level (a PvP turn's clock gives time for them).</summary>
+        public void AddActionPoints(int points)
+        {
+            _actions += points;
+            if (points > 0)
+            {
+                _level.SendGameEvent(new GameEvents.GameEventWithValue(GameEvents.GameEventType.UnitActionPointsAdded, points));
+            }
+        }
         public void AddEffort(int effort) { _effort = Math.Max(0, _effort + effort); }
         public void DecreaseEffort(int effort) { AddEffort(-effort); }
 

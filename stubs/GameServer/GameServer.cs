@@ -5,10 +5,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using ExitGames.Client.Photon;
 using SelroVan;
 using SelroVan.Events;
 using SelroVan.GameData;
+using SelroVan.GameEvents;
 using SelroVan.GameOperations;
 using SelroVan.Operations;
 using SelroVan.Rating;
@@ -18,14 +20,19 @@ using WarhammerCommon.Protocol;
 /// <summary>
 /// Login: no error, this server's own address as the game server. Authorization: the account as the online build
 /// starts one (<see cref="ServerRequest.account"/>, which the operations compute on, as offline play does), with the
-/// daily reward once a day when the account's days allow one. Other operations run their ExecuteLocal; battle
-/// operations run on a <see cref="ServerGameLogic"/> with the AI as the opponent. PvP search finds no human, so
-/// only the play-with-bot answer starts a battle (on the first main mission: the data holds no PvP map). Ratings are kept in a table filled by the requests.
+/// daily reward once a day when the account's days allow one; the account is kept in a file of the persistent
+/// folder between runs. Other operations run their ExecuteLocal; battle operations run on a
+/// <see cref="ServerGameLogic"/> with the AI as the opponent. PvP search finds no human, so only the play-with-bot
+/// answer starts a battle (on the first main mission: the data holds no PvP map), after the client's start countdown,
+/// with a clock on the player's turns. Ratings are kept in a table filled by the requests and the skulls arena's ends.
 /// </summary>
 public class GameServer : IPhotonServer
 {
     /// <summary>The event parameter holding a protocol message (the client's ProtocolConverter reads it).</summary>
     const byte MESSAGE_KEY = 127;
+
+    /// <summary>The file of the persistent folder that keeps the player's account between runs.</summary>
+    const string ACCOUNT_FILE = "game_server_account";
 
     public readonly string address;
 
@@ -37,6 +44,12 @@ public class GameServer : IPhotonServer
     DateTime _dailyRewardDate;
     ServerGameLogic _game;
     PhotonPeer _searchingPeer;
+    /// <summary>The PvP start countdown or turn clock: one timer, run under the server's lock.</summary>
+    Timer _clock;
+    /// <summary>The player's running PvP turn: when it started and how long it may last, in ms (0: no clock runs).</summary>
+    long _turnStart, _turnTime;
+    /// <summary>The player reserved time for a QTE: the turn does not end before its card is played.</summary>
+    bool _qteReserved;
 
     GameServer(string address)
     {
@@ -98,6 +111,7 @@ public class GameServer : IPhotonServer
         }
     }
 
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
     public void OnOperationRequest(PhotonPeer peer, OperationRequest request)
     {
         OperationCodes code = (OperationCodes)request.OperationCode;
@@ -114,6 +128,10 @@ public class GameServer : IPhotonServer
             operation = (AbstractOperation)Activator.CreateInstance(OperationType(code), true);
             Serializer.FromData(request.Parameters, operation);
             response = Execute(peer, operation, request.Parameters);
+            if (_account != null)
+            {
+                using (Stream file = File.Create(AccountPath())) _account.Write(file);
+            }
         }
         catch (Exception e)
         {
@@ -130,21 +148,29 @@ public class GameServer : IPhotonServer
         {
             case OperationCodes.Authorize:
                 // the account this stand-in keeps for the player (a client that dropped it, as a kick does, gets it back);
-                // the first one is the game's shipped starting account (cards and decks)
-                ServerRequest.account = _account = ServerRequest.account ?? _account ?? StartingAccount();
+                // the first one is the one kept in the persistent folder, else the game's shipped starting account (cards and decks)
+                ServerRequest.account = _account = ServerRequest.account ?? _account ?? SavedAccount() ?? StartingAccount();
                 return new AuthorizationResponse { isDailyRewardAvailable = _dailyRewardDate != DateTime.Today && DailyRewardsDB.Iterator().Any(IsAvailable) };
             case OperationCodes.GetDailyReward:
                 _dailyRewardDate = DateTime.Today;
                 return operation.ExecuteLocal();
+            case OperationCodes.ResetAccountProgress:
+                // the account kept for the player is dropped: the next authorization starts with a new one
+                _account = null;
+                File.Delete(AccountPath());
+                return new ResetAccountProgressResponse(true);
             case OperationCodes.StartGame:
-                // StartGameRequest's fields by their codes: 0 the mission, 1 PvP.
-                if ((bool)parameters[1])
+                // the battle is played with the request's squad, armour and difficulty
+                StartGameRequest start = (StartGameRequest)operation;
+                ServerRequest.account.selectedMates = start.selectedMates;
+                ServerRequest.account.selectedArmor = start.selectedArmor;
+                if (start.isPvp)
                 {
                     _searchingPeer = peer;
                 }
                 else
                 {
-                    StartBattle(peer, MissionsDB.Get((int)parameters[0]), null);
+                    StartBattle(peer, MissionsDB.Get(start.missionId), null, start.difficulty);
                 }
                 return new AbstractResponse(OperationCodes.StartGame);
             case OperationCodes.AbortMatchMaking:
@@ -152,7 +178,7 @@ public class GameServer : IPhotonServer
                 _searchingPeer = null;
                 if ((bool)parameters[0] && searching != null)
                 {
-                    StartBattle(searching, MissionsDB.Iterator().First(m => m.isMainMission), new GameReadyEvent.OpponentData { name = "Bot", pvpRating = ServerRequest.account.pvpRating, selectedArmor = ServerRequest.account.selectedArmor, upgrades = new int[0], deck = new int[0] });
+                    StartBattle(searching, MissionsDB.Iterator().First(m => m.isMainMission), new GameReadyEvent.OpponentData { name = "Bot", pvpRating = ServerRequest.account.pvpRating, selectedArmor = ServerRequest.account.selectedArmor, upgrades = new int[0], deck = new int[0] }, 0);
                 }
                 return new AbortMatchMakingResponse { isAborted = searching != null };
             case OperationCodes.IncrementRatingCounter:
@@ -169,12 +195,126 @@ public class GameServer : IPhotonServer
         {
             return operation.ExecuteLocal();
         }
+        OperationCodes code = operation.operationCode;
+        bool playerActs = _turnTime > 0 && (code == OperationCodes.UseCard || code == OperationCodes.DropCards || code == OperationCodes.EndTurn || code == OperationCodes.ChangeUnitDirection);
+        if (playerActs)
+        {
+            _game.GetUsers()[_game.GetCurrentUnit().team].isAFK = false;
+        }
         AbstractResponse response = gameOperation.Execute(_game);
-        if (operation.operationCode == OperationCodes.ClientReady)
+        if (response is PlayerReadyForTurnResponse ready)
+        {
+            ready.currentTimerValueMs = _turnTime > 0 ? GameUtils.CurrentTime() - _turnStart : 0;
+        }
+        if (playerActs && _qteReserved && code == OperationCodes.UseCard)
+        {
+            _qteReserved = false;
+            RunClock();
+        }
+        if (code == OperationCodes.ClientReady && _game.isPvp)
+        {
+            // a PvP battle starts when the client's countdown ends
+            Schedule((long)(GameLogic.PVP_START_SECONDS * 1000), _game.Start);
+        }
+        else if (code == OperationCodes.ClientReady)
         {
             _game.Start();
         }
         return response;
+    }
+
+    /// <summary>A unit's turn starts: the clock runs on the player's PvP turns, for the time the client's timer shows
+    /// (a turn for two actions, half a turn more for each further one; the AFK time for an AFK player).</summary>
+    void OnUnitTurn(UnitTurnEvent e)
+    {
+        ServerUnit unit = _game.GetLevel().FindUnit(e.unitId);
+        _qteReserved = false;
+        _turnTime = 0;
+        if (_game.isPvp && _game.GetUsers()[unit.team] is RemoteUser)
+        {
+            _turnStart = GameUtils.CurrentTime();
+            _turnTime = e.isAFK ? GameParameters.pvpAfkTurnTime : GameParameters.pvpTurnTime + (unit.GetActionsCount() - 2) * GameParameters.pvpTurnTime / 2;
+        }
+        RunClock();
+    }
+
+    /// <summary>The battle's events that move the clock: action points won (half a turn each, as the client's timer
+    /// counts them, unless the player is AFK) and a reserved QTE.</summary>
+    void OnGameEvent(GameEvent e)
+    {
+        if (_turnTime == 0)
+        {
+            return;
+        }
+        if (e.id == GameEventType.UnitActionPointsAdded && !_game.GetUsers()[_game.GetCurrentUnit().team].isAFK)
+        {
+            _turnTime += GameParameters.pvpTurnTime / 2 * ((GameEventWithValue)e).value;
+            RunClock();
+        }
+        else if (e.id == GameEventType.PlayerReserverQteTime)
+        {
+            _qteReserved = true;
+        }
+    }
+
+    /// <summary>The battle ended: no clock; the skulls taken in the skulls arena go to the player's skulls rating (counter 0).</summary>
+    void OnGameEnded()
+    {
+        _turnTime = 0;
+        RunClock();
+        SelroVan.QuestEvents.QuestEventManager quests = _game.GetLevel().questEventManager;
+        if (quests.IsSkullsArena())
+        {
+            Counter(0)[ServerRequest.account.id] = Counter(0).GetValueOrDefault(ServerRequest.account.id) + quests.GetGlobalParameterValueByName("Total_counter");
+        }
+    }
+
+    /// <summary>Sets the timer to the end of the player's turn (none when no clock runs).</summary>
+    void RunClock()
+    {
+        Schedule(_turnTime == 0 ? Timeout.Infinite : Math.Max(0, _turnStart + _turnTime - GameUtils.CurrentTime()), TurnTimeEnded);
+    }
+
+    /// <summary>Runs the action after the time (ms), under the server's lock, if the battle and its turn are still the same.</summary>
+    void Schedule(long milliseconds, Action action)
+    {
+        ServerGameLogic game = _game;
+        int turn = game.GetUnitTurnIndex();
+        _clock?.Dispose();
+        _clock = new Timer(_ =>
+        {
+            lock (this)
+            {
+                if (_game == game && !game.IsGameEnded() && game.GetUnitTurnIndex() == turn)
+                {
+                    action();
+                }
+            }
+        }, null, milliseconds, Timeout.Infinite);
+    }
+
+    /// <summary>The player's time is up (after the reserved QTE's card, if any): the turn ends, and the player is AFK
+    /// on the next turn, until acting again.</summary>
+    void TurnTimeEnded()
+    {
+        if (_qteReserved)
+        {
+            return;
+        }
+        _turnTime = 0;
+        _game.Send(new TurnTimeEndedEvent());
+        _game.GetUsers()[_game.GetCurrentUnit().team].isAFK = true;
+        _game.EndTurn();
+    }
+
+    static string AccountPath()
+    {
+        return Path.Combine(UnityEngine.Application.persistentDataPath, ACCOUNT_FILE);
+    }
+
+    static AccountData SavedAccount()
+    {
+        using (Stream stream = Utils.OpenPersistentFileInput(ACCOUNT_FILE)) return stream != null ? new AccountData(stream) : null;
     }
 
     static AccountData StartingAccount()
@@ -189,7 +329,7 @@ public class GameServer : IPhotonServer
     }
 
     /// <summary>A battle on the mission's level, the client's team against the AI; GameReady sends the client there.</summary>
-    void StartBattle(PhotonPeer peer, MissionData mission, GameReadyEvent.OpponentData opponent)
+    void StartBattle(PhotonPeer peer, MissionData mission, GameReadyEvent.OpponentData opponent, int difficulty)
     {
         _game = new ServerGameLogic(mission, opponent != null);
         _game.RegisterUser(new RemoteUser(this, peer), true);
@@ -198,8 +338,9 @@ public class GameServer : IPhotonServer
         using (Stream level = Utils.LoadBinary("/Export/" + mission.sceneName))
         using (Stream events = Utils.LoadBinary("/Export/" + mission.sceneName + "_events"))
         {
-            _game.Init(level, events, 0, null);
+            _game.Init(level, events, difficulty, null);
         }
+        _game.GetLevel().gameEventListener = OnGameEvent;
         SendEvent(peer, new GameReadyEvent
         {
             missionId = mission.id,
@@ -233,7 +374,7 @@ public class GameServer : IPhotonServer
                 name = p.Key == ServerRequest.account.id ? ServerRequest.account.name : null,
                 values = new Dictionary<int, long> { { counterId, p.Value } }
             }).ToList(),
-            globalCounters = new Dictionary<int, long>()
+            globalCounters = new Dictionary<int, long> { { counterId, Counter(counterId).Values.Sum() } }
         };
     }
 
@@ -285,6 +426,14 @@ public class GameServer : IPhotonServer
             if (!(e is GameReadyEvent))
             {
                 SendEvent(_peer, e);
+            }
+            if (e is UnitTurnEvent)
+            {
+                _server.OnUnitTurn((UnitTurnEvent)e);
+            }
+            else if (e is GameEndedEvent)
+            {
+                _server.OnGameEnded();
             }
         }
 

@@ -126,7 +126,11 @@ namespace SelroVan.GameOperations
     {
         public ReserveQteTimeRequest() : base(OperationCodes.ReserveQteTime) { }
 
-        protected override void ExecuteGame(ServerGameLogic logic) { logic.Send(new PlayerReservedQteTimeEvent()); }
+        protected override void ExecuteGame(ServerGameLogic logic)
+        {
+            logic.GetLevel().SendGameEvent(new SelroVan.GameEvents.GameEvent(SelroVan.GameEvents.GameEventType.PlayerReserverQteTime));
+            logic.Send(new PlayerReservedQteTimeEvent());
+        }
     }
 
     public class PlayerReadyForTurn : AbstractGameOperation
