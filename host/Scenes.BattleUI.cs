@@ -336,6 +336,10 @@ public static partial class Scenes
         screen.fadePanel = Hidden(New("Fade", t));
         // the tutorial mission's hint on the skulls, shown once the challenges are counted; Continue closes it
         screen.skullsTutorial = Hidden(Label("SkullsTutorial", t, "Skulls count your squad's experience. Press Continue."));
+        // PvP: the player's rating shield, moved to the new rating, and the victory's credits
+        screen.pvpRatingParent = screen.pvpRatingHolder = Hidden(New("PvpRating", t));
+        screen.pvpAvatarPrefab = Avatar("Shield", prefabs);
+        screen.pvpRewardLabel = Hidden(Label("PvpReward", t, "")).GetComponent<UILabel>();
         AnimationEvent.Add(screen.fadePanel, 0.5f, screen, "OnFadeAnimationFinished");
         Message(Button("ContinueButton", t, "Continue", null, null), screen.gameObject, "OnContinueClick");
         return screen;

@@ -234,6 +234,7 @@ public static partial class Scenes
         }).ToArray();
         settings.userName = Label("UserName", t, "").GetComponent<UILabel>();
         settings.userId = Label("UserId", t, "").GetComponent<UILabel>();
+        settings.pvpRating = Label("PvpRating", t, "").GetComponent<UILabel>();
         Button("Languages", t, "Language", settings, "OnLanguagesClick");
         Button("RatingButton", t, "Rating", settings, "OnRatingClick");
         Button("AchievementsButton", t, "Achievements", settings, "OnAchievementsListClick");

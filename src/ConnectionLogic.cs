@@ -35,6 +35,8 @@ public class ConnectionLogic : MonoBehaviour, IPhotonListener
     private bool _isGameServer;
     private bool _isReconnecting;
     private string _lastAdress;
+    /// <summary>A disconnect asked before this scene (a progress reset) was not reported yet: the login waits for it.</summary>
+    private bool _loginOnDisconnect;
 
     public static bool IsTutorialPassed()
     {
@@ -95,6 +97,7 @@ public class ConnectionLogic : MonoBehaviour, IPhotonListener
         }
         ServerRequest.isOfflinePlay = false;
         GetParams();
+        _loginOnDisconnect = ServerRequest.GetConnectionState() == PhotonClientState.Authorized;
         Connect(serverConnectionAdress, false);
     }
 
@@ -148,6 +151,11 @@ public class ConnectionLogic : MonoBehaviour, IPhotonListener
         {
             Connect(_gameServerAdress, true);
             _gameServerAdress = null;
+        }
+        else if (state == PhotonClientState.Disconnected && _loginOnDisconnect)
+        {
+            _loginOnDisconnect = false;
+            Connect(serverConnectionAdress, false);
         }
         else if (state == PhotonClientState.ConnectionError && _authorizedServerAdress != null && !_isReconnecting)
         {

@@ -295,11 +295,8 @@ public class PhotonClient : IPhotonPeerListener
         ServerRequest.precalculatedChallengeRewards = gameReady.precalculatedChallengeRewards;
         ServerRequest.difficulty = gameReady.difficulty;
 
-        // isPvp is only ever set here, never reset to false.
-        if (gameReady.opponentData != null)
-        {
-            ServerRequest.isPvp = true;
-        }
+        // A game with an opponent is PvP; a later game against the AI is not.
+        ServerRequest.isPvp = gameReady.opponentData != null;
 
         Debug.LogWarning("HandleGameReadyEvent. ServerRequest.opponentData=" + ServerRequest.opponentData);
     }
