@@ -105,7 +105,7 @@ public class OnlineTests : EngineTest
     public void APvpTurnWhoseTimeRunsOutEndsAndThePlayersNextTurnIsAfk()
     {
         GameUI ui = PlayWithBot();
-        GameParameters.pvpTurnTime = 3000;
+        GameParameters.pvpTurnTime = 5000;
         GameParameters.pvpAfkTurnTime = 1000;
         Func<bool> heroTurn = () => GameLogic.Instance().GetCurrentUnit() != null && GameLogic.Instance().GetCurrentUnit().IsMainHero() && ui.timerPanel.activeSelf;
         Until(heroTurn);
@@ -136,7 +136,7 @@ public class OnlineTests : EngineTest
         Login();
         UICamera.Click(GameObject.Find("SkullsTab"));
         UICamera.Click(UnityEngine.Object.FindObjectOfType<SkullsScreen>().transform.Find("Play").gameObject);
-        Until(() => SingletonOneScene<GameLogic>.IsExists() && GameLogic.Instance().GetCurrentUnit() != null);
+        Until(() => SingletonOneScene<GameLogic>.IsExists() && GameLogic.Instance().GetCurrentUnit() != null && UnityEngine.Object.FindObjectOfType<UICamera>().enabled);
         GameUI ui = GameLogic.Instance().gameUi;
         Assert.True(ui.skullsPanel.activeSelf);
         Assert.Equal("x 0", ui.skullsCounter.text);

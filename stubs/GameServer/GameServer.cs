@@ -64,9 +64,15 @@ public class GameServer : IPhotonServer
         return server;
     }
 
+    /// <summary>Leaves the address without a server; a PvP start countdown or turn clock stops.</summary>
     public void Stop()
     {
         PhotonPeer.RegisterServer(address, null);
+        lock (this)
+        {
+            _clock?.Dispose();
+            _clock = null;
+        }
     }
 
     /// <summary>A new day in the game for the player's account: one more day in game, the daily reward drawn again.</summary>
@@ -275,17 +281,19 @@ public class GameServer : IPhotonServer
         Schedule(_turnTime == 0 ? Timeout.Infinite : Math.Max(0, _turnStart + _turnTime - GameUtils.CurrentTime()), TurnTimeEnded);
     }
 
-    /// <summary>Runs the action after the time (ms), under the server's lock, if the battle and its turn are still the same.</summary>
+    /// <summary>Runs the action after the time (ms), under the server's lock, if this is still the server's clock and the battle and
+    /// its turn are the same.</summary>
     void Schedule(long milliseconds, Action action)
     {
         ServerGameLogic game = _game;
         int turn = game.GetUnitTurnIndex();
         _clock?.Dispose();
-        _clock = new Timer(_ =>
+        Timer clock = null;
+        clock = _clock = new Timer(_ =>
         {
             lock (this)
             {
-                if (_game == game && !game.IsGameEnded() && game.GetUnitTurnIndex() == turn)
+                if (_clock == clock && _game == game && !game.IsGameEnded() && game.GetUnitTurnIndex() == turn)
                 {
                     action();
                 }
