@@ -131,7 +131,7 @@ public class OnlineTests : EngineTest
     }
 
     [Fact]
-    public void TheSkullsArenaCountsSkullsAndItsStopEndsItWithTheReward()
+    public void TheSkullsArenaShowsItsSkullsAndItsStopEndsItWithTheReward()
     {
         Login();
         UICamera.Click(GameObject.Find("SkullsTab"));
