@@ -23,7 +23,7 @@ public static partial class Program
     {
         bool offline = args.Contains("--offline");
         Constants.IS_OFFLINE_BUILD = offline;
-        Screen.SetResolution(1280, 720, false);
+        Screen.SetResolution(1280, 720, Screen.fullScreen);
         RegisterScenes(offline);
         if (!offline) Online.Register();
         SceneManager.LoadScene("LaunchGameScene");
@@ -32,11 +32,16 @@ public static partial class Program
         float waitUntil = 0f;
         while (true)
         {
+            if (Application.quitRequested)
+            {
+                // as Unity's player ends its process, the game's threads with it
+                Environment.Exit(0);
+            }
             string command = null;
             lock (s_Commands)
             {
                 if (Time.time >= waitUntil && s_Commands.Count > 0) command = s_Commands.Dequeue();
-                else if (Time.time >= waitUntil && s_Commands.Count == 0 && s_InputEnded) return;
+                else if (Time.time >= waitUntil && s_Commands.Count == 0 && s_InputEnded) command = "quit";
             }
             if (command == null)
             {
@@ -52,7 +57,7 @@ public static partial class Program
             {
                 switch (words[0])
                 {
-                    case "quit": return;
+                    case "quit": Application.Quit(); break;
                     case "wait": waitUntil = Time.time + float.Parse(rest); break;
                     case "show": Show(); break;
                     case "click":

@@ -35,5 +35,6 @@ public abstract class EngineTest : IDisposable
     {
         Engine.Reset();
         try { Directory.Delete(Engine.PersistentDataPath, true); } catch (IOException) { }
+        File.Delete(Engine.PlayerPrefsPath);
     }
 }

@@ -42,13 +42,13 @@ namespace UnityEngine
         /// <summary>Set when Quit is called; the host ends its run.</summary>
         public static bool quitRequested { get; private set; }
         public static event Action quitting;
-        /// <summary>Asks the host to end; every active object first hears OnApplicationQuit.</summary>
+        /// <summary>Asks the host to end; every active object first hears OnApplicationQuit, then the prefs are saved.</summary>
         public static void Quit()
         {
             quitRequested = true;
-            PlayerPrefs.Save();
             foreach (GameObject go in Engine.AllObjects()) Messages.Send(go, "OnApplicationQuit", null);
             quitting?.Invoke();
+            PlayerPrefs.Save();
         }
         /// <summary>The last address OpenURL was asked to open (nothing is opened here; it is logged).</summary>
         public static string lastOpenedURL { get; private set; }

@@ -87,7 +87,8 @@ namespace UnityEngine
         public static int width { get; set; } = 1280;
         public static int height { get; set; } = 720;
         public static float dpi { get; set; } = 96f;
-        public static bool fullScreen { get; set; }
+        /// <summary>Kept in the prefs across starts, as Unity's player keeps it.</summary>
+        public static bool fullScreen { get => PlayerPrefs.GetInt("Screenmanager Is Fullscreen mode") == 1; set => PlayerPrefs.SetInt("Screenmanager Is Fullscreen mode", value ? 1 : 0); }
         public static int sleepTimeout { get; set; }
         /// <summary>Modes the display offers; the host may set them.</summary>
         public static Resolution[] resolutions { get; set; } =

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine (PlayerPrefs): not Unity itself. Kept in a file under Application.persistentDataPath.
+// Stand-in for Unity's engine (PlayerPrefs): not Unity itself. Kept in a file apart from Application.persistentDataPath (Engine.PlayerPrefsPath).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -10,7 +10,7 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static Dictionary<string, string> s_Values;
-        static string FilePath => Path.Combine(Application.persistentDataPath, "playerprefs.json");
+        static string FilePath => Engine.PlayerPrefsPath;
 
         static Dictionary<string, string> Values
         {
