@@ -127,6 +127,7 @@ public static partial class AccountUtils
 	{
 		Pay(account, OperationsCalculator.GetArmorUnlockPrice(armorType));
 		account.unlockedArmors[(int) armorType] = true;
+		account.GetDeck(armorType);   // the unlocked armour starts with an empty deck
 	}
 
 	/// <summary>Pays for the level and raises it; a nonzero upgradeId (the level's upgrade) is unlocked and selected.</summary>

@@ -94,4 +94,15 @@ public class LobbySquadTests : LobbyTest
         Assert.True(Account.IsArmorUnlocked(AccountData.ArmorType.Terminator));
         Assert.Equal((0, "selected", null), (Account.cash[0], Text("Terminator", "Selected"), Text("Terminator", "ArmorLock/ArmorLock(Clone)")));
     }
+
+    [Fact]
+    public void AnArmourUnlockedInTheMissionConfigGetsAnEmptyDeckThatTheConfigShows()
+    {
+        Account.cash[0] = GameParameters.armorUnlockPrice;
+        Click("MissionsTab", "Select", "Terminator", "MessageLeftButton");
+        Run(1.5f);
+        Click("Back", "Select");   // the config opens again and checks each unlocked armour's deck
+        Assert.Equal(0, Account.GetDeck(AccountData.ArmorType.Terminator).GetCardsCount());
+        Assert.Equal("incomplete deck", Text("Terminator", "Disable"));
+    }
 }
