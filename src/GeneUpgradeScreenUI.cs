@@ -2,7 +2,7 @@ using UnityEngine;
 using SelroVan.GameData;
 
 /// <summary>
-/// Reuses UpgradeScreenUI unchanged under its own type.
+/// UpgradeScreenUI for the hero's genetic upgrades: on activation it sets up their slots and shows the cash.
 /// </summary>
 public class GeneUpgradeScreenUI : UpgradeScreenUI
 {
@@ -10,5 +10,6 @@ public class GeneUpgradeScreenUI : UpgradeScreenUI
     {
         base.OnActivated();
         Setup(UpgradeData.TargetType.HeroGenetic);
+        UpdateCash(false);
     }
 }
