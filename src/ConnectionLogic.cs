@@ -93,6 +93,13 @@ public class ConnectionLogic : MonoBehaviour, IPhotonListener
             shouldClearAccount = false;
             ServerRequest.account = null;
         }
+        if (Constants.IS_OFFLINE_BUILD)
+        {
+            // no server to reach (a reset of progress comes here): the lobby again, on the local account, as the
+            // offline launch goes on once the tutorial is passed
+            SceneLoaderLogic.LoadScene(LobbyLogic.SCENE_NAME);
+            return;
+        }
         ServerRequest.isOfflinePlay = false;
         GetParams();
         Connect(serverConnectionAdress, false);

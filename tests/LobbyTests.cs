@@ -114,8 +114,11 @@ public class LobbyTests : LobbyTest
     }
 
     [Fact]
-    public void ResettingProgressAsksForTheAccountsIdThenReconnects()
+    public void ResettingProgressAsksForTheAccountsIdThenDropsTheAccountAndSavedGamesAndStartsAgain()
     {
+        ServerRequest.account.cash[0] = 7;
+        Utils.SaveAccount();
+        System.IO.File.WriteAllText(Application.persistentDataPath + "/Chapter1_Mission1_saved_game", "");
         Click("SettingsTab");
         Click("ResetProgress");
         var input = GameObject.Find("UserIdInput").GetComponent<UIInput>();
@@ -124,9 +127,11 @@ public class LobbyTests : LobbyTest
         Assert.True(GameObject.Find("ResetDialog") != null);   // not this account's id
         input.value = ServerRequest.account.id.ToString();
         input.Submit();
-        Run(3);
-        Assert.Equal("ConnectionScene", SceneManager.GetActiveScene().name);
+        Run(4);
         Assert.Equal(1, PlayerPrefs.GetInt("is_account_reset"));
+        Assert.Empty(System.IO.Directory.GetFiles(Application.persistentDataPath));
+        Assert.Equal("Lobby_0", SceneManager.GetActiveScene().name);   // the tutorial is passed: the lobby again, on the shipped account
+        Assert.Equal(500, ServerRequest.account.cash[0]);
     }
 
     [Fact]

@@ -9,8 +9,11 @@ namespace SelroVan.Operations
     {
     }
 
+    /// <summary>The progress starts again: the local account and the saved games are dropped (the persistent files
+    /// hold nothing else), so the next load starts from the shipped account.</summary>
     protected override void ExecuteImpl()
     {
+      global::Utils.DeleteAllPersistentFiles();
       response = new ResetAccountProgressResponse(true);
     }
   }
