@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using Photon;
 using SelroVan.Events;
 using SelroVan.GameData;
@@ -80,7 +81,7 @@ public class ConnectionLogic : MonoBehaviour, IPhotonListener
         return _mailRuToken != null;
     }
 
-    public void Start()
+    public IEnumerator Start()
     {
         if (_instance != null && _instance != this)
         {
@@ -98,10 +99,15 @@ public class ConnectionLogic : MonoBehaviour, IPhotonListener
             // no server to reach (a reset of progress comes here): the lobby again, on the local account, as the
             // offline launch goes on once the tutorial is passed
             SceneLoaderLogic.LoadScene(LobbyLogic.SCENE_NAME);
-            return;
+            yield break;
         }
         ServerRequest.isOfflinePlay = false;
         GetParams();
+        // a disconnect asked for just before this scene loaded (a reset of progress) is reported a moment later
+        while (ServerRequest.IsAuthorized())
+        {
+            yield return null;
+        }
         Connect(serverConnectionAdress, false);
     }
 
