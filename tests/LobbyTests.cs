@@ -135,6 +135,14 @@ public class LobbyTests : LobbyTest
     }
 
     [Fact]
+    public void OfflineTheSkullsScreenGetsAnEmptyRating()
+    {
+        Click("SkullsTab");
+        Run(1);
+        Assert.Equal("Skulls", LobbyUI.Instance().GetCurrentScreenName());   // the rating's answer handled
+    }
+
+    [Fact]
     public void HelpShowsThePageOfTheClickedTabAndRateUsRemembersTheAnswer()
     {
         Click("HelpTab");

@@ -20,5 +20,11 @@ namespace SelroVan.Operations
     public GetRatingByCounterRequest() : base(OperationCodes.GetRatingByCounter)
     {
     }
+
+    /// <summary>Offline play keeps no rating table: the rating is empty.</summary>
+    protected override void ExecuteImpl()
+    {
+      response = new GetRatingByCounterResponse(new Rating.Rating { top = new List<RatingItem>(), globalCounters = new Dictionary<int, long>() });
+    }
   }
 }
