@@ -233,8 +233,9 @@ public static partial class Scenes
         Parts(shop);
     }
 
-    /// <summary>The starter pack's offer: what it holds, its price and time left, and the button that buys it. It opens
-    /// itself when a suggestion arrives (StarterPackScreenUI.OnDataResponse); no tab, as nothing in the game asks for one.</summary>
+    /// <summary>The starter pack's offer: what it holds, its price and time left, and the button that buys it. The
+    /// lobby's offers answer fills it and shows its button on the main screen, which opens it (a full-screen offer opens
+    /// itself).</summary>
     static void StarterPackScreen(LobbyUI ui)
     {
         var offer = Screen<StarterPackScreenUI>(ui, "StarterPackScreen");
@@ -242,7 +243,9 @@ public static partial class Scenes
         offer.mainLobbyScreen = (MainLobbyScreen)ui.defaultScreen;
         UITimer Timer(string name, Transform parent) { var timer = Label(name, parent, "").AddComponent<UITimer>(); timer.label = timer.GetComponent<UILabel>(); return timer; }
         offer.Timer = Timer("TimeLeft", New("Timer", t).transform);
-        offer.LobbyTimer = Timer("LobbyTimeLeft", t);
+        offer.LobbyTimer = Timer("StarterPackOffer", offer.mainLobbyScreen.transform);
+        offer.LobbyTimer.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(() => ui.ActivateScreen(offer)));
+        offer.LobbyTimer.gameObject.SetActive(false);
         offer.BoostersLabel = Label("OfferBoosters", t, "").GetComponent<UILabel>();
         offer.CreditsLabel = Label("OfferCredits", t, "").GetComponent<UILabel>();
         offer.RunesLabel = Label("OfferRunes", t, "").GetComponent<UILabel>();

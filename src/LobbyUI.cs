@@ -1,11 +1,14 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
+using SelroVan.GameData;
+using SelroVan.Operations;
 using UnityEngine;
 
 /// <summary>
 /// The lobby's screen switcher: one screen shown at a time (its frame, control tabs and screen tabs with it),
 /// back returns to the screen before, the default (main) screen is the bottom of the history. Also the lobby's
-/// popup line and online status.
+/// popup line and online status, and once it is set up the server's offers and info events.
 /// </summary>
 public partial class LobbyUI : SingletonOneScene<LobbyUI>
 {
@@ -18,6 +21,9 @@ public partial class LobbyUI : SingletonOneScene<LobbyUI>
     public GameObject[] screenTabs = new GameObject[0];
     public MessageBox messageBox;
     public ProgressDialogUI progressDialog;
+    public EventMessageBox eventMessageBox;
+
+    const string STARTER_PACK_ID = "suggestion.starter.pack";
 
     SwitchableScreen _current;
     readonly Stack<SwitchableScreen> _history = new Stack<SwitchableScreen>();
@@ -35,6 +41,36 @@ public partial class LobbyUI : SingletonOneScene<LobbyUI>
         // every screen is prepared: some are set up before they show (a mate's upgrades from the squad screen)
         foreach (SwitchableScreen screen in GetComponentsInChildren<SwitchableScreen>(true)) screen.CheckPrepared();
         _initialized = true;
+        RequestOffersAndInfoEvents();
+    }
+
+    /// <summary>The server's offers, the starter pack on its screen and any other on the special offer's (each shows its
+    /// time left in the lobby; the first that may, opens itself), then its info events (a veteran's only when due).</summary>
+    void RequestOffersAndInfoEvents()
+    {
+        ServerRequest.RequestSuggestions(response =>
+        {
+            bool canShowNow = true;
+            foreach (SuggestionState suggestion in ((ReceiveSuggestionResponse)response).suggestions)
+            {
+                StarterPackScreenUI screen = GetComponentsInChildren<StarterPackScreenUI>(true).FirstOrDefault(s => s is SpecialOfferScreenUI != (suggestion.strId == STARTER_PACK_ID));
+                if (screen != null && screen.OnDataResponse(suggestion, canShowNow))
+                {
+                    canShowNow = false;
+                    ServerRequest.ReportShowedSuggestion(suggestion.strId, GetComponentInChildren<ShopScreenUI>(true).OnReceiveShowedSuggestionResponse);
+                }
+            }
+        });
+        ServerRequest.RequestInfoEvents(response =>
+        {
+            foreach (InfoEventsResponse.InfoEvent e in ((InfoEventsResponse)response).infoEvents)
+            {
+                if (!VeteranInfoEventsManager.IsVeteranInfoEvent(e.titleTextId) || VeteranInfoEventsManager.NeedToShowVeteranInfoEvent(e.titleTextId))
+                {
+                    eventMessageBox.Show(true, e.titleTextId, e.contentTextId, e.imageUrl, e.linkUrl, e.linkTextId, false);
+                }
+            }
+        });
     }
 
     public void SetStatusText(string text)

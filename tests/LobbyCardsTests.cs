@@ -152,12 +152,7 @@ public class LobbyCardsTests : LobbyTest
     public void TheStarterPackShowsItsOfferAndBuyingItsCreditsEndsUnpaid()
     {
         AccountData account = Open(null);
-        var offer = LobbyUI.Instance().GetComponentInChildren<StarterPackScreenUI>(true);
-        Utils.SetTutorialCompleted(0);   // full-screen offers wait for the first tutorials
-        Utils.SetTutorialCompleted(1);
-        // the offline game server's suggestion (ReceiveSuggestionRequest), as its answer would bring it
-        offer.OnDataResponse(new SuggestionState { strId = "suggestion.starter.pack", expirationTimeSec = 60, rewardId = 2000, canShowImmediately = true }, true);
-        Run(1);
+        Click("StarterPackOffer");   // the offer's button on the main screen, with its time left
         Assert.Equal("StarterPackScreen", LobbyUI.Instance().GetCurrentScreenName());
         Assert.Equal("1000", Text("OfferCredits"));
         Assert.Equal("-50%", Text("Discount"));
