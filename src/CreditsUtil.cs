@@ -32,7 +32,7 @@ static public class CreditsUtil
 		}
 
 		// Only the first currency the player is short of is reported, and a message is shown only
-		// for slot 0; in other cases the callback is not run.
+		// for slots 0 and 1 (the cash conversion packs cost slot 1); in other cases the callback is not run.
 		for (int i = 0; i < 5; ++i)
 		{
 			if (price[i] > 0 && ServerRequest.account.cash[i] < price[i])
@@ -45,7 +45,7 @@ static public class CreditsUtil
 
     static private void ShowInsufficientCredits(int cashIndex, int cashAmmount, Action callback)
     {
-        if (cashIndex == 0)
+        if (cashIndex <= 1)
         {
             string cashLeft = Utils.CashToString(cashAmmount, cashIndex);
             string messageText = LocalizationUtils.LocalizeText("dialog_text_insufficient_founds", cashLeft);

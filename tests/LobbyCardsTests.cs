@@ -129,6 +129,7 @@ public class LobbyCardsTests : LobbyTest
         Click("BoosterPack1");
         Click("MessageLeftButton");
         Assert.Equal(cash, account.cash);
+        Assert.Equal(LocalizationUtils.LocalizeText("dialog_text_insufficient_founds", Utils.CashToString(OperationsCalculator.GetCashConversionPackCost(0))), Text("MessageText"));
     }
 
     [Fact]
