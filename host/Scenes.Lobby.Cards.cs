@@ -217,8 +217,9 @@ public static partial class Scenes
         Button("PromoCodeButton", shop.promoCodePanel.transform, "Promo code", shop, "OnPromoCodeClick");
         shop.promoCodeDialog = New("PromoCodeDialog", shop.transform);
         shop.promoCodeInput = New("PromoCodeInput", shop.promoCodeDialog.transform).AddComponent<UIInput>();
-        shop.promoCodeInput.label = Label("PromoCodeText", shop.promoCodeInput.transform, "Enter code").GetComponent<UILabel>();
-        shop.promoCodeInput.gameObject.AddComponent<UILocalize>().key = "Enter code";
+        // the placeholder's text id, which the shop compares the field's text against
+        shop.promoCodeInput.label = Localized("PromoCodeText", shop.promoCodeInput.transform, "label_promo_code_placeholder");
+        shop.promoCodeInput.gameObject.AddComponent<UILocalize>().key = "label_promo_code_placeholder";
         shop.promoCodeInput.onSubmit.Add(new EventDelegate(shop, "OnPromoCodeSubmitClick"));
         Button("PromoCodeOk", shop.promoCodeDialog.transform, "OK", shop, "OnPromoCodeSubmitClick");
         Button("PromoCodeCancel", shop.promoCodeDialog.transform, "Cancel", shop, "OnCancelPromoCodeClick");
