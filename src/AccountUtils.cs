@@ -105,7 +105,7 @@ public static partial class AccountUtils
 			rarity = (int) CardData.Rarity.UnCommon;
 		for (; rarity >= 0; rarity--)
 		{
-			CardData[] cards = CardsDB.Iterator().Where(c => (int) c.rarity == rarity && c.level == 1).ToArray();
+			CardData[] cards = CardsDB.Iterator().Where(c => (int) c.rarity == rarity && c.level == 0).ToArray();
 			if (cards.Length > 0)
 				return cards[UnityEngine.Random.Range(0, cards.Length)].id;
 		}

@@ -30,7 +30,7 @@ public class AccountTests : EngineTest
         AccountUtils.AddAccountCard(_account, cardId, 1);
 
         Assert.Equal(before + 1, _account.GetOwnedCount(cardId));
-        Assert.Equal(1, CardsDB.Get(cardId).level);
+        Assert.Equal(0, CardsDB.Get(cardId).level);
         Assert.NotEqual(CardData.Rarity.Common, CardsDB.Get(cardId).rarity); // level 2 never draws commons
         Assert.Equal(new[] {500, 50 - GameParameters.craft2Cost, 3, 2, 1}, _account.cash);
     }

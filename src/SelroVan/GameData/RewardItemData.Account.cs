@@ -12,7 +12,7 @@ namespace SelroVan.GameData
         {
             if (type == RewardType.SpecificCard)
                 return value;
-            CardData[] cards = CardsDB.Iterator().Where(c => (int) c.rarity == value && c.level == 1).ToArray();
+            CardData[] cards = CardsDB.Iterator().Where(c => (int) c.rarity == value && c.level == 0).ToArray();
             return cards.Length == 0 ? 0 : cards[UnityEngine.Random.Range(0, cards.Length)].id;
         }
     }
