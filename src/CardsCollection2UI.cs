@@ -147,13 +147,22 @@ public class CardsCollection2UI : MonoBehaviour
 
     /// <summary>In the normal mode the opened cards offer disassembling, and a level offers evolving into it when the
     /// level before it has two copies (DeckCardsEditor2UI.UpgradeCard merges the card before the chosen one); while
-    /// evolving or disassembling they offer neither.</summary>
+    /// evolving or disassembling they offer neither. The cells and the opened cards first take the counts the
+    /// collection holds now (the deck editor changes them in place, as a disassembly does).</summary>
     public void UpdateModeVisual2()
     {
+        foreach (CardLevelsContainer2 container in _containers)
+        {
+            container.UpdateView();
+        }
         if (selectedCardsGrid == null || selectedCardsGrid.cards == null) return;
         List<CardContainer> cards = selectedCardsGrid.cards;
         for (int i = 0; i < cards.Count; i++)
         {
+            if (_selected != null && _selected.data != null)
+            {
+                cards[i].SetCardsNum(_selected.data.GetCardsNum(cards[i].GetCard().id));
+            }
             CardContainer below = i > 0 ? cards[i - 1] : null;
             cards[i].SetUpgradable(_mode == Mode.Normal && below != null && below.GetCard().IsUpgradable() && below.cardsNum >= 2);
             cards[i].SetDisassemblable(_mode == Mode.Normal && cards[i].cardsNum > 0);
