@@ -128,7 +128,14 @@ public class StarterPackScreenUI : SwitchableScreen
 
 		if (!InAppsManager.IsBillingAvailable())
 		{
-			InAppsManager.Init(s => { updatePurchaseButton(); });
+			InAppsManager.Init(s =>
+			{
+				// the price shows once the store answers; an error (no store) would only fail again, every frame
+				if (s == null)
+				{
+					updatePurchaseButton();
+				}
+			});
 		}
 		else
 		{
