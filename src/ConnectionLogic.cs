@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using Photon;
 using SelroVan.Events;
 using SelroVan.GameData;
@@ -81,7 +80,7 @@ public class ConnectionLogic : MonoBehaviour, IPhotonListener
         return _mailRuToken != null;
     }
 
-    public IEnumerator Start()
+    public void Start()
     {
         if (_instance != null && _instance != this)
         {
@@ -99,15 +98,10 @@ public class ConnectionLogic : MonoBehaviour, IPhotonListener
             // no server to reach (a reset of progress comes here): the lobby again, on the local account, as the
             // offline launch goes on once the tutorial is passed
             SceneLoaderLogic.LoadScene(LobbyLogic.SCENE_NAME);
-            yield break;
+            return;
         }
         ServerRequest.isOfflinePlay = false;
         GetParams();
-        // a disconnect asked for just before this scene loaded (a reset of progress) is reported a moment later
-        while (ServerRequest.IsAuthorized())
-        {
-            yield return null;
-        }
         Connect(serverConnectionAdress, false);
     }
 
