@@ -16,6 +16,7 @@ public abstract class EngineTest : IDisposable
     protected EngineTest()
     {
         Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Engine.PlayerPrefsPath = Engine.PersistentDataPath + ".playerprefs.json";
         Engine.ThrowExceptions = true;
         Engine.Reset();
         // the game's static state as a fresh start has it, whatever an earlier test left

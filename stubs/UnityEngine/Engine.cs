@@ -30,7 +30,7 @@ namespace UnityEngine
 
         /// <summary>File of PlayerPrefs, apart from the persistent folder as Unity's player keeps it: setting
         /// UNITY_PLAYER_PREFS_PATH, else the persistent folder's path followed by ".playerprefs.json".</summary>
-        public static string PlayerPrefsPath =>
+        public static string PlayerPrefsPath =
             Environment.GetEnvironmentVariable("UNITY_PLAYER_PREFS_PATH") ?? PersistentDataPath.TrimEnd('/', '\\') + ".playerprefs.json";
 
         /// <summary>Root of Resources.Load: setting UNITY_RESOURCES_PATH, else the nearest Assets/Resources above the working or program folder.</summary>
