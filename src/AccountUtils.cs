@@ -105,7 +105,7 @@ public static partial class AccountUtils
 			rarity = (int) CardData.Rarity.UnCommon;
 		for (; rarity >= 0; rarity--)
 		{
-			CardData[] cards = CardsDB.Iterator().Where(c => (int) c.rarity == rarity && c.level == 1).ToArray();
+			CardData[] cards = CardsDB.Iterator().Where(c => (int) c.rarity == rarity && c.level == 0).ToArray();
 			if (cards.Length > 0)
 				return cards[UnityEngine.Random.Range(0, cards.Length)].id;
 		}
@@ -127,6 +127,7 @@ public static partial class AccountUtils
 	{
 		Pay(account, OperationsCalculator.GetArmorUnlockPrice(armorType));
 		account.unlockedArmors[(int) armorType] = true;
+		account.GetDeck(armorType);   // the unlocked armour starts with an empty deck
 	}
 
 	/// <summary>Pays for the level and raises it; a nonzero upgradeId (the level's upgrade) is unlocked and selected.</summary>
