@@ -34,7 +34,6 @@ namespace SelroVan
         public const int ACTIONS_PER_TURN = 2;
         public const int CARDS_PER_TURN = 2;
         public const int MAX_HAND = 6;
-        public const int EQUIPMENT_SLOTS = 2;
 
         public int id;
         public int team;

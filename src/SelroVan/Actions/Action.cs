@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using SelroVan.GameData;
 using SelroVan.GameEvents;
-using static SelroVan.SendableClassAttribute;
 
 namespace SelroVan.Actions
 {
