@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using static SelroVan.GameData.AccountData;
 
-/// <summary>The lobby rules on the offline starting account, called the way the lobby screens call them.</summary>
+/// <summary>The account rules on the offline starting account that the lobby's screen tests do not reach, called as the game calls them.</summary>
 public class AccountTests : EngineTest
 {
     private readonly AccountData _account;
@@ -19,122 +19,29 @@ public class AccountTests : EngineTest
     }
 
     [Fact]
-    public void CraftTakesThePriceAndAddsTheCard()
+    public void CraftLevelTwoAndABoostersLastCardDrawNoCommonsAndOnlyAnUpgradableCardEvolves()
     {
-        // CraftScreen.OnCraftClick, CraftCardRequest, CraftScreen.OnCraftResponse
-        int[] price = OperationsCalculator.GetCraftCost(AccountUtils.CraftLevel.Level2, true);
-        Assert.True(_account.HasEnoughCash(price));
-        _account.ChargeCash(price, AccountUtils.CashOperationType.CraftCard);
-        int cardId = AccountUtils.CreateCard(AccountUtils.CraftLevel.Level2, _account, false);
-        int before = _account.GetOwnedCount(cardId);
-        AccountUtils.AddAccountCard(_account, cardId, 1);
-
-        Assert.Equal(before + 1, _account.GetOwnedCount(cardId));
-        Assert.Equal(0, CardsDB.Get(cardId).level);
-        Assert.NotEqual(CardData.Rarity.Common, CardsDB.Get(cardId).rarity); // level 2 never draws commons
-        Assert.Equal(new[] {500, 50 - GameParameters.craft2Cost, 3, 2, 1}, _account.cash);
-    }
-
-    [Fact]
-    public void NotEnoughCashIsRefusedAndNothingIsTaken()
-    {
-        int[] price = OperationsCalculator.GetArmorUnlockPrice(ArmorType.Scout);
-        Assert.False(_account.HasEnoughCash(price));
-        Assert.Throws<InvalidOperationException>(() => AccountUtils.UnlockArmor(_account, ArmorType.Scout));
-        Assert.False(_account.IsArmorUnlocked(ArmorType.Scout));
-        Assert.Equal(500, _account.cash[0]);
-    }
-
-    [Fact]
-    public void BoosterGivesItsCardsForOneBooster()
-    {
-        // OpenBoosterRequest draws the cards, BoostersScreenUI.OnOpenBoosterResponse adds them and pays
-        Assert.Equal(1, OperationsCalculator.GetBoosters(_account.cash));
-        int owned = _account.cardsOwned.Values.Sum(c => c.count);
-        var cards = Enumerable.Range(0, GameParameters.boosterCardsCount)
-            .Select(i => AccountUtils.CreateCard(AccountUtils.CraftLevel.Booster, _account, i == GameParameters.boosterCardsCount - 1)).ToList();
-        AccountUtils.AddAccountCards(_account, cards.GroupBy(c => c).ToDictionary(g => g.Key, g => g.Count()));
-        _account.ChargeCash(OperationsCalculator.GetOpenBoosterPrice(), AccountUtils.CashOperationType.Booster);
-
-        Assert.Equal(owned + 3, _account.cardsOwned.Values.Sum(c => c.count));
-        Assert.NotEqual(CardData.Rarity.Common, CardsDB.Get(cards.Last()).rarity);
-        Assert.Equal(0, OperationsCalculator.GetBoosters(_account.cash));
-    }
-
-    [Fact]
-    public void EvolvingTwoCopiesLeavesTheDeckIncomplete()
-    {
-        // DeckCardsEditor2UI.CheckCanUpgrade and SaveUpgradeCards: both bolt pistols sit in the power armour deck
+        // CraftCardRequest and OpenBoosterRequest draw through CreateCard; the deck editor asks CanUpgradeCard
+        for (int i = 0; i < 20; i++)
+        {
+            Assert.NotEqual(CardData.Rarity.Common, CardsDB.Get(AccountUtils.CreateCard(AccountUtils.CraftLevel.Level2, _account, false)).rarity);
+            Assert.NotEqual(CardData.Rarity.Common, CardsDB.Get(AccountUtils.CreateCard(AccountUtils.CraftLevel.Booster, _account, true)).rarity);
+        }
         Assert.False(AccountUtils.CanUpgradeCard(_account, 3, 1));
         Assert.True(AccountUtils.CanUpgradeCard(_account, 1, 1));
-        AccountDeck[] changes = AccountUtils.UpgradeCard2(_account, 1, 1);
-
-        Assert.Equal(0, _account.GetOwnedCount(1));
-        Assert.Equal(1, _account.GetOwnedCount(2));
-        Assert.Equal(new[] {(1, -2), (2, 1)}, changes[0].cards.Select(c => (c.cardId, c.count)));
-        Assert.Empty(changes[1].cards);
-        // SquadConfigScreen refuses to start with it: "popup_not_complete_deck"
-        Assert.Equal(GameParameters.maxDeckSize - 1, _account.decks[(int) ArmorType.PowerArmor].GetCardsCount());
     }
 
     [Fact]
-    public void DisassembleUndoAndCommit()
+    public void AFinishedMissionSendsTheMatesToRestAndOnlyUnlockedSlotsKeepTheirUpgrades()
     {
-        // DeckCardsEditor2UI: a spare copy goes, undo charges its parts back, closing the panel commits
-        int spare = _account.cardsOwned.Keys.First(id => _account.GetOwnedCount(id) > _account.HowManyCardsUsed(id));
-        int used = _account.cardsOwned.Keys.First(id => _account.GetOwnedCount(id) == _account.HowManyCardsUsed(id));
-        Assert.False(AccountUtils.CanDisassembleCard(_account, used, 0));
-        Assert.True(AccountUtils.CanDisassembleCard(_account, spare, 0));
-        int[] reward = OperationsCalculator.GetDisassembleReward(spare, 1);
-        Assert.True(reward[1] > 0);
-
-        _account.AddCash(reward);
-        _account.ChargeCash(reward, AccountUtils.CashOperationType.DisassembleCard, -1);
-        Assert.Equal(50, _account.cash[1]);
-
-        int owned = _account.GetOwnedCount(spare);
-        _account.AddCash(reward);
-        AccountUtils.RemoveAccountCards(_account, spare, 1);
-        Assert.Equal((owned - 1, 50 + reward[1]), (_account.GetOwnedCount(spare), _account.cash[1]));
-    }
-
-    [Fact]
-    public void MateLevelsUpRestsAndFinishesRestForCredits()
-    {
-        // SquadUpgradeScreenUI.PerformLevelUp
-        int[] price = OperationsCalculator.GetMateLevelUpPrice(_account, Mate.Mate1);
-        UpgradeData upgrade = UpgradesDB.Get(MateToTarget(Mate.Mate1), _account.GetMateData(Mate.Mate1).level + 1);
-        AccountUtils.LevelUpMate(_account, Mate.Mate1, upgrade != null ? upgrade.id : 0);
-        Assert.Equal(2, _account.GetMateData(Mate.Mate1).level);
-        Assert.Equal(500 - price[0], _account.cash[0]);
-
-        // GameUI sends the mates of a finished mission to rest; SquadScreenUI.PerformFinish ends it
+        // GameUI retires the mates of a finished mission; UpgradeScreenUI applies the chosen upgrades
         AccountUtils.RetireMates(_account);
-        MateData mate = _account.GetMateData(PlayerUnits.Mate1);
-        Assert.False(mate.IsRested());
-        int[] restPrice = OperationsCalculator.GetInstantRestPrice(mate.level, mate.timeWhenRested);
-        Assert.True(restPrice[0] > 0);
-        _account.ChargeCash(restPrice, AccountUtils.CashOperationType.FinishMateRest);
-        mate.timeWhenRested = 0;
-        Assert.True(mate.IsRested());
-        Assert.Equal(500 - price[0] - restPrice[0], _account.cash[0]);
-    }
+        Assert.False(_account.GetMateData(PlayerUnits.Mate1).IsRested());
 
-    [Fact]
-    public void UpgradeSlotOpensAtItsLevelForCredits()
-    {
-        // UpgradeScreenUI: a slot above the hero's level is refused, an open one is paid and its upgrade selected
         _account.level = 2;
-        Assert.Throws<InvalidOperationException>(() => AccountUtils.UnlockUpgradeSlot(_account, UpgradeData.TargetType.HeroPowerArmor, 1, 3));
-        Assert.True(_account.HasAvailableUpgradeSlots(UpgradeData.TargetType.HeroPowerArmor));
-        int[] cost = OperationsCalculator.GetUpgradeSlotCost(UpgradeSlotsDB.Get(UpgradesDB.Get(1)));
         AccountUtils.UnlockUpgradeSlot(_account, UpgradeData.TargetType.HeroPowerArmor, 0, 1);
-
-        Assert.True(_account.IsUpgradeSlotUnlocked(2));
-        Assert.Equal(500 - cost[0], _account.cash[0]);
         AccountUtils.ApplyUpgrades(_account, new[] {2, 3});
         Assert.Equal(new[] {2}, _account.upgrades);
-        Assert.False(_account.HasAvailableUpgradeSlots(UpgradeData.TargetType.HeroPowerArmor));
     }
 
     [Fact]
@@ -167,47 +74,5 @@ public class AccountTests : EngineTest
         Assert.Equal(1, loaded.GetPref(3));
         Assert.Equal(_account.cash, loaded.cash);
         Assert.Equal(GameParameters.prefabPowerArmor, loaded.GetPlayerUnitDataId(PlayerUnits.Hero));
-    }
-
-    [Fact]
-    public void APromoCodeSentThroughTheOfflineServerGrantsItsRewardOnTheScreen()
-    {
-        ServerRequest.isOfflinePlay = true;
-        ServerRequest.account = _account;
-        try
-        {
-            new GameObject("keyboard").AddComponent<KeyboardManager>();
-            var promo = Placeholders.Mark(new GameObject("promo")).AddComponent<PromoCodeManager>();
-            int credits = _account.cash[0];
-
-            promo.SubmitPromoCode("WELCOME");
-            for (int i = 0; i < 5; i++) { Engine.Step(0.05f); ServerRequest.LocalUpdate(); }
-
-            Assert.Equal(credits + 500, _account.cash[0]);
-            Assert.Equal(1, _account.GetOwnedCount(5600));
-        }
-        finally
-        {
-            ServerRequest.isOfflinePlay = false;
-            ServerRequest.account = null;
-        }
-    }
-
-    [Fact]
-    public void ConvertingCashToABoosterAsksFirstThenPays()
-    {
-        ServerRequest.isOfflinePlay = true;
-        ServerRequest.account = _account;
-        var box = Placeholders.Mark(new GameObject("box")).AddComponent<MessageBox>();
-        MessageBox.SetInstance(box);
-        _account.cash[1] = GameParameters.boostersPack1Price;
-        int boosters = _account.cash[4];
-
-        CreditsUtil.PurchaseCash(SelroVan.Operations.ConvertCashRequest.CashConversionPack.BoosterPack1);
-        Assert.Equal(GameParameters.boostersPack1Price, _account.cash[1]);
-        box.OnButtonClick(box.leftButton.gameObject); // the price button confirms
-
-        Assert.Equal(0, _account.cash[1]);
-        Assert.Equal(boosters + GameParameters.boostersPack1Count, _account.cash[4]);
     }
 }
