@@ -88,6 +88,25 @@ public class OnlineTests : EngineTest
     }
 
     [Fact]
+    public void AShotInAnOnlineMissionComesBackAsItsActionAndTheBattleGoesOn()
+    {
+        Login();
+        ServerRequest.StartGame(1, 0, new AccountData.PlayerUnits[0], ServerRequest.account.selectedArmor, false, null);
+        Until(() => SingletonOneScene<GameLogic>.IsExists() && GameLogic.Instance().GetCurrentUnit() != null);
+        GameLogic game = GameLogic.Instance();
+        Unit hero = game.GetCurrentUnit();
+        game.EquipCard(hero.GetHand().FindIndex(c => c.IsEquip()), 0, false);
+        Until(() => hero.GetActionsLeft() == 1 && game.GetLogicProcessor().GetLogic() == null);
+        game.UseEquip(0);
+        Run(0.1f);
+        var select = ((UseCardLogic)game.GetLogicProcessor().GetLogic()).GetSelectLogic();
+        select.UnitSelected(0);
+        select.UnitSelected(0);
+        Until(() => hero.GetActionsLeft() == 0 && game.GetLogicProcessor().GetLogic() == null);
+        Assert.Equal(ServerRequest.missionData.sceneName, SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
     public void DroppedConnectionReplaysTheHeldRequestAndAKickReturnsToTheConnectionScene()
     {
         Login();

@@ -187,7 +187,10 @@ namespace SelroVan.Utils
             var data = value as Dictionary<byte, object>;
             if (data != null)
             {
-                object result = Activator.CreateInstance(ResolveType(type, data), true);
+                // A card action is made by its factory, which gives the action type its class and settings.
+                object result = typeof(Actions.Action).IsAssignableFrom(type)
+                    ? Actions.ActionFactory.Create((CardData.ActionType) Enum.ToObject(typeof(CardData.ActionType), data[0]), null)
+                    : Activator.CreateInstance(ResolveType(type, data), true);
                 FromData(data, result);
                 return result;
             }
