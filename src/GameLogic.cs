@@ -397,7 +397,12 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
         unit.AddCards(e.cardsDrawed);
         unit.AddActionPoints(-1);
         UpdateUnitsHUD();
-        if (gameUi != null && !_currentUnit.IsControllerByAi()) gameUi.ResetUnitUI();
+        if (gameUi != null && !_currentUnit.IsControllerByAi())
+        {
+            gameUi.ResetUnitUI();
+            // the drop had hidden End turn while the cards were chosen
+            gameUi.EnableEndTurn();
+        }
     }
 
     private void OnUnitDied(CardUsedEvent e)

@@ -159,6 +159,23 @@ public class BattleHudTests : EngineTest
     }
 
     [Fact]
+    public void AfterADropThatTookTheLastActionEndTurnPassesTheTurn()
+    {
+        GameLogic game = LoadBattle();
+        for (int drop = 0; drop < 2; drop++)
+        {
+            Click("DropCardsButton");
+            Click("Card0");
+            Click("Card1");
+            Click("DropCardsConfirm");
+            Run(2f);
+        }
+        Assert.Equal(0, game.GetCurrentUnit().GetActionsLeft());
+        Click("EndTurnButton");
+        Assert.True(game.GetCurrentUnit().IsControllerByAi());
+    }
+
+    [Fact]
     public void TheMenuAbortsTheMissionBackToTheLobby()
     {
         ServerRequest.isPlayingFromLobby = true;
