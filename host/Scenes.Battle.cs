@@ -56,7 +56,7 @@ public static partial class Scenes
         game.AddComponent<MissionParams>().sceneIdReadOnly = MissionsDB.Iterator().First(m => m.sceneName == scene).id;
         var logic = game.AddComponent<GameLogic>();
         logic.cellMap = map;
-        logic.unitPrefabs = level.units.Select(u => u.dataId).Distinct().Select(id =>
+        logic.unitPrefabs = level.units.Select(u => u.dataId).Concat(level.spawners.SelectMany(s => s.units.Select(u => u[0]))).Distinct().Select(id =>
         {
             var unit = new GameObject("unit " + id, typeof(Health)).AddComponent<Unit>();
             unit.transform.SetParent(prefabs.transform, false);
@@ -68,6 +68,14 @@ public static partial class Scenes
             hud.highlight.transform.SetParent(unit.transform, false);
             return unit;
         }).ToArray();
+        // the level's spawners: the units they bring and their cells, in the level's order
+        foreach (SpawnerData data in level.spawners)
+        {
+            var spawner = New("spawner " + data.questObjectId, null).AddComponent<Spawner>();
+            spawner.questObjectId = data.questObjectId;
+            spawner.spawnUnits = data.units.Select(u => new Spawner.SpawnUnit { unit = logic.unitPrefabs.First(p => p.dataId == u[0]) }).ToArray();
+            spawner.spawnCells = data.cells.Select(c => new Spawner.SpawnCell { cell = cells.First(cell => cell.i == c[0] && cell.j == c[1]) }).ToArray();
+        }
         // the tutorial mission leads the hero a cell up (as far as any card moves), facing the cultist
         if (scene == "Tutorial")
             TutorialSetup.ForTutorialMission(game.transform, ui.transform, ui, cells.First(c => c.i == 0 && c.j == 1), cells.First(c => c.i == 0 && c.j == 2));

@@ -275,8 +275,20 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
     private void OnSpawn(SpawnEvent e)
     {
         ServerUnit serverUnit = _level.FindUnit(e.unitId);
-        Spawner spawner = FindSpawner(e.spawnerId);
+        // the event names the spawner by its index in the level, the scene by its quest object id
+        SpawnerData data = _level.spawners[e.spawnerId];
+        Spawner spawner = FindSpawner(data.questObjectId);
         Unit unit = spawner != null ? spawner.Spawn(e.unitIndex, e.unitId, e.cellIndex, e.cellI, e.cellJ) : null;
+        if (serverUnit == null)
+        {
+            // the client's copy of the unit the level's Spawn made on the server, on its cell once the scene's is placed
+            int[] spawned = data.units[e.unitIndex];
+            serverUnit = new ServerUnit(_level, e.unitId, spawned[0], spawned[1], ServerUnit.UnitType.Normal);
+            serverUnit.unitLevel = e.unitLevel;
+            serverUnit.direction = ServerUnit.Direction.Down;
+            serverUnit.SetCell(_level.map.GetCellData(e.cellI, e.cellJ));
+            _level.units.Add(serverUnit);
+        }
         if (unit != null && serverUnit != null) AddUnit(unit, serverUnit, unit.GetCell());
     }
 

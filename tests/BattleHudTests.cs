@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Reflection;
 using SelroVan;
+using SelroVan.GameData;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -239,6 +240,27 @@ public class BattleHudTests : EngineTest
         Server().GetLevel().FindUnit(hero.id).Kill(null);
         Server().ProcessDeaths(null);
         Run(3f);
+    }
+
+    [Fact]
+    public void TheSecondKillBringsTheSpawnersCultistIntoTheSceneAndItTakesItsTurn()
+    {
+        GameLogic game = LoadBattle();
+        Unit hero = game.GetCurrentUnit();
+        foreach (Unit cultist in game.GetUnits().Where(u => u.IsEnemy() && u.dataId == 23).ToList())
+        {
+            Server().GetLevel().FindUnit(cultist.id).Kill(null);
+            Server().ProcessDeaths(null);
+        }
+        int spawned = Server().GetLevel().units.Last().id;
+        Click("EndTurnButton");   // the deaths and the spawn reach the client with the turn's end
+        Click("YesButton");
+        for (int i = 0; i < 60 && game.GetCurrentUnit() != hero; i++) Run(1f);
+        Assert.Same(hero, game.GetCurrentUnit());   // the spawned cultist's turn went by
+        Unit reinforcement = game.FindUnit(spawned);
+        Assert.True(reinforcement.IsEnemy() && !reinforcement.IsDead());
+        CellData cell = Server().GetLevel().FindUnit(spawned).GetCell();   // where its moves took it
+        Assert.Equal((cell.i, cell.j), (reinforcement.GetCell().i, reinforcement.GetCell().j));
     }
 
     [Fact]
