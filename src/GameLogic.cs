@@ -306,7 +306,11 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
             if (!u.IsDead() && u.IsMovable()) u.ShiftEffort(e.effortChange);
         }
         ServerUnit serverUnit = _level.FindUnit(e.unitId);
-        serverUnit.StartTurn();
+        // a resumed battle's turn goes on as saved: the unit's last turn is this one
+        if (serverUnit.lastTurnIndex != e.unitTurnIndex)
+        {
+            serverUnit.StartTurn();
+        }
         serverUnit.GetHand().Clear();
         serverUnit.AddCards(e.cardsInHand);
 
