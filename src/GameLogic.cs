@@ -425,6 +425,11 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
     {
         ServerUnit serverUnit = _level.FindUnit(e.unitId);
         if (serverUnit != null && !serverUnit.IsDead()) serverUnit.Kill(null);
+        if (serverUnit != null)
+        {
+            // the client's quests count the death as the server's do (the kill counter, the objectives)
+            _level.SendGameEvent(new SelroVan.GameEvents.GameUnitEvent(SelroVan.GameEvents.GameEventType.UnitDied, serverUnit));
+        }
         ShowDeath(FindUnit(e.unitId));
         if (e.cardId > 0) OnCardUsed(e, -1);
     }

@@ -195,7 +195,7 @@ public class BattleRulesTests : EngineTest
         hero.AddCards(new[] { 8, 7 });
         Use(hero, 0, 1, 5, 0);
         Use(hero, 0, 1, 6, 0);
-        var challenge = level.questEventManager.GetEvents()[0];
+        var challenge = level.questEventManager.GetEvents()[1];   // after the victory quest, shown first
         Assert.True(challenge.IsComplete());
         Assert.False(logic.IsGameEnded());
 
@@ -284,7 +284,7 @@ public class BattleRulesTests : EngineTest
 
         // Chapter 1, mission 1: 7x7, crates at (3,3) and (3,4); the hero at (0,0), a chaos marine with a bolter
         // equipped at (6,6) and two cultists with chainswords equipped. Challenge 38: reach (6,0); two enemies
-        // killed bring a cultist from the spawner at (6,3)/(5,3); victory: no enemy left.
+        // killed bring a cultist from the spawner at (6,3)/(5,3); victory, the objective shown first: no enemy left.
         level = Board(7, 7, 3, 3, 3, 4);
         Add(level, 1, 0, 0, 0, ServerUnit.Direction.Up, AccountData.PlayerUnits.Hero, Brain.BehaviorType.Agressive, 7, 4, 8, 1, 10, 25, 7, 19, 22, 23);
         var marine = Add(level, 3, 1, 6, 6, ServerUnit.Direction.Down, AccountData.PlayerUnits.None, Brain.BehaviorType.Standing, 4, 7, 1, 7, 10, 7);
@@ -294,21 +294,27 @@ public class BattleRulesTests : EngineTest
         Add(level, 23, 1, 0, 6, ServerUnit.Direction.Down, AccountData.PlayerUnits.None, Brain.BehaviorType.Agressive, 3, 7, 3, 7).GetEquipment()[0].card = CardsDB.Get(3);
         level.spawners.Add(new SpawnerData { questObjectId = 1, cells = { new[] { 6, 3 }, new[] { 5, 3 } }, units = { new[] { 23, 1, 1, (int)Brain.BehaviorType.Agressive, 3, 7, 3, 7 } } });
         quests = new QuestEventManager(null, level);
+        win = new QuestEvent(level) { textId = "quest_kill_all", isShowAsObjective = true };
+        win.GetConditions().Add(new QuestCondition(QuestCondition.Type.TeamDead, 1) { textId = "quest_condition_kill_all" });
+        win.GetEffects().Add(new QuestEffect(QuestEffect.Type.WinMission, 0));
+        quests.AddEvent(win);
         var exit = new QuestEvent(level) { textId = "quest_reach_exit", challengeId = 38, isShowAsObjective = true };
-        exit.GetConditions().Add(new QuestCondition(QuestCondition.Type.UnitInZone, 0, 6, 0, 0));
+        exit.GetConditions().Add(new QuestCondition(QuestCondition.Type.UnitInZone, 0, 6, 0, 0) { textId = "quest_condition_reach_exit" });
         exit.GetEffects().Add(new QuestEffect(QuestEffect.Type.Reward, 12));
         quests.AddEvent(exit);
         var reinforce = new QuestEvent(level) { textId = "quest_kill_two" };
-        reinforce.GetConditions().Add(new QuestCondition(QuestCondition.Type.KillUnits, 1, 2));
+        reinforce.GetConditions().Add(new QuestCondition(QuestCondition.Type.KillUnits, 1, 2) { textId = "quest_condition_kill" });
         reinforce.GetEffects().Add(new QuestEffect(QuestEffect.Type.SpawnUnits, 0));
+        reinforce.GetEffects().Add(new QuestEffect(QuestEffect.Type.ChangeGlobalParam, 2, 1));
         quests.AddEvent(reinforce);
-        win = new QuestEvent(level) { textId = "quest_kill_all" };
-        win.GetConditions().Add(new QuestCondition(QuestCondition.Type.TeamDead, 1));
-        win.GetEffects().Add(new QuestEffect(QuestEffect.Type.WinMission, 0));
-        quests.AddEvent(win);
-        // the mission is played on a difficulty chosen before it starts
-        quests.GetGlobalParameterNames().Add("Difficulty");
-        quests.GetGlobalParameters().Add(0);
+        // the kill counter: each enemy killed counts one, the spawned cultist adds one to the enemies
+        var kills = new QuestEvent(level) { isReusable = true };
+        kills.GetConditions().Add(new QuestCondition(QuestCondition.Type.KillUnits, 1, 1));
+        kills.GetEffects().Add(new QuestEffect(QuestEffect.Type.ChangeGlobalParam, 1, 1));
+        quests.AddEvent(kills);
+        // the mission is played on a difficulty chosen before it starts; the kill counter's killed and all enemies
+        quests.GetGlobalParameterNames().AddRange(new[] { "Difficulty", Constants.PVE_ENEMIES_KILLED_VAR_ID, Constants.PVE_ENEMIES_COUNT_VAR_ID });
+        quests.GetGlobalParameters().AddRange(new[] { 0, 0, 3 });
         Write("Chapter1_Mission1", level, quests);
     }
 

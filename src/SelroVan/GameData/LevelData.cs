@@ -110,6 +110,9 @@ namespace SelroVan.GameData
         /// <summary>Brings the spawner's units, each onto the first free spawner cell from its own index on.</summary>
         public void Spawn(int spawnerId)
         {
+            // the client's copy gets the units the server brings by their spawn events
+            if (!isServerSide)
+                return;
             var spawner = spawners[spawnerId];
             for (int unitIndex = 0; unitIndex < spawner.units.Count; unitIndex++)
             {

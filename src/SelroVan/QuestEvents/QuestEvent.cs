@@ -181,11 +181,11 @@ namespace SelroVan.QuestEvents
     /// <summary>
     /// What a completed quest does: WinMission [team], LoseMission, Reward [rewardId] (a challenge's
     /// reward, paid with the mission), Message [characterId] with the text id, ActivateEvent [eventIndex],
-    /// SpawnUnits [spawnerId].
+    /// SpawnUnits [spawnerId], ChangeGlobalParam [index, value added] (through the quest manager).
     /// </summary>
     public class QuestEffect
     {
-        public enum Type { WinMission, LoseMission, Reward, Message, ActivateEvent, SpawnUnits }
+        public enum Type { WinMission, LoseMission, Reward, Message, ActivateEvent, SpawnUnits, ChangeGlobalParam }
 
         public Type type;
         public int[] parameters;
@@ -232,6 +232,9 @@ namespace SelroVan.QuestEvents
                 case Type.SpawnUnits:
                     level.Spawn(parameters[0]);
                     level.SendGameEvent(new GameEventWithValue(GameEventType.SpawnUnits, parameters[0]));
+                    break;
+                case Type.ChangeGlobalParam:
+                    level.SendGameEvent(new GameQuestGlobalParameterEvent(GameEventType.ChangeQuestGlobalParam, parameters[0], parameters[1], 0));
                     break;
             }
         }
