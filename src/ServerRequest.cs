@@ -337,7 +337,7 @@ public class ServerRequest : SingletonCrossScene<ServerRequest>, IPhotonListener
 		Stream eventsDataStream = Utils.LoadBinary(path + "_events");
         Stream existingGameStream = Utils.OpenPersistentFileInput(ApplicationWrapper.loadedLevelName + "_saved_game");
 
-        _serverGameLogic.Init(binaryDataStream, eventsDataStream, 0, existingGameStream);
+        _serverGameLogic.Init(binaryDataStream, eventsDataStream, difficulty, existingGameStream);
 	    randomNumber = _serverGameLogic.randomNumber;
 	    precalculatedChallengeRewards = _serverGameLogic.GetPrecalculatedChallengeRewards();
 	    difficulty = _serverGameLogic.difficulty;
@@ -551,6 +551,8 @@ public class ServerRequest : SingletonCrossScene<ServerRequest>, IPhotonListener
 	{
 		if (_serverGameLogic != null)
 		{
+			// the local game made as the scene loads again is played at the restart's difficulty
+			difficulty = _serverGameLogic.difficulty;
 			_serverGameLogic.AbortGame();
 			_serverGameLogic = null;
 		}

@@ -363,6 +363,8 @@ public class BattleHudTests : EngineTest
         Click("RestartLevelButton");
         Run(3f);
         Assert.NotSame(game, GameLogic.Instance());
+        Assert.Equal(LevelData.Difficulty.Hard, GameLogic.Instance().GetLevel().GetDifficultyLevel());
+        Assert.Equal((int)LevelData.Difficulty.Hard, Server().difficulty);
     }
 
     [Fact]

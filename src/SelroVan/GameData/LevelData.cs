@@ -59,7 +59,7 @@ namespace SelroVan.GameData
 
         public Difficulty GetDifficultyLevel()
         {
-            return _serverLogic != null ? (Difficulty)_serverLogic.difficulty : Difficulty.Easy;
+            return (Difficulty)(_serverLogic != null ? _serverLogic.difficulty : ServerRequest.difficulty);
         }
 
         public bool IsHuman(int team)

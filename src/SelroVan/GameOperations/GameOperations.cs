@@ -105,7 +105,15 @@ namespace SelroVan.GameOperations
 
         public RestartGameRequest() : base(OperationCodes.RestartGame) { }
 
-        protected override void ExecuteGame(ServerGameLogic logic) { logic.AbortGame(); }
+        /// <summary>The battle ends; it is played again at the difficulty asked for (-1: the same).</summary>
+        protected override void ExecuteGame(ServerGameLogic logic)
+        {
+            if (difficulty >= 0)
+            {
+                logic.difficulty = difficulty;
+            }
+            logic.AbortGame();
+        }
     }
 
     public class ReviveMainHeroRequest : AbstractGameOperation

@@ -31,6 +31,8 @@ namespace SelroVan.Operations
       CheckInput(account, missionId, selectedMates, selectedArmor, isPvp);
 
       MissionData missionData = MissionsDB.Get(missionId);
+      // the local game, made as the scene loads, is played at the chosen difficulty
+      ServerRequest.difficulty = difficulty;
       SceneLoaderLogic.LoadScene(missionData.sceneName);
     }
 
