@@ -453,6 +453,11 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
         _gameEnded = false;
         _winnerTeam = -1;
         if (gameUi != null) gameUi.HideLevelEnd();
+        if (_currentUnit != null && _currentUnit.IsControllerByAi())
+        {
+            // the AI unit that killed the hero goes on with its turn: the controls stay the player's
+            SetUnitControlsVisible(false);
+        }
         UpdateUnitsHUD();
     }
 

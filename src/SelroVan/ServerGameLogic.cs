@@ -352,6 +352,8 @@ namespace SelroVan
             Send(new AbstractGameEvent(EventId.HeroRevived));
             if (_currentUnit == null || _currentUnit.IsDead() || _currentUnit.GetActionsCount() == 0)
                 NextTurn();
+            else
+                AfterOperation(_currentUnit);   // an AI unit whose attack killed the hero goes on with its turn
             return true;
         }
 
