@@ -1442,6 +1442,7 @@ public class GameUI : MonoBehaviour, QuestEventManager.IQuestListener
 		UIUtils.SetActive( victoryDialog, false );
 		UIUtils.SetActive( defeatDialog, false );
 		UIUtils.SetActive( unitsInfoRoot );
+		UIUtils.SetActive( controlPanelRoot );
 	}
 
 	public void SetReviveButtonVisible(bool visible )

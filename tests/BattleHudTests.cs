@@ -288,7 +288,7 @@ public class BattleHudTests : EngineTest
         Run(3f);
         Assert.False(Shown("Defeat"));
         Assert.False(hero.IsDead());
-        Assert.True(Shown("EndTurnButton"));
+        Assert.True(Shown("EndTurnButton") && Shown("MenuButton"));
     }
 
     [Fact]
