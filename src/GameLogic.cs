@@ -302,8 +302,20 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
     private void OnSpawn(SpawnEvent e)
     {
         ServerUnit serverUnit = _level.FindUnit(e.unitId);
-        Spawner spawner = FindSpawner(e.spawnerId);
+        // the event names the spawner by its index in the level, the scene by its quest object id
+        SpawnerData data = _level.spawners[e.spawnerId];
+        Spawner spawner = FindSpawner(data.questObjectId);
         Unit unit = spawner != null ? spawner.Spawn(e.unitIndex, e.unitId, e.cellIndex, e.cellI, e.cellJ) : null;
+        if (serverUnit == null)
+        {
+            // the client's copy of the unit the level's Spawn made on the server, on its cell once the scene's is placed
+            int[] spawned = data.units[e.unitIndex];
+            serverUnit = new ServerUnit(_level, e.unitId, spawned[0], spawned[1], ServerUnit.UnitType.Normal);
+            serverUnit.unitLevel = e.unitLevel;
+            serverUnit.direction = ServerUnit.Direction.Down;
+            serverUnit.SetCell(_level.map.GetCellData(e.cellI, e.cellJ));
+            _level.units.Add(serverUnit);
+        }
         if (unit != null && serverUnit != null) AddUnit(unit, serverUnit, unit.GetCell());
     }
 
@@ -321,7 +333,11 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
             if (!u.IsDead() && u.IsMovable()) u.ShiftEffort(e.effortChange);
         }
         ServerUnit serverUnit = _level.FindUnit(e.unitId);
-        serverUnit.StartTurn();
+        // a resumed battle's turn goes on as saved: the unit's last turn is this one
+        if (serverUnit.lastTurnIndex != e.unitTurnIndex)
+        {
+            serverUnit.StartTurn();
+        }
         serverUnit.GetHand().Clear();
         serverUnit.AddCards(e.cardsInHand);
 
@@ -434,13 +450,23 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
         unit.AddCards(e.cardsDrawed);
         unit.AddActionPoints(-1);
         UpdateUnitsHUD();
-        if (gameUi != null && !_currentUnit.IsControllerByAi()) gameUi.ResetUnitUI();
+        if (gameUi != null && !_currentUnit.IsControllerByAi())
+        {
+            gameUi.ResetUnitUI();
+            // the drop had hidden End turn while the cards were chosen
+            gameUi.EnableEndTurn();
+        }
     }
 
     private void OnUnitDied(CardUsedEvent e)
     {
         ServerUnit serverUnit = _level.FindUnit(e.unitId);
         if (serverUnit != null && !serverUnit.IsDead()) serverUnit.Kill(null);
+        if (serverUnit != null)
+        {
+            // the client's quests count the death as the server's do (the kill counter, the objectives)
+            _level.SendGameEvent(new SelroVan.GameEvents.GameUnitEvent(SelroVan.GameEvents.GameEventType.UnitDied, serverUnit));
+        }
         ShowDeath(FindUnit(e.unitId));
         if (e.cardId > 0) OnCardUsed(e, -1);
     }
@@ -464,6 +490,11 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
         _gameEnded = false;
         _winnerTeam = -1;
         if (gameUi != null) gameUi.HideLevelEnd();
+        if (_currentUnit != null && _currentUnit.IsControllerByAi())
+        {
+            // the AI unit that killed the hero goes on with its turn: the controls stay the player's
+            SetUnitControlsVisible(false);
+        }
         UpdateUnitsHUD();
     }
 

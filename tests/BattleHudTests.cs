@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Reflection;
 using SelroVan;
+using SelroVan.GameData;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -159,6 +160,23 @@ public class BattleHudTests : EngineTest
     }
 
     [Fact]
+    public void AfterADropThatTookTheLastActionEndTurnPassesTheTurn()
+    {
+        GameLogic game = LoadBattle();
+        for (int drop = 0; drop < 2; drop++)
+        {
+            Click("DropCardsButton");
+            Click("Card0");
+            Click("Card1");
+            Click("DropCardsConfirm");
+            Run(2f);
+        }
+        Assert.Equal(0, game.GetCurrentUnit().GetActionsLeft());
+        Click("EndTurnButton");
+        Assert.True(game.GetCurrentUnit().IsControllerByAi());
+    }
+
+    [Fact]
     public void TheMenuAbortsTheMissionBackToTheLobby()
     {
         ServerRequest.isPlayingFromLobby = true;
@@ -225,6 +243,27 @@ public class BattleHudTests : EngineTest
     }
 
     [Fact]
+    public void TheSecondKillBringsTheSpawnersCultistIntoTheSceneAndItTakesItsTurn()
+    {
+        GameLogic game = LoadBattle();
+        Unit hero = game.GetCurrentUnit();
+        foreach (Unit cultist in game.GetUnits().Where(u => u.IsEnemy() && u.dataId == 23).ToList())
+        {
+            Server().GetLevel().FindUnit(cultist.id).Kill(null);
+            Server().ProcessDeaths(null);
+        }
+        int spawned = Server().GetLevel().units.Last().id;
+        Click("EndTurnButton");   // the deaths and the spawn reach the client with the turn's end
+        Click("YesButton");
+        for (int i = 0; i < 60 && game.GetCurrentUnit() != hero; i++) Run(1f);
+        Assert.Same(hero, game.GetCurrentUnit());   // the spawned cultist's turn went by
+        Unit reinforcement = game.FindUnit(spawned);
+        Assert.True(reinforcement.IsEnemy() && !reinforcement.IsDead());
+        CellData cell = Server().GetLevel().FindUnit(spawned).GetCell();   // where its moves took it
+        Assert.Equal((cell.i, cell.j), (reinforcement.GetCell().i, reinforcement.GetCell().j));
+    }
+
+    [Fact]
     public void TheHerosDeathLosesAndTheDefeatDialogRestartsTheMission()
     {
         GameLogic game = LoadBattle();
@@ -249,7 +288,7 @@ public class BattleHudTests : EngineTest
         Run(3f);
         Assert.False(Shown("Defeat"));
         Assert.False(hero.IsDead());
-        Assert.True(Shown("EndTurnButton"));
+        Assert.True(Shown("EndTurnButton") && Shown("MenuButton"));
     }
 
     [Fact]
@@ -324,6 +363,8 @@ public class BattleHudTests : EngineTest
         Click("RestartLevelButton");
         Run(3f);
         Assert.NotSame(game, GameLogic.Instance());
+        Assert.Equal(LevelData.Difficulty.Hard, GameLogic.Instance().GetLevel().GetDifficultyLevel());
+        Assert.Equal((int)LevelData.Difficulty.Hard, Server().difficulty);
     }
 
     [Fact]
@@ -376,5 +417,28 @@ public class BattleHudTests : EngineTest
         Assert.True(game.IsGameFromSave());
         Assert.Equal(card, game.GetUnits().Single(u => u.IsMainHero()).GetCardFromEquipment(0).id);
         Assert.True(Shown("GameUI/UnitControls/EquipSlot0/BigSlot0/Icon"));
+    }
+
+    [Fact]
+    public void AResumedBattlesTurnGoesOnWithTheSavedActionsLeft()
+    {
+        Unit hero = LoadBattle().GetCurrentUnit();
+        EquipTheWeapon(hero);
+        Click("MenuButton");
+        Click("QuitTab");
+        Click("QuitConfirm");
+        Application.CancelQuit();
+
+        SceneManager.LoadScene("Chapter1_Mission1");
+        Run(2f);
+        GameLogic game = GameLogic.Instance();
+        Assert.Equal("1", GameObject.Find("ActionsLeft").GetComponent<UILabel>().text);
+        AimTheWeapon(game);
+        Click("Target0");
+        Click("Target0");
+        Run(3f);
+        Unit resumed = game.GetCurrentUnit();
+        Assert.Equal(0, resumed.GetActionsLeft());
+        Assert.Equal(resumed.GetCardFromEquipment(0).ammoCapacity - 1, resumed.GetEquipment()[0].ammoCapacity);
     }
 }
