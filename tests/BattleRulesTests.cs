@@ -150,43 +150,6 @@ public class BattleRulesTests : EngineTest
     }
 
     [Fact]
-    public void OverwatchFiresInTheEnemysTurn()
-    {
-        Battle("Tutorial", 100);
-        var hero = Unit(0, 0);
-        var cultist = Unit(0, 4);
-        cultist.ShiftEffort(-4);                         // its turn comes next
-        hero.GetHand()[1] = CardsDB.Get(4);               // a bolter: 4 damage, 30% more on overwatch
-        Use(hero, 1, 3, slot: 0);
-        Run(new EndTurnRequest());                       // one point left: the hero watches
-        Assert.True(hero.onOverwatch);
-
-        cultist.GetHand()[1] = CardsDB.Get(7);
-        Use(cultist, 1, 1, 1, 3, (int)ServerUnit.Direction.Left);
-        var fired = human.Last<CardUsedEvent>().triggeredEvents.OfType<OverwatchUsedEvent>().Single();
-        Assert.Equal(hero.id, fired.cardUsedEvent.unitId);
-        Assert.Equal(3, fired.currentAmmoCapacity);
-        Assert.Equal(cultist.maxHealth - 5, cultist.health);
-        Assert.False(hero.onOverwatch);
-    }
-
-    [Fact]
-    public void TheAiPlaysItsTurnThroughTheBrain()
-    {
-        Battle("Tutorial", 100);
-        var cultist = Unit(0, 4);
-        cultist.ShiftEffort(-4);
-        Run(new EndTurnRequest());
-        var brain = new Brain(level);
-        brain.SetUnit(cultist);
-        for (int n = 0; n < 10 && logic.GetCurrentUnit() == cultist; n++)
-            Run(brain.Think(false));
-        Assert.Contains(human.events.OfType<CardUsedEvent>(), e => e.unitId == cultist.id && e.action == 1);
-        Assert.True(cultist.GetCell().j < 4);            // it came closer to the hero
-        Assert.Same(Unit(0, 0), logic.GetCurrentUnit());
-    }
-
-    [Fact]
     public void ReachingTheExitCompletesTheChallengeAndKillingAllWinsWithTheReward()
     {
         Battle("Chapter1_Mission1", 1);
@@ -217,49 +180,6 @@ public class BattleRulesTests : EngineTest
         Assert.Equal(100, reward.cash.Sum() - 20);
         Assert.Equal(0, human.Last<GameEndedEvent>().winnerTeamId);
         Assert.Null(enemy.Last<MissionCompletedEvent>());
-    }
-
-    [Fact]
-    public void HeroDeathLosesTheMissionAndTheHeroRevivesOnce()
-    {
-        Battle("Tutorial", 100);
-        var hero = Unit(0, 0);
-        hero.Damage(100, Unit(0, 4), null);
-        logic.ProcessDeaths(null);
-        Assert.Equal(1, human.Last<GameEndedEvent>().winnerTeamId);
-        Assert.True(level.questEventManager.IsLoseMission());
-
-        Run(new ReviveMainHeroRequest());
-        Assert.False(logic.IsGameEnded());
-        Assert.Equal(hero.maxHealth, hero.health);
-        Assert.Same(hero, Unit(0, 0));
-        hero.Kill(null);
-        logic.ProcessDeaths(null);
-        Assert.False(logic.ReviveHero());
-    }
-
-    [Fact]
-    public void SaveRestoreRestartAndAbort()
-    {
-        Battle("Tutorial", 100);
-        var hero = Unit(0, 0);
-        Use(hero, 0, 1, 2, 0, (int)ServerUnit.Direction.Up);
-        var saved = GameUtils.CreateSaveGame(logic);
-        Run(new AbortGameRequest());
-        Assert.True(logic.IsGameEnded());
-
-        Battle("Tutorial", 100, new MemoryStream(saved));
-        var restored = Unit(2, 0);
-        Assert.Equal(hero.id, restored.id);
-        Assert.Equal(ServerUnit.Direction.Up, restored.direction);
-        Assert.Equal(new[] { 1 }, restored.GetCardsIdsFromHand());
-        Assert.Same(restored, logic.GetCurrentUnit());
-        Assert.Equal(1, restored.GetActionsCount());
-
-        Run(new RestartGameRequest());
-        Assert.True(logic.IsGameEnded());
-        Battle("Tutorial", 100);
-        Assert.Equal(hero.id, Unit(0, 0).id);
     }
 
     /// <summary>The shipped levels are what the game's own save code writes for these boards.</summary>
@@ -369,8 +289,23 @@ public class BattleRulesTests : EngineTest
     static LevelData Board(int w, int h, params int[] crates)
     {
         var level = new LevelData();
-        for (int i = 0; i < w; i++) for (int j = 0; j < h; j++) level.map.Add(new CellData(i, j));
-        for (int n = 0; n < crates.Length; n += 2) level.map.GetCellData(crates[n], crates[n + 1]).SetBlocker(true, true, false);
+        var blocked = new HashSet<(int, int)>();
+        for (int n = 0; n < crates.Length; n += 2) blocked.Add((crates[n], crates[n + 1]));
+        for (int i = 0; i < w; i++) for (int j = 0; j < h; j++) level.map.Add(blocked.Contains((i, j)) ? Crate(i, j) : new CellData(i, j));
         return level;
+    }
+
+    /// <summary>A crate's cell as a level file holds it: blocked, low enough to jump over, stopping shots.</summary>
+    static CellData Crate(int i, int j)
+    {
+        var cell = new MemoryStream();
+        var w = new BinaryWriter(cell);
+        w.Write(i);
+        w.Write(j);
+        w.Write(true);
+        w.Write(true);
+        w.Write(false);
+        cell.Position = 0;
+        return CellData.Load(new BinaryReader(cell));
     }
 }

@@ -48,17 +48,6 @@ namespace SelroVan.GameData
         public bool isShootable { get { return _isShootable; } }
         public ServerUnit occupant { get { return _occupant; } }
 
-        public void SetBlocker(bool blocked, bool canJumpOver, bool isShootable)
-        {
-            _blocked = blocked;
-            _canJumpOver = canJumpOver;
-            _isShootable = isShootable;
-            if (_listener == null) return;
-            _listener.SetBusy(isBusy);
-            _listener.SetCanJumpOver(_canJumpOver);
-            _listener.SetShootable(_isShootable);
-        }
-
         public void SetOccupant(ServerUnit unit)
         {
             _occupant = unit;
