@@ -35,7 +35,8 @@ public class ConnectionLogic : MonoBehaviour, IPhotonListener
     private bool _isGameServer;
     private bool _isReconnecting;
     private string _lastAdress;
-    /// <summary>A disconnect asked before this scene (a progress reset) was not reported yet: the login waits for it.</summary>
+    /// <summary>The connection was still authorized as this scene started (after the tutorial battle, or a progress reset's
+    /// disconnect not reported yet): the login waits for its disconnect.</summary>
     private bool _loginOnDisconnect;
 
     public static bool IsTutorialPassed()
@@ -105,6 +106,10 @@ public class ConnectionLogic : MonoBehaviour, IPhotonListener
         ServerRequest.isOfflinePlay = false;
         GetParams();
         _loginOnDisconnect = ServerRequest.GetConnectionState() == PhotonClientState.Authorized;
+        if (_loginOnDisconnect)
+        {
+            ServerRequest.Disconnect();
+        }
         Connect(serverConnectionAdress, false);
     }
 

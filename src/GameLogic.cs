@@ -85,8 +85,14 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
 
     private void OnDestroy()
     {
-        // Out of the battle the connection's controller listens again (there is none in the offline build).
+        // Out of the battle the connection's controller listens again (there is none in the offline build), and the
+        // battle's back actions (the HUD's, left subscribed by a chosen, equipped or used card) and popups go with it.
         ServerRequest.SetPhotonListener(FindObjectOfType<ConnectionLogic>());
+        HardwareButtonController buttons = FindObjectOfType<HardwareButtonController>();
+        if (buttons != null)
+        {
+            buttons.Reset();
+        }
     }
 
     /// <summary>

@@ -530,6 +530,11 @@ public class ServerRequest : SingletonCrossScene<ServerRequest>, IPhotonListener
 	{
         SingletonCrossScene<AnalyticsHelper>.Instance().OnLevelRestart(!isPvp);
 		_delayedRequests.Clear();
+		if (difficulty >= 0)
+		{
+			// the battle loaded again is played at it (online the client's copy of the level reads it)
+			ServerRequest.difficulty = difficulty;
+		}
 		ExecuteGameOperation(new RestartGameRequest{difficulty = difficulty});
 	}
 

@@ -90,6 +90,12 @@ public class LobbyTests : LobbyTest
         Click("PlayOnDifficulty");
         Run(2);
         Assert.Equal("Chapter1_Mission1", SceneManager.GetActiveScene().name);
+
+        Click("Card0", "MenuButton", "AbortTab", "AbortConfirm");   // the chosen card's back action is left subscribed
+        Run(3);
+        Input.PressKey(KeyCode.Escape);   // back on the lobby's main screen asks to quit: the battle's back actions went with it
+        Run(0.2f);
+        Assert.Equal(Localization.Get("exit_game_text"), Text("MessageBox/MessageText"));
     }
 
     [Fact]

@@ -51,6 +51,26 @@ public class OnlineTests : EngineTest
     }
 
     [Fact]
+    public void OnAFirstStartTheTutorialBattlesVictoryLeadsToTheLobby()
+    {
+        PlayerPrefs.DeleteKey("Skulls_tutorial");
+        SceneManager.LoadScene("ConnectionScene");
+        Until(() => SingletonOneScene<GameLogic>.IsExists() && GameLogic.Instance().GetCurrentUnit() != null);
+        // the tutorial battle is played locally: its cultist dies (a shortcut to its end) and the turn passed wins it
+        BattleHudTests.Server().GetLevel().units.Find(u => u.team != 0).Kill(null);
+        GameLogic.Instance().PassTurn();
+        Until(() =>
+        {
+            if (GameObject.Find("ContinueButton") != null)
+            {
+                UICamera.Click(GameObject.Find("ContinueButton"));
+            }
+            return SceneManager.GetActiveScene().name == LobbyLogic.SCENE_NAME && ServerRequest.IsAuthorized();
+        });
+        Assert.True(ConnectionLogic.IsTutorialPassed());
+    }
+
+    [Fact]
     public void NoServerAtTheAddressShowsTheErrorAndTheRetryConnects()
     {
         ConnectionLogic.serverConnectionAdress = "nowhere";
@@ -136,7 +156,7 @@ public class OnlineTests : EngineTest
         Login();
         UICamera.Click(GameObject.Find("SkullsTab"));
         UICamera.Click(UnityEngine.Object.FindObjectOfType<SkullsScreen>().transform.Find("Play").gameObject);
-        Until(() => SingletonOneScene<GameLogic>.IsExists() && GameLogic.Instance().GetCurrentUnit() != null && UnityEngine.Object.FindObjectOfType<UICamera>().enabled);
+        Until(() => SingletonOneScene<GameLogic>.IsExists() && GameLogic.Instance().GetCurrentUnit() != null && UnityEngine.Object.FindObjectOfType<UICamera>() != null);
         GameUI ui = GameLogic.Instance().gameUi;
         Assert.True(ui.skullsPanel.activeSelf);
         Assert.Equal("x 0", ui.skullsCounter.text);
@@ -163,6 +183,24 @@ public class OnlineTests : EngineTest
         select.UnitSelected(0);
         Until(() => hero.GetActionsLeft() == 0 && game.GetLogicProcessor().GetLogic() == null);
         Assert.Equal(ServerRequest.missionData.sceneName, SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void TheMenusRestartAtAnotherDifficultyStartsANewBattleOfTheMissionAtIt()
+    {
+        Login();
+        ServerRequest.StartGame(1, 0, new AccountData.PlayerUnits[0], ServerRequest.account.selectedArmor, false, null);
+        Until(() => SingletonOneScene<GameLogic>.IsExists() && GameLogic.Instance().GetCurrentUnit() != null && UnityEngine.Object.FindObjectOfType<UICamera>() != null);
+        GameLogic game = GameLogic.Instance();
+        foreach (string name in new[] { "MenuButton", "DifficultyTab", "HardButton", "RestartLevelButton" })
+        {
+            UICamera.Click(GameObject.Find(name));
+            Run(0.5f);
+        }
+
+        Until(() => SingletonOneScene<GameLogic>.IsExists() && GameLogic.Instance() != game && GameLogic.Instance().GetCurrentUnit() != null);
+        Assert.Equal(LevelData.Difficulty.Hard, GameLogic.Instance().GetLevel().GetDifficultyLevel());
+        Assert.False(GameLogic.Instance().gameUi.defeatDialog.activeSelf);
     }
 
     [Fact]

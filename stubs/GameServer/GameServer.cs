@@ -43,6 +43,8 @@ public class GameServer : IPhotonServer
     AccountData _account;
     DateTime _dailyRewardDate;
     ServerGameLogic _game;
+    /// <summary>The battle's mission, played again on a restart.</summary>
+    MissionData _mission;
     PhotonPeer _searchingPeer;
     /// <summary>The PvP start countdown or turn clock: one timer, run under the server's lock.</summary>
     Timer _clock;
@@ -226,6 +228,14 @@ public class GameServer : IPhotonServer
         {
             _game.Start();
         }
+        else if (code == OperationCodes.RestartGame)
+        {
+            // a new battle of the mission, at the request's difficulty, waits for the ClientReady of the scene the client
+            // loads again (the client keeps the GameReady it has, so the random number goes on)
+            int randomNumber = _game.randomNumber;
+            StartBattle(peer, _mission, null, _game.difficulty, true);
+            _game.randomNumber = randomNumber;
+        }
         return response;
     }
 
@@ -336,9 +346,11 @@ public class GameServer : IPhotonServer
         return days >= reward.requiredDays && (reward.expirationDays == 0 || days < reward.expirationDays);
     }
 
-    /// <summary>A battle on the mission's level, the client's team against the AI; GameReady sends the client there.</summary>
-    void StartBattle(PhotonPeer peer, MissionData mission, GameReadyEvent.OpponentData opponent, int difficulty)
+    /// <summary>A battle on the mission's level, the client's team against the AI; GameReady sends the client there (unless
+    /// the client restarts the battle, as it reloads its scene itself).</summary>
+    void StartBattle(PhotonPeer peer, MissionData mission, GameReadyEvent.OpponentData opponent, int difficulty, bool isRestart = false)
     {
+        _mission = mission;
         _game = new ServerGameLogic(mission, opponent != null);
         _game.RegisterUser(new RemoteUser(this, peer), true);
         _game.RegisterUser(new AIUser(_game), false);
@@ -349,6 +361,10 @@ public class GameServer : IPhotonServer
             _game.Init(level, events, difficulty, null);
         }
         _game.GetLevel().gameEventListener = OnGameEvent;
+        if (isRestart)
+        {
+            return;
+        }
         SendEvent(peer, new GameReadyEvent
         {
             missionId = mission.id,
