@@ -532,7 +532,8 @@ public class ServerRequest : SingletonCrossScene<ServerRequest>, IPhotonListener
 		_delayedRequests.Clear();
 		if (difficulty >= 0)
 		{
-			// the battle loaded again is played at it (online the client's copy of the level reads it)
+			// the battle loaded again is played at it (the local game made as the scene loads; online the client's copy of
+			// the level reads it)
 			ServerRequest.difficulty = difficulty;
 		}
 		ExecuteGameOperation(new RestartGameRequest{difficulty = difficulty});
@@ -556,8 +557,6 @@ public class ServerRequest : SingletonCrossScene<ServerRequest>, IPhotonListener
 	{
 		if (_serverGameLogic != null)
 		{
-			// the local game made as the scene loads again is played at the restart's difficulty
-			difficulty = _serverGameLogic.difficulty;
 			_serverGameLogic.AbortGame();
 			_serverGameLogic = null;
 		}
