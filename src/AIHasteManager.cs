@@ -21,16 +21,31 @@ public class AIHasteManager : SingletonOneScene<AIHasteManager>
     {
         Unit unit = GameLogic.IsExists() ? GameLogic.Instance().GetCurrentUnit() : null;
         bool aiTurn = unit != null && unit.IsControllerByAi();
-        if (_dirty) _haste = SettingsUI.IsHasteAI();
+        if (_dirty)
+        {
+            _haste = SettingsUI.IsHasteAI();
+        }
         // GameUI puts the speed back to normal whenever it hides or shows the controls, so an AI
         // turn in haste asks for it again.
         bool again = aiTurn && _haste && gameSpeed != null && gameSpeed.IsSpeedNormal();
-        if (!_dirty && aiTurn == _aiTurn && !again) return;
+        if (!_dirty && aiTurn == _aiTurn && !again)
+        {
+            return;
+        }
 
         _dirty = false;
         _aiTurn = aiTurn;
-        if (gameSpeed == null) return;
-        if (aiTurn && _haste) gameSpeed.IncreaseSpeed();
-        else gameSpeed.DecreaseSpeed();
+        if (gameSpeed == null)
+        {
+            return;
+        }
+        if (aiTurn && _haste)
+        {
+            gameSpeed.IncreaseSpeed();
+        }
+        else
+        {
+            gameSpeed.DecreaseSpeed();
+        }
     }
 }

@@ -43,7 +43,7 @@ public abstract partial class AbstractTutorial
 		return GetCurrentLogic() as UseCardLogic;
 	}
 
-	AbstractLogic GetCurrentLogic()
+	private AbstractLogic GetCurrentLogic()
 	{
 		return SingletonOneScene<GameLogic>.IsExists() ? SingletonOneScene<GameLogic>.Instance().GetLogicProcessor().GetLogic() : null;
 	}

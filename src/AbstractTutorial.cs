@@ -31,8 +31,8 @@ public abstract partial class AbstractTutorial : MonoBehaviour
 	/// <summary>When set, a battle step starts only while no card logic or blocking game action runs.</summary>
 	protected bool checkNoGameActions = true;
 
-	bool _isComplete;
-	int _shownMessage = -1;
+	private bool _isComplete;
+	private int _shownMessage = -1;
 
 	public bool isPrepared { get; private set; }
 

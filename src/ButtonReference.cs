@@ -10,7 +10,7 @@ public class ButtonReference : MonoBehaviour
     /// <summary>Text id (or raw text) put on the button.</summary>
     public string text;
 
-    GameButtonUI _instance;
+    private GameButtonUI _instance;
 
     /// <summary>The button under this reference (made from the prefab, or the one already among the children).</summary>
     public GameButtonUI instance
@@ -27,7 +27,10 @@ public class ButtonReference : MonoBehaviour
                     _instance.transform.localPosition = Vector3.zero;
                     _instance.transform.localScale = Vector3.one;
                 }
-                if (_instance != null && !string.IsNullOrEmpty(text)) _instance.SetText(text);
+                if (_instance != null && !string.IsNullOrEmpty(text))
+                {
+                    _instance.SetText(text);
+                }
             }
             return _instance;
         }
@@ -40,15 +43,39 @@ public class ButtonReference : MonoBehaviour
     }
 
     /// <summary>Object that gets the click message (with the button as argument).</summary>
-    public GameObject target { get { return Message().target; } set { Message().target = value; } }
-    public string targetFunction { get { return Message().functionName; } set { Message().functionName = value; } }
+    public GameObject target
+    {
+        get
+        {
+            return Message().target;
+        }
+        set
+        {
+            Message().target = value;
+        }
+    }
 
-    UIButtonMessage Message()
+    public string targetFunction
+    {
+        get
+        {
+            return Message().functionName;
+        }
+        set
+        {
+            Message().functionName = value;
+        }
+    }
+
+    private UIButtonMessage Message()
     {
         GameObject button = instance.gameObject;
         UIButtonMessage message = button.GetComponent<UIButtonMessage>();
         return message != null ? message : button.AddComponent<UIButtonMessage>();
     }
 
-    void Awake() { GameButtonUI made = instance; }
+    private void Awake()
+    {
+        GameButtonUI made = instance;
+    }
 }

@@ -37,7 +37,10 @@ public class CameraMecanimMovement : MonoBehaviour
     public void Prepare(Unit[] units, bool foeDead, bool qte)
     {
         _points = new Vector3[units.Length];
-        for (int i = 0; i < units.Length; i++) _points[i] = units[i].GetTransform().position;
+        for (int i = 0; i < units.Length; i++)
+        {
+            _points[i] = units[i].GetTransform().position;
+        }
         _isTrack = false;
         Reset(attackDuration + (qte ? qteExtraDuration : 0f));
         SetParamFoeDead(foeDead);
@@ -46,7 +49,10 @@ public class CameraMecanimMovement : MonoBehaviour
     public void Prepare(Transform[] positions, int trackId, bool oneEnemy = false)
     {
         _points = new Vector3[positions.Length];
-        for (int i = 0; i < positions.Length; i++) _points[i] = positions[i].position;
+        for (int i = 0; i < positions.Length; i++)
+        {
+            _points[i] = positions[i].position;
+        }
         _isTrack = true;
         Reset(trackPointDuration * (oneEnemy ? 1 : Mathf.Max(1, positions.Length)));
     }
@@ -59,13 +65,19 @@ public class CameraMecanimMovement : MonoBehaviour
     /// <summary>A foe's death lengthens the shot once.</summary>
     public void SetParamFoeDead(bool dead)
     {
-        if (dead && !_foeDead) _duration += foeDeadExtraDuration;
+        if (dead && !_foeDead)
+        {
+            _duration += foeDeadExtraDuration;
+        }
         _foeDead = dead;
     }
 
     public void SetParamXRayAndDamageSide(bool xRay, int damageSide)
     {
-        if (xRay && !_xRay) _duration += xRayExtraDuration;
+        if (xRay && !_xRay)
+        {
+            _duration += xRayExtraDuration;
+        }
         _xRay = xRay;
         _damageSide = damageSide;
     }
@@ -75,7 +87,10 @@ public class CameraMecanimMovement : MonoBehaviour
         _camera = camera;
         _timer = 0f;
         _playing = _camera != null && _points.Length > 0;
-        if (_playing) Apply(0f);
+        if (_playing)
+        {
+            Apply(0f);
+        }
     }
 
     public bool IsEnd()
@@ -94,7 +109,10 @@ public class CameraMecanimMovement : MonoBehaviour
 
     private void Update()
     {
-        if (!_playing) return;
+        if (!_playing)
+        {
+            return;
+        }
         _timer += Time.deltaTime;
         if (_timer >= _duration)
         {
@@ -114,7 +132,10 @@ public class CameraMecanimMovement : MonoBehaviour
         }
         else
         {
-            foreach (Vector3 p in _points) focus += p;
+            foreach (Vector3 p in _points)
+            {
+                focus += p;
+            }
             focus /= _points.Length;
         }
         float yaw = _angle + (_xRay ? Utils.ConvertDamageSideToAngle(_damageSide) : 0f);

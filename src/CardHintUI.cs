@@ -13,24 +13,57 @@ public class CardHintUI : UnityEngine.MonoBehaviour
     public static HintType[] FindHints(CardData card)
     {
         var hints = new List<HintType>();
-        if (card.IsIgnoreDefence()) hints.Add(HintType.IgnoreDefence);
-        if (card.GetOverwatchPercent() > 0) hints.Add(HintType.Overwatch);
-        if (card.IsApplyStatus()) hints.Add(HintType.Status);
-        if (card.IsJump()) hints.Add(HintType.Jump);
-        if (card.IsSpawnCompanion()) hints.Add(HintType.Companion);
-        if (card.IsThrowGrenade()) hints.Add(HintType.Grenade);
-        if (card.isTrigger) hints.Add(HintType.Trigger);
-        if (card.handType == CardData.HandType.TwoHanded) hints.Add(HintType.TwoHanded);
-        if (card.AffectAllTargets()) hints.Add(HintType.AllTargets);
+        if (card.IsIgnoreDefence())
+        {
+            hints.Add(HintType.IgnoreDefence);
+        }
+        if (card.GetOverwatchPercent() > 0)
+        {
+            hints.Add(HintType.Overwatch);
+        }
+        if (card.IsApplyStatus())
+        {
+            hints.Add(HintType.Status);
+        }
+        if (card.IsJump())
+        {
+            hints.Add(HintType.Jump);
+        }
+        if (card.IsSpawnCompanion())
+        {
+            hints.Add(HintType.Companion);
+        }
+        if (card.IsThrowGrenade())
+        {
+            hints.Add(HintType.Grenade);
+        }
+        if (card.isTrigger)
+        {
+            hints.Add(HintType.Trigger);
+        }
+        if (card.handType == CardData.HandType.TwoHanded)
+        {
+            hints.Add(HintType.TwoHanded);
+        }
+        if (card.AffectAllTargets())
+        {
+            hints.Add(HintType.AllTargets);
+        }
         return hints.ToArray();
     }
 
     /// <summary>Shows the hint's text (text id card_hint_&lt;type&gt;).</summary>
     public void ShowHint(HintType type)
     {
-        if (label != null) label.text = Localization.Get("card_hint_" + type.ToString().ToLowerInvariant());
+        if (label != null)
+        {
+            label.text = Localization.Get("card_hint_" + type.ToString().ToLowerInvariant());
+        }
         UIUtils.SetActive(gameObject, true);
     }
 
-    public void Hide() { UIUtils.SetActive(gameObject, false); }
+    public void Hide()
+    {
+        UIUtils.SetActive(gameObject, false);
+    }
 }

@@ -18,22 +18,40 @@ public class CardLevelsContainer2 : MonoBehaviour
 
     public void UpdateView()
     {
-        if (data == null) return;
-        if (cardContainer != null) cardContainer.SetCard(data.GetInitialCard(), data.GetCardsNum());
-        if (inDeckLabel != null) inDeckLabel.text = data.GetCardsInDeck() > 0 ? data.GetCardsInDeck().ToString() : "";
+        if (data == null)
+        {
+            return;
+        }
+        if (cardContainer != null)
+        {
+            cardContainer.SetCard(data.GetInitialCard(), data.GetCardsNum());
+        }
+        if (inDeckLabel != null)
+        {
+            inDeckLabel.text = data.GetCardsInDeck() > 0 ? data.GetCardsInDeck().ToString() : "";
+        }
     }
 
-    public CardData GetInitialCard() { return data != null ? data.GetInitialCard() : null; }
+    public CardData GetInitialCard()
+    {
+        return data != null ? data.GetInitialCard() : null;
+    }
 
     public void Clear()
     {
         data = null;
-        if (inDeckLabel != null) inDeckLabel.text = "";
+        if (inDeckLabel != null)
+        {
+            inDeckLabel.text = "";
+        }
     }
 
-    void OnClick()
+    private void OnClick()
     {
         CardsCollection2UI table = NGUITools.FindInParents<CardsCollection2UI>(gameObject);
-        if (table != null && data != null) table.OnContainerClickCallback(this);
+        if (table != null && data != null)
+        {
+            table.OnContainerClickCallback(this);
+        }
     }
 }

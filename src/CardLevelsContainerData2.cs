@@ -8,9 +8,9 @@ using SelroVan.GameData;
 /// </summary>
 public class CardLevelsContainerData2
 {
-    readonly CardData _initial;
-    readonly Dictionary<int, int> _cards = new Dictionary<int, int>();
-    readonly Dictionary<int, int> _inDeck = new Dictionary<int, int>();
+    private readonly CardData _initial;
+    private readonly Dictionary<int, int> _cards = new Dictionary<int, int>();
+    private readonly Dictionary<int, int> _inDeck = new Dictionary<int, int>();
     /// <summary>When the chain came into the collection (for the "new" sort).</summary>
     public readonly int order;
 
@@ -25,37 +25,70 @@ public class CardLevelsContainerData2
         this.order = order;
     }
 
-    public CardData GetInitialCard() { return _initial; }
+    public CardData GetInitialCard()
+    {
+        return _initial;
+    }
 
     public bool Contains(int cardId)
     {
         for (CardData card = _initial; card != null; card = card.greaterCardId != 0 ? CardsDB.Get(card.greaterCardId) : null)
         {
-            if (card.id == cardId) return true;
+            if (card.id == cardId)
+            {
+                return true;
+            }
         }
         return false;
     }
 
-    public bool IsSpawnCompanion() { return _initial.IsSpawnCompanion(); }
+    public bool IsSpawnCompanion()
+    {
+        return _initial.IsSpawnCompanion();
+    }
 
     /// <summary>Free copies by card id.</summary>
-    public Dictionary<int, int> GetCards() { return _cards; }
+    public Dictionary<int, int> GetCards()
+    {
+        return _cards;
+    }
 
-    public int GetCardsNum() { return _cards.Values.Sum(); }
+    public int GetCardsNum()
+    {
+        return _cards.Values.Sum();
+    }
 
-    public int GetCardsNum(int cardId) { return _cards.TryGetValue(cardId, out int n) ? n : 0; }
+    public int GetCardsNum(int cardId)
+    {
+        return _cards.TryGetValue(cardId, out int n) ? n : 0;
+    }
 
-    public int GetCardsInDeck() { return _inDeck.Values.Sum(); }
+    public int GetCardsInDeck()
+    {
+        return _inDeck.Values.Sum();
+    }
 
-    public void IncreaseCardsNum(int cardId, int count) { _cards[cardId] = GetCardsNum(cardId) + count; }
+    public void IncreaseCardsNum(int cardId, int count)
+    {
+        _cards[cardId] = GetCardsNum(cardId) + count;
+    }
 
     /// <summary>Takes free copies away; refused when there are not that many.</summary>
     public bool DecreaseCardsNum(int cardId, int count)
     {
         int left = GetCardsNum(cardId) - count;
-        if (left < 0) return false;
-        if (left == 0) _cards.Remove(cardId);
-        else _cards[cardId] = left;
+        if (left < 0)
+        {
+            return false;
+        }
+        if (left == 0)
+        {
+            _cards.Remove(cardId);
+        }
+        else
+        {
+            _cards[cardId] = left;
+        }
         return true;
     }
 
@@ -64,16 +97,28 @@ public class CardLevelsContainerData2
     public bool AddCardToDeck(int cardId, int count)
     {
         int inDeck = (_inDeck.TryGetValue(cardId, out int n) ? n : 0) + count;
-        if (inDeck < 0 || count > GetCardsNum(cardId)) return false;
+        if (inDeck < 0 || count > GetCardsNum(cardId))
+        {
+            return false;
+        }
         _inDeck[cardId] = inDeck;
         return true;
     }
 
-    public void ClearDeck() { _inDeck.Clear(); }
+    public void ClearDeck()
+    {
+        _inDeck.Clear();
+    }
 
     /// <summary>Highest level held.</summary>
-    public int GetBestLevel() { return _cards.Keys.Select(id => CardsDB.Get(id).level).DefaultIfEmpty(0).Max(); }
+    public int GetBestLevel()
+    {
+        return _cards.Keys.Select(id => CardsDB.Get(id).level).DefaultIfEmpty(0).Max();
+    }
 
     /// <summary>Two free copies of an upgradable level can be evolved.</summary>
-    public bool CanEvolve() { return _cards.Any(p => p.Value >= 2 && CardsDB.Get(p.Key).IsUpgradable()); }
+    public bool CanEvolve()
+    {
+        return _cards.Any(p => p.Value >= 2 && CardsDB.Get(p.Key).IsUpgradable());
+    }
 }

@@ -22,23 +22,35 @@ public class CardsCollection2UI : MonoBehaviour
     /// <summary>Lays the table out again on the next update.</summary>
     public bool repositionNow;
 
-    readonly CardsCollectionData2 _collection = new CardsCollectionData2();
-    readonly List<CardLevelsContainer2> _containers = new List<CardLevelsContainer2>();
-    Action<CardLevelsContainerData2> _onContainerClick;
-    Action<CardLevelsContainerData2, CardContainer> _onCardClick;
-    CardLevelsContainer2 _selected;
-    Mode _mode;
-    AccountData.ArmorType _armorType;
-    int _page;
-    float _drag;
+    private readonly CardsCollectionData2 _collection = new CardsCollectionData2();
+    private readonly List<CardLevelsContainer2> _containers = new List<CardLevelsContainer2>();
+    private Action<CardLevelsContainerData2> _onContainerClick;
+    private Action<CardLevelsContainerData2, CardContainer> _onCardClick;
+    private CardLevelsContainer2 _selected;
+    private Mode _mode;
+    private AccountData.ArmorType _armorType;
+    private int _page;
+    private float _drag;
 
-    public CardsCollectionData2 GetCollection() { return _collection; }
+    public CardsCollectionData2 GetCollection()
+    {
+        return _collection;
+    }
 
-    public IEnumerable<CardLevelsContainer2> GetCardLevelContainers() { return _containers.FindAll(c => c.gameObject.activeSelf); }
+    public IEnumerable<CardLevelsContainer2> GetCardLevelContainers()
+    {
+        return _containers.FindAll(c => c.gameObject.activeSelf);
+    }
 
-    public void SetContainerClickCallback(Action<CardLevelsContainerData2> callback) { _onContainerClick = callback; }
+    public void SetContainerClickCallback(Action<CardLevelsContainerData2> callback)
+    {
+        _onContainerClick = callback;
+    }
 
-    public void SetCardClickCallback(Action<CardLevelsContainerData2, CardContainer> callback) { _onCardClick = callback; }
+    public void SetCardClickCallback(Action<CardLevelsContainerData2, CardContainer> callback)
+    {
+        _onCardClick = callback;
+    }
 
     /// <summary>The armour class the open deck is for; entries of cards it cannot use are dimmed.</summary>
     public void SetCurrentArmorType(AccountData.ArmorType armorType)
@@ -47,9 +59,12 @@ public class CardsCollection2UI : MonoBehaviour
         repositionNow = true;
     }
 
-    void Update()
+    private void Update()
     {
-        if (repositionNow || _collection.changed) Reposition();
+        if (repositionNow || _collection.changed)
+        {
+            Reposition();
+        }
     }
 
     /// <summary>Shows the page of the collection's current entry (or the page turned to).</summary>
@@ -78,7 +93,11 @@ public class CardsCollection2UI : MonoBehaviour
             CardLevelsContainer2 container = _containers[i];
             bool used = i < count;
             container.gameObject.SetActive(used);
-            if (!used) { container.Clear(); continue; }
+            if (!used)
+            {
+                container.Clear();
+                continue;
+            }
             container.SetData(shown[first + i]);
             container.transform.localPosition = new Vector3(cellWidth * (i % numCol), -cellHeight * (i / numCol), 0f);
             container.transform.localScale = Vector3.one * cardLevelContainerScale;
@@ -88,18 +107,31 @@ public class CardsCollection2UI : MonoBehaviour
                 container.cardContainer.SetDimmed(!fits);
             }
         }
-        if (_selected != null && !_selected.gameObject.activeSelf) CloseSelectedCard();
+        if (_selected != null && !_selected.gameObject.activeSelf)
+        {
+            CloseSelectedCard();
+        }
     }
 
     public void OnPress(bool pressed)
     {
-        if (pressed) { _drag = 0f; return; }
-        if (Mathf.Abs(_drag) < cellWidth * 0.5f) return;
+        if (pressed)
+        {
+            _drag = 0f;
+            return;
+        }
+        if (Mathf.Abs(_drag) < cellWidth * 0.5f)
+        {
+            return;
+        }
         _page += _drag < 0f ? 1 : -1;
         Reposition();
     }
 
-    public void OnDrag(Vector2 delta) { _drag += delta.x; }
+    public void OnDrag(Vector2 delta)
+    {
+        _drag += delta.x;
+    }
 
     /// <summary>Opens an entry: one card per level of its chain (held or not) goes into the selected-cards grid.</summary>
     public void OnContainerClickCallback(CardLevelsContainer2 container)
@@ -117,23 +149,38 @@ public class CardsCollection2UI : MonoBehaviour
         selectedCardsGrid.gameObject.SetActive(true);
         selectedCardsGrid.ReInit();
         UpdateModeVisual2();
-        if (_onContainerClick != null) _onContainerClick(data);
+        if (_onContainerClick != null)
+        {
+            _onContainerClick(data);
+        }
     }
 
     /// <summary>Closes the open entry; false when none was open.</summary>
     public bool CloseSelectedCard()
     {
-        if (_selected == null) return false;
+        if (_selected == null)
+        {
+            return false;
+        }
         CloseCards();
-        if (_onContainerClick != null) _onContainerClick(null);
+        if (_onContainerClick != null)
+        {
+            _onContainerClick(null);
+        }
         return true;
     }
 
-    void CloseCards()
+    private void CloseCards()
     {
         _selected = null;
-        if (selectedCardsGrid == null) return;
-        foreach (Transform child in selectedCardsGrid.transform) Destroy(child.gameObject);
+        if (selectedCardsGrid == null)
+        {
+            return;
+        }
+        foreach (Transform child in selectedCardsGrid.transform)
+        {
+            Destroy(child.gameObject);
+        }
         selectedCardsGrid.transform.DetachChildren();
         selectedCardsGrid.cards = new List<CardContainer>();
         selectedCardsGrid.gameObject.SetActive(false);
@@ -155,7 +202,10 @@ public class CardsCollection2UI : MonoBehaviour
         {
             container.UpdateView();
         }
-        if (selectedCardsGrid == null || selectedCardsGrid.cards == null) return;
+        if (selectedCardsGrid == null || selectedCardsGrid.cards == null)
+        {
+            return;
+        }
         List<CardContainer> cards = selectedCardsGrid.cards;
         for (int i = 0; i < cards.Count; i++)
         {
@@ -172,27 +222,43 @@ public class CardsCollection2UI : MonoBehaviour
     /// <summary>The table, or the open entry's cards alone while evolving or disassembling.</summary>
     public void SetVisible(bool visible)
     {
-        foreach (CardLevelsContainer2 container in _containers) container.gameObject.SetActive(visible && container.data != null);
+        foreach (CardLevelsContainer2 container in _containers)
+        {
+            container.gameObject.SetActive(visible && container.data != null);
+        }
     }
 
     /// <summary>Refreshes the counts after cards went into or out of the deck.</summary>
     public void UpdateCardsInDeck()
     {
-        foreach (CardLevelsContainer2 container in _containers) container.UpdateView();
-        if (_selected != null && _selected.data != null) OnContainerClickCallback(_selected);
+        foreach (CardLevelsContainer2 container in _containers)
+        {
+            container.UpdateView();
+        }
+        if (_selected != null && _selected.data != null)
+        {
+            OnContainerClickCallback(_selected);
+        }
     }
 
     /// <summary>Lets the cells' card images go (the table is being left).</summary>
     public void HideCardsImages()
     {
         foreach (CardLevelsContainer2 container in _containers)
-            if (container.cardContainer != null && container.cardContainer.card != null) container.cardContainer.card.HideCardImage();
+            if (container.cardContainer != null && container.cardContainer.card != null)
+            {
+                container.cardContainer.card.HideCardImage();
+            }
     }
 
     public void Clear()
     {
         CloseSelectedCard();
         _collection.Clear();
-        foreach (CardLevelsContainer2 container in _containers) { container.Clear(); container.gameObject.SetActive(false); }
+        foreach (CardLevelsContainer2 container in _containers)
+        {
+            container.Clear();
+            container.gameObject.SetActive(false);
+        }
     }
 }

@@ -19,11 +19,11 @@ public class CardsCollectionData2
 
     public enum SortType { Default, New, Level, Effort, Range, Accuracy, Rarity, Upgrade }
 
-    readonly List<CardLevelsContainerData2> _containers = new List<CardLevelsContainerData2>();
-    FilterRare _rare = FilterRare.All;
-    FilterType _type = FilterType.All;
-    SortType _sort = SortType.Default;
-    int _added;
+    private readonly List<CardLevelsContainerData2> _containers = new List<CardLevelsContainerData2>();
+    private FilterRare _rare = FilterRare.All;
+    private FilterType _type = FilterType.All;
+    private SortType _sort = SortType.Default;
+    private int _added;
 
     /// <summary>Set when the shown list changed and the table must lay it out again.</summary>
     public bool changed;
@@ -94,14 +94,14 @@ public class CardsCollectionData2
         return shown.OrderBy(c => Key(c)).ThenBy(c => c.GetInitialCard().id).ToList();
     }
 
-    bool Passes(CardData card)
+    private bool Passes(CardData card)
     {
         bool rare = _rare == 0 || (_rare & (FilterRare)(1 << (int)card.rarity)) != 0;
         FilterType type = card.IsMove() ? FilterType.Move : card.IsUse() ? FilterType.Use : FilterType.Equip;
         return rare && (_type == FilterType.All || (_type & type) != 0);
     }
 
-    int Key(CardLevelsContainerData2 c)
+    private int Key(CardLevelsContainerData2 c)
     {
         CardData card = c.GetInitialCard();
         switch (_sort)

@@ -14,7 +14,10 @@ public class CellMap : MonoBehaviour
     {
         get
         {
-            if (_cells == null) _cells = new List<Cell>(GetComponentsInChildren<Cell>(true));
+            if (_cells == null)
+            {
+                _cells = new List<Cell>(GetComponentsInChildren<Cell>(true));
+            }
             return _cells;
         }
     }
@@ -30,7 +33,10 @@ public class CellMap : MonoBehaviour
         foreach (Cell cell in Cells)
         {
             CellData data = map.GetCellData(cell.i, cell.j);
-            if (data != null) cell.SetData(data);
+            if (data != null)
+            {
+                cell.SetData(data);
+            }
         }
     }
 
@@ -47,7 +53,10 @@ public class CellMap : MonoBehaviour
     /// <summary>The cell under a screen point, through the ground plane of the grid.</summary>
     public Cell FindCell(Vector2 screenPoint, Camera camera)
     {
-        if (camera == null) return null;
+        if (camera == null)
+        {
+            return null;
+        }
         Ray ray = camera.ScreenPointToRay(screenPoint);
         Plane plane = new Plane(Vector3.up, transform.position);
         float enter;
@@ -57,12 +66,18 @@ public class CellMap : MonoBehaviour
     /// <summary>Drops every highlight, leaving the plain grid.</summary>
     public void ClearHighlight()
     {
-        foreach (Cell cell in Cells) cell.SetMaterial(Cell.Materials.None);
+        foreach (Cell cell in Cells)
+        {
+            cell.SetMaterial(Cell.Materials.None);
+        }
     }
 
     public void UpdateGrid()
     {
         bool visible = SettingsUI.IsVisibleGrid();
-        foreach (Cell cell in Cells) cell.VisibleGrid = visible;
+        foreach (Cell cell in Cells)
+        {
+            cell.VisibleGrid = visible;
+        }
     }
 }

@@ -17,7 +17,7 @@ public class CharactersModelsManager : SingletonOneScene<CharactersModelsManager
 
     public List<Model> models = new List<Model>();
 
-    readonly Dictionary<long, GameObject> _made = new Dictionary<long, GameObject>();
+    private readonly Dictionary<long, GameObject> _made = new Dictionary<long, GameObject>();
 
     /// <summary>The model of a unit on a layer; with perLevel each level of the unit has a model of its own
     /// (mates of different levels side by side). Null for a unit without a model.</summary>
@@ -27,13 +27,19 @@ public class CharactersModelsManager : SingletonOneScene<CharactersModelsManager
         if (!_made.TryGetValue(key, out GameObject model) || model == null)
         {
             Model entry = models.Find(m => m.unitDataId == unitDataId);
-            if (entry == null || entry.prefab == null) return null;
+            if (entry == null || entry.prefab == null)
+            {
+                return null;
+            }
             model = (GameObject)Instantiate(entry.prefab);
             model.name = entry.prefab.name + (perLevel ? " " + level : "");
             model.transform.parent = transform;
             _made[key] = model;
         }
-        foreach (Transform t in model.GetComponentsInChildren<Transform>(true)) t.gameObject.layer = layer;
+        foreach (Transform t in model.GetComponentsInChildren<Transform>(true))
+        {
+            t.gameObject.layer = layer;
+        }
         return model;
     }
 
@@ -42,8 +48,14 @@ public class CharactersModelsManager : SingletonOneScene<CharactersModelsManager
     {
         foreach (long key in new List<long>(_made.Keys))
         {
-            if (key != unitDataId && (key >> 32) != unitDataId) continue;
-            if (_made[key] != null) Destroy(_made[key]);
+            if (key != unitDataId && (key >> 32) != unitDataId)
+            {
+                continue;
+            }
+            if (_made[key] != null)
+            {
+                Destroy(_made[key]);
+            }
             _made.Remove(key);
         }
     }

@@ -39,7 +39,10 @@ public class EffectsManager : SingletonOneScene<EffectsManager>
 
     public void CreatePoolForUnit(UnitType unitType)
     {
-        if (!_pooled.Add(unitType) || !SpawnObjectManager.IsExists()) return;
+        if (!_pooled.Add(unitType) || !SpawnObjectManager.IsExists())
+        {
+            return;
+        }
         foreach (HitEffect hit in hitEffects)
         {
             if (hit.unitType == unitType && hit.effect != null)
@@ -54,9 +57,18 @@ public class EffectsManager : SingletonOneScene<EffectsManager>
         GameObject fallback = null;
         foreach (HitEffect hit in hitEffects)
         {
-            if (hit.unitType != unitType) continue;
-            if (hit.weaponType == weaponType) return hit.effect;
-            if (hit.weaponType == Weapon.Type.None) fallback = hit.effect;
+            if (hit.unitType != unitType)
+            {
+                continue;
+            }
+            if (hit.weaponType == weaponType)
+            {
+                return hit.effect;
+            }
+            if (hit.weaponType == Weapon.Type.None)
+            {
+                fallback = hit.effect;
+            }
         }
         return fallback;
     }
@@ -65,7 +77,10 @@ public class EffectsManager : SingletonOneScene<EffectsManager>
     {
         foreach (XRayEffect fx in xRayEffects)
         {
-            if (fx.weaponType == weaponType) return fx.effect;
+            if (fx.weaponType == weaponType)
+            {
+                return fx.effect;
+            }
         }
         return null;
     }

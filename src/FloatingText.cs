@@ -15,8 +15,14 @@ public class FloatingText : MonoBehaviour
 
     public void Prepare(string text, Transform target, Vector3 offset)
     {
-        if (label == null) label = GetComponentInChildren<UILabel>();
-        if (label != null) label.text = text;
+        if (label == null)
+        {
+            label = GetComponentInChildren<UILabel>();
+        }
+        if (label != null)
+        {
+            label.text = text;
+        }
         _target = target;
         _offset = offset;
         _timer = 0f;

@@ -62,16 +62,28 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
 
     private void Awake()
     {
-        if (gameUi == null) gameUi = FindObjectOfType<GameUI>();
-        if (cameraMovement == null) cameraMovement = FindObjectOfType<CameraMovement>();
-        if (cellMap == null) cellMap = FindObjectOfType<CellMap>();
+        if (gameUi == null)
+        {
+            gameUi = FindObjectOfType<GameUI>();
+        }
+        if (cameraMovement == null)
+        {
+            cameraMovement = FindObjectOfType<CameraMovement>();
+        }
+        if (cellMap == null)
+        {
+            cellMap = FindObjectOfType<CellMap>();
+        }
         _processor = new LogicProcessor(cameraMovement);
 
         ServerRequest.SetPhotonListener(this);
         ServerRequest.CheckLocalGameCreated();
         LoadLevel();
         _level.gameEventListener = OnLevelGameEvent;
-        if (cellMap != null) cellMap.Bind(_level.map);
+        if (cellMap != null)
+        {
+            cellMap.Bind(_level.map);
+        }
     }
 
     private void Start()
@@ -153,17 +165,32 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
     /// <summary>Queues a server event, or handles it now (spawns replayed by a game action).</summary>
     public void OnServerEvent(AbstractEvent e, bool immediately)
     {
-        if (immediately) HandleEvent(e);
-        else _events.Add(e);
+        if (immediately)
+        {
+            HandleEvent(e);
+        }
+        else
+        {
+            _events.Add(e);
+        }
     }
 
     void IPhotonListener.OnServerResponse(AbstractResponse response)
     {
         _processor.OnServerResponse(response);
         // The local game is over on the server's side (and its save with it): a restart loads the level again.
-        if (response.code == OperationCodes.RestartGame || response.code == OperationCodes.AbortGame) DeleteSave();
-        if (response.code == OperationCodes.RestartGame) ServerRequest.OnGameRestarted();
-        else if (response.code == OperationCodes.AbortGame) ServerRequest.OnGameAborted();
+        if (response.code == OperationCodes.RestartGame || response.code == OperationCodes.AbortGame)
+        {
+            DeleteSave();
+        }
+        if (response.code == OperationCodes.RestartGame)
+        {
+            ServerRequest.OnGameRestarted();
+        }
+        else if (response.code == OperationCodes.AbortGame)
+        {
+            ServerRequest.OnGameAborted();
+        }
         if (gameUi != null && ServerRequest.isPvp && response.code == OperationCodes.ClientReady)
         {
             gameUi.ShowPvpStartTimer(PVP_START_SECONDS);
@@ -204,14 +231,20 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
                 break;
             case EventId.OverwatchUsed:
                 var overwatch = (OverwatchUsedEvent)e;
-                if (gameUi != null) gameUi.ShowPopupOverwatchFx(null);
+                if (gameUi != null)
+                {
+                    gameUi.ShowPopupOverwatchFx(null);
+                }
                 OnCardUsed(overwatch.cardUsedEvent, overwatch.currentAmmoCapacity);
                 break;
             case EventId.CardsDropped:
                 OnCardsDropped((CardsDroppedEvent)e);
                 break;
             case EventId.UnitPassedTurn:
-                if (_currentUnit != null) _currentUnit.GetServerUnit().EndTurn();
+                if (_currentUnit != null)
+                {
+                    _currentUnit.GetServerUnit().EndTurn();
+                }
                 SetUnitControlsVisible(false);
                 break;
             case EventId.UnitDied:
@@ -221,14 +254,20 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
                 foreach (int id in ((KillUnitsEvent)e).unitIds)
                 {
                     ServerUnit unit = _level.FindUnit(id);
-                    if (unit != null && !unit.IsDead()) unit.Kill(null);
+                    if (unit != null && !unit.IsDead())
+                    {
+                        unit.Kill(null);
+                    }
                     ShowDeath(FindUnit(id));
                 }
                 break;
             case EventId.RemoveStatus:
                 var remove = (RemoveStatusEvent)e;
                 ServerUnit owner = _level.FindUnit(remove.unitId);
-                if (owner != null) owner.GetStatuses().RemoveAll(s => s.id == remove.statusId);
+                if (owner != null)
+                {
+                    owner.GetStatuses().RemoveAll(s => s.id == remove.statusId);
+                }
                 break;
             case EventId.HeroRevived:
                 OnHeroRevived();
@@ -275,14 +314,20 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
     private void OnGameReady(GameReadyEvent e)
     {
         ServerRequest.recievedTeam = e.team;
-        if (e.teamsHumanity != null) ServerRequest.recievedTeamsHumanity = e.teamsHumanity;
+        if (e.teamsHumanity != null)
+        {
+            ServerRequest.recievedTeamsHumanity = e.teamsHumanity;
+        }
         // The units of the board follow this event; the battle starts once they are in.
         _processor.AddGameAction(new CallFuncGameAction(ServerRequest.OnGameReady), -1);
     }
 
     private void OnSpawnedUnit(SpawnedUnitEvent e)
     {
-        if (FindUnit(e.unitId) != null) return;
+        if (FindUnit(e.unitId) != null)
+        {
+            return;
+        }
         CellData cellData = _level.map.GetCellData(e.cellI, e.cellJ);
         ServerUnit serverUnit = _level.FindUnit(e.unitId);
         if (serverUnit == null)
@@ -322,7 +367,10 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
             serverUnit.SetCell(_level.map.GetCellData(e.cellI, e.cellJ));
             _level.units.Add(serverUnit);
         }
-        if (unit != null && serverUnit != null) AddUnit(unit, serverUnit, unit.GetCell());
+        if (unit != null && serverUnit != null)
+        {
+            AddUnit(unit, serverUnit, unit.GetCell());
+        }
     }
 
     private void AddUnit(Unit unit, ServerUnit serverUnit, Cell cell)
@@ -336,7 +384,10 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
         ServerRequest.unitTurnIndex = e.unitTurnIndex;
         foreach (ServerUnit u in _level.units)
         {
-            if (!u.IsDead() && u.IsMovable()) u.ShiftEffort(e.effortChange);
+            if (!u.IsDead() && u.IsMovable())
+            {
+                u.ShiftEffort(e.effortChange);
+            }
         }
         ServerUnit serverUnit = _level.FindUnit(e.unitId);
         // a resumed battle's turn goes on as saved: the unit's last turn is this one
@@ -347,7 +398,10 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
         serverUnit.GetHand().Clear();
         serverUnit.AddCards(e.cardsInHand);
 
-        if (_currentUnit != null && _currentUnit.GetHUD() != null) _currentUnit.GetHUD().SetIsCurrentUnit(false);
+        if (_currentUnit != null && _currentUnit.GetHUD() != null)
+        {
+            _currentUnit.GetHUD().SetIsCurrentUnit(false);
+        }
         _currentUnit = FindUnit(e.unitId);
         if (ServerRequest.isPvp && gameUi != null)
         {
@@ -366,15 +420,24 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
             gameUi.SetUnit(_currentUnit);
             gameUi.ResetUnitUI();
         }
-        if (_currentUnit == null) return;
-        if (_currentUnit.GetHUD() != null) _currentUnit.GetHUD().SetIsCurrentUnit(true);
+        if (_currentUnit == null)
+        {
+            return;
+        }
+        if (_currentUnit.GetHUD() != null)
+        {
+            _currentUnit.GetHUD().SetIsCurrentUnit(true);
+        }
         _processor.AddGameAction(new CameraGameAction(_currentUnit.gameObject, true), -1);
         SetUnitControlsVisible(!_currentUnit.IsControllerByAi());
     }
 
     private void OnUnitChangedDirection(UnitChangedDirectionEvent e)
     {
-        if (_currentUnit == null) return;
+        if (_currentUnit == null)
+        {
+            return;
+        }
         _currentUnit.GetServerUnit().direction = e.direction;
         Quaternion rotation = _currentUnit.GetTransform().rotation;
         Utils.SetDirection(ref rotation, e.direction);
@@ -389,7 +452,10 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
     {
         ServerUnit user = _level.FindUnit(e.unitId);
         CardData card = e.cardId > 0 ? CardsDB.Get(e.cardId) : null;
-        if (user == null || card == null) return;
+        if (user == null || card == null)
+        {
+            return;
+        }
 
         ServerUnit.EquipmentSlot[] slots = user.GetEquipment();
         bool fromSlot = e.cardIndex >= ServerUnit.MAX_HAND;
@@ -400,16 +466,31 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
                 // unit faces along its last step.
                 CellData to = _level.map.GetCellData(e.targetI, e.targetJ);
                 Unit mover = FindUnit(e.unitId);
-                if (mover != null && !mover.IsControllerByAi()) user.direction = Utils.GetDirection(mover);
-                else if (to != null && user.GetCell() != null && to != user.GetCell()) user.direction = GameUtils.GetDirection(user.GetCell(), to);
+                if (mover != null && !mover.IsControllerByAi())
+                {
+                    user.direction = Utils.GetDirection(mover);
+                }
+                else if (to != null && user.GetCell() != null && to != user.GetCell())
+                {
+                    user.direction = GameUtils.GetDirection(user.GetCell(), to);
+                }
                 user.SetCell(to);
                 break;
             case CardAction.Use:
-                if (fromSlot && card.ammoType != AmmoType.Infinity) slots[e.cardIndex - ServerUnit.MAX_HAND].ammoCapacity--;
-                if (ammo >= 0) slots[e.equipSlotIndex].ammoCapacity = ammo;
+                if (fromSlot && card.ammoType != AmmoType.Infinity)
+                {
+                    slots[e.cardIndex - ServerUnit.MAX_HAND].ammoCapacity--;
+                }
+                if (ammo >= 0)
+                {
+                    slots[e.equipSlotIndex].ammoCapacity = ammo;
+                }
                 break;
             case CardAction.Equip:
-                if (slots[e.equipSlotIndex].card != null) user.GetDeck().Add(slots[e.equipSlotIndex].card);
+                if (slots[e.equipSlotIndex].card != null)
+                {
+                    user.GetDeck().Add(slots[e.equipSlotIndex].card);
+                }
                 slots[e.equipSlotIndex].card = card;
                 slots[e.equipSlotIndex].ammoCapacity = card.ammoCapacity;
                 break;
@@ -420,9 +501,15 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
         if (e.cardIndex >= 0 && !fromSlot && e.cardIndex < user.GetHand().Count)
         {
             user.GetHand().RemoveAt(e.cardIndex);
-            if ((CardAction)e.action != CardAction.Equip) user.GetDeck().Add(card);
+            if ((CardAction)e.action != CardAction.Equip)
+            {
+                user.GetDeck().Add(card);
+            }
         }
-        if (e.cardIndex >= 0 && ammo < 0) user.UseAction(card);
+        if (e.cardIndex >= 0 && ammo < 0)
+        {
+            user.UseAction(card);
+        }
         if (e.useCardProcessor != null && e.useCardProcessor.actions != null)
         {
             foreach (SelroVan.Actions.Action action in e.useCardProcessor.actions)
@@ -433,7 +520,10 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
         }
 
         Unit unit = FindUnit(e.unitId);
-        if (unit == null) return;
+        if (unit == null)
+        {
+            return;
+        }
         if (unit.IsControllerByAi() || ammo >= 0)
         {
             AbstractLogic logic = CreateLogic((CardAction)e.action);
@@ -443,7 +533,10 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
         else
         {
             UpdateUnitsHUD();
-            if (gameUi != null && unit == _currentUnit) gameUi.ResetUnitUI();
+            if (gameUi != null && unit == _currentUnit)
+            {
+                gameUi.ResetUnitUI();
+            }
         }
     }
 
@@ -451,7 +544,10 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
     {
         ServerUnit unit = _currentUnit.GetServerUnit();
         // as on the server: the dropped cards' effort is added
-        foreach (int n in e.cardsDroppedIndexes) unit.AddEffort(unit.GetHand()[n].effort);
+        foreach (int n in e.cardsDroppedIndexes)
+        {
+            unit.AddEffort(unit.GetHand()[n].effort);
+        }
         unit.DropCardsFromHand(e.cardsDroppedIndexes);
         unit.AddCards(e.cardsDrawed);
         unit.AddActionPoints(-1);
@@ -467,35 +563,68 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
     private void OnUnitDied(CardUsedEvent e)
     {
         ServerUnit serverUnit = _level.FindUnit(e.unitId);
-        if (serverUnit != null && !serverUnit.IsDead()) serverUnit.Kill(null);
+        if (serverUnit != null && !serverUnit.IsDead())
+        {
+            serverUnit.Kill(null);
+        }
         if (serverUnit != null)
         {
             // the client's quests count the death as the server's do (the kill counter, the objectives)
             _level.SendGameEvent(new SelroVan.GameEvents.GameUnitEvent(SelroVan.GameEvents.GameEventType.UnitDied, serverUnit));
         }
         ShowDeath(FindUnit(e.unitId));
-        if (e.cardId > 0) OnCardUsed(e, -1);
+        if (e.cardId > 0)
+        {
+            OnCardUsed(e, -1);
+        }
     }
 
     private void ShowDeath(Unit unit)
     {
-        if (unit == null) return;
-        if (unit.GetAnimation() != null) unit.GetAnimation().Death();
-        if (unit.GetHUD() != null) unit.GetHUD().SetStatsVisible(false);
-        if (gameUi != null) gameUi.KillUnitInfoUI(unit);
-        if (unit.GetCell() != null) unit.GetCell().isBusy = false;
+        if (unit == null)
+        {
+            return;
+        }
+        if (unit.GetAnimation() != null)
+        {
+            unit.GetAnimation().Death();
+        }
+        if (unit.GetHUD() != null)
+        {
+            unit.GetHUD().SetStatsVisible(false);
+        }
+        if (gameUi != null)
+        {
+            gameUi.KillUnitInfoUI(unit);
+        }
+        if (unit.GetCell() != null)
+        {
+            unit.GetCell().isBusy = false;
+        }
     }
 
     private void OnHeroRevived()
     {
         Unit hero = _units.Find(u => u.IsMainHero());
-        if (hero == null) return;
+        if (hero == null)
+        {
+            return;
+        }
         hero.GetServerUnit().Revive();
-        if (hero.GetAnimation() != null) hero.GetAnimation().Reset();
-        if (hero.GetHealth() != null) hero.GetHealth().Restore();
+        if (hero.GetAnimation() != null)
+        {
+            hero.GetAnimation().Reset();
+        }
+        if (hero.GetHealth() != null)
+        {
+            hero.GetHealth().Restore();
+        }
         _gameEnded = false;
         _winnerTeam = -1;
-        if (gameUi != null) gameUi.HideLevelEnd();
+        if (gameUi != null)
+        {
+            gameUi.HideLevelEnd();
+        }
         if (_currentUnit != null && _currentUnit.IsControllerByAi())
         {
             // the AI unit that killed the hero goes on with its turn: the controls stay the player's
@@ -514,18 +643,27 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
             gameUi.StopTimer();
             gameUi.HidePvpStartTimer();
         }
-        if (gameUi != null) gameUi.ShowLevelEnd(IsPlayerWinner());
+        if (gameUi != null)
+        {
+            gameUi.ShowLevelEnd(IsPlayerWinner());
+        }
     }
 
     /// <summary>A local battle left by quitting the game is saved; the level's next load goes on from there.</summary>
     private void OnApplicationQuit()
     {
-        if (ServerRequest.isOfflinePlay && !_gameEnded) ServerRequest.SaveGame();
+        if (ServerRequest.isOfflinePlay && !_gameEnded)
+        {
+            ServerRequest.SaveGame();
+        }
     }
 
     private void DeleteSave()
     {
-        if (!_gameFromSave) return;
+        if (!_gameFromSave)
+        {
+            return;
+        }
         ServerRequest.DeleteSavedGame();
         _gameFromSave = false;
     }
@@ -536,7 +674,10 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
 
     public void UseCard(int cardIndex, bool asMove)
     {
-        if (!CanCommand()) return;
+        if (!CanCommand())
+        {
+            return;
+        }
         CardData card = _currentUnit.GetCardFromHand(cardIndex);
         AbstractLogic logic = CreateLogic(asMove || card.IsMove() ? CardAction.Move : CardAction.Use);
         _processor.StartLogic(logic);
@@ -545,7 +686,10 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
 
     public void UseEquip(int slot)
     {
-        if (!CanCommand()) return;
+        if (!CanCommand())
+        {
+            return;
+        }
         var logic = new UseCardLogic();
         _processor.StartLogic(logic);
         logic.PrepareEquip(_currentUnit, slot, true);
@@ -553,7 +697,10 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
 
     public void EquipCard(int cardIndex, int slot, bool reload)
     {
-        if (!CanCommand()) return;
+        if (!CanCommand())
+        {
+            return;
+        }
         var logic = new EquipOrReloadLogic();
         _processor.StartLogic(logic);
         logic.Prepare(_currentUnit, _currentUnit.GetCardFromHand(cardIndex), cardIndex, true);
@@ -562,12 +709,18 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
 
     public void DropCards(int[] cardIndexes)
     {
-        if (CanCommand()) ServerRequest.DropCards(cardIndexes);
+        if (CanCommand())
+        {
+            ServerRequest.DropCards(cardIndexes);
+        }
     }
 
     public void PassTurn()
     {
-        if (!CanCommand()) return;
+        if (!CanCommand())
+        {
+            return;
+        }
         CancelCurrentLogic();
         SetUnitControlsVisible(false);
         ServerRequest.EndTurn();
@@ -679,12 +832,18 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
     /// <summary>The cell tapped this frame (through the main camera), or null.</summary>
     public Cell GetClickedCell()
     {
-        if (_clickFrame == Time.frameCount) return _clickedCell;
+        if (_clickFrame == Time.frameCount)
+        {
+            return _clickedCell;
+        }
         _clickFrame = Time.frameCount;
         _clickedCell = null;
         InputManager input = InputManager.Instance();
         Camera camera = cameraMovement != null && cameraMovement.mainCamera != null ? cameraMovement.mainCamera : Camera.main;
-        if (input != null && cellMap != null && input.IsClicked()) _clickedCell = cellMap.FindCell(input.GetPosition(), camera);
+        if (input != null && cellMap != null && input.IsClicked())
+        {
+            _clickedCell = cellMap.FindCell(input.GetPosition(), camera);
+        }
         return _clickedCell;
     }
 
@@ -703,12 +862,24 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
     /// </summary>
     public void CenterCameraOnObject(GameObject obj, bool force, bool dropVelocity, bool remember = true, bool rotate = false, bool highlight = false)
     {
-        if (obj == null || cameraMovement == null) return;
+        if (obj == null || cameraMovement == null)
+        {
+            return;
+        }
         cameraMovement.MoveTo(obj, force, dropVelocity);
-        if (rotate) cameraMovement.Rotate(obj.transform.rotation.eulerAngles.y, false, force);
-        if (remember) lastCenterCameraOnObject = obj;
+        if (rotate)
+        {
+            cameraMovement.Rotate(obj.transform.rotation.eulerAngles.y, false, force);
+        }
+        if (remember)
+        {
+            lastCenterCameraOnObject = obj;
+        }
         UnitHUD hud = highlight ? obj.GetComponent<UnitHUD>() : null;
-        if (hud != null) hud.SetHighlightVisible(true);
+        if (hud != null)
+        {
+            hud.SetHighlightVisible(true);
+        }
     }
 
     /// <summary>Shows or hides the player's controls; true when the controls changed.</summary>
@@ -730,7 +901,10 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
     {
         foreach (Unit unit in _units)
         {
-            if (unit != null && unit.GetHUD() != null) unit.GetHUD().SetHighlightVisible(visible && unit == _currentUnit);
+            if (unit != null && unit.GetHUD() != null)
+            {
+                unit.GetHUD().SetHighlightVisible(visible && unit == _currentUnit);
+            }
         }
     }
 
@@ -738,7 +912,10 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
     {
         foreach (Unit unit in _units)
         {
-            if (unit != null && unit.GetHUD() != null) unit.GetHUD().SetStatsVisible(visible && !unit.IsDead());
+            if (unit != null && unit.GetHUD() != null)
+            {
+                unit.GetHUD().SetStatsVisible(visible && !unit.IsDead());
+            }
         }
     }
 
@@ -746,11 +923,20 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
     {
         foreach (Unit unit in _units)
         {
-            if (unit == null || unit.GetServerUnit() == null) continue;
-            if (unit.GetHealth() != null) unit.GetHealth().SetHealth(unit.GetServerUnit().maxHealth, unit.GetServerUnit().health);
+            if (unit == null || unit.GetServerUnit() == null)
+            {
+                continue;
+            }
+            if (unit.GetHealth() != null)
+            {
+                unit.GetHealth().SetHealth(unit.GetServerUnit().maxHealth, unit.GetServerUnit().health);
+            }
             unit.UpdateHUD();
         }
-        if (gameUi != null && _currentUnit != null) UpdateRageProgress(_currentUnit);
+        if (gameUi != null && _currentUnit != null)
+        {
+            UpdateRageProgress(_currentUnit);
+        }
     }
 
     public void UpdateRageProgress(Unit unit)
@@ -763,7 +949,10 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
 
     public void ResetGameSpeed(bool withEffect)
     {
-        if (gameUi != null) gameUi.ResetSpeed(withEffect);
+        if (gameUi != null)
+        {
+            gameUi.ResetSpeed(withEffect);
+        }
     }
 
     #endregion

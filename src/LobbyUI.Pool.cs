@@ -3,7 +3,7 @@ public partial class LobbyUI
 {
     public CardLevelsContainer2 cardLevelsContainerPrefab;
 
-    static ObjectsPool<CardLevelsContainer2> _cardLevelsContainersPool2;
+    private static ObjectsPool<CardLevelsContainer2> _cardLevelsContainersPool2;
 
     public static ObjectsPool<CardLevelsContainer2> GetCardLevelsContainersPool2()
     {

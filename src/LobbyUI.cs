@@ -23,11 +23,11 @@ public partial class LobbyUI : SingletonOneScene<LobbyUI>
     public ProgressDialogUI progressDialog;
     public EventMessageBox eventMessageBox;
 
-    const string STARTER_PACK_ID = "suggestion.starter.pack";
+    private const string STARTER_PACK_ID = "suggestion.starter.pack";
 
-    SwitchableScreen _current;
-    readonly Stack<SwitchableScreen> _history = new Stack<SwitchableScreen>();
-    bool _initialized;
+    private SwitchableScreen _current;
+    private readonly Stack<SwitchableScreen> _history = new Stack<SwitchableScreen>();
+    private bool _initialized;
 
     /// <summary>Leaves the screen shown while loading (none allowed) for the default screen.</summary>
     public void Init(SwitchableScreen loadingScreen)
@@ -39,14 +39,17 @@ public partial class LobbyUI : SingletonOneScene<LobbyUI>
         ActivateScreen(defaultScreen);
         _history.Clear();
         // every screen is prepared: some are set up before they show (a mate's upgrades from the squad screen)
-        foreach (SwitchableScreen screen in GetComponentsInChildren<SwitchableScreen>(true)) screen.CheckPrepared();
+        foreach (SwitchableScreen screen in GetComponentsInChildren<SwitchableScreen>(true))
+        {
+            screen.CheckPrepared();
+        }
         _initialized = true;
         RequestOffersAndInfoEvents();
     }
 
     /// <summary>The server's offers, the starter pack on its screen and any other on the special offer's (each shows its
     /// time left in the lobby; the first that may, opens itself), then its info events (a veteran's only when due).</summary>
-    void RequestOffersAndInfoEvents()
+    private void RequestOffersAndInfoEvents()
     {
         ServerRequest.RequestSuggestions(response =>
         {
@@ -75,23 +78,38 @@ public partial class LobbyUI : SingletonOneScene<LobbyUI>
 
     public void SetStatusText(string text)
     {
-        if (statusLabel != null) statusLabel.text = text;
+        if (statusLabel != null)
+        {
+            statusLabel.text = text;
+        }
     }
 
-    public string GetCurrentScreenName() { return _current != null ? _current.name : ""; }
+    public string GetCurrentScreenName()
+    {
+        return _current != null ? _current.name : "";
+    }
 
     /// <summary>Shows a screen in place of the current one, which is remembered for back; the current screen
     /// itself only when force. A screen may refuse in PreActivateScreen.</summary>
     public void ActivateScreen(SwitchableScreen screen, bool force = false)
     {
-        if (screen == null || (screen == _current && !force) || !screen.PreActivateScreen()) return;
+        if (screen == null || (screen == _current && !force) || !screen.PreActivateScreen())
+        {
+            return;
+        }
         SwitchableScreen previous = _current;
         _current = screen;
         if (previous != null && previous != screen)
         {
             previous.Deactivate();
-            if (screen == defaultScreen) _history.Clear();
-            else _history.Push(previous);
+            if (screen == defaultScreen)
+            {
+                _history.Clear();
+            }
+            else
+            {
+                _history.Push(previous);
+            }
         }
         screen.BeginActivation();
         screen.Activate();
@@ -100,7 +118,10 @@ public partial class LobbyUI : SingletonOneScene<LobbyUI>
     /// <summary>Shows the screen once the lobby is set up (screens that open themselves at start).</summary>
     public IEnumerator ActivateScreenCoroutine(SwitchableScreen screen)
     {
-        while (!_initialized) yield return null;
+        while (!_initialized)
+        {
+            yield return null;
+        }
         ActivateScreen(screen);
     }
 
@@ -110,30 +131,48 @@ public partial class LobbyUI : SingletonOneScene<LobbyUI>
         SwitchableScreen back = _history.Count > 0 ? _history.Pop() : defaultScreen;
         int depth = _history.Count;
         ActivateScreen(back);
-        while (_history.Count > depth) _history.Pop();
+        while (_history.Count > depth)
+        {
+            _history.Pop();
+        }
     }
 
-    public void ShowControlTabs(bool visible) { UIUtils.SetActive(controlTabs, visible); }
+    public void ShowControlTabs(bool visible)
+    {
+        UIUtils.SetActive(controlTabs, visible);
+    }
 
     public void ShowSwitchableScreenTabs(SwitchableScreen.TabsPanelType type)
     {
-        for (int i = 0; i < screenTabs.Length; i++) UIUtils.SetActive(screenTabs[i], i == (int)type);
+        for (int i = 0; i < screenTabs.Length; i++)
+        {
+            UIUtils.SetActive(screenTabs[i], i == (int)type);
+        }
     }
 
     /// <summary>A short message over the lobby (text id).</summary>
     public static void ShowPopup(string textId)
     {
         LobbyUI lobby = Instance();
-        if (lobby != null && lobby.popup != null) lobby.popup.ShowDialog(true, textId);
+        if (lobby != null && lobby.popup != null)
+        {
+            lobby.popup.ShowDialog(true, textId);
+        }
     }
 
     /// <summary>The current screen is told the rewards were seen (its counts may have changed).</summary>
     public void OnRewardsDialogClose()
     {
-        if (_current == null) return;
+        if (_current == null)
+        {
+            return;
+        }
         _current.SendMessage("OnRewardsDialogClose", SendMessageOptions.DontRequireReceiver);
         Frame frame = _current.GetFrameInstance();
-        if (frame != null) frame.UpdateCash(true);
+        if (frame != null)
+        {
+            frame.UpdateCash(true);
+        }
     }
 
     /// <summary>Back on the main screen: asks whether to leave the game.</summary>

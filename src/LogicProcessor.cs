@@ -26,7 +26,10 @@ public class LogicProcessor
     public void AddGameAction(AbstractGameAction action, int position)
     {
         int end = _actions.FindIndex(a => a.alwaysLast);
-        if (end < 0 || action.alwaysLast) end = _actions.Count;
+        if (end < 0 || action.alwaysLast)
+        {
+            end = _actions.Count;
+        }
         _actions.Insert(position < 0 || position > end ? end : position, action);
     }
 
@@ -52,19 +55,34 @@ public class LogicProcessor
         {
             AbstractGameAction action = _actions[i];
             bool parallel = action.isParallel;
-            if (!action.Update()) _actions.RemoveAt(i--);
-            if (!parallel) break;
+            if (!action.Update())
+            {
+                _actions.RemoveAt(i--);
+            }
+            if (!parallel)
+            {
+                break;
+            }
         }
 
-        if (_logic == null || _actions.Exists(a => !a.isPassable)) return;
+        if (_logic == null || _actions.Exists(a => !a.isPassable))
+        {
+            return;
+        }
         _logic.Update();
-        if (_logic.IsEnd()) EndLogic();
+        if (_logic.IsEnd())
+        {
+            EndLogic();
+        }
     }
 
     /// <summary>Drops the running logic if it allows it; true when it did.</summary>
     public bool Cancel()
     {
-        if (_logic == null || !_logic.CanBeCanceled()) return false;
+        if (_logic == null || !_logic.CanBeCanceled())
+        {
+            return false;
+        }
         EndLogic();
         return true;
     }
@@ -72,32 +90,53 @@ public class LogicProcessor
     /// <summary>Asks the running logic to stop at its next safe point; true when it can.</summary>
     public bool Stop()
     {
-        if (_logic == null || !_logic.CanBeStopped()) return false;
+        if (_logic == null || !_logic.CanBeStopped())
+        {
+            return false;
+        }
         _logic.Stop();
         return true;
     }
 
     public void SendEvent(GameLogic.Events eventId, object args)
     {
-        if (_logic != null) _logic.OnEvent(eventId, args);
+        if (_logic != null)
+        {
+            _logic.OnEvent(eventId, args);
+        }
     }
 
     public void OnServerResponse(AbstractResponse response)
     {
-        if (_logic != null) _logic.OnServerResponse(response);
+        if (_logic != null)
+        {
+            _logic.OnServerResponse(response);
+        }
     }
 
     public void OnServerEvent(AbstractEvent e)
     {
-        if (_logic != null) _logic.OnServerEvent(e);
+        if (_logic != null)
+        {
+            _logic.OnServerEvent(e);
+        }
     }
 
     /// <summary>Camera input stays locked while any logic holds a lock.</summary>
     public void SetCameraInputLock(AbstractLogic logic, bool locked)
     {
-        if (locked && !_inputLocks.Contains(logic)) _inputLocks.Add(logic);
-        if (!locked) _inputLocks.Remove(logic);
-        if (_camera != null) _camera.SetLockInput(_inputLocks.Count > 0);
+        if (locked && !_inputLocks.Contains(logic))
+        {
+            _inputLocks.Add(logic);
+        }
+        if (!locked)
+        {
+            _inputLocks.Remove(logic);
+        }
+        if (_camera != null)
+        {
+            _camera.SetLockInput(_inputLocks.Count > 0);
+        }
     }
 
     private void EndLogic()
@@ -106,7 +145,10 @@ public class LogicProcessor
         _logic = null;
         logic.Clear();
         SetCameraInputLock(logic, false);
-        if (GameLogic.Instance().gameUi != null) GameLogic.Instance().gameUi.LogicEnded();
+        if (GameLogic.Instance().gameUi != null)
+        {
+            GameLogic.Instance().gameUi.LogicEnded();
+        }
         GameLogic.Instance().OnLogicEnded();
     }
 }

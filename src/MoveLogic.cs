@@ -64,12 +64,18 @@ public class MoveLogic : AbstractLogic
     public override void Prepare(Unit unit, CardData card, int cardIndex, bool isMainLogic)
     {
         base.Prepare(unit, card, cardIndex, isMainLogic);
-        if (IsEnd()) return;
+        if (IsEnd())
+        {
+            return;
+        }
 
         _confirmed = false;
         _target = null;
         FindReachableCells(card.GetMovePointsOrJumpRange(unit.GetServerUnit()), card.IsJump());
-        foreach (Cell cell in _reachable.Keys) cell.SetMaterial(Cell.Materials.MoveNormal);
+        foreach (Cell cell in _reachable.Keys)
+        {
+            cell.SetMaterial(Cell.Materials.MoveNormal);
+        }
         _state = State.SelectCell;
     }
 
@@ -78,7 +84,10 @@ public class MoveLogic : AbstractLogic
         Unit unit = GameLogic.Instance().FindUnit(e.unitId);
         _prepareFromServerEvent = true;
         Prepare(unit, CardsDB.Get(e.cardId), e.cardIndex, isMainLogic);
-        if (IsEnd()) return;
+        if (IsEnd())
+        {
+            return;
+        }
         _confirmed = true;
         StartMove(GameLogic.Instance().GetCellMap().GetCell(e.targetI, e.targetJ));
     }
@@ -92,20 +101,29 @@ public class MoveLogic : AbstractLogic
 
     public override void Update()
     {
-        if (IsEnd()) return;
+        if (IsEnd())
+        {
+            return;
+        }
 
         switch (_state)
         {
             case State.SelectCell:
                 Cell clicked = GameLogic.Instance().GetClickedCell();
-                if (clicked == null || !_reachable.ContainsKey(clicked) || (_fixedCell != null && clicked != _fixedCell)) break;
+                if (clicked == null || !_reachable.ContainsKey(clicked) || (_fixedCell != null && clicked != _fixedCell))
+                {
+                    break;
+                }
                 if (clicked == _target)
                 {
                     StartMove(clicked);
                 }
                 else
                 {
-                    if (_target != null) _target.SetMaterial(Cell.Materials.MoveNormal);
+                    if (_target != null)
+                    {
+                        _target.SetMaterial(Cell.Materials.MoveNormal);
+                    }
                     _target = clicked;
                     _target.SetMaterial(Cell.Materials.MoveSelected);
                 }
@@ -120,7 +138,10 @@ public class MoveLogic : AbstractLogic
                 float jumpTime = _unit.GetAnimation() != null ? _unit.GetAnimation().jumpTime : 1f;
                 float t = Mathf.Clamp01(_timer / jumpTime);
                 _unit.GetTransform().position = Vector3.Lerp(_jumpFrom, _target.position, t) + Vector3.up * Mathf.Sin(t * Mathf.PI);
-                if (t >= 1f) Arrived();
+                if (t >= 1f)
+                {
+                    Arrived();
+                }
                 break;
 
             case State.SelectDirection:
@@ -135,7 +156,10 @@ public class MoveLogic : AbstractLogic
                 _timer += Time.deltaTime;
                 float rotateTime = _unit.GetAnimation() != null ? _unit.GetAnimation().rotateTime : 0.3f;
                 _unit.GetTransform().rotation = Quaternion.Slerp(_fromRotation, _toRotation, Mathf.Clamp01(_timer / rotateTime));
-                if (_timer < rotateTime) break;
+                if (_timer < rotateTime)
+                {
+                    break;
+                }
                 if (!_prepareFromServerEvent)
                 {
                     ServerRequest.UseCardAsMove(_cardIndex, _card.id, _target.i, _target.j, _direction, _unit.id);
@@ -144,7 +168,10 @@ public class MoveLogic : AbstractLogic
                 break;
 
             case State.WaitingConfirm:
-                if (!_confirmed) break;
+                if (!_confirmed)
+                {
+                    break;
+                }
                 if (_refused)
                 {
                     // The server kept the unit where it was: so does the scene.
@@ -163,7 +190,10 @@ public class MoveLogic : AbstractLogic
     {
         base.Clear();
         GameLogic.Instance().GetCellMap().ClearHighlight();
-        if (_unit != null && _unit.GetAnimation() != null) _unit.GetAnimation().Walk(false);
+        if (_unit != null && _unit.GetAnimation() != null)
+        {
+            _unit.GetAnimation().Walk(false);
+        }
     }
 
     public override void OnEvent(GameLogic.Events eventId, object args)
@@ -183,7 +213,10 @@ public class MoveLogic : AbstractLogic
     /// <summary>An accepted card answers with a UseCardResponse, a refused one with a bare response.</summary>
     public override void OnServerResponse(AbstractResponse response)
     {
-        if (response.code != OperationCodes.UseCard) return;
+        if (response.code != OperationCodes.UseCard)
+        {
+            return;
+        }
         _confirmed = true;
         _refused = !(response is UseCardResponse);
     }
@@ -200,18 +233,30 @@ public class MoveLogic : AbstractLogic
         _reachable.Clear();
         ServerUnit unit = _unit.GetServerUnit();
         CellMap map = GameLogic.Instance().GetCellMap();
-        if (unit.GetCell() == null) return;
+        if (unit.GetCell() == null)
+        {
+            return;
+        }
         foreach (CellData cell in unit.GetLevelData().map.cells)
         {
-            if (cell == unit.GetCell() || cell.isBusy) continue;
+            if (cell == unit.GetCell() || cell.isBusy)
+            {
+                continue;
+            }
             CellPath path = PathFinder.FindPath(unit.GetLevelData(), unit, unit.GetCell(), cell, jump, points);
             Cell target = path != null && path.TotalCost <= points ? map.GetCell(cell.i, cell.j) : null;
-            if (target == null) continue;
+            if (target == null)
+            {
+                continue;
+            }
             var cells = new List<Cell>();
             foreach (CellData step in path)
             {
                 Cell c = map.GetCell(step.i, step.j);
-                if (c != null && c != _unit.GetCell()) cells.Add(c);
+                if (c != null && c != _unit.GetCell())
+                {
+                    cells.Add(c);
+                }
             }
             _reachable[target] = cells;
         }
@@ -223,19 +268,31 @@ public class MoveLogic : AbstractLogic
         GameLogic.Instance().GetCellMap().ClearHighlight();
         _path.Clear();
         List<Cell> path;
-        if (_reachable.TryGetValue(target, out path)) _path.AddRange(path);
-        else _path.Add(target);
+        if (_reachable.TryGetValue(target, out path))
+        {
+            _path.AddRange(path);
+        }
+        else
+        {
+            _path.Add(target);
+        }
         _timer = 0f;
         _jumpFrom = _unit.GetTransform().position;
         if (_card.IsJump())
         {
             _state = State.Jump;
-            if (_unit.GetAnimation() != null) _unit.GetAnimation().Jump();
+            if (_unit.GetAnimation() != null)
+            {
+                _unit.GetAnimation().Jump();
+            }
         }
         else
         {
             _state = State.Move;
-            if (_unit.GetAnimation() != null) _unit.GetAnimation().Walk(true);
+            if (_unit.GetAnimation() != null)
+            {
+                _unit.GetAnimation().Walk(true);
+            }
         }
     }
 
@@ -249,15 +306,24 @@ public class MoveLogic : AbstractLogic
         float speed = _unit.GetAnimation() != null ? _unit.GetAnimation().moveSpeed : 4.5f;
         Transform tr = _unit.GetTransform();
         Vector3 to = _path[0].position;
-        if (to != tr.position) tr.rotation = Quaternion.LookRotation(to - tr.position);
+        if (to != tr.position)
+        {
+            tr.rotation = Quaternion.LookRotation(to - tr.position);
+        }
         tr.position = Vector3.MoveTowards(tr.position, to, speed * Time.deltaTime);
-        if (tr.position == to) _path.RemoveAt(0);
+        if (tr.position == to)
+        {
+            _path.RemoveAt(0);
+        }
     }
 
     private void Arrived()
     {
         _unit.SetCell(_target);
-        if (_unit.GetAnimation() != null) _unit.GetAnimation().Walk(false);
+        if (_unit.GetAnimation() != null)
+        {
+            _unit.GetAnimation().Walk(false);
+        }
         if (_prepareFromServerEvent)
         {
             StartRotation(_unit.GetServerUnit().direction);

@@ -6,13 +6,22 @@ public class ObjectReference : MonoBehaviour
     public GameObject prefab;
     public bool activeOnCreate = true;
 
-    GameObject _instance;
+    private GameObject _instance;
 
-    public GameObject instance { get { Init(); return _instance; } }
+    public GameObject instance
+    {
+        get
+        {
+            Init(); return _instance;
+        }
+    }
 
     public void Init()
     {
-        if (_instance != null || prefab == null) return;
+        if (_instance != null || prefab == null)
+        {
+            return;
+        }
         _instance = (GameObject)Instantiate(prefab);
         _instance.transform.parent = transform;
         _instance.transform.localPosition = Vector3.zero;

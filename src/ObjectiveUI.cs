@@ -15,7 +15,8 @@ public class ObjectiveUI : MonoBehaviour
     /// <summary>Text is a text id when localize.</summary>
     public void Setup(string text, bool isMainMission, bool isComplete, bool localize)
     {
-        if (textLabel != null) textLabel.text = localize ? Localization.Get(text) : text;
+        if (textLabel != null)
+            textLabel.text = localize ? Localization.Get(text) : text;
         UIUtils.SetActive(mainIcon, isMainMission);
         UIUtils.SetActive(optionalIcon, !isMainMission);
         UIUtils.SetActive(completeMark, isComplete);
@@ -27,5 +28,8 @@ public class ObjectiveUI : MonoBehaviour
             rewardUI.SetRewards(questEvent.GetRewards(), isComplete, questEvent.isReusable, precalculatedRewards);
     }
 
-    public void SetVisible(bool visible) { UIUtils.SetActive(gameObject, visible); }
+    public void SetVisible(bool visible)
+    {
+        UIUtils.SetActive(gameObject, visible);
+    }
 }

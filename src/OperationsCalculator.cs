@@ -19,11 +19,30 @@ public static partial class OperationsCalculator
 		return new[] {credits, parts, reviveRunes, craftRunes, boosters};
 	}
 
-	public static int GetCredits(int[] cash) { return cash[0]; }
-	public static int GetParts(int[] cash) { return cash[1]; }
-	public static int GetReviveRunes(int[] cash) { return cash[2]; }
-	public static int GetCraftRunes(int[] cash) { return cash[3]; }
-	public static int GetBoosters(int[] cash) { return cash[4]; }
+	public static int GetCredits(int[] cash)
+	{
+		return cash[0];
+	}
+
+	public static int GetParts(int[] cash)
+	{
+		return cash[1];
+	}
+
+	public static int GetReviveRunes(int[] cash)
+	{
+		return cash[2];
+	}
+
+	public static int GetCraftRunes(int[] cash)
+	{
+		return cash[3];
+	}
+
+	public static int GetBoosters(int[] cash)
+	{
+		return cash[4];
+	}
 
 	/// <summary>Parts by craft level; an enhanced craft also takes one craft rune.</summary>
 	public static int[] GetCraftCost(AccountUtils.CraftLevel craftLevel, bool useCraftEnhancer)

@@ -11,6 +11,9 @@ public class Platforms
 
     public static Common SelectedCommon
     {
-        get { return Application.isMobilePlatform ? Common.Mobile : Common.Steam; }
+        get
+        {
+            return Application.isMobilePlatform ? Common.Mobile : Common.Steam;
+        }
     }
 }

@@ -10,18 +10,27 @@ public class PopupFxUI : MonoBehaviour
     public float duration = 1.5f;
     public UILabel label;
 
-    Action _onEnd;
+    private Action _onEnd;
 
     /// <summary>Text (a text id when localize) goes on the label; the callback runs when the popup hides.</summary>
     public void Show(Action onEnd, string text = null, bool localize = false)
     {
         _onEnd = onEnd;
-        if (label != null && text != null) label.text = localize ? Localization.Get(text) : text;
-        if (gameObject.activeSelf) OnEnable();
-        else gameObject.SetActive(true);
+        if (label != null && text != null)
+        {
+            label.text = localize ? Localization.Get(text) : text;
+        }
+        if (gameObject.activeSelf)
+        {
+            OnEnable();
+        }
+        else
+        {
+            gameObject.SetActive(true);
+        }
     }
 
-    void OnEnable()
+    private void OnEnable()
     {
         UIUtils.PlayTweens(gameObject);
         CancelInvoke("OnEndAnimation");
@@ -34,6 +43,9 @@ public class PopupFxUI : MonoBehaviour
         gameObject.SetActive(false);
         Action onEnd = _onEnd;
         _onEnd = null;
-        if (onEnd != null) onEnd();
+        if (onEnd != null)
+        {
+            onEnd();
+        }
     }
 }

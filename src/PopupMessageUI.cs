@@ -9,10 +9,16 @@ public class PopupMessageUI : MonoBehaviour
     /// <summary>Text is a text id when translate; with autohide the popup closes after autoHideDelay.</summary>
     public void ShowDialog(bool translate, string text, bool autohide = true)
     {
-        if (textLabel != null) textLabel.text = translate ? Localization.Get(text) : text;
+        if (textLabel != null)
+        {
+            textLabel.text = translate ? Localization.Get(text) : text;
+        }
         UIUtils.SetActive(gameObject, true);
         CancelInvoke("Close");
-        if (autohide) Invoke("Close", autoHideDelay);
+        if (autohide)
+        {
+            Invoke("Close", autoHideDelay);
+        }
     }
 
     public void Close()

@@ -16,7 +16,10 @@ public static class ProjectorRotationUtility
         if (forward.sqrMagnitude < 1e-6f)
         {
             forward = Vector3.forward - Vector3.Dot(Vector3.forward, down) * down;
-            if (forward.sqrMagnitude < 1e-6f) forward = Vector3.right;
+            if (forward.sqrMagnitude < 1e-6f)
+            {
+                forward = Vector3.right;
+            }
         }
         return Quaternion.LookRotation(forward.normalized, -down);
     }

@@ -18,15 +18,24 @@ public class QuickTimeEventManager : SingletonOneScene<QuickTimeEventManager>
     {
         _result = -1;
         _running = ui != null;
-        if (_running) ui.Prepare(maxPercent, duration);
-        else _result = 0;
+        if (_running)
+        {
+            ui.Prepare(maxPercent, duration);
+        }
+        else
+        {
+            _result = 0;
+        }
     }
 
     public void OnQuickTimeEventEnd(float percent)
     {
         _result = Mathf.RoundToInt(percent);
         _running = false;
-        if (ui != null) ui.Unpause();
+        if (ui != null)
+        {
+            ui.Unpause();
+        }
     }
 
     public bool IsRunning()

@@ -19,10 +19,16 @@ public class ShowUnitsController
         foreach (int id in unitIds)
         {
             Unit unit = logic.FindUnit(id);
-            if (unit != null) _units.Add(unit);
+            if (unit != null)
+            {
+                _units.Add(unit);
+            }
         }
         _playAnimation = playAnimation;
-        if (_units.Count == 0) return;
+        if (_units.Count == 0)
+        {
+            return;
+        }
 
         _camera = playTrack ? logic.GetCameraMovement() : null;
         if (_camera != null)
@@ -36,7 +42,10 @@ public class ShowUnitsController
         {
             foreach (Unit unit in _units)
             {
-                if (unit.GetAnimation() != null) unit.GetAnimation().Spawn();
+                if (unit.GetAnimation() != null)
+                {
+                    unit.GetAnimation().Spawn();
+                }
             }
         }
     }

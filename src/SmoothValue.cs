@@ -9,16 +9,27 @@ public class SmoothValue : MonoBehaviour
 {
     public float duration = 0.5f;
 
-    Action<float> _onChange;
+    private Action<float> _onChange;
     float _from, _current, _target, _time = float.MaxValue;
 
-    public void Init(Action<float> onChange) { _onChange = onChange; }
+    public void Init(Action<float> onChange)
+    {
+        _onChange = onChange;
+    }
 
     /// <summary>Stops any move and puts the value at zero.</summary>
-    public void Reset() { _from = _current = _target = 0f; _time = duration; }
+    public void Reset()
+    {
+        _from = _current = _target = 0f;
+        _time = duration;
+    }
 
     /// <summary>Puts the value here at once (no report); a later target is reached from here.</summary>
-    public void SetStartValue(float value) { _from = _current = _target = value; _time = duration; }
+    public void SetStartValue(float value)
+    {
+        _from = _current = _target = value;
+        _time = duration;
+    }
 
     /// <summary>Starts a move from the current value.</summary>
     public void SetTargetValue(float value)
@@ -28,15 +39,32 @@ public class SmoothValue : MonoBehaviour
         _time = 0f;
     }
 
-    public float GetCurrentValue() { return _current; }
-    public float GetTargetValue() { return _target; }
-    public bool IsEnd() { return _current == _target; }
-
-    void Update()
+    public float GetCurrentValue()
     {
-        if (_time >= duration && _current == _target) return;
+        return _current;
+    }
+
+    public float GetTargetValue()
+    {
+        return _target;
+    }
+
+    public bool IsEnd()
+    {
+        return _current == _target;
+    }
+
+    private void Update()
+    {
+        if (_time >= duration && _current == _target)
+        {
+            return;
+        }
         _time += Time.deltaTime;
         _current = _time >= duration ? _target : Mathf.Lerp(_from, _target, _time / duration);
-        if (_onChange != null) _onChange(_current);
+        if (_onChange != null)
+        {
+            _onChange(_current);
+        }
     }
 }

@@ -12,7 +12,10 @@ public class SpawnObjectManager : SingletonOneScene<SpawnObjectManager>
 
     public void CreateObjectsPool(GameObject prefab, int count)
     {
-        if (prefab == null) return;
+        if (prefab == null)
+        {
+            return;
+        }
         List<GameObject> pool = GetPool(prefab);
         while (pool.Count < count)
         {
@@ -44,7 +47,10 @@ public class SpawnObjectManager : SingletonOneScene<SpawnObjectManager>
 
     public void DestroyObject(GameObject obj)
     {
-        if (obj == null) return;
+        if (obj == null)
+        {
+            return;
+        }
         if (_prefabOf.ContainsKey(obj))
         {
             obj.SetActive(false);

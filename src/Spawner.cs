@@ -40,22 +40,37 @@ public class Spawner : QuestObject
     /// </summary>
     public virtual Unit Spawn(int unitIndex, int _unitId, int cellIndex = -1, int cellI = -1, int cellJ = -1)
     {
-        if (!_canSpawn || unitIndex < 0 || unitIndex >= spawnUnits.Length) return null;
+        if (!_canSpawn || unitIndex < 0 || unitIndex >= spawnUnits.Length)
+        {
+            return null;
+        }
 
         Unit prefab = spawnUnits[unitIndex].unit ?? Resources.Load<Unit>(spawnUnits[unitIndex].path);
-        if (prefab == null) return null;
+        if (prefab == null)
+        {
+            return null;
+        }
 
         Cell cell = null;
-        if (cellIndex >= 0 && cellIndex < spawnCells.Length) cell = spawnCells[cellIndex].cell;
+        if (cellIndex >= 0 && cellIndex < spawnCells.Length)
+        {
+            cell = spawnCells[cellIndex].cell;
+        }
         else if (cellI >= 0)
         {
             CellMap map = FindObjectOfType<CellMap>();
             cell = map != null ? map.GetCell(cellI, cellJ) : null;
         }
-        if (cell != null && cell.isBusy) return null;
+        if (cell != null && cell.isBusy)
+        {
+            return null;
+        }
 
         Unit unit = ((GameObject)Instantiate(prefab.gameObject, transform.position, transform.rotation)).GetComponent<Unit>();
-        if (cell != null) unit.SetCell(cell);
+        if (cell != null)
+        {
+            unit.SetCell(cell);
+        }
         return unit;
     }
 }

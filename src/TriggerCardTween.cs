@@ -31,7 +31,10 @@ public class TriggerCardTween : MonoBehaviour
 
     private void Update()
     {
-        if (_isEnd) return;
+        if (_isEnd)
+        {
+            return;
+        }
         _timer += Time.deltaTime;
         float t = duration > 0f ? Mathf.Clamp01(_timer / duration) : 1f;
         Apply(t);

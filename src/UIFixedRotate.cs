@@ -7,18 +7,33 @@ public class UIFixedRotate : MonoBehaviour
     public Vector3 turn = new Vector3(0f, 180f, 0f);
     public bool rotateOnClick = true;
 
-    bool _turned;
+    private bool _turned;
 
-    public void SetRotateOnClick(bool value) { rotateOnClick = value; }
+    public void SetRotateOnClick(bool value)
+    {
+        rotateOnClick = value;
+    }
 
     /// <summary>Back at rest whenever enabled.</summary>
-    public void OnEnable() { Apply(false); }
+    public void OnEnable()
+    {
+        Apply(false);
+    }
 
-    void OnClick() { if (rotateOnClick && enabled) Apply(!_turned); }
+    private void OnClick()
+    {
+        if (rotateOnClick && enabled)
+        {
+            Apply(!_turned);
+        }
+    }
 
-    void Apply(bool turned)
+    private void Apply(bool turned)
     {
         _turned = turned;
-        if (objectToRotate != null) objectToRotate.localRotation = turned ? Quaternion.Euler(turn) : Quaternion.identity;
+        if (objectToRotate != null)
+        {
+            objectToRotate.localRotation = turned ? Quaternion.Euler(turn) : Quaternion.identity;
+        }
     }
 }

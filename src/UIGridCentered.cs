@@ -6,7 +6,11 @@ public class UIGridCentered : UIGrid
 {
     public override void Reposition()
     {
-        if (!gameObject.activeInHierarchy) { mReposition = true; return; }
+        if (!gameObject.activeInHierarchy)
+        {
+            mReposition = true;
+            return;
+        }
         RepositionForce();
     }
 
@@ -17,8 +21,16 @@ public class UIGridCentered : UIGrid
         List<Transform> list = GetChildList();
         int perLine = maxPerLine > 0 ? Mathf.Min(maxPerLine, list.Count) : list.Count;
         int lines = perLine > 0 ? (list.Count + perLine - 1) / perLine : 0;
-        if (arrangement == Arrangement.Vertical) { int t = perLine; perLine = lines; lines = t; }
+        if (arrangement == Arrangement.Vertical)
+        {
+            int t = perLine;
+            perLine = lines;
+            lines = t;
+        }
         Vector3 shift = new Vector3(-cellWidth * (perLine - 1) * 0.5f, cellHeight * (lines - 1) * 0.5f, 0f);
-        foreach (Transform child in list) child.localPosition += shift;
+        foreach (Transform child in list)
+        {
+            child.localPosition += shift;
+        }
     }
 }

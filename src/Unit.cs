@@ -24,23 +24,35 @@ public class Unit : MonoBehaviour, UnitAnimation.IListener
 
     public int id
     {
-        get { return _serverUnit != null ? _serverUnit.id : -1; }
+        get
+        {
+            return _serverUnit != null ? _serverUnit.id : -1;
+        }
     }
 
     public int team
     {
-        get { return _serverUnit != null ? _serverUnit.team : -1; }
+        get
+        {
+            return _serverUnit != null ? _serverUnit.team : -1;
+        }
     }
 
     /// <summary>Id of the card the unit plays when it dies (grenades, mines), 0 when none.</summary>
     public int deathCard
     {
-        get { return _serverUnit != null && _serverUnit.deathCard != null ? _serverUnit.deathCard.id : 0; }
+        get
+        {
+            return _serverUnit != null && _serverUnit.deathCard != null ? _serverUnit.deathCard.id : 0;
+        }
     }
 
     public int defencePoints
     {
-        get { return _serverUnit != null ? _serverUnit.defencePoints : 0; }
+        get
+        {
+            return _serverUnit != null ? _serverUnit.defencePoints : 0;
+        }
     }
 
     private void Awake()
@@ -48,7 +60,10 @@ public class Unit : MonoBehaviour, UnitAnimation.IListener
         _animation = GetComponent<UnitAnimation>();
         _hud = GetComponent<UnitHUD>();
         _health = GetComponent<Health>();
-        if (_animation != null) _animation.SetListener(this);
+        if (_animation != null)
+        {
+            _animation.SetListener(this);
+        }
     }
 
     /// <summary>Binds the scene object to its server unit, places it and fills its HUD.</summary>
@@ -56,11 +71,17 @@ public class Unit : MonoBehaviour, UnitAnimation.IListener
     {
         _serverUnit = serverUnit;
         name = serverUnit.GetUnitType() + "_" + serverUnit.id;
-        if (cell != null) SetCell(cell);
+        if (cell != null)
+        {
+            SetCell(cell);
+        }
         Quaternion rotation = transform.rotation;
         Utils.SetDirection(ref rotation, serverUnit.direction);
         transform.rotation = rotation;
-        if (_health != null) _health.SetHealth(serverUnit.maxHealth, serverUnit.health);
+        if (_health != null)
+        {
+            _health.SetHealth(serverUnit.maxHealth, serverUnit.health);
+        }
         if (_hud != null)
         {
             _hud.OnUnitSetup();
@@ -216,7 +237,10 @@ public class Unit : MonoBehaviour, UnitAnimation.IListener
     public bool CanReload(CardData card, int slot)
     {
         CardData equipped = GetCardFromEquipment(slot);
-        if (card == null || equipped == null || !equipped.IsWeapon() || card.ammoCapacity <= 0) return false;
+        if (card == null || equipped == null || !equipped.IsWeapon() || card.ammoCapacity <= 0)
+        {
+            return false;
+        }
         return card.ammoType == equipped.weapon.ammoType && GetEquipment()[slot].ammoCapacity < equipped.ammoCapacity;
     }
 
@@ -235,7 +259,10 @@ public class Unit : MonoBehaviour, UnitAnimation.IListener
         {
             Weapon prefab = weaponPrefabs.Find(w => w != null && w.id == card.id);
             WeaponAnimationPlayer player = GetComponent<WeaponAnimationPlayer>();
-            if (prefab != null && player != null) player.SetWeaponAsCurrent(prefab);
+            if (prefab != null && player != null)
+            {
+                player.SetWeaponAsCurrent(prefab);
+            }
         }
         UpdateHUD();
     }
@@ -247,12 +274,18 @@ public class Unit : MonoBehaviour, UnitAnimation.IListener
 
     public void UpdateHUD()
     {
-        if (_hud != null) _hud.UpdateAll();
+        if (_hud != null)
+        {
+            _hud.UpdateAll();
+        }
     }
 
     void UnitAnimation.IListener.OnStartDisappear()
     {
-        if (_hud != null) _hud.SetStatsVisible(false);
+        if (_hud != null)
+        {
+            _hud.SetStatsVisible(false);
+        }
     }
 
     void UnitAnimation.IListener.OnStartXRay()

@@ -18,20 +18,29 @@ public class UnitSelectLogic
         _ui = ui;
         _selected = -1;
         _confirmed = false;
-        if (_ui != null) _ui.SetTargets(targets, this);
+        if (_ui != null)
+        {
+            _ui.SetTargets(targets, this);
+        }
         Highlight();
     }
 
     public void UnitSelected(int index)
     {
-        if (index < 0 || index >= _targets.Length) return;
+        if (index < 0 || index >= _targets.Length)
+        {
+            return;
+        }
         if (index == _selected)
         {
             _confirmed = true;
             return;
         }
         _selected = index;
-        if (_ui != null) _ui.TargetSelected(index);
+        if (_ui != null)
+        {
+            _ui.TargetSelected(index);
+        }
         Highlight();
     }
 
@@ -59,9 +68,15 @@ public class UnitSelectLogic
     {
         foreach (Unit target in _targets)
         {
-            if (target != null && target.GetCell() != null) target.GetCell().SetMaterial(Cell.Materials.None);
+            if (target != null && target.GetCell() != null)
+            {
+                target.GetCell().SetMaterial(Cell.Materials.None);
+            }
         }
-        if (_ui != null) _ui.SetTargets(new Unit[0], null);
+        if (_ui != null)
+        {
+            _ui.SetTargets(new Unit[0], null);
+        }
         _targets = new Unit[0];
         _selected = -1;
     }
@@ -71,10 +86,19 @@ public class UnitSelectLogic
         for (int i = 0; i < _targets.Length; i++)
         {
             Cell cell = _targets[i] != null ? _targets[i].GetCell() : null;
-            if (cell == null) continue;
+            if (cell == null)
+            {
+                continue;
+            }
             bool friend = !_targets[i].IsEnemy();
-            if (i == _selected) cell.SetMaterial(friend ? Cell.Materials.TargetSelectedFriend : Cell.Materials.TargetSelected);
-            else cell.SetMaterial(Cell.Materials.TargetNormal);
+            if (i == _selected)
+            {
+                cell.SetMaterial(friend ? Cell.Materials.TargetSelectedFriend : Cell.Materials.TargetSelected);
+            }
+            else
+            {
+                cell.SetMaterial(Cell.Materials.TargetNormal);
+            }
         }
     }
 }

@@ -11,7 +11,10 @@ public class UnitsBloodManager : SingletonOneScene<UnitsBloodManager>
     public void GenerateBloodSplatters(GameObject unit, Vector3 damagerPosition, int damageSide)
     {
         UnitColliders colliders = unit != null ? unit.GetComponentInChildren<UnitColliders>() : null;
-        if (colliders == null) return;
+        if (colliders == null)
+        {
+            return;
+        }
 
         if (_damager == null)
         {

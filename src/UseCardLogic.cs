@@ -57,7 +57,10 @@ public class UseCardLogic : AbstractLogic
     public override void Prepare(Unit unit, CardData card, int cardIndex, bool isMainLogic)
     {
         base.Prepare(unit, card, cardIndex, isMainLogic);
-        if (IsEnd()) return;
+        if (IsEnd())
+        {
+            return;
+        }
 
         _confirmed = false;
         _target = null;
@@ -78,7 +81,10 @@ public class UseCardLogic : AbstractLogic
         Unit unit = GameLogic.Instance().FindUnit(e.unitId);
         _prepareFromServerEvent = true;
         base.Prepare(unit, CardsDB.Get(e.cardId), e.cardIndex, isMainLogic);
-        if (IsEnd()) return;
+        if (IsEnd())
+        {
+            return;
+        }
         Cell cell = GameLogic.Instance().GetCellMap().GetCell(e.targetI, e.targetJ);
         _target = GameLogic.Instance().GetUnits().Find(u => u != null && u.GetCell() == cell) ?? unit;
         _qtePercent = e.qtePercent;
@@ -88,7 +94,10 @@ public class UseCardLogic : AbstractLogic
 
     public override void Update()
     {
-        if (IsEnd()) return;
+        if (IsEnd())
+        {
+            return;
+        }
 
         switch (_state)
         {
@@ -97,40 +106,61 @@ public class UseCardLogic : AbstractLogic
                 if (clicked != null)
                 {
                     Unit unit = System.Array.Find(_selectLogic.GetTargets(), u => u.GetCell() == clicked);
-                    if (unit != null) _selectLogic.SelectUnit(unit);
+                    if (unit != null)
+                    {
+                        _selectLogic.SelectUnit(unit);
+                    }
                 }
-                if (!_selectLogic.IsConfirmed()) break;
+                if (!_selectLogic.IsConfirmed())
+                {
+                    break;
+                }
                 _target = _selectLogic.GetTarget();
                 _selectLogic.Clear();
                 Send();
                 break;
 
             case State.QuickTimeEvent:
-                if (QuickTimeEventManager.Instance().IsRunning()) break;
+                if (QuickTimeEventManager.Instance().IsRunning())
+                {
+                    break;
+                }
                 _qtePercent = QuickTimeEventManager.Instance().GetResult();
                 Send();
                 break;
 
             case State.WaitingConfirm:
-                if (!_confirmed) break;
+                if (!_confirmed)
+                {
+                    break;
+                }
                 if (_refused)
                 {
                     SetLockInput(false);
                     _isEnd = true;
                 }
-                else ShowUsedCard();
+                else
+                {
+                    ShowUsedCard();
+                }
                 break;
 
             case State.WaitUsedCardsAnimation:
                 GameUI ui = GameLogic.Instance().gameUi;
-                if (pauseAfterUsedCardsAnimation || (ui != null && !ui.IsUsedCardsAnimationEnd())) break;
+                if (pauseAfterUsedCardsAnimation || (ui != null && !ui.IsUsedCardsAnimationEnd()))
+                {
+                    break;
+                }
                 StartAttack();
                 break;
 
             case State.Attack:
                 UnitAnimation animation = _unit.GetAnimation();
                 CameraMovement camera = GameLogic.Instance().GetCameraMovement();
-                if ((animation != null && animation.IsAttack()) || (camera != null && camera.IsMove())) break;
+                if ((animation != null && animation.IsAttack()) || (camera != null && camera.IsMove()))
+                {
+                    break;
+                }
                 GameLogic.Instance().UpdateUnitsHUD();
                 _isEnd = true;
                 break;
@@ -169,7 +199,10 @@ public class UseCardLogic : AbstractLogic
     /// <summary>An accepted card answers with a UseCardResponse, a refused one with a bare response.</summary>
     public override void OnServerResponse(AbstractResponse response)
     {
-        if (response.code != OperationCodes.UseCard) return;
+        if (response.code != OperationCodes.UseCard)
+        {
+            return;
+        }
         _confirmed = true;
         _refused = !(response is UseCardResponse);
     }
@@ -213,7 +246,10 @@ public class UseCardLogic : AbstractLogic
     {
         SetLockInput(false);
         _state = State.Attack;
-        if (_target == null || _target == _unit || _unit.GetAnimation() == null) return;
+        if (_target == null || _target == _unit || _unit.GetAnimation() == null)
+        {
+            return;
+        }
 
         Quaternion rotation = Quaternion.LookRotation(_target.GetTransform().position - _unit.GetTransform().position);
         _unit.GetTransform().rotation = rotation;

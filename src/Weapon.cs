@@ -52,7 +52,10 @@ public class Weapon : MonoBehaviour
 
     public WeaponFxHolder GetWeaponFx()
     {
-        if (_weaponFx == null) _weaponFx = GetComponentInChildren<WeaponFxHolder>();
+        if (_weaponFx == null)
+        {
+            _weaponFx = GetComponentInChildren<WeaponFxHolder>();
+        }
         return _weaponFx;
     }
 
@@ -65,14 +68,20 @@ public class Weapon : MonoBehaviour
     {
         for (int i = 0; i < handModels.Length; i++)
         {
-            if (handModels[i] != null) handModels[i].SetActive((i == 1) == left);
+            if (handModels[i] != null)
+            {
+                handModels[i].SetActive((i == 1) == left);
+            }
         }
     }
 
     /// <summary>Shows the variant child named by the given weapons_visual id and hides the others.</summary>
     public void Setup(int visualId)
     {
-        if (variantsRoot == null) return;
+        if (variantsRoot == null)
+        {
+            return;
+        }
         foreach (Transform child in variantsRoot)
         {
             child.gameObject.SetActive(child.name == visualId.ToString());
@@ -89,7 +98,10 @@ public class Weapon : MonoBehaviour
         {
             GetWeaponFx().PlayShotSound();
         }
-        if (bulletPrefab == null) return null;
+        if (bulletPrefab == null)
+        {
+            return null;
+        }
 
         Vector3 from = GetSpawnBulletPoint().position;
         GameObject bullet = (GameObject)Instantiate(bulletPrefab, from, Quaternion.LookRotation(target - from));

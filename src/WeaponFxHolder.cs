@@ -33,7 +33,10 @@ public class WeaponFxHolder : MonoBehaviour
     /// </summary>
     public GameObject PlayEffect(int index, Transform unit)
     {
-        if (index < 0 || index >= effects.Length || effects[index] == null) return null;
+        if (index < 0 || index >= effects.Length || effects[index] == null)
+        {
+            return null;
+        }
         Transform at = effectPoint != null ? effectPoint : (point != null ? point : transform);
         Quaternion rotation = unit != null ? unit.rotation : at.rotation;
         GameObject fx = SpawnObjectManager.IsExists()
@@ -54,7 +57,10 @@ public class WeaponFxHolder : MonoBehaviour
     public void PlayAdditionalSound(int index)
     {
         AudioSource source = GetAdditionalSource(index);
-        if (source == null) return;
+        if (source == null)
+        {
+            return;
+        }
         source.loop = true;
         source.Play();
     }
@@ -62,15 +68,24 @@ public class WeaponFxHolder : MonoBehaviour
     public void StopAdditionalSound(int index)
     {
         AudioSource source = GetAdditionalSource(index);
-        if (source != null) source.Stop();
+        if (source != null)
+        {
+            source.Stop();
+        }
     }
 
     /// <summary>Stretches the distance-scaled effect to reach the current target's hit point.</summary>
     public void UpdateDistanceToTarget()
     {
-        if (distanceScaledEffect == null || !GameLogic.IsExists()) return;
+        if (distanceScaledEffect == null || !GameLogic.IsExists())
+        {
+            return;
+        }
         Unit target = GameLogic.Instance().GetCurrentTarget();
-        if (target == null) return;
+        if (target == null)
+        {
+            return;
+        }
         Transform hit = target.GetHitPoint() != null ? target.GetHitPoint() : target.GetTransform();
         Vector3 scale = distanceScaledEffect.localScale;
         scale.z = Vector3.Distance(distanceScaledEffect.position, hit.position);
@@ -81,15 +96,24 @@ public class WeaponFxHolder : MonoBehaviour
     {
         foreach (HitEffect hit in hitEffects)
         {
-            if (hit.unitType == unitType) return hit.effect;
+            if (hit.unitType == unitType)
+            {
+                return hit.effect;
+            }
         }
         return null;
     }
 
     private AudioSource GetAdditionalSource(int index)
     {
-        if (index < 0 || index >= additionalSounds.Length || additionalSounds[index] == null) return null;
-        if (_additionalSources == null) _additionalSources = new AudioSource[additionalSounds.Length];
+        if (index < 0 || index >= additionalSounds.Length || additionalSounds[index] == null)
+        {
+            return null;
+        }
+        if (_additionalSources == null)
+        {
+            _additionalSources = new AudioSource[additionalSounds.Length];
+        }
         if (_additionalSources[index] == null)
         {
             _additionalSources[index] = gameObject.AddComponent<AudioSource>();

@@ -18,7 +18,10 @@ public class WeaponHolder : MonoBehaviour
     {
         foreach (GameObject weapon in weapons)
         {
-            if (weapon != null) weapon.SetActive(visible);
+            if (weapon != null)
+            {
+                weapon.SetActive(visible);
+            }
         }
     }
 }

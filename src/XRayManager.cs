@@ -13,18 +13,39 @@ public class XRayManager : SingletonOneScene<XRayManager>
 
     public void StartXRay()
     {
-        if (_count++ == 0) Apply(true);
+        if (_count++ == 0)
+        {
+            Apply(true);
+        }
     }
 
     public void EndXRay()
     {
-        if (_count == 0) return;
-        if (--_count == 0) Apply(false);
+        if (_count == 0)
+        {
+            return;
+        }
+        if (--_count == 0)
+        {
+            Apply(false);
+        }
     }
 
     private void Apply(bool xRay)
     {
-        foreach (GameObject go in hideInXRay) if (go != null) go.SetActive(!xRay);
-        foreach (GameObject go in showInXRay) if (go != null) go.SetActive(xRay);
+        foreach (GameObject go in hideInXRay)
+        {
+            if (go != null)
+            {
+                go.SetActive(!xRay);
+            }
+        }
+        foreach (GameObject go in showInXRay)
+        {
+            if (go != null)
+            {
+                go.SetActive(xRay);
+            }
+        }
     }
 }

@@ -59,14 +59,40 @@ namespace SelroVan
             _users[_users.Count] = user;
         }
 
-        public void EndRegistration() { _registrationEnded = true; }
+        public void EndRegistration()
+        {
+            _registrationEnded = true;
+        }
 
-        public Dictionary<int, AbstractUser> GetUsers() { return _users; }
-        public Dictionary<int, bool> GetTeamsHumanity() { return _humanity; }
-        public LevelData GetLevel() { return _level; }
-        public ServerUnit GetCurrentUnit() { return _currentUnit; }
-        public int GetUnitTurnIndex() { return _unitTurnIndex; }
-        public bool IsGameEnded() { return _isGameEnded; }
+        public Dictionary<int, AbstractUser> GetUsers()
+        {
+            return _users;
+        }
+
+        public Dictionary<int, bool> GetTeamsHumanity()
+        {
+            return _humanity;
+        }
+
+        public LevelData GetLevel()
+        {
+            return _level;
+        }
+
+        public ServerUnit GetCurrentUnit()
+        {
+            return _currentUnit;
+        }
+
+        public int GetUnitTurnIndex()
+        {
+            return _unitTurnIndex;
+        }
+
+        public bool IsGameEnded()
+        {
+            return _isGameEnded;
+        }
 
         /// <summary>
         /// Builds the level from the level file, or from a saved battle when one is given (its quests
@@ -95,7 +121,8 @@ namespace SelroVan
                 this.difficulty = reader.ReadInt32();
                 _level.questEventManager.Load(savedGame);
                 foreach (var unit in _level.units)
-                    if (unit.IsDead()) _deathsHandled.Add(unit);
+                    if (unit.IsDead())
+                        _deathsHandled.Add(unit);
                 return;
             }
             var levelReader = new BinaryReader(levelStream);
@@ -248,7 +275,8 @@ namespace SelroVan
                         var slot = slots[cardIndex - ServerUnit.MAX_HAND];
                         if (!slot.HasAmmo())
                             return Refuse();
-                        if (card.ammoType != AmmoType.Infinity) slot.ammoCapacity--;
+                        if (card.ammoType != AmmoType.Infinity)
+                            slot.ammoCapacity--;
                     }
                     processor = new UseCardProcessor();
                     processor.Setup(unit, card, cardIndex, target, _level, qtePercent, false);
@@ -257,7 +285,8 @@ namespace SelroVan
                 case 3:
                     if (fromSlot || !card.IsEquip() || equipSlot < 0 || equipSlot >= slots.Length)
                         return Refuse();
-                    if (slots[equipSlot].card != null) unit.GetDeck().Add(slots[equipSlot].card);
+                    if (slots[equipSlot].card != null)
+                        unit.GetDeck().Add(slots[equipSlot].card);
                     slots[equipSlot].card = card;
                     slots[equipSlot].ammoCapacity = card.ammoCapacity;
                     break;
@@ -274,7 +303,8 @@ namespace SelroVan
             if (!fromSlot)
             {
                 unit.GetHand().RemoveAt(cardIndex);
-                if (action != 3) unit.GetDeck().Add(card);
+                if (action != 3)
+                    unit.GetDeck().Add(card);
             }
             unit.UseAction(card);
             foreach (var buff in unit.GetBuffs().ToArray())
@@ -397,7 +427,8 @@ namespace SelroVan
                 {
                     var processor = new UseCardProcessor();
                     processor.Setup(unit, unit.deathCard, -1, unit.GetCell(), _level, -1, false);
-                    if (unit.deathCardValue > 0) processor.SetActionsPower(unit.deathCardValue);
+                    if (unit.deathCardValue > 0)
+                        processor.SetActionsPower(unit.deathCardValue);
                     processor.Use();
                     deathCardEvent = new CardUsedEvent(unit.id, unit.deathCard.id, unit.GetCell().i, unit.GetCell().j, processor, 2);
                 }
@@ -414,7 +445,8 @@ namespace SelroVan
             bool teamGone = _humanity.ContainsKey(0) && _humanity[0] && !_level.units.Exists(u => u.team == 0 && !u.IsDead() && u.IsMovable());
             if (hero != null || teamGone)
             {
-                if (hero != null) _diedHeroId = hero.id;
+                if (hero != null)
+                    _diedHeroId = hero.id;
                 _level.questEventManager.LostMission();
             }
         }
@@ -480,7 +512,8 @@ namespace SelroVan
                 if (!IsValidTarget(watcher, slot.card, mover.GetCell()))
                     continue;
                 watcher.onOverwatch = false;
-                if (slot.card.ammoType != AmmoType.Infinity) slot.ammoCapacity--;
+                if (slot.card.ammoType != AmmoType.Infinity)
+                    slot.ammoCapacity--;
                 var processor = new UseCardProcessor();
                 processor.Setup(watcher, slot.card, ServerUnit.MAX_HAND + slotIndex, mover.GetCell(), _level, slot.card.GetOverwatchPercent(), false);
                 processor.Use();
@@ -498,7 +531,8 @@ namespace SelroVan
                     break;
                 var processor = new UseCardProcessor();
                 processor.Setup(unit, status.card, -1, unit.GetCell(), _level, -1, false);
-                if (status.power > 1) processor.SetActionsPower(status.power);
+                if (status.power > 1)
+                    processor.SetActionsPower(status.power);
                 processor.Use();
                 AddTriggeredEvent(new CardUsedEvent(unit.id, status.card.id, unit.GetCell().i, unit.GetCell().j, processor, 2));
                 if (!status.Tick())
@@ -518,7 +552,8 @@ namespace SelroVan
                     return;
                 var unit = queue[0];
                 int shift = unit.GetEffort();
-                foreach (var u in queue) u.ShiftEffort(-shift);
+                foreach (var u in queue)
+                    u.ShiftEffort(-shift);
                 _level.CheckGrenades(unit);
                 if (unit.IsDead() || _isGameEnded)
                     continue;
@@ -578,7 +613,8 @@ namespace SelroVan
         private int FirstOtherTeam(int team)
         {
             foreach (var t in _users.Keys)
-                if (t != team) return t;
+                if (t != team)
+                    return t;
             return -1;
         }
 
@@ -609,8 +645,10 @@ namespace SelroVan
                     items.AddRange(RewardManager.ResolveRandomFactors(RewardsDB.GetRewards(rewardId), user.GetAccountData()));
                 foreach (var item in items)
                 {
-                    if (item.IsCard()) cards.Add(item.value);
-                    else if (item.IsCash()) reward.cash[item.GetCashIndex()] += item.value;
+                    if (item.IsCard())
+                        cards.Add(item.value);
+                    else if (item.IsCash())
+                        reward.cash[item.GetCashIndex()] += item.value;
                 }
                 reward.cards = cards.ToArray();
                 reward.completedChallenges = challenges.ToArray();

@@ -23,7 +23,10 @@ namespace SelroVan
             public CardData card;
             public int ammoCapacity;
 
-            public bool HasCard() { return card != null; }
+            public bool HasCard()
+            {
+                return card != null;
+            }
 
             public bool HasAmmo()
             {
@@ -83,32 +86,133 @@ namespace SelroVan
             movePoints = unitType == UnitType.Grenade ? 0 : 1;
         }
 
-        public int healthPercent { get { return maxHealth > 0 ? health * 100 / maxHealth : 0; } }
+        public int healthPercent
+        {
+            get
+            {
+                return maxHealth > 0 ? health * 100 / maxHealth : 0;
+            }
+        }
 
-        public LevelData GetLevelData() { return _level; }
-        public UnitType GetUnitType() { return _unitType; }
-        public CellData GetCell() { return _cell; }
-        public List<CardData> GetHand() { return _hand; }
-        public List<CardData> GetDeck() { return _deck; }
-        public EquipmentSlot[] GetEquipment() { return _equipment; }
-        public List<Status> GetStatuses() { return _statuses; }
-        public List<Buff> GetBuffs() { return _buffs; }
-        public int GetEffort() { return _effort; }
-        public int GetActionsCount() { return _actions; }
-        public float GetRagePercent() { return _rage; }
-        public bool IsRageFull() { return _rage >= 100; }
-        public bool CanUseRage() { return IsMainHero() && IsRageFull(); }
-        public bool IsDead() { return health <= 0; }
-        public bool IsMainHero() { return playerUnitType == AccountData.PlayerUnits.Hero; }
-        public bool IsGrenade() { return _unitType == UnitType.Grenade; }
-        public bool IsMine() { return false; }
-        public bool IsPowerUp() { return false; }
-        public bool IsMovable() { return _unitType != UnitType.Grenade; }
-        public bool IsTargetable() { return !IsDead() && _unitType != UnitType.Grenade; }
-        public bool CanInteractWithAI() { return !IsDead() && IsTargetable(); }
-        public bool HasDefence() { return defencePoints > 0; }
-        public bool HasUsedCards() { return _usedCards > 0; }
-        public bool CanDropCards() { return _actions > 0 && _hand.Count > 0; }
+        public LevelData GetLevelData()
+        {
+            return _level;
+        }
+
+        public UnitType GetUnitType()
+        {
+            return _unitType;
+        }
+
+        public CellData GetCell()
+        {
+            return _cell;
+        }
+
+        public List<CardData> GetHand()
+        {
+            return _hand;
+        }
+
+        public List<CardData> GetDeck()
+        {
+            return _deck;
+        }
+
+        public EquipmentSlot[] GetEquipment()
+        {
+            return _equipment;
+        }
+
+        public List<Status> GetStatuses()
+        {
+            return _statuses;
+        }
+
+        public List<Buff> GetBuffs()
+        {
+            return _buffs;
+        }
+
+        public int GetEffort()
+        {
+            return _effort;
+        }
+
+        public int GetActionsCount()
+        {
+            return _actions;
+        }
+
+        public float GetRagePercent()
+        {
+            return _rage;
+        }
+
+        public bool IsRageFull()
+        {
+            return _rage >= 100;
+        }
+
+        public bool CanUseRage()
+        {
+            return IsMainHero() && IsRageFull();
+        }
+
+        public bool IsDead()
+        {
+            return health <= 0;
+        }
+
+        public bool IsMainHero()
+        {
+            return playerUnitType == AccountData.PlayerUnits.Hero;
+        }
+
+        public bool IsGrenade()
+        {
+            return _unitType == UnitType.Grenade;
+        }
+
+        public bool IsMine()
+        {
+            return false;
+        }
+
+        public bool IsPowerUp()
+        {
+            return false;
+        }
+
+        public bool IsMovable()
+        {
+            return _unitType != UnitType.Grenade;
+        }
+
+        public bool IsTargetable()
+        {
+            return !IsDead() && _unitType != UnitType.Grenade;
+        }
+
+        public bool CanInteractWithAI()
+        {
+            return !IsDead() && IsTargetable();
+        }
+
+        public bool HasDefence()
+        {
+            return defencePoints > 0;
+        }
+
+        public bool HasUsedCards()
+        {
+            return _usedCards > 0;
+        }
+
+        public bool CanDropCards()
+        {
+            return _actions > 0 && _hand.Count > 0;
+        }
 
         public CardData GetCard(int index)
         {
@@ -138,9 +242,15 @@ namespace SelroVan
 
         public void SetCell(CellData cell)
         {
-            if (_cell != null && _cell.occupant == this) _cell.SetOccupant(null);
+            if (_cell != null && _cell.occupant == this)
+            {
+                _cell.SetOccupant(null);
+            }
             _cell = cell;
-            if (_cell != null && !IsDead()) _cell.SetOccupant(this);
+            if (_cell != null && !IsDead())
+            {
+                _cell.SetOccupant(this);
+            }
         }
 
         public void SetDeck(IEnumerable<CardData> cards)
@@ -153,7 +263,10 @@ namespace SelroVan
         {
             deathCard = card;
             deathCardValue = value;
-            if (card != null && owner != null) _unitType = UnitType.Grenade;
+            if (card != null && owner != null)
+            {
+                _unitType = UnitType.Grenade;
+            }
         }
 
         /// <summary>False when the upgrade was already applied: an upgrade counts once per unit.</summary>
@@ -168,11 +281,17 @@ namespace SelroVan
             _buffs.Add(buff);
         }
 
-        public void StartChangeFromAction() { _changeDepth++; }
+        public void StartChangeFromAction()
+        {
+            _changeDepth++;
+        }
 
         public void EndChangeFromAction()
         {
-            if (_changeDepth > 0) _changeDepth--;
+            if (_changeDepth > 0)
+            {
+                _changeDepth--;
+            }
         }
 
         /// <summary>A new turn: fresh action points and cards drawn; returns the cards drawn.</summary>
@@ -188,7 +307,10 @@ namespace SelroVan
                 _hand.Add(card);
                 drawn.Add(card);
             }
-            foreach (var buff in _buffs) buff.PrepareForTurn();
+            foreach (var buff in _buffs)
+            {
+                buff.PrepareForTurn();
+            }
             return drawn;
         }
 
@@ -211,11 +333,17 @@ namespace SelroVan
             return Array.FindIndex(_equipment, s => s.HasAmmo() && s.card.IsWeapon() && s.card.GetOverwatchPercent() > 0);
         }
 
-        public void ShiftEffort(int delta) { _effort += delta; }
+        public void ShiftEffort(int delta)
+        {
+            _effort += delta;
+        }
 
         public CardData DrawNextCardFromDeck()
         {
-            if (_deck.Count == 0) return null;
+            if (_deck.Count == 0)
+            {
+                return null;
+            }
             var card = _deck[0];
             _deck.RemoveAt(0);
             return card;
@@ -224,7 +352,10 @@ namespace SelroVan
         public void AddCards(int[] cardIds)
         {
             foreach (var cardId in cardIds)
-                if (_hand.Count < MAX_HAND) _hand.Add(CardsDB.Get(cardId));
+                if (_hand.Count < MAX_HAND)
+                {
+                    _hand.Add(CardsDB.Get(cardId));
+                }
             CheckAndApplyBuffs(Buff.EventType.HandChanged);
         }
 
@@ -235,7 +366,10 @@ namespace SelroVan
             sorted.Sort();
             for (int n = sorted.Count - 1; n >= 0; n--)
             {
-                if (sorted[n] < 0 || sorted[n] >= _hand.Count) continue;
+                if (sorted[n] < 0 || sorted[n] >= _hand.Count)
+                {
+                    continue;
+                }
                 _deck.Add(_hand[sorted[n]]);
                 _hand.RemoveAt(sorted[n]);
             }
@@ -251,12 +385,23 @@ namespace SelroVan
                 _level.SendGameEvent(new GameEvents.GameEventWithValue(GameEvents.GameEventType.UnitActionPointsAdded, points));
             }
         }
-        public void AddEffort(int effort) { _effort = Math.Max(0, _effort + effort); }
-        public void DecreaseEffort(int effort) { AddEffort(-effort); }
+
+        public void AddEffort(int effort)
+        {
+            _effort = Math.Max(0, _effort + effort);
+        }
+
+        public void DecreaseEffort(int effort)
+        {
+            AddEffort(-effort);
+        }
 
         public void AddRage(int rage)
         {
-            if (!IsMainHero()) return;
+            if (!IsMainHero())
+            {
+                return;
+            }
             _rage = GameUtils.Clamp(_rage + rage, 0, 100);
             CheckAndApplyBuffs(Buff.EventType.RageChanged);
         }
@@ -264,28 +409,46 @@ namespace SelroVan
         public void IncreaseDefence(int points, bool checkBuffs)
         {
             defencePoints += points;
-            if (checkBuffs) CheckAndApplyBuffs(Buff.EventType.GainDefence);
+            if (checkBuffs)
+            {
+                CheckAndApplyBuffs(Buff.EventType.GainDefence);
+            }
         }
 
         public void DecreaseDefence(int points, bool checkBuffs)
         {
             defencePoints = Math.Max(0, defencePoints - points);
-            if (checkBuffs) CheckAndApplyBuffs(Buff.EventType.LoseDefence);
+            if (checkBuffs)
+            {
+                CheckAndApplyBuffs(Buff.EventType.LoseDefence);
+            }
         }
 
         /// <summary>int.MinValue marks a missed hit.</summary>
         public void Damage(int damage, ServerUnit attacker, CardData card)
         {
-            if (damage == int.MinValue || IsDead()) return;
+            if (damage == int.MinValue || IsDead())
+            {
+                return;
+            }
             health -= damage;
             isAggred = true;
-            if (maxHealth > 0) AddRage(damage * 100 / maxHealth);
-            if (health <= 0) Kill(attacker);
+            if (maxHealth > 0)
+            {
+                AddRage(damage * 100 / maxHealth);
+            }
+            if (health <= 0)
+            {
+                Kill(attacker);
+            }
         }
 
         public void Heal(int value, ServerUnit healer, CardData card, bool inPercents)
         {
-            if (IsDead()) return;
+            if (IsDead())
+            {
+                return;
+            }
             int heal = inPercents ? maxHealth * value / 100 : value;
             health = Math.Min(maxHealth, health + heal);
         }
@@ -294,14 +457,20 @@ namespace SelroVan
         {
             health = 0;
             killer = by;
-            if (_cell != null && _cell.occupant == this) _cell.SetOccupant(null);
+            if (_cell != null && _cell.occupant == this)
+            {
+                _cell.SetOccupant(null);
+            }
         }
 
         public void Revive()
         {
             health = maxHealth;
             killer = null;
-            if (_cell != null) _cell.SetOccupant(this);
+            if (_cell != null)
+            {
+                _cell.SetOccupant(this);
+            }
         }
 
         public void DestroyEquipment()
@@ -320,7 +489,10 @@ namespace SelroVan
 
         public void CheckAndApplyBuffs(Buff.EventType eventType)
         {
-            foreach (var buff in _buffs.ToArray()) buff.CheckAndApply(eventType);
+            foreach (var buff in _buffs.ToArray())
+            {
+                buff.CheckAndApply(eventType);
+            }
         }
 
         public void Save(BinaryWriter writer)
@@ -357,9 +529,15 @@ namespace SelroVan
                 writer.Write(slot.ammoCapacity);
             }
             writer.Write(_statuses.Count);
-            foreach (var status in _statuses) status.Save(writer);
+            foreach (var status in _statuses)
+            {
+                status.Save(writer);
+            }
             writer.Write(_buffs.Count);
-            foreach (var buff in _buffs) buff.Save(writer);
+            foreach (var buff in _buffs)
+            {
+                buff.Save(writer);
+            }
         }
 
         /// <summary>Reads a unit written by Save; the owner is linked by the level once all units exist.</summary>
@@ -397,7 +575,10 @@ namespace SelroVan
                 slot.card = cardId != 0 ? CardsDB.Get(cardId) : null;
                 slot.ammoCapacity = reader.ReadInt32();
             }
-            for (int n = reader.ReadInt32(); n > 0; n--) unit._statuses.Add(Status.Load(reader));
+            for (int n = reader.ReadInt32(); n > 0; n--)
+            {
+                unit._statuses.Add(Status.Load(reader));
+            }
             for (int n = reader.ReadInt32(); n > 0; n--)
             {
                 var buff = new Buff();
@@ -411,12 +592,18 @@ namespace SelroVan
         private static void WriteCards(BinaryWriter writer, List<CardData> cards)
         {
             writer.Write(cards.Count);
-            foreach (var card in cards) writer.Write(card.id);
+            foreach (var card in cards)
+            {
+                writer.Write(card.id);
+            }
         }
 
         private static void ReadCards(BinaryReader reader, List<CardData> cards)
         {
-            for (int n = reader.ReadInt32(); n > 0; n--) cards.Add(CardsDB.Get(reader.ReadInt32()));
+            for (int n = reader.ReadInt32(); n > 0; n--)
+            {
+                cards.Add(CardsDB.Get(reader.ReadInt32()));
+            }
         }
     }
 }

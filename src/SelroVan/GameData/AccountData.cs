@@ -162,7 +162,7 @@ namespace SelroVan.GameData
 		}
 
 		/// <summary>The lobby's listeners hear of a change of the player's cash.</summary>
-		void CashChanged()
+		private void CashChanged()
 		{
 			if (this == ServerRequest.account && SingletonOneScene<LobbyLogic>.IsExists())
 				SingletonOneScene<LobbyLogic>.Instance().FireAccountCashChanged();

@@ -93,39 +93,109 @@ namespace SelroVan.GameData
             }
         }
 
-        public bool IsCompatibleArmorType(AccountData.ArmorType armorType) { return armorCompatibility[(int)armorType]; }
-        public bool IsUse() { return type == CardType.Use; }
-        public bool IsEquip() { return type == CardType.Equip; }
-        public bool IsMove() { return type == CardType.Move; }
-        public bool HasAction() { return actionType != ActionType.None; }
+        public bool IsCompatibleArmorType(AccountData.ArmorType armorType)
+        {
+            return armorCompatibility[(int)armorType];
+        }
+
+        public bool IsUse()
+        {
+            return type == CardType.Use;
+        }
+
+        public bool IsEquip()
+        {
+            return type == CardType.Equip;
+        }
+
+        public bool IsMove()
+        {
+            return type == CardType.Move;
+        }
+
+        public bool HasAction()
+        {
+            return actionType != ActionType.None;
+        }
 
         /// <summary>An equipped card with an action that is used from its slot.</summary>
-        public bool IsActiveEquip() { return IsEquip() && HasAction(); }
-        public bool IsOnlyEquip() { return IsEquip() && !HasAction(); }
-        public bool IsJump() { return actionType == ActionType.Jump; }
-        public bool CanBeUsedAsMove() { return movePoints > 0 && !IsJump(); }
-        public bool IsWeapon() { return weapon != null; }
-        public bool IsUpgradable() { return greaterCardId != 0; }
-        public bool AffectAllTargets() { return targetsNum == TargetsNum.All; }
-        public bool IsUseOnSelf() { return selectionType == SelectionType.Self; }
-        public int MinRange() { return minRange; }
-        public int MaxRange() { return maxRange; }
+        public bool IsActiveEquip()
+        {
+            return IsEquip() && HasAction();
+        }
+
+        public bool IsOnlyEquip()
+        {
+            return IsEquip() && !HasAction();
+        }
+
+        public bool IsJump()
+        {
+            return actionType == ActionType.Jump;
+        }
+
+        public bool CanBeUsedAsMove()
+        {
+            return movePoints > 0 && !IsJump();
+        }
+
+        public bool IsWeapon()
+        {
+            return weapon != null;
+        }
+
+        public bool IsUpgradable()
+        {
+            return greaterCardId != 0;
+        }
+
+        public bool AffectAllTargets()
+        {
+            return targetsNum == TargetsNum.All;
+        }
+
+        public bool IsUseOnSelf()
+        {
+            return selectionType == SelectionType.Self;
+        }
+
+        public int MinRange()
+        {
+            return minRange;
+        }
+
+        public int MaxRange()
+        {
+            return maxRange;
+        }
 
         private int Parameter(int index)
         {
             return index < actionParameters.Length ? actionParameters[index] : 0;
         }
 
-        public bool HasDamage() { return actionType == ActionType.Damage || actionType == ActionType.ChanceDamage; }
+        public bool HasDamage()
+        {
+            return actionType == ActionType.Damage || actionType == ActionType.ChanceDamage;
+        }
 
         /// <summary>Damage and ChanceDamage both keep the damage first.</summary>
-        public int GetDamage() { return HasDamage() ? Parameter(0) : 0; }
+        public int GetDamage()
+        {
+            return HasDamage() ? Parameter(0) : 0;
+        }
 
         /// <summary>Damage keeps its overwatch percent second.</summary>
-        public int GetOverwatchPercent() { return actionType == ActionType.Damage ? Parameter(1) : 0; }
+        public int GetOverwatchPercent()
+        {
+            return actionType == ActionType.Damage ? Parameter(1) : 0;
+        }
 
         /// <summary>A Damage defence interaction of 1 ignores the target's defence.</summary>
-        public bool IsIgnoreDefence() { return actionType == ActionType.Damage && Parameter(2) == 1; }
+        public bool IsIgnoreDefence()
+        {
+            return actionType == ActionType.Damage && Parameter(2) == 1;
+        }
 
         public bool IsGiveDefence()
         {
@@ -133,19 +203,42 @@ namespace SelroVan.GameData
         }
 
         /// <summary>Defence and the AddDefenceIf actions keep the defence points second.</summary>
-        public int GetDefencePoints() { return IsGiveDefence() ? Parameter(1) : 0; }
+        public int GetDefencePoints()
+        {
+            return IsGiveDefence() ? Parameter(1) : 0;
+        }
 
-        public int GetEffortPoints() { return actionType == ActionType.Effort ? Parameter(0) : 0; }
-        public bool IsDecreaseEffort() { return GetEffortPoints() < 0; }
+        public int GetEffortPoints()
+        {
+            return actionType == ActionType.Effort ? Parameter(0) : 0;
+        }
 
-        public bool IsApplyStatus() { return actionType == ActionType.StatusUnitStartTurn || actionType == ActionType.StatusUnitUseCard; }
+        public bool IsDecreaseEffort()
+        {
+            return GetEffortPoints() < 0;
+        }
+
+        public bool IsApplyStatus()
+        {
+            return actionType == ActionType.StatusUnitStartTurn || actionType == ActionType.StatusUnitUseCard;
+        }
 
         /// <summary>Turns the status lasts, or -1 for a card that applies none.</summary>
-        public int GetStatusDuration() { return IsApplyStatus() ? Parameter(2) : -1; }
+        public int GetStatusDuration()
+        {
+            return IsApplyStatus() ? Parameter(2) : -1;
+        }
 
         /// <summary>A spawned unit with a death card (it explodes) is a grenade; without one, a companion.</summary>
-        public bool IsThrowGrenade() { return actionType == ActionType.SpawnUnit && Parameter(1) != 0; }
-        public bool IsSpawnCompanion() { return actionType == ActionType.SpawnUnit && Parameter(1) == 0; }
+        public bool IsThrowGrenade()
+        {
+            return actionType == ActionType.SpawnUnit && Parameter(1) != 0;
+        }
+
+        public bool IsSpawnCompanion()
+        {
+            return actionType == ActionType.SpawnUnit && Parameter(1) == 0;
+        }
 
         /// <summary>True when one card is a later level of the other.</summary>
         public bool IsOneOfLevelUpgrade(CardData other)

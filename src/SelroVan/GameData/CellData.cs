@@ -36,22 +36,55 @@ namespace SelroVan.GameData
             set
             {
                 _listener = value;
-                if (_listener == null) return;
+                if (_listener == null)
+                {
+                    return;
+                }
                 _listener.SetBusy(isBusy);
                 _listener.SetCanJumpOver(_canJumpOver);
                 _listener.SetShootable(_isShootable);
             }
         }
 
-        public bool isBusy { get { return _blocked || _occupant != null; } }
-        public bool canJumpOver { get { return _canJumpOver; } }
-        public bool isShootable { get { return _isShootable; } }
-        public ServerUnit occupant { get { return _occupant; } }
+        public bool isBusy
+        {
+            get
+            {
+                return _blocked || _occupant != null;
+            }
+        }
+
+        public bool canJumpOver
+        {
+            get
+            {
+                return _canJumpOver;
+            }
+        }
+
+        public bool isShootable
+        {
+            get
+            {
+                return _isShootable;
+            }
+        }
+
+        public ServerUnit occupant
+        {
+            get
+            {
+                return _occupant;
+            }
+        }
 
         public void SetOccupant(ServerUnit unit)
         {
             _occupant = unit;
-            if (_listener != null) _listener.SetBusy(isBusy);
+            if (_listener != null)
+            {
+                _listener.SetBusy(isBusy);
+            }
         }
 
         public void Save(BinaryWriter writer)
@@ -80,7 +113,13 @@ namespace SelroVan.GameData
     {
         private readonly Dictionary<long, CellData> _cells = new Dictionary<long, CellData>();
 
-        public IEnumerable<CellData> cells { get { return _cells.Values; } }
+        public IEnumerable<CellData> cells
+        {
+            get
+            {
+                return _cells.Values;
+            }
+        }
 
         public void Add(CellData cell)
         {

@@ -55,7 +55,10 @@ namespace SelroVan.GameData
             isServerSide = serverLogic != null;
         }
 
-        public ServerGameLogic GetServerLogic() { return _serverLogic; }
+        public ServerGameLogic GetServerLogic()
+        {
+            return _serverLogic;
+        }
 
         public Difficulty GetDifficultyLevel()
         {
@@ -68,7 +71,10 @@ namespace SelroVan.GameData
             return _serverLogic != null && _serverLogic.GetTeamsHumanity().TryGetValue(team, out human) && human;
         }
 
-        public bool IsPvp() { return _serverLogic != null && _serverLogic.isPvp; }
+        public bool IsPvp()
+        {
+            return _serverLogic != null && _serverLogic.isPvp;
+        }
 
         public ServerUnit FindUnit(int id)
         {
@@ -167,9 +173,11 @@ namespace SelroVan.GameData
             writer.Write(_nextUnitId);
             var cells = new List<CellData>(map.cells);
             writer.Write(cells.Count);
-            foreach (var cell in cells) cell.Save(writer);
+            foreach (var cell in cells)
+                cell.Save(writer);
             writer.Write(units.Count);
-            foreach (var unit in units) unit.Save(writer);
+            foreach (var unit in units)
+                unit.Save(writer);
             writer.Write(spawners.Count);
             foreach (var spawner in spawners)
             {
@@ -185,7 +193,8 @@ namespace SelroVan.GameData
             foreach (var array in arrays)
             {
                 writer.Write(array.Length);
-                foreach (var value in array) writer.Write(value);
+                foreach (var value in array)
+                    writer.Write(value);
             }
         }
 
@@ -195,7 +204,8 @@ namespace SelroVan.GameData
             for (int n = reader.ReadInt32(); n > 0; n--)
             {
                 var array = new int[reader.ReadInt32()];
-                for (int k = 0; k < array.Length; k++) array[k] = reader.ReadInt32();
+                for (int k = 0; k < array.Length; k++)
+                    array[k] = reader.ReadInt32();
                 arrays.Add(array);
             }
             return arrays;
@@ -206,7 +216,8 @@ namespace SelroVan.GameData
             map = new CellMapData();
             units.Clear();
             _nextUnitId = reader.ReadInt32();
-            for (int n = reader.ReadInt32(); n > 0; n--) map.Add(CellData.Load(reader));
+            for (int n = reader.ReadInt32(); n > 0; n--)
+                map.Add(CellData.Load(reader));
             var owners = new Dictionary<ServerUnit, int>();
             for (int n = reader.ReadInt32(); n > 0; n--)
             {

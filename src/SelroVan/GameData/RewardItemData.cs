@@ -23,17 +23,60 @@ namespace SelroVan.GameData
             return (RewardItemData) MemberwiseClone();
         }
 
-        public bool IsCard() { return type == RewardType.RandomCard || type == RewardType.SpecificCard; }
-        public bool IsCredits() { return type == RewardType.Credits; }
-        public bool IsParts() { return type == RewardType.Parts; }
-        public bool IsReviveRunes() { return type == RewardType.ReviveRunes; }
-        public bool IsCraftRunes() { return type == RewardType.CraftRunes; }
-        public bool IsBoosters() { return type == RewardType.Boosters; }
-        public bool IsCash() { return GetCashIndex() >= 0; }
-        public bool IsCashFromRange() { return IsCash() && valueMax >= (int) RewardValueState.Defined; }
-        public bool IsHaveProbabity() { return probabilityWeight != (int) RewardValueState.Undefined; }
-        public bool IsPrecalculatedRandom() { return probabilityWeight == (int) RewardValueState.Precalculated; }
-        public int GetProbabilityWeight() { return probabilityWeight; }
+        public bool IsCard()
+        {
+            return type == RewardType.RandomCard || type == RewardType.SpecificCard;
+        }
+
+        public bool IsCredits()
+        {
+            return type == RewardType.Credits;
+        }
+
+        public bool IsParts()
+        {
+            return type == RewardType.Parts;
+        }
+
+        public bool IsReviveRunes()
+        {
+            return type == RewardType.ReviveRunes;
+        }
+
+        public bool IsCraftRunes()
+        {
+            return type == RewardType.CraftRunes;
+        }
+
+        public bool IsBoosters()
+        {
+            return type == RewardType.Boosters;
+        }
+
+        public bool IsCash()
+        {
+            return GetCashIndex() >= 0;
+        }
+
+        public bool IsCashFromRange()
+        {
+            return IsCash() && valueMax >= (int) RewardValueState.Defined;
+        }
+
+        public bool IsHaveProbabity()
+        {
+            return probabilityWeight != (int) RewardValueState.Undefined;
+        }
+
+        public bool IsPrecalculatedRandom()
+        {
+            return probabilityWeight == (int) RewardValueState.Precalculated;
+        }
+
+        public int GetProbabilityWeight()
+        {
+            return probabilityWeight;
+        }
 
         /// <summary>
         /// Index in the account's cash array: credits, parts, revive runes, craft runes, boosters;

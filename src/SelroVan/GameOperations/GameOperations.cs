@@ -58,7 +58,10 @@ namespace SelroVan.GameOperations
     {
         public EndTurnRequest() : base(OperationCodes.EndTurn) { }
 
-        protected override void ExecuteGame(ServerGameLogic logic) { logic.EndTurn(); }
+        protected override void ExecuteGame(ServerGameLogic logic)
+        {
+            logic.EndTurn();
+        }
     }
 
     public class DropCardsRequest : AbstractGameOperation
@@ -81,21 +84,30 @@ namespace SelroVan.GameOperations
 
         public ChangeUnitDirectionRequest() : base(OperationCodes.ChangeUnitDirection) { }
 
-        protected override void ExecuteGame(ServerGameLogic logic) { logic.ChangeDirection(direction); }
+        protected override void ExecuteGame(ServerGameLogic logic)
+        {
+            logic.ChangeDirection(direction);
+        }
     }
 
     public class ClientReadyRequest : AbstractGameOperation
     {
         public ClientReadyRequest() : base(OperationCodes.ClientReady) { }
 
-        protected override void ExecuteGame(ServerGameLogic logic) { logic.OnClientReady(); }
+        protected override void ExecuteGame(ServerGameLogic logic)
+        {
+            logic.OnClientReady();
+        }
     }
 
     public class AbortGameRequest : AbstractGameOperation
     {
         public AbortGameRequest() : base(OperationCodes.AbortGame) { }
 
-        protected override void ExecuteGame(ServerGameLogic logic) { logic.AbortGame(); }
+        protected override void ExecuteGame(ServerGameLogic logic)
+        {
+            logic.AbortGame();
+        }
     }
 
     /// <summary>Ends this battle; the client then builds a fresh one from the level files.</summary>
@@ -120,14 +132,20 @@ namespace SelroVan.GameOperations
     {
         public ReviveMainHeroRequest() : base(OperationCodes.ReviveMainHero) { }
 
-        protected override void ExecuteGame(ServerGameLogic logic) { logic.ReviveHero(); }
+        protected override void ExecuteGame(ServerGameLogic logic)
+        {
+            logic.ReviveHero();
+        }
     }
 
     public class EndArenaGameRequest : AbstractGameOperation
     {
         public EndArenaGameRequest() : base(OperationCodes.EndArenaGame) { }
 
-        protected override void ExecuteGame(ServerGameLogic logic) { logic.EndArenaGame(); }
+        protected override void ExecuteGame(ServerGameLogic logic)
+        {
+            logic.EndArenaGame();
+        }
     }
 
     public class ReserveQteTimeRequest : AbstractGameOperation

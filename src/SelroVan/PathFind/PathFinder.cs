@@ -16,11 +16,23 @@ namespace SelroVan.PathFind
             _cells = cells;
         }
 
-        public int TotalCost { get { return _cells.Count - 1; } }
+        public int TotalCost
+        {
+            get
+            {
+                return _cells.Count - 1;
+            }
+        }
 
-        public IEnumerator<CellData> GetEnumerator() { return _cells.GetEnumerator(); }
+        public IEnumerator<CellData> GetEnumerator()
+        {
+            return _cells.GetEnumerator();
+        }
 
-        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
     }
 
     /// <summary>

@@ -35,8 +35,10 @@ namespace SelroVan.QuestEvents
             isReusable = reader.ReadBoolean();
             isShowAsObjective = reader.ReadBoolean();
             _isComplete = reader.ReadBoolean();
-            for (int n = reader.ReadInt32(); n > 0; n--) _conditions.Add(new QuestCondition(reader));
-            for (int n = reader.ReadInt32(); n > 0; n--) _effects.Add(new QuestEffect(reader));
+            for (int n = reader.ReadInt32(); n > 0; n--)
+                _conditions.Add(new QuestCondition(reader));
+            for (int n = reader.ReadInt32(); n > 0; n--)
+                _effects.Add(new QuestEffect(reader));
         }
 
         public void Save(BinaryWriter writer)
@@ -48,30 +50,61 @@ namespace SelroVan.QuestEvents
             writer.Write(isShowAsObjective);
             writer.Write(_isComplete);
             writer.Write(_conditions.Count);
-            foreach (var c in _conditions) c.Save(writer);
+            foreach (var c in _conditions)
+                c.Save(writer);
             writer.Write(_effects.Count);
-            foreach (var e in _effects) e.Save(writer);
+            foreach (var e in _effects)
+                e.Save(writer);
         }
 
-        public List<QuestCondition> GetConditions() { return _conditions; }
-        public List<QuestEffect> GetEffects() { return _effects; }
-        public string GetTextId() { return textId; }
-        public bool IsComplete() { return _isComplete; }
-        public bool IsReusable() { return isReusable; }
-        public bool IsChallenge() { return challengeId > 0; }
-        public bool IsVictoryQuest() { return _effects.Exists(e => e.type == QuestEffect.Type.WinMission); }
+        public List<QuestCondition> GetConditions()
+        {
+            return _conditions;
+        }
+
+        public List<QuestEffect> GetEffects()
+        {
+            return _effects;
+        }
+
+        public string GetTextId()
+        {
+            return textId;
+        }
+
+        public bool IsComplete()
+        {
+            return _isComplete;
+        }
+
+        public bool IsReusable()
+        {
+            return isReusable;
+        }
+
+        public bool IsChallenge()
+        {
+            return challengeId > 0;
+        }
+
+        public bool IsVictoryQuest()
+        {
+            return _effects.Exists(e => e.type == QuestEffect.Type.WinMission);
+        }
 
         public RewardItemData[] GetRewards()
         {
             var rewards = new List<RewardItemData>();
-            foreach (var e in _effects) rewards.AddRange(e.GetRewards());
+            foreach (var e in _effects)
+                rewards.AddRange(e.GetRewards());
             return rewards.ToArray();
         }
 
         public int GetRewardCardsNum()
         {
             int num = 0;
-            foreach (var r in GetRewards()) num += r.IsCard() ? 1 : 0;
+            foreach (var r in GetRewards())
+                num += r.IsCard() ? 1 : 0;
             return num;
         }
 
@@ -90,11 +123,13 @@ namespace SelroVan.QuestEvents
             if (!allMet)
                 return changed;
             _isComplete = true;
-            foreach (var c in _conditions) c.Reset();
+            foreach (var c in _conditions)
+                c.Reset();
             _level.questEventManager.OnEventComplete(this);
             if (IsChallenge())
                 _level.SendGameEvent(new GameEventWithValue(GameEventType.ChallengeComplete, challengeId));
-            foreach (var effect in _effects) effect.Apply(_level);
+            foreach (var effect in _effects)
+                effect.Apply(_level);
             return true;
         }
     }
@@ -118,7 +153,8 @@ namespace SelroVan.QuestEvents
         public QuestCondition(Type type, params int[] parameters)
         {
             this.type = type;
-            for (int n = 0; n < parameters.Length; n++) this.parameters[n] = parameters[n];
+            for (int n = 0; n < parameters.Length; n++)
+                this.parameters[n] = parameters[n];
         }
 
         public QuestCondition(BinaryReader reader)
@@ -126,7 +162,8 @@ namespace SelroVan.QuestEvents
             type = (Type)reader.ReadByte();
             textId = reader.ReadString();
             int count = reader.ReadInt32();
-            for (int n = 0; n < count; n++) parameters[n] = reader.ReadInt32();
+            for (int n = 0; n < count; n++)
+                parameters[n] = reader.ReadInt32();
             progress = reader.ReadInt32();
         }
 
@@ -135,13 +172,20 @@ namespace SelroVan.QuestEvents
             writer.Write((byte)type);
             writer.Write(textId ?? "");
             writer.Write(parameters.Count);
-            for (int n = 0; n < parameters.Count; n++) writer.Write(parameters[n]);
+            for (int n = 0; n < parameters.Count; n++)
+                writer.Write(parameters[n]);
             writer.Write(progress);
         }
 
-        public string GetTextId() { return textId; }
+        public string GetTextId()
+        {
+            return textId;
+        }
 
-        public void Reset() { progress = 0; }
+        public void Reset()
+        {
+            progress = 0;
+        }
 
         public bool OnGameEvent(GameEvent e, LevelData level)
         {
@@ -202,7 +246,8 @@ namespace SelroVan.QuestEvents
             type = (Type)reader.ReadByte();
             text = reader.ReadString();
             parameters = new int[reader.ReadInt32()];
-            for (int n = 0; n < parameters.Length; n++) parameters[n] = reader.ReadInt32();
+            for (int n = 0; n < parameters.Length; n++)
+                parameters[n] = reader.ReadInt32();
         }
 
         public void Save(BinaryWriter writer)
@@ -210,10 +255,14 @@ namespace SelroVan.QuestEvents
             writer.Write((byte)type);
             writer.Write(text ?? "");
             writer.Write(parameters.Length);
-            foreach (var p in parameters) writer.Write(p);
+            foreach (var p in parameters)
+                writer.Write(p);
         }
 
-        public bool IsReward() { return type == Type.Reward; }
+        public bool IsReward()
+        {
+            return type == Type.Reward;
+        }
 
         public RewardItemData[] GetRewards()
         {

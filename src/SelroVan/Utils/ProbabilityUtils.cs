@@ -12,15 +12,18 @@ namespace SelroVan.Utils
         {
             int total = 0;
             foreach (var pair in weights)
-                if (pair.Value > 0) total += pair.Value;
+                if (pair.Value > 0)
+                    total += pair.Value;
             if (total <= 0)
                 return defaultValue;
 
             int roll = UnityEngine.Random.Range(0, total);
             foreach (var pair in weights)
             {
-                if (pair.Value <= 0) continue;
-                if (roll < pair.Value) return pair.Key;
+                if (pair.Value <= 0)
+                    continue;
+                if (roll < pair.Value)
+                    return pair.Key;
                 roll -= pair.Value;
             }
             return defaultValue;

@@ -265,7 +265,8 @@ namespace SelroVan.Utils
         private static int Depth(Type type)
         {
             int depth = 0;
-            for (; type != null; type = type.BaseType) depth++;
+            for (; type != null; type = type.BaseType)
+                depth++;
             return depth;
         }
 
