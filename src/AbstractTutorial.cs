@@ -129,6 +129,12 @@ public abstract partial class AbstractTutorial : MonoBehaviour
 		}
 		hint.AddOffset(message.offset);
 		hint.SetArrowVisible(message.arrow, true);
+		// A step that holds the input on an object now hidden (the screen it opened took its place)
+		// holds it on the message's close collider instead.
+		if (UICamera.fixedInputHandler != null && !UICamera.fixedInputHandler.activeInHierarchy)
+		{
+			UICamera.fixedInputHandler = hint.closeCollider.gameObject;
+		}
 		// A newly shown message closes only by its step until EnableMessageCollider is called, or
 		// while the input is held on the close collider.
 		hint.closeCollider.gameObject.SetActive(UICamera.fixedInputHandler == hint.closeCollider.gameObject);

@@ -255,6 +255,8 @@ public class DeckCardsEditor2UI : SwitchableScreen
         if (_currentDeck != null)
         {
             SaveDeck();
+            // Saved: the cleared cards are not a change to save again.
+            _deckWasModified = false;
         }
 
         ClosePanel();

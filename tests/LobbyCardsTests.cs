@@ -36,6 +36,10 @@ public class LobbyCardsTests : LobbyTest
         Click("LevelTile " + Advance);
         Assert.Equal(GameParameters.maxDeckSize, PowerArmorDeck(account));
 
+        Click("CraftScreenTab");
+        Open("DeckScreenTab");
+        Assert.Equal(GameParameters.maxDeckSize, PowerArmorDeck(account));   // an open deck left for another tab keeps its cards
+
         Click("FilterButton");
         Click("Rare");
         Click("FilterApply");

@@ -129,3 +129,25 @@ public class CraftTutorialTests : LobbyTest
         Assert.True(Utils.IsTutorialCompleted((int)TutorialIndex.ForgePart2));
     }
 }
+
+/// <summary>The go-to-mission tutorial as the host's lobby runs it: Play, the map, the mission, the squad, Start.</summary>
+public class GotoMissionTutorialTests : LobbyTest
+{
+    public GotoMissionTutorialTests() : base(TutorialIndex.StartMission) { }
+
+    [Fact]
+    public void TheGoToMissionTutorialLeadsFromPlayToTheMissionsStart()
+    {
+        HintUI hint = Object.FindObjectOfType<TutorialManager>().GetHintWindow();
+        Click("Play", "PlayMissions", "Select");
+        Run(0.5f);
+        Assert.Equal(Localization.Get("tutorial_goto_mission_3"), hint.text.text);
+        Assert.Equal(hint.closeCollider.gameObject, UICamera.fixedInputHandler);   // its Select is hidden by the squad screen
+        UICamera.Click(UICamera.fixedInputHandler);
+        Run(0.5f);
+        Assert.Equal(GameObject.Find("StartButton"), UICamera.fixedInputHandler);
+        Click("StartButton");
+        Run(3);
+        Assert.Equal("Chapter1_Mission1", SceneManager.GetActiveScene().name);
+    }
+}
