@@ -477,6 +477,10 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
                 user.SetCell(to);
                 break;
             case CardAction.Use:
+                if (e.qtePercent >= 0)
+                {
+                    user.AddRage(-100);
+                }
                 if (fromSlot && card.ammoType != AmmoType.Infinity)
                 {
                     slots[e.cardIndex - ServerUnit.MAX_HAND].ammoCapacity--;

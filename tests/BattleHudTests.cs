@@ -349,6 +349,8 @@ public class BattleHudTests : EngineTest
         Assert.False(Shown("TapChallenge"));
         Assert.Equal(50, QuickTimeEventManager.Instance().GetResult());
         Assert.Equal(0, hero.GetActionsLeft());
+        Assert.Equal(0, (int)hero.GetServerUnit().GetRagePercent());   // the rage attack spent the rage
+        Assert.Equal(0, (int)Server().GetLevel().FindUnit(hero.id).GetRagePercent());
     }
 
     [Fact]

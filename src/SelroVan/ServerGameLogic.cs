@@ -278,6 +278,9 @@ namespace SelroVan
                         if (card.ammoType != AmmoType.Infinity)
                             slot.ammoCapacity--;
                     }
+                    // A rage attack (its tap challenge played) spends the rage.
+                    if (qtePercent >= 0)
+                        unit.AddRage(-100);
                     processor = new UseCardProcessor();
                     processor.Setup(unit, card, cardIndex, target, _level, qtePercent, false);
                     processor.Use();
