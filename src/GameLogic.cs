@@ -328,15 +328,7 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
         {
             return;
         }
-        CellData cellData = _level.map.GetCellData(e.cellI, e.cellJ);
-        ServerUnit serverUnit = _level.FindUnit(e.unitId);
-        if (serverUnit == null)
-        {
-            serverUnit = new ServerUnit(_level, e.unitId, e.unitDataId, e.team, ServerUnit.UnitType.Normal);
-            serverUnit.unitLevel = e.unitLevel;
-            serverUnit.SetCell(cellData);
-            _level.units.Add(serverUnit);
-        }
+        ServerUnit serverUnit = _level.FindUnit(e.unitId) ?? AddServerUnit(e.unitId, e.unitDataId, e.team, e.unitLevel, e.cellI, e.cellJ);
         serverUnit.direction = (ServerUnit.Direction)e.direction;
 
         Unit prefab = System.Array.Find(unitPrefabs, p => p != null && p.dataId == e.unitDataId)
@@ -359,18 +351,25 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
         Unit unit = spawner != null ? spawner.Spawn(e.unitIndex, e.unitId, e.cellIndex, e.cellI, e.cellJ) : null;
         if (serverUnit == null)
         {
-            // the client's copy of the unit the level's Spawn made on the server, on its cell once the scene's is placed
+            // the client's copy of the unit the level's Spawn made on the server
             int[] spawned = data.units[e.unitIndex];
-            serverUnit = new ServerUnit(_level, e.unitId, spawned[0], spawned[1], ServerUnit.UnitType.Normal);
-            serverUnit.unitLevel = e.unitLevel;
+            serverUnit = AddServerUnit(e.unitId, spawned[0], spawned[1], e.unitLevel, e.cellI, e.cellJ);
             serverUnit.direction = ServerUnit.Direction.Down;
-            serverUnit.SetCell(_level.map.GetCellData(e.cellI, e.cellJ));
-            _level.units.Add(serverUnit);
         }
         if (unit != null && serverUnit != null)
         {
             AddUnit(unit, serverUnit, unit.GetCell());
         }
+    }
+
+    /// <summary>The client's copy of a unit the server brought onto the board, on its cell.</summary>
+    private ServerUnit AddServerUnit(int unitId, int unitDataId, int team, int unitLevel, int cellI, int cellJ)
+    {
+        ServerUnit serverUnit = new ServerUnit(_level, unitId, unitDataId, team, ServerUnit.UnitType.Normal);
+        serverUnit.unitLevel = unitLevel;
+        serverUnit.SetCell(_level.map.GetCellData(cellI, cellJ));
+        _level.units.Add(serverUnit);
+        return serverUnit;
     }
 
     private void AddUnit(Unit unit, ServerUnit serverUnit, Cell cell)

@@ -165,7 +165,7 @@ public class GameServer : IPhotonServer
             case OperationCodes.ResetAccountProgress:
                 // the account kept for the player is dropped: the next authorization starts with a new one
                 _account = null;
-                File.Delete(AccountPath());
+                Utils.DeletePersistentFile(ACCOUNT_FILE);
                 return new ResetAccountProgressResponse(true);
             case OperationCodes.StartGame:
                 // the battle is played with the request's squad, armour and difficulty
