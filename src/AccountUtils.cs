@@ -127,7 +127,10 @@ public static partial class AccountUtils
 	{
 		Pay(account, OperationsCalculator.GetArmorUnlockPrice(armorType));
 		account.unlockedArmors[(int) armorType] = true;
-		account.GetDeck(armorType);   // the unlocked armour starts with an empty deck
+		// the unlocked armour comes with its free deck, whose cards the account gets
+		Dictionary<int, int> deck = DecksDB.GetAsAccountDeck(GameParameters.GetArmorFreeDeckId(armorType));
+		AddAccountCards(account, deck);
+		ModifyDeck(account, armorType, deck);
 	}
 
 	/// <summary>Pays for the level and raises it; a nonzero upgradeId (the level's upgrade) is unlocked and selected.</summary>

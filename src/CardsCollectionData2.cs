@@ -113,7 +113,8 @@ public class CardsCollectionData2
             case SortType.Accuracy: return -card.accuracy;
             case SortType.Rarity: return -(int)card.rarity;
             case SortType.Upgrade: return c.CanEvolve() ? 0 : 1;
-            default: return 0;
+            // the newest first: the deck-editor tutorial points at the first cell as the new card that the extreme craft made
+            default: return -c.order;
         }
     }
 }

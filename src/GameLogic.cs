@@ -57,6 +57,8 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
     private bool _gameFromSave;
     private bool _gameEnded;
     private int _winnerTeam = -1;
+    /// <summary>The player's drop left the client's hand before the server's answer.</summary>
+    private bool _isDropSent;
     private int _clickFrame = -1;
     private Cell _clickedCell;
 
@@ -546,12 +548,11 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
     private void OnCardsDropped(CardsDroppedEvent e)
     {
         ServerUnit unit = _currentUnit.GetServerUnit();
-        // as on the server: the dropped cards' effort is added
-        foreach (int n in e.cardsDroppedIndexes)
+        if (!_isDropSent)
         {
-            unit.AddEffort(unit.GetHand()[n].effort);
+            DropFromHand(unit, e.cardsDroppedIndexes);
         }
-        unit.DropCardsFromHand(e.cardsDroppedIndexes);
+        _isDropSent = false;
         unit.AddCards(e.cardsDrawed);
         unit.AddActionPoints(-1);
         UpdateUnitsHUD();
@@ -617,6 +618,12 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
         if (hero.GetAnimation() != null)
         {
             hero.GetAnimation().Reset();
+        }
+        if (hero.GetHUD() != null)
+        {
+            // his death took his stats and his entries in the squad panel and the turn queue
+            hero.GetHUD().OnUnitSetup();
+            hero.GetHUD().SetStatsVisible(true);
         }
         if (hero.GetHealth() != null)
         {
@@ -715,7 +722,21 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
         if (CanCommand())
         {
             ServerRequest.DropCards(cardIndexes);
+            // the HUD slides the hand as it is after the drop (GameUI.CardsRemoved): the cards go now, the drawn ones
+            // come with the server's answer
+            DropFromHand(_currentUnit.GetServerUnit(), cardIndexes);
+            _isDropSent = true;
         }
+    }
+
+    /// <summary>As on the server: the dropped cards' effort is added and they leave the hand.</summary>
+    private static void DropFromHand(ServerUnit unit, int[] cardIndexes)
+    {
+        foreach (int n in cardIndexes)
+        {
+            unit.AddEffort(unit.GetHand()[n].effort);
+        }
+        unit.DropCardsFromHand(cardIndexes);
     }
 
     public void PassTurn()

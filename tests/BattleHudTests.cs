@@ -282,6 +282,7 @@ public class BattleHudTests : EngineTest
     {
         GameLogic game = LoadBattle();
         Unit hero = game.GetCurrentUnit();
+        int runes = OperationsCalculator.GetReviveRunes(ServerRequest.account.cash);
         KillTheHero(hero);
         Click("ReviveButton");
         Click("UseRuneButton");
@@ -289,6 +290,10 @@ public class BattleHudTests : EngineTest
         Assert.False(Shown("Defeat"));
         Assert.False(hero.IsDead());
         Assert.True(Shown("EndTurnButton") && Shown("MenuButton"));
+        Assert.Equal(runes - 1, OperationsCalculator.GetReviveRunes(ServerRequest.account.cash));
+        // back in the squad panel and the turn queue (which Tab goes through), his stats shown
+        Assert.All(game.gameUi.unitsInfoPanels, panel => Assert.Contains(panel.GetUnitsUI(), entry => entry.GetOwner() == hero));
+        Assert.True(hero.GetHUD().GetStatsInstance().gameObject.activeSelf);
     }
 
     [Fact]

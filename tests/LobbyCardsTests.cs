@@ -25,6 +25,7 @@ public class LobbyCardsTests : LobbyTest
     public void TheDeckEditorRefusesAFullDeckTakesOutAndPutsBackCardsSavingEachAndFilters()
     {
         AccountData account = Open("DeckScreenTab");
+        Click("FilterButton", "Common", "FilterApply");   // the newest cards come first: the first ones on one page
         Click("PowerArmorDeck");
         Run(1);
         Click("Cell " + Advance);
@@ -40,9 +41,7 @@ public class LobbyCardsTests : LobbyTest
         Open("DeckScreenTab");
         Assert.Equal(GameParameters.maxDeckSize, PowerArmorDeck(account));   // an open deck left for another tab keeps its cards
 
-        Click("FilterButton");
-        Click("Rare");
-        Click("FilterApply");
+        Click("FilterButton", "Common", "Rare", "FilterApply");   // Common off, Rare on
         Assert.NotNull(GameObject.Find("Cell " + Bolter));
         Assert.Null(GameObject.Find("Cell " + Advance));
     }
@@ -51,6 +50,7 @@ public class LobbyCardsTests : LobbyTest
     public void EvolvingAsksBeforeLeavingTheDeckIncompleteAndMergesTwoCopies()
     {
         AccountData account = Open("DeckScreenTab");
+        Click("FilterButton", "Common", "FilterApply");
         Click("Cell 1");
         Click("LevelTile 2");   // evolving into level 2
         Click("EvolveButton");
@@ -72,6 +72,7 @@ public class LobbyCardsTests : LobbyTest
     {
         AccountData account = Open("DeckScreenTab");
         int parts = account.cash[1];
+        Click("FilterButton", "Common", "FilterApply");
         Click("Cell " + Advance);
         Click("LevelTile " + Advance);
         Click("DisassembleButton");

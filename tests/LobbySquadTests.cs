@@ -96,13 +96,16 @@ public class LobbySquadTests : LobbyTest
     }
 
     [Fact]
-    public void AnArmourUnlockedInTheMissionConfigGetsAnEmptyDeckThatTheConfigShows()
+    public void AnArmourUnlockedInTheMissionConfigGetsItsFreeDeckAndStartsTheMission()
     {
         Account.cash[0] = GameParameters.armorUnlockPrice;
         Click("MissionsTab", "Select", "Terminator", "MessageLeftButton");
         Run(1.5f);
         Click("Back", "Select");   // the config opens again and checks each unlocked armour's deck
-        Assert.Equal(0, Account.GetDeck(AccountData.ArmorType.Terminator).GetCardsCount());
-        Assert.Equal("incomplete deck", Text("Terminator", "Disable"));
+        Assert.Equal(GameParameters.maxDeckSize, Account.GetDeck(AccountData.ArmorType.Terminator).GetCardsCount());
+        Assert.Null(Text("Terminator", "Disable"));
+        Click("Terminator", "StartButton");
+        Run(2f);
+        Assert.Equal("Chapter1_Mission1", SceneManager.GetActiveScene().name);
     }
 }

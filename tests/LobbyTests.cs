@@ -7,14 +7,14 @@ using TutorialIndex = TutorialManager.TutorialSequence.TutorialIndex;
 /// <summary>Starts the offline build past the tutorial and waits in the lobby, as the host builds it.</summary>
 public abstract class LobbyTest : EngineTest
 {
-    /// <param name="tutorial">the one lobby tutorial not yet done (the others are), or none</param>
-    protected LobbyTest(TutorialIndex tutorial = TutorialIndex.None)
+    /// <param name="tutorials">the lobby tutorials not yet done (the others are), or none</param>
+    protected LobbyTest(params TutorialIndex[] tutorials)
     {
         Constants.IS_OFFLINE_BUILD = true;
         PlayerPrefs.SetInt("Skulls_tutorial", 1);
         ServerRequest.account = Utils.LoadAccount();
         foreach (TutorialIndex index in System.Enum.GetValues(typeof(TutorialIndex)))
-            if (index != tutorial && index != TutorialIndex.None) GameUtils.SetTutorialCompleted(ServerRequest.account, (int)index);
+            if (System.Array.IndexOf(tutorials, index) < 0 && index != TutorialIndex.None) GameUtils.SetTutorialCompleted(ServerRequest.account, (int)index);
         Scenes.Register(true);
         SceneManager.LoadScene("LaunchGameScene");
         Run(6);

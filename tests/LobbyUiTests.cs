@@ -119,7 +119,7 @@ public class LobbyUiTests : EngineTest
         collection.AddToCollection(4, 1);
         int[] Shown() => collection.GetShown().Select(c => c.GetInitialCard().id).ToArray();
 
-        Assert.Equal(new[] { 1, 3, 4 }, Shown());
+        Assert.Equal(new[] { 4, 3, 1 }, Shown());   // the newest first
         collection.ApplyFilter(CardsCollectionData2.FilterRare.Rare, CardsCollectionData2.FilterType.All);
         Assert.Equal(new[] { 4 }, Shown());
         collection.ApplyFilter(CardsCollectionData2.FilterRare.All, CardsCollectionData2.FilterType.All);

@@ -76,44 +76,13 @@ public class TutorialTests : EngineTest
     }
 }
 
-/// <summary>A lobby tutorial as the host's lobby runs it: the deck editor's, the only one not done yet.</summary>
+/// <summary>The lobby tutorials of the cards as the host's lobby runs them: the extreme craft, then the deck editor's.</summary>
 public class LobbyTutorialTests : LobbyTest
 {
-    public LobbyTutorialTests() : base(TutorialIndex.DeckEditor) { }
+    public LobbyTutorialTests() : base(TutorialIndex.ForgePart2, TutorialIndex.DeckEditor) { }
 
     [Fact]
-    public void TheDeckEditorTutorialLeadsThroughItsClicksAndIsNotRepeated()
-    {
-        HintUI hint = Object.FindObjectOfType<TutorialManager>().GetHintWindow();
-        Assert.Equal(Localization.Get("tutorial_deck_button_0"), hint.text.text);
-        Assert.Equal(GameObject.Find("DeckScreenTab"), UICamera.fixedInputHandler);
-        Click("DeckScreenTab");
-        Click("PowerArmorDeck");
-        Run(1);
-        Assert.Equal(Localization.Get("tutorial_deck_0"), hint.text.text);
-        UICamera.Click(UICamera.fixedInputHandler);   // the deck's first card
-        Run(0.5f);
-        Assert.Equal(Localization.Get("tutorial_deck_1"), hint.text.text);
-        UICamera.Click(UICamera.fixedInputHandler);   // the card the hint points at
-        Run(0.5f);
-        Assert.False(hint.IsEnabled());
-        Assert.True(Utils.IsTutorialCompleted((int)TutorialIndex.DeckEditor));
-
-        SceneManager.LoadScene(LobbyLogic.SCENE_NAME);   // the lobby again: the finished tutorial does not start
-        Run(3);
-        TutorialManager manager = Object.FindObjectOfType<TutorialManager>();   // with every sequence done it stops
-        Assert.True(manager == null || manager.tutorialSequences.TrueForAll(s => s.index != TutorialIndex.DeckEditor));
-        Assert.Null(UICamera.fixedInputHandler);
-    }
-}
-
-/// <summary>The craft tutorial's second part as the host's lobby runs it: the extreme level, its messages, the craft.</summary>
-public class CraftTutorialTests : LobbyTest
-{
-    public CraftTutorialTests() : base(TutorialIndex.ForgePart2) { }
-
-    [Fact]
-    public void TheExtremeCraftTutorialsMessagesCloseByTheirCloseAndItsCraftIsDone()
+    public void TheExtremeCraftsCardGoesIntoTheDeckByTheDeckEditorTutorialWhichIsNotRepeated()
     {
         HintUI hint = Object.FindObjectOfType<TutorialManager>().GetHintWindow();
         Click("CraftScreenTab", "3");
@@ -127,6 +96,30 @@ public class CraftTutorialTests : LobbyTest
         Run(3);
         Click("Close");
         Assert.True(Utils.IsTutorialCompleted((int)TutorialIndex.ForgePart2));
+
+        Assert.Equal(Localization.Get("tutorial_deck_button_0"), hint.text.text);
+        Assert.Equal(GameObject.Find("DeckScreenTab"), UICamera.fixedInputHandler);
+        Click("DeckScreenTab");
+        Click("PowerArmorDeck");
+        Run(1);
+        Assert.Equal(Localization.Get("tutorial_deck_0"), hint.text.text);
+        UICamera.Click(UICamera.fixedInputHandler);   // the deck's first card
+        Run(0.5f);
+        Assert.Equal(Localization.Get("tutorial_deck_1"), hint.text.text);
+        Assert.Equal(GameObject.Find("Cell " + Constants.CRAFT_TUTORIAL_CARD2), UICamera.fixedInputHandler);   // the new card
+        UICamera.Click(UICamera.fixedInputHandler);
+        Run(0.5f);
+        Click("LevelTile " + Constants.CRAFT_TUTORIAL_CARD2);
+        Assert.False(hint.IsEnabled());
+        Assert.True(Utils.IsTutorialCompleted((int)TutorialIndex.DeckEditor));
+        AccountData.AccountDeck deck = ServerRequest.account.GetDeck(AccountData.ArmorType.PowerArmor);
+        Assert.Equal(GameParameters.maxDeckSize, deck.GetCardsCount());
+
+        SceneManager.LoadScene(LobbyLogic.SCENE_NAME);   // the lobby again: the finished tutorial does not start
+        Run(3);
+        TutorialManager manager = Object.FindObjectOfType<TutorialManager>();   // with every sequence done it stops
+        Assert.True(manager == null || manager.tutorialSequences.TrueForAll(s => s.index != TutorialIndex.DeckEditor));
+        Assert.Null(UICamera.fixedInputHandler);
     }
 }
 

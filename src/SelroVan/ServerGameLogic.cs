@@ -371,12 +371,17 @@ namespace SelroVan
             return true;
         }
 
-        /// <summary>Brings the dead main hero back once, at full health, and resumes the battle.</summary>
+        /// <summary>Brings the dead main hero back once, at full health, for the revive's cost (one revive rune) off
+        /// the player's account, and resumes the battle.</summary>
         public bool ReviveHero()
         {
             var hero = _level.FindUnit(_diedHeroId);
-            if (hero == null || _isHeroRevived || _level.FindUnit(hero.GetCell()) != null)
+            var account = hero != null ? _users[hero.team].GetAccountData() : null;
+            int[] cost = OperationsCalculator.GetReviveCost();
+            if (hero == null || _isHeroRevived || _level.FindUnit(hero.GetCell()) != null || (account != null && !account.HasEnoughCash(cost)))
                 return false;
+            if (account != null)
+                account.ChargeCash(cost);
             hero.Revive();
             _deathsHandled.Remove(hero);
             _isHeroRevived = true;
