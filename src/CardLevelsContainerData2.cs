@@ -109,16 +109,4 @@ public class CardLevelsContainerData2
     {
         _inDeck.Clear();
     }
-
-    /// <summary>Highest level held.</summary>
-    public int GetBestLevel()
-    {
-        return _cards.Keys.Select(id => CardsDB.Get(id).level).DefaultIfEmpty(0).Max();
-    }
-
-    /// <summary>Two free copies of an upgradable level can be evolved.</summary>
-    public bool CanEvolve()
-    {
-        return _cards.Any(p => p.Value >= 2 && CardsDB.Get(p.Key).IsUpgradable());
-    }
 }

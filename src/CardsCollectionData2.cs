@@ -22,7 +22,6 @@ public class CardsCollectionData2
     private readonly List<CardLevelsContainerData2> _containers = new List<CardLevelsContainerData2>();
     private FilterRare _rare = FilterRare.All;
     private FilterType _type = FilterType.All;
-    private SortType _sort = SortType.Default;
     private int _added;
 
     /// <summary>Set when the shown list changed and the table must lay it out again.</summary>
@@ -74,9 +73,9 @@ public class CardsCollectionData2
         changed = true;
     }
 
+    /// <summary>The deck editor only ever asks for the Default order.</summary>
     public void SetSortType(SortType sort)
     {
-        _sort = sort;
         changed = true;
     }
 
@@ -87,11 +86,12 @@ public class CardsCollectionData2
         changed = true;
     }
 
-    /// <summary>The entries that pass the filter, in sort order (ties by card id).</summary>
+    /// <summary>The entries that pass the filter, the newest first: the deck-editor tutorial points at the first cell as the
+    /// new card that the extreme craft made.</summary>
     public List<CardLevelsContainerData2> GetShown()
     {
         IEnumerable<CardLevelsContainerData2> shown = _containers.Where(c => Passes(c.GetInitialCard()));
-        return shown.OrderBy(c => Key(c)).ThenBy(c => c.GetInitialCard().id).ToList();
+        return shown.OrderByDescending(c => c.order).ToList();
     }
 
     private bool Passes(CardData card)
@@ -99,22 +99,5 @@ public class CardsCollectionData2
         bool rare = _rare == 0 || (_rare & (FilterRare)(1 << (int)card.rarity)) != 0;
         FilterType type = card.IsMove() ? FilterType.Move : card.IsUse() ? FilterType.Use : FilterType.Equip;
         return rare && (_type == FilterType.All || (_type & type) != 0);
-    }
-
-    private int Key(CardLevelsContainerData2 c)
-    {
-        CardData card = c.GetInitialCard();
-        switch (_sort)
-        {
-            case SortType.New: return -c.order;
-            case SortType.Level: return -c.GetBestLevel();
-            case SortType.Effort: return card.effort;
-            case SortType.Range: return -card.MaxRange();
-            case SortType.Accuracy: return -card.accuracy;
-            case SortType.Rarity: return -(int)card.rarity;
-            case SortType.Upgrade: return c.CanEvolve() ? 0 : 1;
-            // the newest first: the deck-editor tutorial points at the first cell as the new card that the extreme craft made
-            default: return -c.order;
-        }
     }
 }

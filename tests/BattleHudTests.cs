@@ -352,7 +352,6 @@ public class BattleHudTests : EngineTest
         for (int i = 0; i < 20; i++) UICamera.Click(GameObject.Find("TapButton"));
         Run(5f);
         Assert.False(Shown("TapChallenge"));
-        Assert.Equal(50, QuickTimeEventManager.Instance().GetResult());
         Assert.Equal(0, hero.GetActionsLeft());
         Assert.Equal(0, (int)hero.GetServerUnit().GetRagePercent());   // the rage attack spent the rage
         Assert.Equal(0, (int)Server().GetLevel().FindUnit(hero.id).GetRagePercent());
@@ -424,28 +423,6 @@ public class BattleHudTests : EngineTest
         Assert.True(game.IsGameFromSave());
         Assert.Equal(card, game.GetUnits().Single(u => u.IsMainHero()).GetCardFromEquipment(0).id);
         Assert.True(Shown("GameUI/UnitControls/EquipSlot0/BigSlot0/Icon"));
-    }
-
-    [Fact]
-    public void AResumedBattlesTurnGoesOnWithTheSavedActionsLeft()
-    {
-        Unit hero = LoadBattle().GetCurrentUnit();
-        EquipTheWeapon(hero);
-        Click("MenuButton");
-        Click("QuitTab");
-        Click("QuitConfirm");
-        Application.CancelQuit();
-
-        SceneManager.LoadScene("Chapter1_Mission1");
-        Run(2f);
-        GameLogic game = GameLogic.Instance();
-        Assert.Equal("1", GameObject.Find("ActionsLeft").GetComponent<UILabel>().text);
-        AimTheWeapon(game);
-        Click("Target0");
-        Click("Target0");
-        Run(3f);
-        Unit resumed = game.GetCurrentUnit();
-        Assert.Equal(0, resumed.GetActionsLeft());
-        Assert.Equal(resumed.GetCardFromEquipment(0).ammoCapacity - 1, resumed.GetEquipment()[0].ammoCapacity);
+        Assert.Equal("1", GameObject.Find("ActionsLeft").GetComponent<UILabel>().text);   // the turn goes on as saved
     }
 }

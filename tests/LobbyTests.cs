@@ -145,7 +145,7 @@ public class LobbyTests : LobbyTest
     {
         Click("SkullsTab");
         Run(1);
-        Assert.Equal("Skulls", LobbyUI.Instance().GetCurrentScreenName());   // the rating's answer handled
+        Assert.Equal(("0", "0"), (Text("Skulls/PlayerSkulls"), Text("Skulls/TotalSkulls")));   // the rating's answer shown
     }
 
     [Fact]

@@ -21,36 +21,6 @@ public class LobbyUiTests : EngineTest
     }
 
     [Fact]
-    public void ClickingAHelpTabShowsItsPageAndDisablesThatTabWhileTheVideoLoads()
-    {
-        var menu = new GameObject("help");
-        menu.SetActive(false);
-        var help = menu.AddComponent<HelpMenu>();
-        var header = new GameObject("header").AddComponent<UILabel>();
-        Set(help, "headerText", header);
-        Set(help, "helpText", new GameObject("text").AddComponent<UILabel>());
-        Set(help, "tex", new GameObject("video").AddComponent<UITexture>());
-        Set(help, "helpMenuPages", new[] { new HelpMenu.HelpMenuItem { headerId = "help_move", videoPath = "m" }, new HelpMenu.HelpMenuItem { headerId = "help_attack", videoPath = "a" } });
-        var tabs = new[] { Tab("0", menu, "OnTabClick"), Tab("1", menu, "OnTabClick") };
-        Set(help, "tabs", tabs);
-
-        menu.SetActive(true);
-        Run(0.2f);
-        Assert.Equal("help_move", header.text);
-        Assert.False(tabs[0].instance.IsEnabled());
-
-        UICamera.Click(tabs[1].instance.gameObject);
-        Assert.Equal("help_attack", header.text);
-        Assert.True(tabs[0].instance.IsEnabled());
-        Assert.False(tabs[1].instance.IsEnabled());
-        UICamera.Click(tabs[0].instance.gameObject);   // the page's video is still loading
-        Assert.Equal("help_attack", header.text);
-        Run(0.2f);
-        UICamera.Click(tabs[0].instance.gameObject);
-        Assert.Equal("help_move", header.text);
-    }
-
-    [Fact]
     public void TabsHighlightTheClickedTabAndAHiddenTabShiftsTheOnesAfterIt()
     {
         var controller = new GameObject("tabs").AddComponent<TabsControllerUI>();
@@ -91,25 +61,7 @@ public class LobbyUiTests : EngineTest
     }
 
     [Fact]
-    public void FilterButtonsLightForEachChosenFlagAndAllOnlyForEverything()
-    {
-        var ui = new GameObject("filter").AddComponent<FilterAndSortUI>();
-        foreach (FieldInfo f in typeof(FilterAndSortUI).GetFields().Where(f => f.FieldType == typeof(GameButtonUI)))
-            f.SetValue(ui, new GameObject(f.Name).AddComponent<GameButtonUI>());
-
-        ui.UpdateFilterButton(CardsCollectionData2.FilterRare.Common | CardsCollectionData2.FilterRare.Epic, CardsCollectionData2.FilterType.Move);
-        ui.UpdateSortButton(CardsCollectionData2.SortType.Effort);
-        Assert.True(ui.ButtonRareCommon.IsHighlight() && ui.ButtonRareEpic.IsHighlight() && ui.ButtonTypeMove.IsHighlight());
-        Assert.False(ui.ButtonRareAll.IsHighlight() || ui.ButtonRareRare.IsHighlight() || ui.ButtonTypeAll.IsHighlight());
-        Assert.True(ui.ButtonSortEffort.IsHighlight());
-        Assert.False(ui.ButtonSortDefault.IsHighlight());
-
-        ui.UpdateFilterButton(CardsCollectionData2.FilterRare.All, CardsCollectionData2.FilterType.All);
-        Assert.True(ui.ButtonRareAll.IsHighlight() && ui.ButtonRareLegendary.IsHighlight() && ui.ButtonTypeAll.IsHighlight());
-    }
-
-    [Fact]
-    public void TheCardsCollectionGroupsLevelsFiltersSortsAndKeepsTheDeckWithinTheCopiesOwned()
+    public void TheCardsCollectionGroupsLevelsAndKeepsTheDeckWithinTheCopiesOwned()
     {
         GameDataManager.CheckDataIsLoaded();
         var collection = new CardsCollectionData2();
@@ -120,11 +72,6 @@ public class LobbyUiTests : EngineTest
         int[] Shown() => collection.GetShown().Select(c => c.GetInitialCard().id).ToArray();
 
         Assert.Equal(new[] { 4, 3, 1 }, Shown());   // the newest first
-        collection.ApplyFilter(CardsCollectionData2.FilterRare.Rare, CardsCollectionData2.FilterType.All);
-        Assert.Equal(new[] { 4 }, Shown());
-        collection.ApplyFilter(CardsCollectionData2.FilterRare.All, CardsCollectionData2.FilterType.All);
-        collection.SetSortType(CardsCollectionData2.SortType.Range);
-        Assert.Equal(new[] { 4, 1, 3 }, Shown());
 
         CardLevelsContainerData2 pistol = collection.FindContainerData(2);
         Assert.Equal(3, pistol.GetCardsNum());

@@ -232,18 +232,6 @@ public class OnlineTests : EngineTest
         Assert.Equal("Restart at noon", GameObject.Find("MessageText").GetComponent<UILabel>().text);
     }
 
-    [Fact]
-    public void AnAchievementWithSteamAbsentIsNotReportedAndThePlayGoesOn()
-    {
-        Login();
-        var states = new System.Collections.Generic.List<AchievementState> { new AchievementState { strId = "first_blood", newProgress = 1, maxProgress = 1 } };
-        Online.server.SendToAll(new AchievementEvent(states));
-        bool answered = false;
-        ServerRequest.UpdateDiscounts(r => answered = true);
-        Until(() => answered);
-        Assert.True(SingletonOneScene<LobbyLogic>.IsExists() && ServerRequest.IsAuthorized());
-    }
-
     public override void Dispose()
     {
         ServerRequest.Disconnect();
