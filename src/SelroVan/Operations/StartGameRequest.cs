@@ -31,8 +31,10 @@ namespace SelroVan.Operations
       CheckInput(account, missionId, selectedMates, selectedArmor, isPvp);
 
       MissionData missionData = MissionsDB.Get(missionId);
-      // the local game, made as the scene loads, is played at the chosen difficulty
+      // the local game, made as the scene loads, is played at the chosen difficulty, for this mission (its forced mate), not the
+      // one an earlier battle left
       ServerRequest.difficulty = difficulty;
+      ServerRequest.missionData = missionData;
       SceneLoaderLogic.LoadScene(missionData.sceneName);
     }
 
