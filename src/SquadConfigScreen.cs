@@ -91,8 +91,10 @@ public class SquadConfigScreen : MonoBehaviour, MatesListUI.IListener, SelectMat
 		SetArmorHighlight(_selectedArmor, true);
 
 		UIUtils.SetActive(heroCamera, true, false);
-		foreach (SelectMateUI mateSlot in matesSlots)
-			mateSlot.SetVisible(!noMates);
+		// a mission's forced mate takes one of the slots
+		int matesCount = _missionData != null ? GameUtils.GetMissionMatesCount(_missionData) : matesSlots.Length;
+		for (int i = 0; i < matesSlots.Length; i++)
+			matesSlots[i].SetVisible(!noMates && i < matesCount);
 
 		ResetChosenMatesStartingFromIndex(0);
 		if (!noMates)
@@ -141,7 +143,7 @@ public class SquadConfigScreen : MonoBehaviour, MatesListUI.IListener, SelectMat
 			for (int i = 0; i < matesSlots.Length; i++)
 			{
 				matesSlots[i].AllowNoneMate(allowNoneMate);
-				matesSlots[i].SelectMate(selectedMates[i]);
+				matesSlots[i].SelectMate(i < matesCount ? selectedMates[i] : 0);
 			}
 		}
 

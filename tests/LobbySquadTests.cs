@@ -24,7 +24,7 @@ public class LobbySquadTests : LobbyTest
     public void SquadConfigTakesTheChosenMateAndArmour()
     {
         var config = LobbyUI.Instance().GetComponentsInChildren<MissionConfigScreenUI>(true)[0];
-        config.Setup(MissionsDB.Iterator().First(m => !m.noMates).id);
+        config.Setup(MissionsDB.Iterator().First(m => !m.noMates && m.forcedMateId == 0).id);
         LobbyUI.Instance().ActivateScreen(config);
         Run(0.5f);
         Assert.Equal((Mate(1), Mate(0)), (Text("Mate1Info", "Name"), Text("Mate2Info", "Name")));
