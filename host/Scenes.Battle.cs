@@ -56,7 +56,9 @@ public static partial class Scenes
         game.AddComponent<MissionParams>().sceneIdReadOnly = MissionsDB.Iterator().First(m => m.sceneName == scene).id;
         var logic = game.AddComponent<GameLogic>();
         logic.cellMap = map;
-        logic.unitPrefabs = level.units.Select(u => u.dataId).Concat(level.spawners.SelectMany(s => s.units.Select(u => u[0]))).Distinct().Select(id =>
+        // a prefab for each unit of the level and its spawners, and of the units table (the armour and mates of the player's squad)
+        logic.unitPrefabs = level.units.Select(u => u.dataId).Concat(level.spawners.SelectMany(s => s.units.Select(u => u[0])))
+            .Concat(UnitsDB.Iterator().Select(u => u.id)).Distinct().Select(id =>
         {
             var unit = new GameObject("unit " + id, typeof(Health)).AddComponent<Unit>();
             unit.transform.SetParent(prefabs.transform, false);

@@ -134,6 +134,15 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
             var reader = new BinaryReader(level);
             _level.Load(reader, reader.ReadByte());
         }
+        // the player's squad, as the server makes it (the tutorial mission plays its level file's hero)
+        MissionData mission = ServerRequest.missionData;
+        if (mission == null || mission.id != GameParameters.tutorialMissionId)
+        {
+            foreach (ServerUnit hero in _level.units.FindAll(u => u.IsMainHero() && u.team == ServerRequest.recievedTeam))
+            {
+                ServerGameLogic.AddSquad(_level, hero, ServerRequest.account, mission);
+            }
+        }
         Stream events = Utils.LoadBinary("/Export/" + scene + "_events");
         if (events != null)
         {

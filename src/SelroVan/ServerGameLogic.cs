@@ -127,31 +127,72 @@ namespace SelroVan
             }
             var levelReader = new BinaryReader(levelStream);
             _level.Load(levelReader, levelReader.ReadByte());
-            // The tutorial mission plays the hero's deck of its level file, made for its steps.
-            foreach (var unit in _level.units)
-                if (unit.IsMainHero() && _users.ContainsKey(unit.team) && (_mission == null || _mission.id != GameParameters.tutorialMissionId))
-                    EquipHero(unit, _users[unit.team].GetAccountData());
+            // The tutorial mission plays the hero of its level file, with the deck made for its steps.
+            foreach (var hero in _level.units.FindAll(u => u.IsMainHero() && _users.ContainsKey(u.team)))
+            {
+                var owner = _users[hero.team].GetAccountData();
+                if (owner != null && (_mission == null || _mission.id != GameParameters.tutorialMissionId))
+                    foreach (var unit in AddSquad(_level, hero, owner, _mission))
+                        Equip(unit, owner);
+            }
             if (eventsStream != null)
                 _level.questEventManager.Load(eventsStream);
             _level.questEventManager.PrecalculateAllChallengeRewards();
         }
 
-        /// <summary>The player's hero plays the account's deck for its armour (shuffled), if it has one, with
-        /// the account's upgrades.</summary>
-        private static void EquipHero(ServerUnit hero, AccountData account)
+        /// <summary>
+        /// The account's squad on its main hero's team: the hero becomes the unit of the chosen armour, and the selected mates,
+        /// then the mission's forced mate, stand on the free cells nearest him (the level file places the hero alone), facing
+        /// as he does. Each has his unit's health at his level: the hero the account's, a mate his own, the forced mate 1.
+        /// The client's copy of the level makes the same units. Returns the squad, the hero first.
+        /// </summary>
+        public static List<ServerUnit> AddSquad(LevelData level, ServerUnit hero, AccountData account, MissionData mission)
         {
-            if (account == null)
-                return;
+            SetUnitData(hero, account.GetPlayerUnitDataId(AccountData.PlayerUnits.Hero), account.level);
+            var squad = new List<ServerUnit> { hero };
+            var mates = new List<AccountData.PlayerUnits>(account.selectedMates);
+            if (mission != null && mission.forcedMateId > 0)
+                mates.Add(AccountData.PlayerUnits.ForcedMate);
+            foreach (var mate in mates)
+            {
+                var cell = level.map.cells.Where(c => !c.isBusy).OrderBy(c => AI.AIUtils.Distance(c, hero.GetCell()))
+                    .ThenBy(c => c.i).ThenBy(c => c.j).FirstOrDefault();
+                if (cell == null)
+                    break;
+                bool forced = mate == AccountData.PlayerUnits.ForcedMate;
+                int dataId = forced ? mission.forcedMateId : account.GetPlayerUnitDataId(mate);
+                var unit = level.SpawnUnit(null, dataId, hero.team, cell, hero.direction, 1);
+                unit.playerUnitType = mate;
+                SetUnitData(unit, dataId, forced ? 1 : account.GetMateData(mate).level);
+                squad.Add(unit);
+            }
+            return squad;
+        }
+
+        private static void SetUnitData(ServerUnit unit, int dataId, int level)
+        {
+            var data = UnitsDB.Get(dataId);
+            unit.dataId = dataId;
+            unit.unitLevel = level;
+            unit.maxHealth = unit.health = OperationsCalculator.GetUnitHealth(data.health, level, data.maxHealthCoeff1, data.maxHealthCoeff2);
+        }
+
+        /// <summary>A squad member plays the account's deck (shuffled) of the armour he wears, if it has one: the hero the chosen
+        /// armour, a mate (the forced one too) the armour of the mate whose unit he is; and the account's upgrades.</summary>
+        private static void Equip(ServerUnit unit, AccountData account)
+        {
+            var armor = unit.IsMainHero() ? account.selectedArmor : AccountData.GetMateArmorType(Enum.GetValues(typeof(AccountData.Mate))
+                .Cast<AccountData.Mate>().FirstOrDefault(m => account.GetPlayerUnitDataId(AccountData.MateToPlayerUnit(m)) == unit.dataId));
             var deck = new List<CardData>();
-            foreach (var card in account.GetDeck(account.selectedArmor).cards)
+            foreach (var card in account.GetDeck(armor).cards)
                 for (int n = 0; n < card.count; n++)
                     deck.Insert(GameUtils.Random(deck.Count + 1), CardsDB.Get(card.cardId));
             if (deck.Count > 0)
             {
-                hero.GetDeck().Clear();
-                hero.GetDeck().AddRange(deck);
+                unit.GetDeck().Clear();
+                unit.GetDeck().AddRange(deck);
             }
-            GameUtils.ApplyUpgrades(account.selectedArmor, account.upgrades, hero);
+            GameUtils.ApplyUpgrades(account.selectedArmor, account.upgrades, unit);
         }
 
         public void Save(BinaryWriter writer)
