@@ -254,6 +254,33 @@ public class BattleRulesTests : EngineTest
         quests.GetGlobalParameterNames().AddRange(new[] { "Difficulty", Constants.PVE_ENEMIES_KILLED_VAR_ID, Constants.PVE_ENEMIES_COUNT_VAR_ID });
         quests.GetGlobalParameters().AddRange(new[] { 0, 0, 3 });
         Write("Chapter1_Mission1", level, quests);
+
+        // Chapter 1, mission 2 (forced mate 11, who stands by the hero with the mates): 7x7, the pass between crates at (2,3)
+        // and (4,3); the hero at (3,0), a chaos marine with a bolter equipped at (3,6), cultists with chainswords at (1,5) and
+        // (5,5). Challenge 1048: reach (6,6); victory, the objective shown first: no enemy left; the kill counter.
+        level = Board(7, 7, 2, 3, 4, 3);
+        Add(level, 1, 0, 3, 0, ServerUnit.Direction.Up, AccountData.PlayerUnits.Hero, Brain.BehaviorType.Agressive, 7, 4, 8, 1, 10, 25, 7, 19, 22, 23);
+        marine = Add(level, 3, 1, 3, 6, ServerUnit.Direction.Down, AccountData.PlayerUnits.None, Brain.BehaviorType.Standing, 4, 7, 1, 7, 10, 7);
+        marine.GetEquipment()[0].card = CardsDB.Get(4);
+        marine.GetEquipment()[0].ammoCapacity = CardsDB.Get(4).ammoCapacity;
+        Add(level, 23, 1, 1, 5, ServerUnit.Direction.Down, AccountData.PlayerUnits.None, Brain.BehaviorType.Agressive, 3, 7, 3, 7).GetEquipment()[0].card = CardsDB.Get(3);
+        Add(level, 23, 1, 5, 5, ServerUnit.Direction.Down, AccountData.PlayerUnits.None, Brain.BehaviorType.Agressive, 3, 7, 3, 7).GetEquipment()[0].card = CardsDB.Get(3);
+        quests = new QuestEventManager(null, level);
+        win = new QuestEvent(level) { textId = "quest_kill_all", isShowAsObjective = true };
+        win.GetConditions().Add(new QuestCondition(QuestCondition.Type.TeamDead, 1) { textId = "quest_condition_kill_all" });
+        win.GetEffects().Add(new QuestEffect(QuestEffect.Type.WinMission, 0));
+        quests.AddEvent(win);
+        exit = new QuestEvent(level) { textId = "quest_reach_exit", challengeId = 1048, isShowAsObjective = true };
+        exit.GetConditions().Add(new QuestCondition(QuestCondition.Type.UnitInZone, 0, 6, 6, 0) { textId = "quest_condition_reach_exit" });
+        exit.GetEffects().Add(new QuestEffect(QuestEffect.Type.Reward, 12));
+        quests.AddEvent(exit);
+        kills = new QuestEvent(level) { isReusable = true };
+        kills.GetConditions().Add(new QuestCondition(QuestCondition.Type.KillUnits, 1, 1));
+        kills.GetEffects().Add(new QuestEffect(QuestEffect.Type.ChangeGlobalParam, 1, 1));
+        quests.AddEvent(kills);
+        quests.GetGlobalParameterNames().AddRange(new[] { "Difficulty", Constants.PVE_ENEMIES_KILLED_VAR_ID, Constants.PVE_ENEMIES_COUNT_VAR_ID });
+        quests.GetGlobalParameters().AddRange(new[] { 0, 0, 3 });
+        Write("Chapter1_Mission2", level, quests);
     }
 
     static ServerUnit Add(LevelData level, int dataId, int team, int i, int j, ServerUnit.Direction dir, AccountData.PlayerUnits pu, Brain.BehaviorType ai, params int[] deck)

@@ -37,6 +37,26 @@ public class LobbySquadTests : LobbyTest
         Assert.Equal((AccountData.PlayerUnits.Mate1, AccountData.ArmorType.PowerArmor), (mates.Single(), armour));
     }
 
+    /// <summary>The second mission (its forced mate takes one of the two slots) started with the Terminator and a mate: the
+    /// server's board and the client's have the Terminator's unit, the mate and the forced mate on the hero's team.</summary>
+    [Fact]
+    public void TheChosenArmourAndMateAndTheForcedMateGoIntoTheBattle()
+    {
+        Account.unlockedArmors[(int)AccountData.ArmorType.Terminator] = true;
+        foreach (AccountData.DeckCard card in Account.GetDeck(AccountData.ArmorType.PowerArmor).cards)
+            Account.GetDeck(AccountData.ArmorType.Terminator).Change(card.cardId, card.count);
+        var config = LobbyUI.Instance().GetComponentsInChildren<MissionConfigScreenUI>(true)[0];
+        config.Setup(2);
+        LobbyUI.Instance().ActivateScreen(config);
+        Run(1.5f);   // the unlocked armour's lock opens
+        Assert.Null(GameObject.Find("Mate2"));
+        Click("Terminator", "Mate1", "Mate2Button", "StartButton");
+        Run(5);
+        foreach (LevelData level in new[] { GameLogic.Instance().GetLevel(), BattleHudTests.Server().GetLevel() })
+            Assert.Equal(new[] { (AccountData.PlayerUnits.Hero, 4, 26), (AccountData.PlayerUnits.Mate2, 9, 14), (AccountData.PlayerUnits.ForcedMate, 11, 14) },
+                level.units.Where(u => u.team == 0).Select(u => (u.playerUnitType, u.dataId, u.health)));
+    }
+
     [Fact]
     public void FinishingAMatesRestIsPaidAndHidesTheTimer()
     {
