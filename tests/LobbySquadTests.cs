@@ -24,7 +24,7 @@ public class LobbySquadTests : LobbyTest
     public void SquadConfigTakesTheChosenMateAndArmour()
     {
         var config = LobbyUI.Instance().GetComponentsInChildren<MissionConfigScreenUI>(true)[0];
-        config.Setup(MissionsDB.Iterator().First(m => !m.noMates).id);
+        config.Setup(MissionsDB.Iterator().First(m => !m.noMates && m.forcedMateId == 0).id);
         LobbyUI.Instance().ActivateScreen(config);
         Run(0.5f);
         Assert.Equal((Mate(1), Mate(0)), (Text("Mate1Info", "Name"), Text("Mate2Info", "Name")));
@@ -35,6 +35,26 @@ public class LobbySquadTests : LobbyTest
         Click("Hero", "PowerArmor");
         Assert.True(config.GetComponentInChildren<SquadConfigScreen>().PrepareToPlay(out var mates, out var armour));
         Assert.Equal((AccountData.PlayerUnits.Mate1, AccountData.ArmorType.PowerArmor), (mates.Single(), armour));
+    }
+
+    /// <summary>The second mission (its forced mate takes one of the two slots) started with the Terminator and a mate: the
+    /// server's board and the client's have the Terminator's unit, the mate and the forced mate on the hero's team.</summary>
+    [Fact]
+    public void TheChosenArmourAndMateAndTheForcedMateGoIntoTheBattle()
+    {
+        Account.unlockedArmors[(int)AccountData.ArmorType.Terminator] = true;
+        foreach (AccountData.DeckCard card in Account.GetDeck(AccountData.ArmorType.PowerArmor).cards)
+            Account.GetDeck(AccountData.ArmorType.Terminator).Change(card.cardId, card.count);
+        var config = LobbyUI.Instance().GetComponentsInChildren<MissionConfigScreenUI>(true)[0];
+        config.Setup(2);
+        LobbyUI.Instance().ActivateScreen(config);
+        Run(1.5f);   // the unlocked armour's lock opens
+        Assert.Null(GameObject.Find("Mate2"));
+        Click("Terminator", "Mate1", "Mate2Button", "StartButton");
+        Run(5);
+        foreach (LevelData level in new[] { GameLogic.Instance().GetLevel(), BattleHudTests.Server().GetLevel() })
+            Assert.Equal(new[] { (AccountData.PlayerUnits.Hero, 4, 26), (AccountData.PlayerUnits.Mate2, 9, 14), (AccountData.PlayerUnits.ForcedMate, 11, 14) },
+                level.units.Where(u => u.team == 0).Select(u => (u.playerUnitType, u.dataId, u.health)));
     }
 
     [Fact]
