@@ -7,7 +7,7 @@ using SelroVan.GameData;
 /// <summary>
 /// The lobby rules as they change an account: cards, decks, evolving, mates, armours, upgrades.
 /// The screens apply them to the local account; the server repeats them on its copy.
-/// A rule the account cannot pay for, or that breaks a deck, throws InvalidOperationException.
+/// A rule the account cannot pay for, or that breaks a deck, throws an Exception.
 /// </summary>
 public static partial class AccountUtils
 {
@@ -20,7 +20,7 @@ public static partial class AccountUtils
 	private static void Pay(AccountData account, int[] price)
 	{
 		if (!account.HasEnoughCash(price))
-			throw new InvalidOperationException("Not enough cash");
+			throw new Exception("Not enough cash");
 		account.ChargeCash(price);
 	}
 
@@ -41,7 +41,7 @@ public static partial class AccountUtils
 	public static void RemoveAccountCards(AccountData account, int cardId, int count)
 	{
 		if (account.GetOwnedCount(cardId) < count)
-			throw new InvalidOperationException("Not enough cards " + cardId);
+			throw new Exception("Not enough cards " + cardId);
 		AddAccountCard(account, cardId, -count);
 		if (account.cardsOwned[cardId].count == 0)
 			account.cardsOwned.Remove(cardId);
@@ -66,7 +66,7 @@ public static partial class AccountUtils
 	public static AccountData.AccountDeck[] UpgradeCard2(AccountData account, int cardId, int count)
 	{
 		if (!CanUpgradeCard(account, cardId, count))
-			throw new InvalidOperationException("Can't evolve card " + cardId);
+			throw new Exception("Can't evolve card " + cardId);
 		int greater = CardsDB.Get(cardId).greaterCardId;
 		RemoveAccountCards(account, cardId, 2 * count);
 		AddAccountCard(account, greater, count);
@@ -116,7 +116,7 @@ public static partial class AccountUtils
 	public static void ModifyDeck(AccountData account, AccountData.ArmorType armorType, Dictionary<int, int> deckCards)
 	{
 		if (deckCards.Any(c => c.Value > account.GetOwnedCount(c.Key)) || deckCards.Values.Sum() > GameParameters.maxDeckSize)
-			throw new InvalidOperationException("Invalid deck for " + armorType);
+			throw new Exception("Invalid deck for " + armorType);
 		account.decks[(int) armorType] = new AccountData.AccountDeck
 		{
 			cards = deckCards.Where(c => c.Value > 0).Select(c => new AccountData.DeckCard {cardId = c.Key, count = c.Value}).ToList()
@@ -160,7 +160,7 @@ public static partial class AccountUtils
 	{
 		UpgradeSlotData slot = UpgradeSlotsDB.Get(UpgradesDB.Get(upgradeId));
 		if (account.IsUpgradeSlotUnlocked(upgradeId) || !account.IsSuitable(slot, targetType))
-			throw new InvalidOperationException("Can't unlock slot " + slotIndex + " of " + targetType);
+			throw new Exception("Can't unlock slot " + slotIndex + " of " + targetType);
 		Pay(account, OperationsCalculator.GetUpgradeSlotCost(slot));
 		account.unlockedUpgrades.Add(upgradeId);
 		ApplyUpgrades(account, new[] {upgradeId});

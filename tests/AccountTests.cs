@@ -49,7 +49,7 @@ public class AccountTests : EngineTest
     {
         // DeckCardsEditor2UI.SaveDeck: cards the account lacks are refused, a swap is kept
         var deck = _account.GetDeck(ArmorType.PowerArmor).ToCardsDictionary();
-        Assert.Throws<InvalidOperationException>(() => AccountUtils.ModifyDeck(_account, ArmorType.PowerArmor, new System.Collections.Generic.Dictionary<int, int> {{5, 1}}));
+        Assert.Throws<System.Exception>(() => AccountUtils.ModifyDeck(_account, ArmorType.PowerArmor, new System.Collections.Generic.Dictionary<int, int> {{5, 1}}));
         int spare = _account.cardsOwned.Keys.First(id => _account.GetOwnedCount(id) > _account.HowManyCardsUsed(id));
         int swapped = deck.Keys.First(id => id != spare);
         deck[swapped]--;

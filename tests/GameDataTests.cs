@@ -24,6 +24,6 @@ public class GameDataTests : EngineTest
     public void MissingColumnIsRejected()
     {
         IDatabase missions = new MissionsDB();
-        Assert.Throws<InvalidDataException>(() => missions.AddItem(new ValuesMap {{"id", 7}, {"chapter", 1}}));
+        Assert.Throws<System.Exception>(() => missions.AddItem(new ValuesMap {{"id", 7}, {"chapter", 1}}));
     }
 }

@@ -54,7 +54,7 @@ namespace SelroVan
         public void RegisterUser(AbstractUser user, bool isHuman)
         {
             if (_registrationEnded)
-                throw new InvalidOperationException("Registration ended");
+                throw new Exception("Registration ended");
             _humanity[_users.Count] = isHuman;
             _users[_users.Count] = user;
         }

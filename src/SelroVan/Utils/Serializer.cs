@@ -71,7 +71,7 @@ namespace SelroVan.Utils
                 {
                     if (field.data.isOptional)
                         continue;
-                    throw new InvalidDataException("Column '" + field.data.name + "' is missing for " + target.GetType().Name);
+                    throw new Exception("Column '" + field.data.name + "' is missing for " + target.GetType().Name);
                 }
                 if (value != null)
                     field.info.SetValue(target, ConvertCell(field.info.FieldType, value));
@@ -128,7 +128,7 @@ namespace SelroVan.Utils
                 {
                     if (field.data.isOptional)
                         continue;
-                    throw new InvalidDataException("Code " + field.data.code + " (" + field.info.Name + ") is missing for " + target.GetType().Name);
+                    throw new Exception("Code " + field.data.code + " (" + field.info.Name + ") is missing for " + target.GetType().Name);
                 }
                 field.info.SetValue(target, DeserializeValue(field.info.FieldType, value));
             }
@@ -394,7 +394,7 @@ namespace SelroVan.Utils
                     return result;
                 }
                 default:
-                    throw new InvalidDataException("Unknown value tag " + tag);
+                    throw new Exception("Unknown value tag " + tag);
             }
         }
     }
