@@ -15,8 +15,6 @@ public class HUDText : MonoBehaviour
     public float spacing = 20f;
     readonly List<Entry> mList = new List<Entry>();
 
-    public bool isVisible { get { return mList.Count != 0; } }
-
     /// <summary>Shows the value (any object, as text) in a colour, fully visible for stayDuration seconds.</summary>
     public void Add(object obj, Color c, float stayDuration)
     {

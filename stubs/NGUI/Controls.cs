@@ -1,4 +1,4 @@
-// Stand-in for NGUI (Tasharen Entertainment): buttons, listeners, toggles, inputs, sliders, sounds. Not NGUI itself.
+// Stand-in for NGUI (Tasharen Entertainment): buttons, toggles, inputs, sliders, sounds. Not NGUI itself.
 // They react to the messages UICamera sends (OnClick, OnPress, OnHover, OnSelect).
 using System;
 using System.Collections.Generic;
@@ -62,28 +62,6 @@ public class UIButtonOffset : MonoBehaviour
         if (!enabled) return;
         Start();
         TweenPosition.Begin((tweenTarget != null ? tweenTarget : transform).gameObject, duration, isPressed ? mPos + pressed : mPos);
-    }
-}
-
-/// <summary>Event handlers set from code on any object.</summary>
-public class UIEventListener : MonoBehaviour
-{
-    public delegate void VoidDelegate(GameObject go);
-    public delegate void BoolDelegate(GameObject go, bool state);
-
-    public VoidDelegate onClick;
-    public BoolDelegate onPress;
-    public BoolDelegate onHover;
-    public BoolDelegate onSelect;
-
-    void OnClick() { onClick?.Invoke(gameObject); }
-    void OnPress(bool isPressed) { onPress?.Invoke(gameObject, isPressed); }
-    void OnHover(bool isOver) { onHover?.Invoke(gameObject, isOver); }
-    void OnSelect(bool selected) { onSelect?.Invoke(gameObject, selected); }
-
-    public static UIEventListener Get(GameObject go)
-    {
-        return go.GetComponent<UIEventListener>() ?? go.AddComponent<UIEventListener>();
     }
 }
 

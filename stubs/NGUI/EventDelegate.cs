@@ -45,14 +45,6 @@ public class EventDelegate
         }
     }
 
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
-    {
-        foreach (EventDelegate d in list) if (d != null && d.mCallback == callback) return d;
-        var del = new EventDelegate(callback) { oneShot = oneShot };
-        list.Add(del);
-        return del;
-    }
     public static void Add(List<EventDelegate> list, EventDelegate ev) { Add(list, ev, ev.oneShot); }
     public static void Add(List<EventDelegate> list, EventDelegate ev, bool oneShot)
     {
@@ -60,8 +52,6 @@ public class EventDelegate
         ev.oneShot = oneShot;
         list.Add(ev);
     }
-    public static EventDelegate Set(List<EventDelegate> list, Callback callback) { list.Clear(); return Add(list, callback); }
-    public static void Set(List<EventDelegate> list, EventDelegate del) { list.Clear(); list.Add(del); }
 
     bool Same(EventDelegate o)
     {

@@ -146,7 +146,6 @@ public class UIScrollView : MonoBehaviour
 /// <summary>Marks an object whose drags scroll the scroll view above it.</summary>
 public class UIDragScrollView : MonoBehaviour
 {
-    public UIScrollView scrollView;
 }
 
 /// <summary>Keeps its object at a side of a container widget, each Update.</summary>

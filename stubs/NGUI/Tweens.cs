@@ -96,7 +96,6 @@ public abstract class UITweener : MonoBehaviour
         Sample(mFactor, false);
     }
 
-    public virtual void SetStartToCurrentValue() { }
     public virtual void SetEndToCurrentValue() { }
 
     /// <summary>Starts a tween of that type on the object (added if missing), from the start, once.</summary>
@@ -120,7 +119,6 @@ public class TweenPosition : UITweener
 
     public Vector3 value { get { return transform.localPosition; } set { transform.localPosition = value; } }
     protected override void OnUpdate(float f, bool isFinished) { value = from * (1f - f) + to * f; }
-    public override void SetStartToCurrentValue() { from = value; }
     public override void SetEndToCurrentValue() { to = value; }
 
     public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
@@ -140,7 +138,6 @@ public class TweenScale : UITweener
 
     public Vector3 value { get { return transform.localScale; } set { transform.localScale = value; } }
     protected override void OnUpdate(float f, bool isFinished) { value = from * (1f - f) + to * f; }
-    public override void SetStartToCurrentValue() { from = value; }
     public override void SetEndToCurrentValue() { to = value; }
 }
 
@@ -151,7 +148,6 @@ public class TweenRotation : UITweener
     public Vector3 to;
 
     protected override void OnUpdate(float f, bool isFinished) { transform.localRotation = Quaternion.Euler(Vector3.Lerp(from, to, f)); }
-    public override void SetStartToCurrentValue() { from = transform.localEulerAngles; }
     public override void SetEndToCurrentValue() { to = transform.localEulerAngles; }
 }
 
@@ -167,7 +163,6 @@ public class TweenAlpha : UITweener
         set { UIWidget w = GetComponent<UIWidget>(); if (w != null) w.alpha = value; else { UIPanel p = GetComponent<UIPanel>(); if (p != null) p.alpha = value; } }
     }
     protected override void OnUpdate(float f, bool isFinished) { value = Mathf.Lerp(from, to, f); }
-    public override void SetStartToCurrentValue() { from = value; }
     public override void SetEndToCurrentValue() { to = value; }
 }
 
@@ -177,7 +172,6 @@ public class TweenColor : UITweener
     public Color to = Color.white;
 
     protected override void OnUpdate(float f, bool isFinished) { UIWidget w = GetComponent<UIWidget>(); if (w != null) w.color = Color.Lerp(from, to, f); }
-    public override void SetStartToCurrentValue() { UIWidget w = GetComponent<UIWidget>(); if (w != null) from = w.color; }
     public override void SetEndToCurrentValue() { UIWidget w = GetComponent<UIWidget>(); if (w != null) to = w.color; }
 }
 

@@ -35,8 +35,6 @@ public class UICamera : MonoBehaviour
     void Awake() { s_List.Add(this); }
     void OnDestroy() { s_List.Remove(this); }
 
-    public static bool isOverUI { get { return hoveredObject != null; } }
-
     public static GameObject selectedObject
     {
         get { return s_Selected; }

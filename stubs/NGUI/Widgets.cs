@@ -6,10 +6,7 @@ using UnityEngine;
 
 public class UIWidget : MonoBehaviour
 {
-    public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
-
     [SerializeField] protected Color mColor = Color.white;
-    [SerializeField] protected Pivot mPivot = Pivot.Center;
     [SerializeField] protected int mWidth = 100;
     [SerializeField] protected int mHeight = 100;
     [SerializeField] protected int mDepth;
@@ -19,22 +16,18 @@ public class UIWidget : MonoBehaviour
     public int depth { get { return mDepth; } set { mDepth = value; } }
     public int width { get { return mWidth; } set { mWidth = Math.Max(0, value); } }
     public int height { get { return mHeight; } set { mHeight = Math.Max(0, value); } }
-    public Pivot pivot { get { return mPivot; } set { mPivot = value; } }
     public Vector2 localSize { get { return new Vector2(mWidth, mHeight); } }
 
-    /// <summary>Lower-left corner of the widget in its own space, from the pivot.</summary>
+    /// <summary>Lower-left corner of the widget in its own space (the widget is centred on its object).</summary>
     internal Vector2 Offset()
     {
-        int p = (int)mPivot;
-        return new Vector2(-(p % 3) * 0.5f * mWidth, -(2 - p / 3) * 0.5f * mHeight);
+        return new Vector2(-0.5f * mWidth, -0.5f * mHeight);
     }
 }
 
 public class UILabel : UIWidget
 {
     [SerializeField] string mText = "";
-    /// <summary>Colour codes such as [ff0000] and [-] in the text are markup, not shown.</summary>
-    public bool supportEncoding = true;
 
     public string text { get { return mText; } set { mText = value ?? ""; } }
 }
@@ -60,7 +53,6 @@ public class UITexture : UIWidget
 public class UISpriteData
 {
     public string name = "";
-    public int x, y, width, height;
 }
 
 /// <summary>A set of named sprites.</summary>

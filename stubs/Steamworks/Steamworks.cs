@@ -12,7 +12,6 @@ namespace Steamworks
     public struct AppId_t
     {
         public uint m_AppId;
-        public AppId_t(uint value) { m_AppId = value; }
     }
 
     public struct CGameID
@@ -47,7 +46,6 @@ namespace Steamworks
     {
         public static bool SetAchievement(string pchName) { return false; }
         public static bool SetStat(string pchName, int nData) { return false; }
-        public static bool SetStat(string pchName, float fData) { return false; }
         public static bool StoreStats() { return false; }
     }
 }

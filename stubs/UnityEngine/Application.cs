@@ -28,15 +28,8 @@ namespace UnityEngine
         public static string persistentDataPath { get { Directory.CreateDirectory(Engine.PersistentDataPath); return Engine.PersistentDataPath; } }
         public static string dataPath => Path.GetDirectoryName(Engine.ResourcesPath);
         public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
-        public static string temporaryCachePath => Path.Combine(Path.GetTempPath(), "unity-standin");
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static int targetFrameRate { get; set; } = -1;
-        public static string version { get; set; } = "1.0";
-        public static string unityVersion => "5.6.0f3";
-        public static string productName { get; set; } = "Game";
-        public static string identifier { get; set; } = "com.game";
-        public static bool runInBackground { get; set; }
-        public static bool isFocused => true;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
         /// <summary>Set when Quit is called; the host ends its run.</summary>

@@ -7,7 +7,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         float? m_Aspect;
-        Matrix4x4? m_Projection, m_WorldToCamera;
+        Matrix4x4? m_Projection;
 
         public float fieldOfView { get; set; } = 60f;
         public bool orthographic { get; set; }
@@ -40,10 +40,8 @@ namespace UnityEngine
             set { m_Projection = value; }
         }
         public void ResetProjectionMatrix() { m_Projection = null; }
-        /// <summary>World to camera space (right-handed: the camera looks down -z there).</summary>
-        public Matrix4x4 worldToCameraMatrix { get { return m_WorldToCamera ?? cameraToWorldMatrix.inverse; } set { m_WorldToCamera = value; } }
-        public Matrix4x4 cameraToWorldMatrix => m_WorldToCamera?.inverse ?? Matrix4x4.TRS(transform.position, transform.rotation, new Vector3(1, 1, -1));
-        public void ResetWorldToCameraMatrix() { m_WorldToCamera = null; }
+        public Matrix4x4 cameraToWorldMatrix => Matrix4x4.TRS(transform.position, transform.rotation, new Vector3(1, 1, -1));
+        public void ResetWorldToCameraMatrix() { }
 
         /// <summary>Half width and height of the view at a distance in front of the camera.</summary>
         Vector2 HalfSize(float d)

@@ -173,8 +173,8 @@ namespace UnityEngine
 
         internal sealed class Invocation
         {
-            public readonly MonoBehaviour target; public readonly string method; public float due; public readonly float repeat;
-            public Invocation(MonoBehaviour target, string method, float due, float repeat) { this.target = target; this.method = method; this.due = due; this.repeat = repeat; }
+            public readonly MonoBehaviour target; public readonly string method; public readonly float due;
+            public Invocation(MonoBehaviour target, string method, float due) { this.target = target; this.method = method; this.due = due; }
         }
 
         static List<MonoBehaviour> Behaviours()
@@ -216,7 +216,7 @@ namespace UnityEngine
                     if (c is MonoBehaviour mb && !mb.m_Destroyed)
                         foreach (Invocation inv in mb.m_Invokes.Where(i => i.due <= Time.time).ToList())
                         {
-                            if (inv.repeat > 0) inv.due += inv.repeat; else mb.m_Invokes.Remove(inv);
+                            mb.m_Invokes.Remove(inv);
                             var m = Reflect.FindMethod(mb.GetType(), inv.method, null);
                             if (m != null) Safely(() => Reflect.Invoke(m, mb, new object[0]));
                         }

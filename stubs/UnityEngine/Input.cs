@@ -1,5 +1,5 @@
 // Stand-in for Unity's engine (Input, Screen): not Unity itself. Nothing is read from devices: the host or a test
-// sets the mouse, keys, touches, axes and screen, and scripts read them back frame by frame.
+// sets the mouse, keys and screen, and scripts read them back frame by frame; no touch or axis is ever set.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -29,46 +29,32 @@ namespace UnityEngine
 
     public static class Input
     {
-        sealed class KeyState { public bool held; public int down = -1, up = -1; }
+        sealed class KeyState { public int down = -1, up = -1; }
         static readonly Dictionary<KeyCode, KeyState> s_Keys = new Dictionary<KeyCode, KeyState>();
-        static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
-        static Touch[] s_Touches = new Touch[0];
+        static readonly Touch[] s_Touches = new Touch[0];
 
-        static Input() { Engine.ResetHooks += () => { s_Keys.Clear(); s_Axes.Clear(); s_Touches = new Touch[0]; mousePosition = Vector3.zero; }; }
+        static Input() { Engine.ResetHooks += () => { s_Keys.Clear(); mousePosition = Vector3.zero; }; }
 
         /// <summary>Pointer position in pixels; set by the host.</summary>
         public static Vector3 mousePosition { get; set; }
 
         static KeyState State(KeyCode key) { if (!s_Keys.TryGetValue(key, out KeyState s)) s_Keys[key] = s = new KeyState(); return s; }
 
-        /// <summary>Host: holds or releases a key (or mouse button KeyCode.Mouse0+n); the next frame sees it go down or up.</summary>
-        public static void SetKey(KeyCode key, bool held)
-        {
-            KeyState s = State(key);
-            if (s.held == held) return;
-            s.held = held;
-            if (held) s.down = Time.frameCount + 1; else s.up = Time.frameCount + 1;
-        }
         /// <summary>Host: a key pressed for the next frame and released the frame after.</summary>
         public static void PressKey(KeyCode key)
         {
             KeyState s = State(key);
-            s.down = Time.frameCount + 1; s.up = Time.frameCount + 2; s.held = false;
+            s.down = Time.frameCount + 1; s.up = Time.frameCount + 2;
         }
-        public static void SetMouseButton(int button, bool held) { SetKey(KeyCode.Mouse0 + button, held); }
         public static void ClickMouseButton(int button) { PressKey(KeyCode.Mouse0 + button); }
-        /// <summary>Host: the value GetAxis and GetAxisRaw report for that axis.</summary>
-        public static void SetAxis(string axisName, float value) { s_Axes[axisName] = value; }
-        /// <summary>Host: the touches on the screen now.</summary>
-        public static void SetTouches(params Touch[] touches) { s_Touches = touches ?? new Touch[0]; }
 
-        public static bool GetKey(KeyCode key) { return s_Keys.TryGetValue(key, out KeyState s) && (s.held || s.down == Time.frameCount); }
+        public static bool GetKey(KeyCode key) { return s_Keys.TryGetValue(key, out KeyState s) && s.down == Time.frameCount; }
         public static bool GetKeyDown(KeyCode key) { return s_Keys.TryGetValue(key, out KeyState s) && s.down == Time.frameCount; }
         public static bool GetKeyUp(KeyCode key) { return s_Keys.TryGetValue(key, out KeyState s) && s.up == Time.frameCount; }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-        public static float GetAxis(string axisName) { return s_Axes.TryGetValue(axisName, out float v) ? v : 0f; }
+        public static float GetAxis(string axisName) { return 0f; }
         public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
         public static int touchCount => s_Touches.Length;
         public static Touch GetTouch(int index) { return s_Touches[index]; }

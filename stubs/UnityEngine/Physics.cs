@@ -1,5 +1,5 @@
 // Stand-in for Unity's engine (Ray, Plane, Bounds, colliders, Physics queries, LayerMask): not Unity itself.
-// Ray casts test the box, sphere and capsule colliders of active objects geometrically, in world space.
+// Ray casts test the box and capsule colliders of active objects geometrically, in world space.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -114,15 +114,6 @@ namespace UnityEngine
             normal = transform.TransformDirection(n);
             return axis >= 0 && enter > 0f && enter <= exit;
         }
-    }
-
-    public class SphereCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-        float WorldRadius { get { Vector3 s = transform.lossyScale; return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)); } }
-        public override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.one * 2f * WorldRadius);
-        internal override bool Intersect(Ray ray, out float distance, out Vector3 normal) { return Sphere(ray, transform.TransformPoint(center), WorldRadius, out distance, out normal); }
     }
 
     public class CapsuleCollider : Collider

@@ -124,7 +124,6 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
     }
 
     /// <summary>A movie: it plays for its audio clip's length (none: until stopped); nothing is shown.</summary>
@@ -182,9 +181,7 @@ namespace UnityEngine
     }
     public class LineRenderer : Renderer
     {
-        Vector3[] m_Positions = new Vector3[2];
-        public int positionCount { get { return m_Positions.Length; } set { Array.Resize(ref m_Positions, value); } }
-        public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
+        public void SetPosition(int index, Vector3 position) { }
     }
 
     public enum LightShadows { None = 0, Hard = 1, Soft = 2 }

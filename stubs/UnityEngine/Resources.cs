@@ -52,12 +52,6 @@ namespace UnityEngine
             }
             return s_OtherAssets?.Invoke(path, systemTypeInstance);
         }
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            string dir = Path.Combine(Engine.ResourcesPath, path);
-            if (!typeof(T).IsAssignableFrom(typeof(TextAsset)) || !Directory.Exists(dir)) return new T[0];
-            return Directory.GetFiles(dir).OrderBy(f => f, StringComparer.Ordinal).Select(f => (T)(Object)new TextAsset(File.ReadAllBytes(f), Path.GetFileNameWithoutExtension(f))).ToArray();
-        }
         public static void UnloadAsset(Object assetToUnload) { }
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
     }

@@ -112,7 +112,7 @@ namespace UnityEngine.SceneManagement
             finally
             {
                 Engine.s_ActiveScene = active;
-                if (mode == LoadSceneMode.Single) { SetActive(scene); Time.LevelLoaded(); }
+                if (mode == LoadSceneMode.Single) SetActive(scene);
             }
         }
 

@@ -171,8 +171,6 @@ namespace UnityEngine
             return go;
         }
 
-        public static bool IsPlaceholder(GameObject go) { return go != null && go.m_Placeholder; }
-
         /// <summary>Fills the component's null references with blank children; a blank part of an object the host
         /// built holds just the component of its field (it adds none when asked for another).</summary>
         internal static void Fill(Component c, bool blank = false)

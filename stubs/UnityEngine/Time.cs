@@ -10,15 +10,9 @@ namespace UnityEngine
         public static float smoothDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float timeSinceLevelLoad { get { return time - s_LevelLoadTime; } }
         public static float realtimeSinceStartup { get; private set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime { get { return time; } }
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        public static int captureFramerate { get; set; }
-        static float s_LevelLoadTime;
 
         internal static void Advance(float dt)
         {
@@ -30,10 +24,9 @@ namespace UnityEngine
             unscaledTime += dt;
             realtimeSinceStartup += dt;
         }
-        internal static void LevelLoaded() { s_LevelLoadTime = time; }
         internal static void Reset()
         {
-            deltaTime = unscaledDeltaTime = smoothDeltaTime = time = unscaledTime = realtimeSinceStartup = s_LevelLoadTime = 0f;
+            deltaTime = unscaledDeltaTime = smoothDeltaTime = time = unscaledTime = realtimeSinceStartup = 0f;
             timeScale = 1f; frameCount = 0;
         }
     }
@@ -41,14 +34,11 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random s_Random = new System.Random();
-        public static void InitState(int seed) { s_Random = new System.Random(seed); }
-        public static int seed { set { InitState(value); } }
         public static float value => (float)s_Random.NextDouble();
         /// <summary>Integer in [min, max).</summary>
         public static int Range(int min, int max) => max <= min ? min : s_Random.Next(min, max);
         /// <summary>Float in [min, max].</summary>
         public static float Range(float min, float max) => min + (max - min) * value;
-        [Obsolete] public static int RandomRange(int min, int max) => Range(min, max);
         [Obsolete] public static float RandomRange(float min, float max) => Range(min, max);
         public static Vector3 onUnitSphere
         {
@@ -60,8 +50,5 @@ namespace UnityEngine
             }
         }
         public static Vector3 insideUnitSphere => onUnitSphere * (float)Math.Pow(value, 1.0 / 3.0);
-        public static Vector2 insideUnitCircle { get { float a = value * 2f * Mathf.PI, r = Mathf.Sqrt(value); return new Vector2(Mathf.Cos(a) * r, Mathf.Sin(a) * r); } }
-        public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
-        public static Color ColorHSV() => Color.HSVToRGB(value, value, value);
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for Unity's engine (uGUI: UnityEngine.UI, UnityEngine.Events, UnityEngine.EventSystems) and
-// UnityEngine.Assertions: not Unity itself. Nothing is drawn; a button's click is its onClick event, which the host invokes.
+// UnityEngine.Assertions: not Unity itself. Nothing is drawn; no uGUI button is clicked (the host builds none).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
@@ -9,9 +8,7 @@ namespace UnityEngine.Events
 
     public class UnityEvent
     {
-        readonly List<UnityAction> m_Listeners = new List<UnityAction>();
-        public void AddListener(UnityAction call) { m_Listeners.Add(call); }
-        public void Invoke() { foreach (UnityAction a in m_Listeners.ToArray()) a(); }
+        public void AddListener(UnityAction call) { }
     }
 }
 
