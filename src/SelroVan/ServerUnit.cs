@@ -56,8 +56,6 @@ namespace SelroVan
         public bool onOverwatch;
         /// <summary>Index of the unit's last turn: of units with equal effort the one that waited longest goes first.</summary>
         public int lastTurnIndex;
-        /// <summary>The unit that dealt the killing blow, or null.</summary>
-        public ServerUnit killer;
 
         private readonly LevelData _level;
         private UnitType _unitType;
@@ -456,7 +454,6 @@ namespace SelroVan
         public void Kill(ServerUnit by)
         {
             health = 0;
-            killer = by;
             if (_cell != null && _cell.occupant == this)
             {
                 _cell.SetOccupant(null);
@@ -466,7 +463,6 @@ namespace SelroVan
         public void Revive()
         {
             health = maxHealth;
-            killer = null;
             if (_cell != null)
             {
                 _cell.SetOccupant(this);

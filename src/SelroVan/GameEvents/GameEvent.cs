@@ -47,23 +47,18 @@ namespace SelroVan.GameEvents
 
     public class PlayActionEffectOnUnitEvent : GameUnitEvent
     {
-        public readonly Action action;
-
         public PlayActionEffectOnUnitEvent(ServerUnit unit, Action action) : base(GameEventType.PlayActionEffectOnUnit, unit)
         {
-            this.action = action;
         }
     }
 
     public class GameRewardEvent : GameEvent
     {
         public readonly int rewardId;
-        public readonly int challengeId;
 
         public GameRewardEvent(GameEventType id, int rewardId, int challengeId) : base(id)
         {
             this.rewardId = rewardId;
-            this.challengeId = challengeId;
         }
     }
 

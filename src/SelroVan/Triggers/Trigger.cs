@@ -11,15 +11,11 @@ namespace SelroVan.Triggers
     {
         private ServerUnit _owner;
         private CardData _card;
-        private ServerUnit _user;
-        private CardData _userCard;
 
         public void Setup(ServerUnit owner, CardData card, ServerUnit user, CardData userCard)
         {
             _owner = owner;
             _card = card;
-            _user = user;
-            _userCard = userCard;
         }
 
         public bool CheckCondition(LevelData level, CellData cell)
