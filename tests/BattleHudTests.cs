@@ -130,6 +130,7 @@ public class BattleHudTests : EngineTest
     {
         GameLogic game = LoadBattle();
         Unit hero = game.GetCurrentUnit();
+        EquipTheWeapon(hero);   // the effort it costs lets the cultist coming at the hero (effort 2) play before him
         Click("EndTurnButton");
         Assert.True(Shown("EndTurnConfirm"));
         Click("YesButton");
@@ -298,10 +299,12 @@ public class BattleHudTests : EngineTest
         Unit hero = game.GetCurrentUnit();
         Click("HasteAIButton");
         Assert.True(Shown("GameUI/ControlPanel/HasteAIButton/On"));
+        EquipTheWeapon(hero);
         Click("EndTurnButton");
         Click("YesButton");
         Assert.True(game.GetCurrentUnit().IsControllerByAi());
         Run(0.5f);
+        for (int i = 0; i < 10 && Time.timeScale < 1.99f && game.GetCurrentUnit().IsControllerByAi(); i++) Run(0.1f);   // each AI unit's turn ramps it up again
         Assert.Equal(2f, Time.timeScale, 1);
         for (int i = 0; i < 60 && game.GetCurrentUnit() != hero; i++) Run(1f);
         Run(1f);

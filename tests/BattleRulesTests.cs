@@ -221,15 +221,19 @@ public class BattleRulesTests : EngineTest
         Write("SkullsArena", level, quests);
 
         // Chapter 1, mission 1: 7x7, crates at (3,3) and (3,4); the hero at (0,0), a chaos marine with a bolter
-        // equipped at (6,6) and two cultists with chainswords equipped. Challenge 38: reach (6,0); two enemies
+        // equipped standing guard at (6,6) and two cultists with chainswords equipped: one comes at the hero from
+        // (0,6), effort 2 (the hero's first turns come first), the other stands guard at (2,6) until the hero comes
+        // within 5 cells or hurts it, so that the enemies come one at a time. Challenge 38: reach (6,0); two enemies
         // killed bring a cultist from the spawner at (6,3)/(5,3); victory, the objective shown first: no enemy left.
         level = Board(7, 7, 3, 3, 3, 4);
         Add(level, 1, 0, 0, 0, ServerUnit.Direction.Up, AccountData.PlayerUnits.Hero, Brain.BehaviorType.Agressive, 7, 4, 8, 1, 10, 25, 7, 19, 22, 23);
         var marine = Add(level, 3, 1, 6, 6, ServerUnit.Direction.Down, AccountData.PlayerUnits.None, Brain.BehaviorType.Standing, 4, 7, 1, 7, 10, 7);
         marine.GetEquipment()[0].card = CardsDB.Get(4);
         marine.GetEquipment()[0].ammoCapacity = CardsDB.Get(4).ammoCapacity;
-        Add(level, 23, 1, 5, 5, ServerUnit.Direction.Left, AccountData.PlayerUnits.None, Brain.BehaviorType.Agressive, 3, 7, 3, 7).GetEquipment()[0].card = CardsDB.Get(3);
-        Add(level, 23, 1, 0, 6, ServerUnit.Direction.Down, AccountData.PlayerUnits.None, Brain.BehaviorType.Agressive, 3, 7, 3, 7).GetEquipment()[0].card = CardsDB.Get(3);
+        Add(level, 23, 1, 2, 6, ServerUnit.Direction.Down, AccountData.PlayerUnits.None, Brain.BehaviorType.Standing, 3, 7, 3, 7).GetEquipment()[0].card = CardsDB.Get(3);
+        cultist = Add(level, 23, 1, 0, 6, ServerUnit.Direction.Down, AccountData.PlayerUnits.None, Brain.BehaviorType.Agressive, 3, 7, 3, 7);
+        cultist.GetEquipment()[0].card = CardsDB.Get(3);
+        cultist.ShiftEffort(2);
         level.spawners.Add(new SpawnerData { questObjectId = 1, cells = { new[] { 6, 3 }, new[] { 5, 3 } }, units = { new[] { 23, 1, 1, (int)Brain.BehaviorType.Agressive, 3, 7, 3, 7 } } });
         quests = new QuestEventManager(null, level);
         win = new QuestEvent(level) { textId = "quest_kill_all", isShowAsObjective = true };
