@@ -233,6 +233,7 @@ public class BattleHudTests : EngineTest
         for (int i = 0; i < 3 && Shown("ContinueButton"); i++) Click("ContinueButton");
         Run(3f);
         Assert.NotNull(Object.FindObjectOfType<LobbyLogic>());
+        Assert.Contains(1, ServerRequest.account.completedMissions);   // the next mission is open
     }
 
     /// <summary>The hero dies on the local server (a shortcut to a lost battle).</summary>

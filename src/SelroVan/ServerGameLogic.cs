@@ -667,9 +667,9 @@ namespace SelroVan
             return -1;
         }
 
-        /// <summary>Ends the battle; a human winner gets the mission's reward: the rewards of the completed
-        /// challenges and of the rewards collected in battle. In PvP each human side's rating changes (in the reward
-        /// and the account) by the ELO rating's change against the other side.</summary>
+        /// <summary>Ends the battle; a human winner gets the mission's reward, in the event and the account: the rewards of
+        /// the completed challenges and of the rewards collected in battle; a won mission is completed. In PvP each human
+        /// side's rating changes (in the reward and the account) by the ELO rating's change against the other side.</summary>
         private void EndGame(int winnerTeam)
         {
             if (_isGameEnded)
@@ -704,6 +704,16 @@ namespace SelroVan
                 if (isPvp)
                 {
                     reward.ratingChange = ChangeRating(winnerTeam, true);
+                }
+                // the account gets the reward (the victory screen counts it up from there) and a won mission opens the next
+                var account = user.GetAccountData();
+                if (account != null)
+                {
+                    account.AddCash(reward.cash, AccountUtils.CashOperationType.CompleteMission);
+                    AccountUtils.AddAccountCards(account, DecksDB.ConvertToAccountDeck(cards));
+                    if (!isPvp && _mission != null && !account.completedMissions.Contains(_mission.id))
+                        account.completedMissions.Add(_mission.id);
+                    global::Utils.SaveAccount();
                 }
                 _level.questEventManager.SetReward(reward);
                 user.SendServerEvent(new MissionCompletedEvent(reward));
