@@ -12,11 +12,10 @@ public class LobbyUiTests : EngineTest
         o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(o, value);
     }
 
-    static ButtonReference Tab(string buttonName, GameObject target, string function)
+    static ButtonReference Tab(string buttonName)
     {
         var tab = new GameObject("tab " + buttonName).AddComponent<ButtonReference>();
         new GameObject(buttonName).AddComponent<GameButtonUI>().transform.parent = tab.transform;
-        if (target != null) { tab.target = target; tab.targetFunction = function; }
         return tab;
     }
 
@@ -26,7 +25,7 @@ public class LobbyUiTests : EngineTest
         var controller = new GameObject("tabs").AddComponent<TabsControllerUI>();
         var own = new GameObject("own").AddComponent<GameButtonUI>();
         own.highlight = new GameObject("glow");
-        var referenced = Tab("ref", null, null);
+        var referenced = Tab("ref");
         Set(controller, "tabs", new[] { own.gameObject, referenced.gameObject });
 
         controller.OnTabClick(1);
