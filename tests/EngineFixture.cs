@@ -36,6 +36,6 @@ public abstract class EngineTest : IDisposable
     {
         Engine.Reset();
         try { Directory.Delete(Engine.PersistentDataPath, true); } catch (IOException) { }
-        File.Delete(Engine.PlayerPrefsPath);
+        try { File.Delete(Engine.PlayerPrefsPath); } catch (IOException) { }   // no folder when nothing was written
     }
 }
