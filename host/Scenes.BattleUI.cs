@@ -355,6 +355,7 @@ public static partial class Scenes
         c.background = New("Plate", t).AddComponent<UISprite>();
         c.background.gameObject.AddComponent<Animation>();
         c.completeEffectPrefab = New("CompleteEffect", prefabs);
+        AnimationEvent.Add(c.completeEffectPrefab, 0.3f, null, "OnEnableCompleteIcon");
         AnimationEvent.Add(c.completeEffectPrefab, 0.5f, null, "OnEndCompleteAnimation");
         c.completeIconEffectPrefab = New("CompleteIconEffect", prefabs);
         c.mainMissionIcons = CompleteIcons("MainIcons", t);
@@ -385,6 +386,7 @@ public static partial class Scenes
         public float delay;
         public MonoBehaviour receiver;
         public string method;
+        public bool upwards;    // a missing receiver would be filled with a blank one
 
         public static void Add(GameObject go, float delay, MonoBehaviour receiver, string method)
         {
@@ -392,14 +394,15 @@ public static partial class Scenes
             e.delay = delay;
             e.receiver = receiver;
             e.method = method;
+            e.upwards = receiver == null;
         }
 
         void OnEnable() { Invoke("Fire", delay); }
 
         void Fire()
         {
-            if (receiver != null) receiver.SendMessage(method);
-            else SendMessageUpwards(method);
+            if (upwards) SendMessageUpwards(method);
+            else receiver.SendMessage(method);
         }
     }
 

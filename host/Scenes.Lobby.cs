@@ -107,7 +107,10 @@ public static partial class Scenes
                 var reference = New(mission.id.ToString(), screen.transform).AddComponent<ButtonReference>();
                 GameObject button = Label(mission.id.ToString(), reference.transform, "");
                 button.AddComponent<GameButtonUI>().label = button.GetComponent<UILabel>();
-                button.AddComponent<MissionButtonUI>().missionName = button.GetComponent<UILabel>();
+                var marks = button.AddComponent<MissionButtonUI>();
+                marks.missionName = button.GetComponent<UILabel>();
+                marks.imageFinished = Label("ChallengeDone", button.transform, "a challenge done");
+                marks.imageFinishedAll = Label("AllChallengesDone", button.transform, "all challenges done");
                 button.AddComponent<UILocalize>().key = "mission_name_" + mission.id;
                 MessageTo(button, map.gameObject, "OnMissionClick");
             }

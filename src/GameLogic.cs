@@ -123,7 +123,10 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
         if (_gameFromSave)
         {
             var reader = new BinaryReader(saved);
-            GameUtils.LoadSavedGame(reader, _level);
+            if (GameUtils.LoadSavedGame(reader, _level).isHeroRevived && gameUi != null)
+            {
+                gameUi.SetReviveButtonVisible(false);   // the battle's one revive is spent
+            }
             reader.ReadInt32();     // turn index, random number and difficulty: the server's
             reader.ReadInt32();
             reader.ReadInt32();
@@ -246,7 +249,18 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
                 {
                     gameUi.ShowPopupOverwatchFx(null);
                 }
+                // the server shot the mover on the cell of its path it had reached; the client's copy stands at the end
+                ServerUnit mover = _currentUnit != null ? _currentUnit.GetServerUnit() : null;
+                CellData end = mover != null ? mover.GetCell() : null;
+                if (mover != null)
+                {
+                    mover.SetCell(_level.map.GetCellData(overwatch.cardUsedEvent.targetI, overwatch.cardUsedEvent.targetJ));
+                }
                 OnCardUsed(overwatch.cardUsedEvent, overwatch.currentAmmoCapacity);
+                if (mover != null && !mover.IsDead())
+                {
+                    mover.SetCell(end);
+                }
                 break;
             case EventId.CardsDropped:
                 OnCardsDropped((CardsDroppedEvent)e);
@@ -531,6 +545,11 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
                 action.SetDataFromParameters(_level);
                 action.Use(_level);
             }
+        }
+        if (e.cardIndex >= 0 && ammo < 0)
+        {
+            // the client's quests re-check after a card as the server's do (the objectives)
+            _level.SendGameEvent(new SelroVan.GameEvents.GameUnitEvent(SelroVan.GameEvents.GameEventType.UnitUseCard, user));
         }
 
         Unit unit = FindUnit(e.unitId);

@@ -29,10 +29,10 @@ public class BattleRulesTests : EngineTest
     ServerGameLogic logic;
     LevelData level;
 
-    ServerGameLogic Battle(string scene, int missionId, Stream saved = null, AccountData account = null)
+    ServerGameLogic Battle(string scene, int missionId, Stream saved = null, AccountData account = null, bool pvp = false)
     {
         GameDataManager.CheckDataIsLoaded();
-        logic = new ServerGameLogic(MissionsDB.Get(missionId), false);
+        logic = new ServerGameLogic(MissionsDB.Get(missionId), pvp);
         logic.RegisterUser(human = new Player { account = account ?? new AccountData() }, true);
         logic.RegisterUser(enemy = new Player(), false);
         logic.EndRegistration();
@@ -177,9 +177,28 @@ public class BattleRulesTests : EngineTest
         Assert.Equal(reinforcement.id, spawn.unitId);
         var reward = human.Last<MissionCompletedEvent>().reward;
         Assert.Equal(new[] { 38 }, reward.completedChallenges);
+        Assert.Equal(new[] { 38 }, human.account.completedChallenges);   // not paid again on a replay
         Assert.Equal(100, reward.cash.Sum() - 20);
+        Assert.Equal(reward.cash, human.account.cash);
         Assert.Equal(0, human.Last<GameEndedEvent>().winnerTeamId);
         Assert.Null(enemy.Last<MissionCompletedEvent>());
+    }
+
+    [Fact]
+    public void APvpWinPaysTheWinnersPvpGroupReward()
+    {
+        var account = new AccountData { pvpRating = 1400 };
+        Battle("Chapter1_Mission1", 1, account: account, pvp: true);
+        for (int n = 0; n < 5 && !logic.IsGameEnded(); n++)
+        {
+            foreach (var u in level.units.Where(u => u.team == 1 && !u.IsDead()).ToList())
+                u.Kill(null);
+            logic.ProcessDeaths(null);
+        }
+        var reward = human.Last<MissionCompletedEvent>().reward;
+        Assert.Equal(new[] { 0, AccountData.GetPvpGroup(1400).victoryCreditsReward, 0, 0, 0 }, reward.cash);
+        Assert.Equal(reward.cash, account.cash);
+        Assert.Equal(1400 + reward.ratingChange, account.pvpRating);
     }
 
     /// <summary>The shipped levels are what the game's own save code writes for these boards.</summary>

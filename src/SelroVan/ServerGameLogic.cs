@@ -422,7 +422,10 @@ namespace SelroVan
             if (hero == null || _isHeroRevived || _level.FindUnit(hero.GetCell()) != null || (account != null && !account.HasEnoughCash(cost)))
                 return false;
             if (account != null)
+            {
                 account.ChargeCash(cost);
+                global::Utils.SaveAccount();
+            }
             hero.Revive();
             _deathsHandled.Remove(hero);
             _isHeroRevived = true;
@@ -668,7 +671,8 @@ namespace SelroVan
         }
 
         /// <summary>Ends the battle; a human winner gets the mission's reward, in the event and the account: the rewards of
-        /// the completed challenges and of the rewards collected in battle; a won mission is completed. In PvP each human
+        /// the completed challenges (completed on the account too) and of the rewards collected in battle; a won mission is
+        /// completed. In PvP the winner gets his PvP group's reward, and each human
         /// side's rating changes (in the reward and the account) by the ELO rating's change against the other side.</summary>
         private void EndGame(int winnerTeam)
         {
@@ -703,6 +707,8 @@ namespace SelroVan
                 reward.completedChallenges = challenges.ToArray();
                 if (isPvp)
                 {
+                    // the PvP screen's reward: the winner's group's, before the rating moves
+                    reward.cash[1] += AccountData.GetPvpGroup(user.GetAccountData().pvpRating).victoryCreditsReward;
                     reward.ratingChange = ChangeRating(winnerTeam, true);
                 }
                 // the account gets the reward (the victory screen counts it up from there) and a won mission opens the next
@@ -711,6 +717,7 @@ namespace SelroVan
                 {
                     account.AddCash(reward.cash, AccountUtils.CashOperationType.CompleteMission);
                     AccountUtils.AddAccountCards(account, DecksDB.ConvertToAccountDeck(cards));
+                    account.completedChallenges.AddRange(challenges.Except(account.completedChallenges).ToList());
                     if (!isPvp && _mission != null && !account.completedMissions.Contains(_mission.id))
                         account.completedMissions.Add(_mission.id);
                     global::Utils.SaveAccount();
