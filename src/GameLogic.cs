@@ -343,6 +343,11 @@ public class GameLogic : SingletonOneScene<GameLogic>, IPhotonListener
         {
             ServerRequest.recievedTeamsHumanity = e.teamsHumanity;
         }
+        if (ServerRequest.precalculatedChallengeRewards != null)
+        {
+            // the challenges' rewards the server drew for the player: the victory screen counts them up
+            _level.questEventManager.SetPrecalculatedChallengeRewarsdForUser(ServerRequest.account.id, ServerRequest.precalculatedChallengeRewards);
+        }
         // The units of the board follow this event; the battle starts once they are in.
         _processor.AddGameAction(new CallFuncGameAction(ServerRequest.OnGameReady), -1);
     }

@@ -223,6 +223,8 @@ public class BattleHudTests : EngineTest
     {
         ServerRequest.isPlayingFromLobby = true;
         GameLogic game = LoadBattle();
+        // the exit's reward as the server drew it, which the victory screen counts up once the exit is reached
+        Assert.NotEmpty(game.GetLevel().questEventManager.GetPrecalculatedChallengeRewarsdForUserAndChallenge(ServerRequest.account.id, 38));
         ShootTheLastEnemy(game);
         Assert.True(game.IsPlayerWinner());
         Assert.True(Shown("Victory"));
