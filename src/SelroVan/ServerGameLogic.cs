@@ -705,14 +705,14 @@ namespace SelroVan
                 }
                 reward.cards = cards.ToArray();
                 reward.completedChallenges = challenges.ToArray();
+                var account = user.GetAccountData();
                 if (isPvp)
                 {
                     // the PvP screen's reward: the winner's group's, before the rating moves
-                    reward.cash[1] += AccountData.GetPvpGroup(user.GetAccountData().pvpRating).victoryCreditsReward;
+                    reward.cash[1] += AccountData.GetPvpGroup(account.pvpRating).victoryCreditsReward;
                     reward.ratingChange = ChangeRating(winnerTeam, true);
                 }
                 // the account gets the reward (the victory screen counts it up from there) and a won mission opens the next
-                var account = user.GetAccountData();
                 if (account != null)
                 {
                     account.AddCash(reward.cash, AccountUtils.CashOperationType.CompleteMission);
