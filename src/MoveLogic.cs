@@ -114,6 +114,11 @@ public class MoveLogic : AbstractLogic
                 {
                     break;
                 }
+                GameUI ui = GameLogic.Instance().gameUi;
+                if (clicked == _target && ui != null && ui.timerPanel.activeSelf && !ui.IsUnitAbleToMove())
+                {
+                    break;
+                }
                 if (clicked == _target)
                 {
                     StartMove(clicked);
@@ -207,7 +212,13 @@ public class MoveLogic : AbstractLogic
 
     public override bool CanBeStopped()
     {
-        return false;
+        return _state == State.SelectDirection;
+    }
+
+    /// <summary>The turn's time ran out while the facing waits: the move goes out facing where it walked.</summary>
+    public override void Stop()
+    {
+        StartRotation(Utils.GetDirection(_unit));
     }
 
     /// <summary>An accepted card answers with a UseCardResponse, a refused one with a bare response.</summary>

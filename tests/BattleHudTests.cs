@@ -99,7 +99,7 @@ public class BattleHudTests : EngineTest
         Assert.Equal(hero.GetServerUnit().GetEquipment()[0].ammoCapacity, hero.GetEquipment()[0].ammoCapacity);
     }
 
-    static void Tap(Cell cell)
+    internal static void Tap(Cell cell)
     {
         Input.mousePosition = Camera.main.WorldToScreenPoint(cell.transform.position);
         Input.ClickMouseButton(0);

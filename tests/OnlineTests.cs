@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
 using SelroVan.Events;
 using SelroVan.GameData;
@@ -131,9 +132,17 @@ public class OnlineTests : EngineTest
         Until(heroTurn);
         Assert.True(ui.IsUnitAbleToRotate());   // more than a second left
         int turn = ServerRequest.unitTurnIndex;
+        // a move whose facing is left untapped goes out facing where it walked when the time runs out
+        Unit hero = GameLogic.Instance().GetCurrentUnit();
+        GameLogic.Instance().UseCard(hero.GetHand().FindIndex(c => c.CanBeUsedAsMove()), true);
+        Cell to = hero.GetCell().GetAllNeighbours().First(c => !c.isBusy);
+        BattleHudTests.Tap(to);
+        BattleHudTests.Tap(to);
+        Until(() => ((MoveLogic)GameLogic.Instance().GetLogicProcessor().GetLogic()).GetCurrentState() == MoveLogic.State.SelectDirection);
 
         Until(() => ServerRequest.unitTurnIndex > turn && heroTurn());
         Assert.False(ui.IsUnitAbleToRotate());  // the AFK time only
+        Assert.Equal((to.data, Utils.GetDirection(hero)), (hero.GetServerUnit().GetCell(), hero.GetServerUnit().direction));
     }
 
     [Fact]
