@@ -114,14 +114,14 @@ public class MoveLogic : AbstractLogic
                 {
                     break;
                 }
-                GameUI ui = GameLogic.Instance().gameUi;
-                if (clicked == _target && ui != null && ui.timerPanel.activeSelf && !ui.IsUnitAbleToMove())
-                {
-                    break;
-                }
                 if (clicked == _target)
                 {
-                    StartMove(clicked);
+                    // a PvP turn's walk needs its time left to finish
+                    GameUI ui = GameLogic.Instance().gameUi;
+                    if (ui == null || !ui.timerPanel.activeSelf || ui.IsUnitAbleToMove())
+                    {
+                        StartMove(clicked);
+                    }
                 }
                 else
                 {
