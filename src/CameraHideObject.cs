@@ -143,13 +143,15 @@ public class CameraHideObject : MonoBehaviour
 	
 	void Hit()
 	{
-		if ((currentPlayer == null) || (currentPlayer.collider == null))
+		if (currentPlayer == null)
 		{
 			currentPlayer = null;
-			// A missing collider aborts the cycle; count -1 triggers a refresh on the next frame.
+			// A missing player aborts the cycle; count -1 triggers a refresh on the next frame.
 			count = -1;
 			return;
 		}
+		if (currentPlayer.collider == null)
+			return;
 
 		if ((mainCamera.transform.position - currentPlayer.position).magnitude > maxHideDistance)
 			return;
@@ -247,7 +249,7 @@ public class CameraHideObject : MonoBehaviour
 		List<BarrierInfo> second =
 				barriers.Except(tmpbarriers).ToList();
 		foreach (var b in second)
-		{ if(b!=null)
+		{ if(b!=null && b.renderer != null)
 			{
 				for (int i = 0; i < b.lenght; i++)
 				{
