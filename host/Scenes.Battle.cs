@@ -40,9 +40,6 @@ public static partial class Scenes
         var cameraMovement = rig.AddComponent<CameraMovement>();
         cameraMovement.rootTransform = rig.transform;
         cameraMovement.mainCamera = camera;
-        // the camera's height (zoom) keeps between 8 and 20.75 above the pivot
-        cameraMovement.minZoom = 8f;
-        cameraMovement.maxZoom = 20.75f;
         rig.SetActive(true);
         var input = New("input", null);
         input.AddComponent<InputManager>();

@@ -55,8 +55,8 @@ public class CameraMovement : MonoBehaviour
     public float restoreTime = 0.15f;
     public float heightTime = 0.05f;
     /// <summary>
-    /// maxZoom is smaller than minZoom, so clamps use (minZoom, maxZoom) as they stand; Mathf.Clamp
-    /// then yields 20.75 whenever the value is below 20.75.
+    /// maxZoom is smaller than minZoom, so clamps order the pair with Mathf.Min and Mathf.Max
+    /// before calling Mathf.Clamp.
     /// </summary>
     public float maxZoom = 8.0f;
     public float minZoom = 20.75f;
@@ -632,7 +632,7 @@ public class CameraMovement : MonoBehaviour
 				// Keyboard zoom is scaled by 0.01 against scroll, e.g. axis 1 gives 0.35 units per
 				// frame.
 				_targetZoomY -= verticalRotation * _scrollSensivity * 0.01f;
-				_targetZoomY = Mathf.Clamp(_targetZoomY, minZoom, maxZoom);
+				_targetZoomY = Mathf.Clamp(_targetZoomY, Mathf.Min(minZoom, maxZoom), Mathf.Max(minZoom, maxZoom));
 				_zoomCurrentTime = 0.0f;
 				_zoomByMouseScroll = true;
 			}
@@ -751,7 +751,7 @@ public class CameraMovement : MonoBehaviour
 
             // Плавный зум колёсиком мыши
             _targetZoomY -= SingletonOneScene<InputManager>.Instance().GetScrollDelta() * _scrollSensivity;
-            _targetZoomY = Mathf.Clamp(_targetZoomY, minZoom, maxZoom);
+            _targetZoomY = Mathf.Clamp(_targetZoomY, Mathf.Min(minZoom, maxZoom), Mathf.Max(minZoom, maxZoom));
             _zoomCurrentTime = 0.0f;
             _zoomByMouseScroll = true;
         }
@@ -783,8 +783,8 @@ public class CameraMovement : MonoBehaviour
         _momentum.AddMove(move);
 
         // Outside bounds, a step that moves farther from the last in-box point is divided by 10
-        // times its current distance, so it slows down further out; very small results are
-        // dropped.
+        // times its current distance (never by less than 1), so it slows down further out; very
+        // small results are dropped.
         if (!IsInsideBox(rootTransform.position))
         {
             float distOld = Vector3.Distance(rootTransform.position, _lastPositionInBox);
@@ -797,7 +797,7 @@ public class CameraMovement : MonoBehaviour
                 if (distOld < 1E-08f) {
                     distOld = 1E-08f;
                 }
-				move /= distOld * 10.0f;
+				move /= Mathf.Max(distOld * 10.0f, 1.0f);
                 if (move.sqrMagnitude < 1E-04f) {
                     move = Vector3.zero;
                 }
@@ -832,14 +832,16 @@ public class CameraMovement : MonoBehaviour
         Vector3 positionOld = rootTransform.position;
         rootTransform.Translate(momentum);
 
+        // Undone momentum steps keep the last in-box point as it was.
         if (!IsInsideBox(rootTransform.position))
         {
             rootTransform.position = positionOld;
             _momentum.Reset();
         }
-
-        // Undone momentum steps keep the last in-box point as it was.
-        _lastPositionInBox = rootTransform.position;
+        else
+        {
+            _lastPositionInBox = rootTransform.position;
+        }
     }
 
     //Повернуть камеру на цель
