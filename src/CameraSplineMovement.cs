@@ -26,6 +26,7 @@ public class CameraSplineMovement : MonoBehaviour {
         _currentSpline = splines[splineId];
         // The spline's pose is saved so a spline moved to trans can be put back in OnMoveEnd.
         _splineRotation = _currentSpline.gameObject.transform.rotation;
+        _splinePosition = _currentSpline.gameObject.transform.position;
         if (trans != null)
         {
             _currentSpline.gameObject.transform.rotation = trans.rotation;
@@ -47,8 +48,8 @@ public class CameraSplineMovement : MonoBehaviour {
         _interpolator.enabled = false;
         if (_currentSpline != null) {
             _currentSpline.gameObject.transform.rotation = _splineRotation;
-            // _splinePosition is never set from the spline, so this puts the spline at the world
-            // origin.
+            // _splinePosition holds the spline's position saved in StartMove, so this puts the spline
+            // back where it was.
             _currentSpline.gameObject.transform.position = _splinePosition;
         }
     }
