@@ -38,6 +38,7 @@ public class CardContainer : MonoBehaviour {
 	
 	private Action<CardContainer> _onClickCallback;
 	private Action<CardContainer> _onMouseOverCallback;
+	private Action<CardContainer> _onMouseOutCallback;
 	private Action<CardContainer, bool>	_onHoldCallback;
 	private CardUI[] _cardsArray;
 	
@@ -211,11 +212,11 @@ public class CardContainer : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Stores the handler in the same field as the mouse-over handler, so whichever setter is
-	/// called last wins.
+	/// Stores the handler separately from the mouse-over handler; it is called when the pointer
+	/// leaves the slot.
 	/// </summary>
 	public void SetOnMouseOutListener(Action<CardContainer> onMouseOutCallback) {
-		_onMouseOverCallback = onMouseOutCallback;
+		_onMouseOutCallback = onMouseOutCallback;
 	}
 	
 	public void SetUpgradeModeCallback(Action<GameObject> onUpgradeButtonClick)	{
@@ -306,6 +307,10 @@ public class CardContainer : MonoBehaviour {
 	void OnMouseOut() {
 		if (highligt != null) {
 			UIUtils.SetActive(highligt, false);
+		}
+
+		if (_onMouseOutCallback != null) {
+			_onMouseOutCallback(this);
 		}
 	}
 	#endregion
