@@ -458,9 +458,10 @@ public class CardUI : MonoBehaviour
 		if (collider == null)
 			return;
 		
-		// The cast assumes the only collider on this object is a BoxCollider; any other kind
-		// throws here.
-		var boxCollider = (BoxCollider)collider;
+		// Only a BoxCollider is resized; any other kind of collider is left as it is.
+		var boxCollider = collider as BoxCollider;
+		if (boxCollider == null)
+			return;
 		if (_canRotate)
 		{
 			// The deeper box, 20 along z, is used only while rotation is on; turning it off
