@@ -21,9 +21,9 @@ public class CardUseAreaTutorial : AbstractTutorial {
 		UseCardLogic logic = GetUseLogic();
 		
 		checkNoGameActions = false;
-		// If the logic is null but isPrepared is true, this still reaches GetCard, so a prepared
-		// tutorial needs a live use logic.
-		if (!base.NeedStartTutorial() || (logic == null && !isPrepared)) {
+		// A null use logic stops here whether or not the tutorial is prepared, so GetCard is only
+		// reached with a live use logic.
+		if (!base.NeedStartTutorial() || logic == null) {
 			return false;
 		}
 		
