@@ -289,7 +289,7 @@ public class DamageTextSpawner : MonoBehaviour
 
 		SpawnText text = _textSpawnQueue[index];
 		// Returns false for a miss, but the miss text is still shown and dequeued.
-		bool success = (int)text.val == int.MinValue ? false : true; // damage can be MIN value
+		bool success = (text.val is int && (int)text.val == int.MinValue) ? false : true; // damage can be MIN value
 
 		ForceSpawn(text.GetText(_colorTemplate));
 		// Removed after formatting, so the listener already sees the shorter queue.
