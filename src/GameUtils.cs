@@ -367,7 +367,8 @@ public static class GameUtils
     {
         // Companions get upgrades for their own target type. Every player unit, including a forced
         // mate, also gets the hero-target upgrades.
-        if (unit.playerUnitType != AccountData.PlayerUnits.None && unit.playerUnitType != AccountData.PlayerUnits.ForcedMate)
+        if (unit.playerUnitType != AccountData.PlayerUnits.None && unit.playerUnitType != AccountData.PlayerUnits.ForcedMate
+            && unit.playerUnitType != AccountData.PlayerUnits.Hero)
         {
             ApplyUpgrades(heroArmor, upgrades, AccountData.GetUnitTargetType(unit.playerUnitType), unit);
         }

@@ -70,7 +70,6 @@ namespace SelroVan
         private readonly List<Status> _statuses = new List<Status>();
         private readonly List<Buff> _buffs = new List<Buff>();
         private int _changeDepth;
-        private readonly HashSet<int> _upgrades = new HashSet<int>();
 
         public ServerUnit(LevelData level, int id, int unitDataId, int team, UnitType unitType)
         {
@@ -265,12 +264,6 @@ namespace SelroVan
             {
                 _unitType = UnitType.Grenade;
             }
-        }
-
-        /// <summary>False when the upgrade was already applied: an upgrade counts once per unit.</summary>
-        public bool AddUpgrade(int upgradeId)
-        {
-            return _upgrades.Add(upgradeId);
         }
 
         public void AddBuff(Buff buff)

@@ -13,12 +13,9 @@ namespace SelroVan.GameData
             return targetType == type && (bonusType == BonusTypes.AddHeroBuffOnMates) != unit.IsMainHero();
         }
 
-        /// <summary>AddCards puts value2 copies of card value into the unit's deck; the buff bonuses give it buff value.
-        /// Once per unit: GameUtils.ApplyUpgrades meets the hero's upgrades twice.</summary>
+        /// <summary>AddCards puts value2 copies of card value into the unit's deck; the buff bonuses give it buff value.</summary>
         public void Apply(ServerUnit unit)
         {
-            if (!unit.AddUpgrade(id))
-                return;
             if (bonusType == BonusTypes.AddCards)
             {
                 for (int n = 0; n < value2; n++)
