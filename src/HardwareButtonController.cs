@@ -100,12 +100,9 @@ public class HardwareButtonController : SingletonCrossScene<HardwareButtonContro
 			GameObject popup = _popups[_popups.Count - 1];
 			_popups.RemoveAt(_popups.Count - 1);
 			if(popup != null && popup.activeSelf) {
+				// The popup now on top is left as it is: one destroyed or hidden on purpose is
+				// dropped by a later escape.
 				popup.SetActive(false);
-				if(_popups.Count > 0) {
-					// Reactivates the popup now on top so that the one underneath reappears when
-					// the top one closes.
-					_popups[_popups.Count - 1].SetActive(true);
-				}
 				return true;
 			}
 			return false;
