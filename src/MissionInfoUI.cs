@@ -110,7 +110,7 @@ public class MissionInfoUI : MonoBehaviour
 
                     Utils.ParentTo(obj.gameObject, challengesParent);
 
-                    obj.transform.localPosition = challenges[i - 1].transform.position + challengesDelta;
+                    obj.transform.localPosition = challenges[i - 1].transform.localPosition + challengesDelta;
                     
                     challenges[i] = obj;
                 }
