@@ -165,7 +165,7 @@ public class QuickTimeEventUI : MonoBehaviour {
         // Snaps to the last fully reached sector. With 4 sectors (delta 25), max 200 and current
         // 160: 60 converted / 25 = 2.4, floored to 2, gives 100 + 2·25 = 150. The (int)delta cast
         // makes 3 sectors step by 33.
-        this._currentSectorPercent = this._minPercent + (float)Mathf.FloorToInt(procent) * (int)delta;
+        this._currentSectorPercent = this._minPercent + (float)Mathf.FloorToInt(procent) * (int)delta * (this._maxPercent - this._minPercent) / 100f;
         if (this.percentSectorReachedLabel != null) {
             this.percentSectorReachedLabel.text = ((int)this._currentSectorPercent).ToString();
         }
@@ -259,7 +259,7 @@ public class QuickTimeEventUI : MonoBehaviour {
         float clicks = (float)this._clicksPerSector[index];
         // A count of zero or less falls back to 10 taps per sector.
         clicks = clicks <= 0f ? 10f: clicks;
-        return delta / clicks;
+        return delta / clicks * (this._maxPercent - this._minPercent) / 100f;
     }
 
     private enum State {
