@@ -142,9 +142,9 @@ namespace SelroVan.Actions
 
         protected override int GetMaxParameter()
         {
-            // Slots sized from Num; an AltNum larger than Num, if the hand has room, would write
-            // past them.
-            return (int) DrawParam.MaxParam + GetParameter((int) CardActionParam.Num);
+            // Slots sized from the larger of Num and AltNum, so either count fits.
+            return (int) DrawParam.MaxParam + Math.Max(GetParameter((int) CardActionParam.Num),
+                GetParameter((int) CardActionParam.AltNum));
         }
 
         protected override int GetParameterIndexForModifyByStatusPower()
