@@ -201,6 +201,19 @@ public class BattleRulesTests : EngineTest
         Assert.Equal(1400 + reward.ratingChange, account.pvpRating);
     }
 
+    [Fact]
+    public void AnAreaInitedAgainForAnotherCellHoldsOnlyItsNewCells()
+    {
+        var area = SelroVan.Areas.AreaFactory.Create(CardData.AreaType.RangedLine);   // reused so by the AI
+        area.Init(0, 0, ServerUnit.Direction.Up, 1, 2);
+        area.Init(4, 0, ServerUnit.Direction.Up, 1, 2);
+        var cells = new List<int>();
+        area.PrepareForIterate();
+        while (area.GetNextCell(out int i, out int j)) cells.Add(i * 10 + j);
+        Assert.Equal(new[] { 31, 32, 41, 42, 51, 52 }, cells.OrderBy(c => c));
+        Assert.False(area.IsInside(0, 1));
+    }
+
     /// <summary>The shipped levels are what the game's own save code writes for these boards.</summary>
     [Fact]
     public void ShippedLevelFilesAreWrittenByTheGamesSaveCode()

@@ -53,7 +53,10 @@ namespace SelroVan.Areas
                 return false;
             }
 
-            // Padding entries of -1 left by a larger minimum range are still returned as cells.
+            // Padding entries of -1 left by a larger minimum range are skipped.
+            while (_iterator < _cells.Length && _cells[_iterator] == -1 && _cells[_iterator + 1] == -1)
+                _iterator += 2;
+
             if (_iterator >= _cells.Length)
             {
                 i = j = -1;
@@ -96,9 +99,10 @@ namespace SelroVan.Areas
 
                 _cells = cells;
             }
-            else if (_cells == null || _cells.Length < cellPerUnitCount)
+            else
             {
-                _cells = new int[cellPerUnitCount];
+                if (_cells == null || _cells.Length != cellPerUnitCount)
+                    _cells = new int[cellPerUnitCount];
 
                 for (int i = 0, c = _cells.Length; i < c; i++)
                 {
