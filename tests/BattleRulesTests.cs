@@ -93,6 +93,13 @@ public class BattleRulesTests : EngineTest
         var cards = hero.GetHand().Concat(hero.GetDeck()).Select(c => c.id).OrderBy(id => id);
         Assert.Equal(new[] { 8, 8, 8, 10, 10 }, cards);
         Assert.Single(hero.GetBuffs());
+
+        // resumed from its save, the hero keeps the buff: his next move card draws two cards
+        Battle("Tutorial", 1, new MemoryStream(GameUtils.CreateSaveGame(logic)), account);
+        hero = Unit(0, 0);
+        int hand = hero.GetHand().Count;
+        Assert.IsType<UseCardResponse>(Use(hero, hero.GetHand().FindIndex(c => c.id == 8), 1, 0, 1, (int)ServerUnit.Direction.Up));
+        Assert.Equal(hand + 1, hero.GetHand().Count);
     }
 
     [Fact]

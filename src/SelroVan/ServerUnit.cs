@@ -572,7 +572,6 @@ namespace SelroVan
             {
                 var buff = new Buff();
                 buff.Load(reader, unit);
-                buff.SetOwner(unit);
                 unit._buffs.Add(buff);
             }
             return unit;

@@ -413,6 +413,7 @@ namespace SelroVan.Buffs {
 			_card = CardsDB.Get(reader.ReadInt32());
 			_useCount = reader.ReadInt32();
 			_value = reader.ReadInt32();
+			_owner = owner;
 			// Setup rebuilds the trigger and resets the counter, so the saved counter is read
 			// afterwards.
 			Setup(_conditionType, _eventType, _useType, _specialType, _card, _useCount, _value);
