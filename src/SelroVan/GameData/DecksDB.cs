@@ -44,8 +44,7 @@ namespace SelroVan.GameData
         public const byte VERSION = 1;
         static readonly Dictionary<int, DeckData> _decks = new Dictionary<int, DeckData>();
         /// <summary>
-        /// Per-deck cache of card id to copy count; Clear does not empty it, so counts built
-        /// earlier outlive a reload.
+        /// Per-deck cache of card id to copy count; Clear empties it along with the decks.
         /// </summary>
         static readonly Dictionary<int, Dictionary<int, int>> _asAccountDecks = new Dictionary<int, Dictionary<int, int>>();
         private static Dictionary<int, int> _accountFreeCards;
@@ -58,6 +57,8 @@ namespace SelroVan.GameData
         void IDatabase.Clear()
         {
             _decks.Clear();
+            lock (_asAccountDecks)
+                _asAccountDecks.Clear();
             _accountFreeCards = null;
         }
 
