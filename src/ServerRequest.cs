@@ -607,7 +607,7 @@ public class ServerRequest : SingletonCrossScene<ServerRequest>, IPhotonListener
 
 		if (_updaterThread == null)
 		{
-			_updaterThread = new Thread(RunPhotonUpdateLoop) { Priority = System.Threading.ThreadPriority.Highest };
+			_updaterThread = new Thread(RunPhotonUpdateLoop) { Priority = System.Threading.ThreadPriority.Highest, IsBackground = true };
 			_updaterThread.Start();
 		}
 	}
