@@ -301,6 +301,8 @@ public class SoundManager : SingletonOneScene<SoundManager>
 			else
 			{
 				UpdateSoundVolume(SettingsUI.GetVolume(SettingsUI.SoundType.SoundEffect));
+				// Loop sounds, silenced with the sound effects, come back at the ambient volume.
+				UpdateAmbSoundVolume(SettingsUI.GetVolume(SettingsUI.SoundType.AmbientSound));
 			}
 		}
 
@@ -339,6 +341,14 @@ public class SoundManager : SingletonOneScene<SoundManager>
 					if (source != null)
 					{
 						source.volume = 0;
+					}
+				}
+
+				foreach (KeyValuePair<int, List<AudioSource>> pair in _loopSources)
+				{
+					foreach (AudioSource s in pair.Value)
+					{
+						s.volume = 0;
 					}
 				}
 			}
@@ -529,7 +539,7 @@ public class SoundManager : SingletonOneScene<SoundManager>
 
 	public void PlayOneShotSoundAtPosition(AudioClip clip, Vector3 position)
 	{
-		if (clip == null)
+		if (clip == null || _oneShotSources.Count == 0)
 		{
 			return;
 		}
@@ -540,9 +550,9 @@ public class SoundManager : SingletonOneScene<SoundManager>
 		audioSource.gameObject.transform.position = position;
 		audioSource.clip = clip;
 		audioSource.loop = false;
-		// Volume is set on each play, so a muted sound effect setting is overridden here while the
-		// master volume is not zero.
-		audioSource.volume = GetMasterVolume() * SettingsUI.GetVolume(SettingsUI.SoundType.SoundEffect);
+		// Volume is set on each play from the master and sound effect settings, and stays zero
+		// while sound effects are muted.
+		audioSource.volume = _soundMuted ? 0 : GetMasterVolume() * SettingsUI.GetVolume(SettingsUI.SoundType.SoundEffect);
 		audioSource.Play();
 
 		_oneShotSources.Enqueue(audioSource);
@@ -564,7 +574,7 @@ public class SoundManager : SingletonOneScene<SoundManager>
 
 	public void PlayLoopSoundAtPosition(GameObject owner, AudioClip clip, Vector3 position)
 	{
-		if (owner == null || clip == null)
+		if (owner == null || clip == null || _oneShotSources.Count == 0)
 		{
 			return;
 		}
@@ -585,13 +595,13 @@ public class SoundManager : SingletonOneScene<SoundManager>
 
 		// Loop sources are taken out of the pool and are not put back until StopLoopSound or
 		// StopAllLoopSounds, so each looping sound shrinks the pool by one; with 20 loops active
-		// the next Dequeue throws on an empty queue.
+		// further requests are ignored.
 		AudioSource source = _oneShotSources.Dequeue ();
 		source.gameObject.transform.position = position;
 		source.clip = clip;
 		source.loop = true;
 		// Loops take the ambient sound volume, not the sound effect volume.
-		source.volume = GetMasterVolume() * SettingsUI.GetVolume (SettingsUI.SoundType.AmbientSound);
+		source.volume = (_soundMuted || _ambSoundMuted) ? 0 : GetMasterVolume() * SettingsUI.GetVolume (SettingsUI.SoundType.AmbientSound);
 		source.Play ();
 
 		sourcesList.Add(source);
