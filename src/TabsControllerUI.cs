@@ -58,10 +58,13 @@ public class TabsControllerUI : MonoBehaviour
 			UIUtils.SetActive(obj, value, true);
 			if (false == value && offset != Vector3.zero)
 			{
-				// Later slots are not null-checked here, unlike in OnTabClick.
+				// Later slots that hold no button are skipped, as in OnTabClick.
 				for (int i = tabIndex + 1; i < _buttons.Length; i++)
 				{
-					_buttons[i].transform.localPosition += offset;
+					if (_buttons[i] != null)
+					{
+						_buttons[i].transform.localPosition += offset;
+					}
 				}
 			}
 		}
