@@ -171,10 +171,9 @@ public class UnitAccessories :MonoBehaviour
 
     public void EquipAccessories(List<Type> accessoriesList)
     {
-        // Removes everything currently on before applying the new list; RemoveAccessory does not
-        // remove from _equipped while this loop runs, since its mesh check or a missing entry
-        // returns first otherwise, and Clear follows.
-        foreach (var item in _equipped)
+        // Removes everything currently on before applying the new list; the loop runs over a copy
+        // because RemoveAccessory may remove from _equipped, and Clear follows.
+        foreach (var item in _equipped.ToArray())
         {
             RemoveAccessory(item);
         }
