@@ -183,16 +183,16 @@ public abstract class UnitAnimation : MonoBehaviour
             toAngle = 360.0f + toAngle;
         }
 
-        // delta is old minus new yaw in degrees, range (-360, 360). Under 5 degrees either way
-        // counts as no turn.
-        float delta = fromAngle - toAngle;
+        // delta is old minus new yaw in degrees, shortest way round, range [-180, 180]. Under 5
+        // degrees either way counts as no turn.
+        float delta = Mathf.DeltaAngle(toAngle, fromAngle);
         float deltaAbs = Mathf.Abs(delta);
         if (deltaAbs >= 5)
         {
             turnType = TurnType.Left;
             time = rotateTime;
 
-            // 135..225 degrees in either direction is treated as a half-turn and uses the longer
+            // Over 135 degrees either way is treated as a half-turn and uses the longer
             // fullRotateTime without scaling.
             if (deltaAbs > 135 && deltaAbs < 225)
             {
