@@ -79,8 +79,8 @@ public class UnitLegacyAnimation : UnitAnimation
 
     public override bool IsWalk()
     {
-        // Returns true when the walk clip is not playing, the opposite of the other Is* checks.
-        return !IsPlaying(walkAnimation);
+        // Returns true while the walk clip is playing, like the other Is* checks.
+        return IsPlaying(walkAnimation);
     }
 
     public override void Jump()
