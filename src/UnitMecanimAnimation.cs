@@ -131,9 +131,8 @@ public class UnitMecanimAnimation : UnitAnimation
 			eventsPrefab.transform.parent = transform;
 		}
 
-		// This line runs even without an animator and would throw where HasAnimationController
-		// only logs.
-		if(_animationController.GetBool(_paramSpawn) == false)
+		// Skipped without an animator, which HasAnimationController logs.
+		if(HasAnimationController() && _animationController.GetBool(_paramSpawn) == false)
 			SetWeaponMecanim(_weapon, resetIdleAnim: true);
 		
 		if (HasAnimationController() && randomizeAnimationOnStart)
@@ -146,13 +145,14 @@ public class UnitMecanimAnimation : UnitAnimation
 			_animationController.Play(_animationController.GetCurrentAnimatorStateInfo(0).fullPathHash, 0, time);
 		}
 
-		_animationController.SetInteger(_paramSpecialTypeAdditionalIdle, (int)specialTypeAdditionalIdle);
+		if (HasAnimationController())
+			_animationController.SetInteger(_paramSpecialTypeAdditionalIdle, (int)specialTypeAdditionalIdle);
 	}
 
 	void OnEnable()
 	{
 		// Skipped while spawning because Spawn has already set the weapon without resetting idle.
-		if (_animationController.GetBool(_paramSpawn) == false)
+		if (HasAnimationController() && _animationController.GetBool(_paramSpawn) == false)
 			SetWeaponMecanim(_weapon, resetIdleAnim: true);
 	}
 
