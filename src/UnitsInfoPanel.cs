@@ -39,6 +39,7 @@ public class UnitsInfoPanel : MonoBehaviour
         if (unitsUI.Contains(unitInfoUI))
         {
             unitsUI.Remove(unitInfoUI);
+            unitInfoUI.gameObject.SetActive(false);
 
             if (unitsUIGrid)
             {
@@ -53,8 +54,8 @@ public class UnitsInfoPanel : MonoBehaviour
         if(unitInfoUI != null)
         {
             unitsUI.Remove(unitInfoUI);
-            // The entry is only deactivated here, not destroyed. The other overload only drops it
-            // from the list and leaves the object active.
+            // The entry is only deactivated here, not destroyed. The other overload also drops it
+            // from the list and deactivates the object.
             unitInfoUI.gameObject.SetActive(false);
         }
 
