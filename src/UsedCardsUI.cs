@@ -164,7 +164,7 @@ public class UsedCardsUI : MonoBehaviour, CardUI.IListener {
 		_isRageAttack = isRageAttack;
 		// OR-assignment keeps Update running when it was already enabled, even if nothing new was
 		// spawned.
-		enabled |= SpawnCard();
+		enabled |= HasAnimatedCard() || SpawnCard();
 		return enabled;
 	}
 	
