@@ -8,6 +8,7 @@ using SelroVan;
 using System;
 using static SelroVan.ServerUnit;
 using System.Linq;
+using System.Globalization;
 using UI.Windows.MatchMaking;
 using SelroVan.GameData;
 using SelroVan.QuestEvents;
@@ -891,9 +892,9 @@ public static class Utils
         temp = sourceString.Substring(1, sourceString.Length - 2);
         Vector3 result = new Vector3();
         string[] partsOfVector = temp.Split(","[0]);
-        float.TryParse(partsOfVector[0], out result.x);
-        float.TryParse(partsOfVector[1], out result.y);
-        float.TryParse(partsOfVector[2], out result.z);
+        float.TryParse(partsOfVector[0], NumberStyles.Float, CultureInfo.InvariantCulture, out result.x);
+        float.TryParse(partsOfVector[1], NumberStyles.Float, CultureInfo.InvariantCulture, out result.y);
+        float.TryParse(partsOfVector[2], NumberStyles.Float, CultureInfo.InvariantCulture, out result.z);
 
         return result;
     }
