@@ -49,7 +49,8 @@ public class ViewportRectAnchor : MonoBehaviour
         // Half the extra width as a fraction of the screen, clamped to 0..1; 1920x1080 gives
         // (1920-1440)/2/1920 = 0.125.
         borderSize = Mathf.Clamp01(borderSize / Screen.width);
-        r.width += borderSize;
+        r.x += borderSize;
+        r.width -= borderSize * 2.0f;
 
 		cam.rect = r;
         // Runs once, then again only when the resize callback calls Update directly.
