@@ -34,7 +34,7 @@ public class fxDeathWithTeleport : fxBaseAnimation {
 		// Toggling off then on restarts the object's enable cycle so a replay starts from scratch.
 		this.gameObject.SetActive(false);
 		ObjectForTeleport.SetActive(true);
-		DinamicFxPart.SetActive(true);
+		DinamicFxPart.SetActive(false);
 		this.gameObject.SetActive(true);
 	}
 	void OnDisable(){
