@@ -18,7 +18,7 @@ public class fxLockAtTarget : MonoBehaviour {
 	void Start () {
 		loaclTime=0f;
 		targeting = false;
-		startPosition = ObjectToTarget.transform.position;
+		startPosition = this.transform.position;
 		this.transform.position = startPosition;
 		Debug.Log("gavmo");
 	}
