@@ -661,6 +661,7 @@ public class VictoryChallengesScreenUI : MonoBehaviour, CardUI.IListener
 			// scroll position.
 			UnityEngine.Object.Destroy(cardsGrid.transform.parent.gameObject);
 			cardsGrid = null;
+			_cards.Clear();
 		}
 
 		Transform scrollViewGo = UnityEngine.Object.Instantiate<GameObject>(cardsScrollViewPrefab).transform;
