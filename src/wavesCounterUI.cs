@@ -60,6 +60,7 @@ public class WavesCounterUI : MonoBehaviour
 
 			if (_waveLabel != null)
 			{
+				_waveLabel.text = wave.ToString();
 				popupFx.gameObject.SetActive(true);
 			}
 		}
