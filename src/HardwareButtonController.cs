@@ -5,12 +5,12 @@ public class HardwareButtonController : SingletonCrossScene<HardwareButtonContro
 	private Dictionary<string, FuncBack> _listeners = new Dictionary<string, FuncBack>();
 	private List<GameObject> _popups = new List<GameObject>();
 	private List<FuncBack> _back_actions = new List<FuncBack>();
-    private bool _istut;
+    private bool _isTutorial;
 
     public bool isTutorial
     {
-        get => _istut;
-        set => _istut = value;
+        get => _isTutorial;
+        set => _isTutorial = value;
     }
 	
 	/// <summary>
@@ -66,7 +66,7 @@ public class HardwareButtonController : SingletonCrossScene<HardwareButtonContro
 		bool settingsPressed = keyboardManager.IsKeyBindPressed(KeyboardManager.KeyBind.KeySettings);
 		bool cancelPressed = keyboardManager.IsKeyBindPressed(KeyboardManager.KeyBind.KeyCancel);
 		if(settingsPressed || cancelPressed) {
-            if (!_istut)
+            if (!_isTutorial)
             {
                 // Repeats until one step handles the key, so stale popup entries that were
                 // destroyed or already hidden are dropped in the same frame.
