@@ -93,6 +93,13 @@ public class BattleRulesTests : EngineTest
         var cards = hero.GetHand().Concat(hero.GetDeck()).Select(c => c.id).OrderBy(id => id);
         Assert.Equal(new[] { 8, 8, 8, 10, 10 }, cards);
         Assert.Single(hero.GetBuffs());
+
+        // resumed from its save, the hero keeps the buff: his next move card draws two cards
+        Battle("Tutorial", 1, new MemoryStream(GameUtils.CreateSaveGame(logic)), account);
+        hero = Unit(0, 0);
+        int hand = hero.GetHand().Count;
+        Assert.IsType<UseCardResponse>(Use(hero, hero.GetHand().FindIndex(c => c.id == 8), 1, 0, 1, (int)ServerUnit.Direction.Up));
+        Assert.Equal(hand + 1, hero.GetHand().Count);
     }
 
     [Fact]
@@ -199,6 +206,19 @@ public class BattleRulesTests : EngineTest
         Assert.Equal(new[] { 0, AccountData.GetPvpGroup(1400).victoryCreditsReward, 0, 0, 0 }, reward.cash);
         Assert.Equal(reward.cash, account.cash);
         Assert.Equal(1400 + reward.ratingChange, account.pvpRating);
+    }
+
+    [Fact]
+    public void AnAreaInitedAgainForAnotherCellHoldsOnlyItsNewCells()
+    {
+        var area = SelroVan.Areas.AreaFactory.Create(CardData.AreaType.RangedLine);   // reused so by the AI
+        area.Init(0, 0, ServerUnit.Direction.Up, 1, 2);
+        area.Init(4, 0, ServerUnit.Direction.Up, 1, 2);
+        var cells = new List<int>();
+        area.PrepareForIterate();
+        while (area.GetNextCell(out int i, out int j)) cells.Add(i * 10 + j);
+        Assert.Equal(new[] { 31, 32, 41, 42, 51, 52 }, cells.OrderBy(c => c));
+        Assert.False(area.IsInside(0, 1));
     }
 
     /// <summary>The shipped levels are what the game's own save code writes for these boards.</summary>
