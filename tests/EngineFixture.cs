@@ -27,6 +27,8 @@ public abstract class EngineTest : IDisposable
     static readonly (FieldInfo, object)[] s_GameStatics = new[] { typeof(ServerRequest), typeof(Constants), typeof(GameDataManager) }
         .SelectMany(t => t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
         .Where(f => !f.IsLiteral && !f.IsInitOnly)
+        // the game's Photon updater thread lives as long as the process: a test forgetting it starts one more
+        .Where(f => f.Name != "_updaterThread")
         .Select(f => (f, f.GetValue(null))).ToArray();
 
     /// <summary>Runs frames of 1/30 s for the given game time.</summary>

@@ -221,6 +221,10 @@ public class OnlineTests : EngineTest
         Until(() => SingletonOneScene<GameLogic>.IsExists());
         SceneManager.LoadScene(LobbyLogic.SCENE_NAME);
         Run(1);
+        // the lobby's own requests are answered first, so that no late answer of theirs clears the request held over the drop
+        bool settled = false;
+        ServerRequest.UpdateDiscounts(r => settled = true);
+        Until(() => settled);
         Online.server.DropConnections();
         bool answered = false;
         ServerRequest.UpdateDiscounts(r => answered = true);
