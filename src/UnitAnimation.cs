@@ -194,12 +194,12 @@ public abstract class UnitAnimation : MonoBehaviour
 
             // Over 135 degrees either way is treated as a half-turn and uses the longer
             // fullRotateTime without scaling.
-            if (deltaAbs > 135 && deltaAbs < 225)
+            if (deltaAbs > 135)
             {
                 turnType = TurnType.Back;
                 time = fullRotateTime;
             }
-            else if ((delta < 0 && delta > -135) || (delta > 225 && delta < 315))
+            else if (delta < 0 && delta > -135)
             {
                 turnType = TurnType.Right;
             }
