@@ -95,8 +95,10 @@ public class MissionInfoUI : MonoBehaviour
                 bool isChallengeCompleted = account.IsChallengeCompleted(questEvent.challengeId) && !questEvent.isReusable;
 
                 // Empty slots after the first are filled by cloning the earlier row and offsetting
-                // it by challengesDelta; slot 0 must be set and the array must be long enough for
-                // all quest events.
+                // it by challengesDelta; slot 0 must be set, and the array grows by an empty slot
+                // for each quest event past its end.
+                if (i == challenges.Length)
+                    Array.Resize(ref challenges, i + 1);
                 if (challenges[i] == null && i > 0)
                 {
                     if (objectivePrefab == null)

@@ -371,6 +371,14 @@ public class Quality : SingletonOneScene<Quality>
 		_features.Add(Feature.Antialiasing, QualityLevel.High);
 		_features.Add(Feature.HeatAir, QualityLevel.High);
 
+		// The reflection camera is looked up first, so the level and the saved preferences below
+		// reach it.
+		Camera mainCamera = Camera.main;
+		if (mainCamera != null)
+		{
+			_cachedReflectionCamera = Camera.main.GetComponentInChildren<ReflectionCamera>();
+		}
+
 		// _featureValues is created only after this call; the setter does not touch it, but
 		// LoadPreferences does, so this order must stay.
 		int qual = QualitySettings.GetQualityLevel();
@@ -378,14 +386,6 @@ public class Quality : SingletonOneScene<Quality>
 		_featureValues = new bool[(int) Feature.Max];
 
 		LoadPreferences();
-
-		// The reflection camera is looked up last, so reflection changes made by LoadPreferences
-		// inside Awake have no effect.
-		Camera mainCamera = Camera.main;
-		if (mainCamera != null)
-		{
-			_cachedReflectionCamera = Camera.main.GetComponentInChildren<ReflectionCamera>();
-		}
 	}
 
 

@@ -126,9 +126,8 @@ public class UnitHUD : MonoBehaviour
     {
         if (highlight == null || Camera.main == null)
         {
-            // Turns itself off for good when there is nothing to face the camera, until something
-            // enables it again.
-            enabled = false;
+            // Nothing to face the camera this frame; the component stays on, since disabling it
+            // would hide the stats and remove the unit's info panel.
             return;
         }
 

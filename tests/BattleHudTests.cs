@@ -54,6 +54,10 @@ public class BattleHudTests : EngineTest
         Assert.Equal("2", GameObject.Find("ActionsLeft").GetComponent<UILabel>().text);
         Assert.Equal(Localization.Get("armor_type_0"), GameObject.Find("GameUI/CurrentUnit/Name").GetComponent<UILabel>().text);
         Assert.True(Shown("EquipSlot0") && Shown("EndTurnButton") && Shown("DropCardsButton"));
+
+        hero.GetComponent<UnitHUD>().highlight = null;   // a unit with no highlight keeps its info panel
+        Run(0.2f);
+        Assert.Contains(Object.FindObjectOfType<GameUI>().unitsInfoPanels[0].GetUnitsUI(), ui => ui.GetOwner() == hero);
     }
 
     [Fact]
